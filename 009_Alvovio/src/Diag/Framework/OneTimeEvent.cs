@@ -1,0 +1,11 @@
+using System;
+
+namespace Alvovio.Diag.Framework
+{
+    /// <summary>
+    /// Shorthand for OneTimeEvent that carries plain EventArgs.
+    /// </summary>
+    public class OneTimeEvent : OneTimeEvent<EventArgs>
+    {
+    }
+}

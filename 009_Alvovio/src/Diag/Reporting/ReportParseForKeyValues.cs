@@ -1,0 +1,3 @@
+namespace Alvovio.Diag.Reporting
+{
+}

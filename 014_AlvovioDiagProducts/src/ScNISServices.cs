@@ -1,0 +1,43 @@
+using System;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.Os;
+using Alvovio.Diag.Tables;
+using Alvovio.Help;
+
+namespace Alvovio.Diag.Products
+{
+    public class ScNISServices : Collector
+    {
+        public override string ProgressOperation
+        {
+            get
+            {
+                //Look to product database for the text to localize
+                return "ScServicesDescription_LT";
+            }
+        }
+
+        public ScNISServices()
+            : base() { }
+
+        /// <summary>
+        /// Always returns Success when no exception is thrown, whatever the services collection
+        /// reports.
+        /// </summary>
+        override public SdCmdTbl.Status Run()
+        {
+            try
+            {
+                var sc = new ScServices(NISServices.CurrentServices);
+                // Falls back to a name built from the product short name when no Name is set.
+                sc.DirectCmd(this, base.Name ?? (NIS.CurrentProductSettings.Prod_ShortName + "SepServices"));
+                return SdCmdTbl.Status.Success;
+            }
+            catch (Exception e)
+            {
+                e.ReportToAlvovio(base.Db);
+                return SdCmdTbl.Status.CommandFailure;
+            }
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+
+using Alvovio.Diag.Framework;
+using Spec = Alvovio.Diag.Framework.SpecificScript;
+using SdCmdLogTbl = Alvovio.Diag.Tables.SdCmdLogTbl;
+
+namespace Alvovio.Diag.Os
+{
+    class ExpandFromReg
+    {
+        public static string Value(Db db, ExpandBy expandBy, string strValue)
+        {
+            return Value(db, expandBy, strValue, "%", "%");
+        }
+
+        public static string Value(Db db, ExpandBy expandBy, string strValue, string delimStart, string delimEnd)
+        {
+            var result = strValue;
+            if (expandBy != ExpandBy.Value)
+            {
+                // search for %% variables
+                List<SdString.StrVar> strVarList = SdString.StrVarList(strValue, delimStart, delimEnd);
+
+                foreach (var strVar in strVarList)
+                {
+                    // ExpandBy values other than the two registry views leave Value unset, which
+                    // then empties the result below.
+                    switch (expandBy)
+                    {
+                        case ExpandBy.RegExpand64:
+                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.x64);
+                            break;
+                        case ExpandBy.RegExpand32:
+                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.x86);
+                            break;
+                    }
+                }
+
+                // Concatenate the var values back together
+                foreach (var strVar in strVarList)
+                {
+                    if (string.IsNullOrEmpty(strVar.Value))
+                    {
+                        // One placeholder that resolves to null or empty makes the whole result
+                        // empty, not a partly expanded string.
+                        return string.Empty;
+                    }
+                    else
+                    {
+                        result = result.Replace(strVar.VarInStr, strVar.Value);
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        static string GetRegValue(Db db, string reg, SystemView systemView)
+        {
+            string value = string.Empty;
+            // The text after the last backslash is the value name and everything before it is the
+            // key path.
+            string keyPath = reg.BisectAtLast('\\', out value);
+
+            try
+            {
+                var regValue = StRegValue.LookupByPath(db, keyPath, value, systemView);
+                return regValue.Value;
+            }
+            catch { }
+
+            return "";
+        }
+
+        public static string Value(Db db, ExpandBy expandBy, string strValue, long cmdIdFk, ObjectName source)
+        {
+            var result = Value(db, expandBy, strValue);
+
+            // An empty result covers both an unresolved placeholder and an empty input string;
+            // either one logs a missing-marker entry.
+            if (string.IsNullOrEmpty(result))
+            {
+                new SdCmdLog(cmdIdFk, source, SdCmdLogTbl.EntryType.REMarkerMissing, "Unable to expand type " + expandBy + " value: " + strValue).Write(db);
+            }
+
+            return result;
+        }
+    }
+}

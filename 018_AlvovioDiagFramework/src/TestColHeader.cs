@@ -1,0 +1,30 @@
+using Alvovio.Diag.Database;
+using Alvovio.Diag.Framework.UI;
+using Alvovio.Help;
+
+namespace Alvovio.Diag.Framework
+{
+	public class TestColHeader
+	{
+		public LtString	Title	{ get; set; }
+		public int		Width	{ get; set; }
+
+		public TestColHeader()
+		{
+		}
+
+		public TestColHeader(string title, int width)
+		{
+			Title	= new LtString(title);
+			Width	= width;
+		}
+	
+		/// <summary>
+		/// The title must be set before translating; the empty constructor leaves it null.
+		/// </summary>
+		public void Translate(DbLang dbLang, string isoLang)
+		{
+			Title.SetTranslation(isoLang, dbLang, DbLang.Ignore.Default);
+		}
+	}
+}

@@ -1,0 +1,34 @@
+namespace Alvovio.Diag.Os.SepConfigs
+{
+    using System.Xml.Serialization;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public class DriverLevelProtection : Schema
+    {
+
+        private bool enableField;
+
+        public DriverLevelProtection()
+        {
+            this.enableField = true;
+        }
+
+        [System.Xml.Serialization.XmlAttribute()]
+        [System.ComponentModel.DefaultValueAttribute(true)]
+        public bool Enable
+        {
+            get
+            {
+                return this.enableField;
+            }
+            set
+            {
+                this.enableField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Alvovio.Diag.Document
+{
+    [Serializable]
+    public sealed class SummaryOks : TableOfContent
+    {
+    }
+}

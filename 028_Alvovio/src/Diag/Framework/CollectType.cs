@@ -1,0 +1,13 @@
+namespace Alvovio.Diag.Framework
+{
+	/// <summary>
+	/// Which parts of a directory are collected.
+	/// </summary>
+	public enum CollectType
+	{
+		Dir,
+		Subdirs,
+		DirSubdirs,
+		Recursive
+	}
+}

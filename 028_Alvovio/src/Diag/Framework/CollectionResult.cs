@@ -1,0 +1,12 @@
+namespace Alvovio.Diag.Framework
+{
+	/// <summary>
+	/// Result of collecting one item.
+	/// </summary>
+	public enum CollectionResult
+	{
+		ContentsCollected,
+		ContentsDidNotMatch,
+		ErrorCollecting,
+	}
+}

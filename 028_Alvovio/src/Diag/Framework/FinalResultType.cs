@@ -1,0 +1,26 @@
+using Alvovio.Help;
+using Alvovio.Help.Globals;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag;
+using Alvovio.Diag.Tables;
+
+namespace Alvovio.Diag.Framework
+{
+	/// <summary>
+	/// Values are numbered explicitly; keep each number unchanged.
+	/// </summary>
+	public enum FinalResultType
+	{
+		NoReport = 0,
+		ReportLp = 1,
+        ReportLpSave = 2,
+		ReportSpe = 3,
+		RebootRootKit = 4,
+		RebootRemove = 5,
+		Canceled = 6,
+        SmrException = 7,
+        Report = 8,
+        ReportThreatAnalysis = 9,
+        ReportSEPAnalysis = 10
+	}
+}

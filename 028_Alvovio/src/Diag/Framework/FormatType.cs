@@ -1,0 +1,13 @@
+namespace Alvovio.Diag.Framework
+{
+	/// <summary>
+	/// Value 3 is left unused; Html is 4.
+	/// </summary>
+	public enum FormatType
+	{
+		Binary,
+		Text,
+		Xml,
+		Html = 4
+	}
+}

@@ -1,0 +1,19 @@
+using System.Security.Authentication;
+
+namespace Alvovio.Diag.Framework
+{
+	// the values are represented in the Certificate table of the db (Status column)
+	public enum SigStatusType
+	{
+		/// <summary>
+		/// Values are stored in the db, so existing numbers must not change.
+		/// </summary>
+		NotChecked        = 0,
+		ErrorDuringCheck  = 1,
+		NotPresent        = 2,
+		Invalid           = 3,
+		Valid             = 4,
+		NotSupported      = 5
+        
+	}
+}

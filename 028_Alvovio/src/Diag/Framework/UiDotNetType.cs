@@ -1,0 +1,11 @@
+namespace Alvovio.Diag.Framework
+{
+	/// <summary>
+	/// Numbered by major version.
+	/// </summary>
+	public enum UiDotNetType
+	{
+		V2 = 2,
+		V3 = 3,
+	}
+}

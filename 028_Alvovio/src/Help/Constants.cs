@@ -1,0 +1,41 @@
+using System;
+
+namespace Alvovio.Help
+{
+    /// <summary>
+    /// String keys naming the progress bars; callers must use these exact values.
+    /// </summary>
+    public static class ProgressBarId
+    {
+        public const string Overall = "Overall";
+        public const string Script = "Script";
+    }
+
+    public enum ProgressModeType
+    {
+        ItemCount,
+        ItemProgress,
+        KilobyteProgress,
+        Spinner,
+    }
+
+    /// <summary>
+    /// Each Not* value is the bitwise complement of its flag, so it sets every other bit including
+    /// unused ones; mask with it, and do not compare it for equality.
+    /// </summary>
+    [Flags]
+    public enum OpenReportFileStatus
+    {
+        None = 0,
+        All = -1,
+        Collecting = 1,
+        Closed = 2,
+        Opened = 4,
+        /// <summary>
+        /// ~1 is -2: every bit but Collecting.
+        /// </summary>
+        NotCollecting = ~Collecting,
+        NotClosed = ~Closed,
+        NotOpened = ~Opened,
+    }
+}

@@ -1,0 +1,16 @@
+using Alvovio.Diag.Framework;
+
+namespace Alvovio.Help.DC
+{
+    internal class SdbzSaveError : Ping
+    {
+        /// <summary>
+        /// Constructing the object sends the ping immediately.
+        /// </summary>
+        internal SdbzSaveError()
+        {
+            this.Module = "SdbzSaveError";
+            Send();
+        }
+    }
+}

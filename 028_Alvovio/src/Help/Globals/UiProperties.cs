@@ -1,0 +1,41 @@
+using System;
+using System.Windows;
+using Alvovio.Diag.Framework;
+
+namespace Alvovio.Help.Globals
+{
+    /// <summary>
+    /// Flags, so one value can name several platforms, such as Windows | WinConsole.
+    /// </summary>
+    [Flags]
+    public enum PlatformId
+    {
+        None = 0,
+        Windows = 1,
+        Unix = 2,
+        Mac = 4,
+        WinConsole = 8,
+    }
+
+    public enum UiDotNet
+    {
+        DotNet2 = 0,
+        DotNet3 = 1,
+        DotNet4 = 2,
+    }
+
+    public interface IUiProperties
+    {
+        string Iso { get; }
+        bool IsClosing { get; set; }
+        string Title { get; }
+        string LogCmds { get; set; }
+        ProductBrand UiProductDisplayMode { get; set; }
+        UiDotNet UiDotNet { get;}
+        /// <summary>
+        /// Runs fn on the UI thread; wait chooses whether the caller blocks until it finishes.
+        /// </summary>
+        bool InvokeUiThread(Diag.SdAction fn, bool wait = false);
+        string GetScheduledRelaunchFilename(bool ask);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using Alvovio.Diag.Database.ProdScan;
+
+namespace Alvovio.Help
+{
+    public interface ISilentScan
+    {
+        /// <summary>
+        /// Runs the scan with no UI, for the given product short names and categories.
+        /// </summary>
+        void SilentScan(List<string> productList, List<CategoryType> scan_categories);
+    }
+}
