@@ -17,10 +17,26 @@ namespace Alvovio.Diag.Framework {
     public byte[] data { get; private set; }
 
     public enum EncodingType {
-      Binary, ASCII, ANSI, UTF8, Unicode, MBCS
+      Binary, ASCII, ANSI, UTF8, Unicode, MBCS,
+      // Raw bytes with no text encoding.
+      None = Binary,
+        // Other names callers use.
+        Utf8 = UTF8, Utf16le = Unicode,
     }
 
     public EncodingType Encoding { get; private set; }
+
+    /// <summary>
+    /// The bytes and encoding of a stored blob, as GetBlob gives them.
+    /// </summary>
+    public class BlobDetail {
+      public byte[] data;
+      public EncodingType Encoding;
+    }
+
+    public static implicit operator BlobDetail(Blob blob) {
+      return blob == null ? null : new BlobDetail { data = blob.data, Encoding = blob.Encoding };
+    }
     /// <summary>
     /// Unknown or empty names fall back to Binary, so any stored value parses.
     /// </summary>

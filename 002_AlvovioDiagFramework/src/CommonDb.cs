@@ -561,6 +561,58 @@ namespace Alvovio.Diag.Framework
         }
 
         /// <summary>
+        /// Fills a table from a statement with bound parameters, as Sql builds them.
+        /// </summary>
+        internal DataTable SqlDataTable(string sql, List<KeyValuePair<string, FieldValue>> parameters)
+        {
+            try
+            {
+                using (var adaptor = _DbFactory.CreateDataAdaptor())
+                {
+                    adaptor.SelectCommand = _DbFactory.CreateCommand();
+                    adaptor.SelectCommand.CommandText = sql;
+                    adaptor.SelectCommand.CommandType = CommandType.Text;
+                    adaptor.SelectCommand.Connection = m_ConnDB;
+                    foreach (var param in parameters)
+                        adaptor.SelectCommand.Parameters.Add(MakeDbParameter(param.Value));
+
+                    DataTable dt = new DataTable("dt");
+                    adaptor.Fill(dt);
+                    return dt;
+                }
+            }
+            catch (System.Data.Common.DbException e)
+            {
+                DebugLog.Current.Write("Db.SqlDataTable", DebugLog.EntryType.Error, string.Format("Source: {0}, Sql: {1}, DbException: {2}", this.DbName, sql, e.Message));
+                throw new DbException(e.Message, e);
+            }
+        }
+
+        /// <summary>
+        /// First column of the first row of a statement with bound parameters, or null.
+        /// </summary>
+        internal object ExecuteScalar(string sql, List<KeyValuePair<string, FieldValue>> parameters)
+        {
+            try
+            {
+                using (var cmd = _DbFactory.CreateCommand())
+                {
+                    cmd.Connection = m_ConnDB;
+                    cmd.CommandText = sql;
+                    cmd.CommandType = CommandType.Text;
+                    foreach (var param in parameters)
+                        cmd.Parameters.Add(MakeDbParameter(param.Value));
+                    return cmd.ExecuteScalar();
+                }
+            }
+            catch (System.Data.Common.DbException e)
+            {
+                DebugLog.Current.Write("Db.ExecuteScalar", DebugLog.EntryType.Error, string.Format("Source: {0}, Sql: {1}, DbException: {2}", this.DbName, sql, e.Message));
+                throw new DbException(e.Message, e);
+            }
+        }
+
+        /// <summary>
         /// Multiple result sets each become a table in the DataSet. A DataSet passed in has its
         /// rows cleared but keeps its tables.
         /// </summary>
@@ -666,6 +718,27 @@ namespace Alvovio.Diag.Framework
         {
             this.m_ConnDB = db.m_ConnDB;
             this._DbFactory = dbFactory;
+        }
+
+        /// <summary>
+        /// Runs a select written by hand on this connection, as Sql.ExecuteRows.
+        /// </summary>
+        public DataTable ExecuteRows(string sql, DbException.Throw isThrow = DbException.Throw.Yes)
+        {
+            return Sql.ExecuteRows(this, sql, isThrow);
+        }
+
+        /// <summary>
+        /// Starts (or nests) a transaction on this connection, as Sql.TransactionBegin.
+        /// </summary>
+        public void TransactionBegin()
+        {
+            Sql.TransactionBegin(this);
+        }
+
+        public void TransactionEnd()
+        {
+            Sql.TransactionEnd(this);
         }
 
         /// <summary>

@@ -75,6 +75,20 @@ namespace Alvovio.Diag.Framework {
     }
 
     /// <summary>
+    /// Makes the two databases shipped beside the program, in dir: the report template
+    /// DalreLinTables.SdDb from the table classes of Alvovio.Diag.Tables in programFile, and the
+    /// language database SdLang.SdDb, which holds LangStrTbl and no texts.
+    /// </summary>
+    public static Status CreateShippedDatabases(string programFile, string dir) {
+      var status = new CreateDb(programFile, Path.Combine(dir, "DalreLinTables.SdDb")) { OnlyNameSpace = "Alvovio.Diag.Tables" }.New();
+      var lang = new CreateDb(programFile, Path.Combine(dir, "SdLang.SdDb"));
+      lang.OpenDb();
+      lang.TableCreate(new Tables.LangStrTbl());
+      lang._Db.Close();
+      return status == Status.Ok ? lang._Status : status;
+    }
+
+    /// <summary>
     /// Any existing file is deleted first, so New always builds from scratch.
     /// </summary>
     void OpenDb() {
@@ -89,7 +103,15 @@ namespace Alvovio.Diag.Framework {
       try {
         Assembly assembly = VerifiedAssembly.LoadFrom(_DatabaseDefinitionFile);
         if(assembly != null) {
-          Type[] types = assembly.GetTypes();
+          Type[] types;
+          try {
+            types = assembly.GetTypes();
+          } catch(ReflectionTypeLoadException ex) {
+            // Types whose base cannot load here (UI on Mono) are left out; the tables still load.
+            types = ex.Types.Where(t => t != null).ToArray();
+          }
+          // Only concrete tables and views are created; a type whose base cannot load here is skipped.
+          types = types.Where(t => { try { return !t.IsAbstract && (typeof(Table).IsAssignableFrom(t) || typeof(IDbView).IsAssignableFrom(t)); } catch(TypeLoadException) { return false; } }).ToArray();
           foreach(Type type in types) {
             // OnlyNameSpace filters tables only; views are created from every namespace.
             bool isMappedNameSpace = string.IsNullOrEmpty(OnlyNameSpace) || OnlyNameSpace.Equals(type.Namespace);

@@ -323,7 +323,12 @@ namespace Alvovio.Diag.Framework
 		public enum Throw
 		{
 			No = 0,
-			Yes = 1
+			Yes = 1,
+			Always = Yes,
+			ALWAYS = Yes,
+			Exception = Yes,
+			BugReport = Yes,
+			Sdr = Yes
 		}
 
 		public DbException() : base()
@@ -357,7 +362,11 @@ namespace Alvovio.Diag.Framework
 			Exception = 0,
 			PluginLoad = 1,
 			Rebooting = 2,
-			ReturnFromReboot = 3
+			ReturnFromReboot = 3,
+			Info = 4,
+			Error = 5,
+			Warning = 6,
+			Acquit = 7
 		}
 
 		/// <summary>

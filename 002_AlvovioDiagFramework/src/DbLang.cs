@@ -55,6 +55,19 @@ namespace Alvovio.Diag.Framework
                             _UnfilledInsertIndex.Add(ltid);
                     }
                 }
+                /// <summary>
+                /// Not recorded when the caller asked to ignore improper inserts.
+                /// </summary>
+                internal static void LogInsertUsedImproperly(string ltid, Ignore ignore)
+                {
+                    if ((ignore & Ignore.ImproperInsert) != 0)
+                        return;
+                    lock (_InsertUsedImproperly)
+                    {
+                        if (_InsertUsedImproperly.Count < 100)
+                            _InsertUsedImproperly.Add(ltid);
+                    }
+                }
                 internal static void LogMissingLTID(string ltid)
                 {
                     lock (_MissingLTID)
@@ -146,6 +159,8 @@ namespace Alvovio.Diag.Framework
             public enum Ignore
             {
                 None = 0x0,
+                Default = None,
+                Nothing = None,
                 ImproperInsert = 0x01,
                 Missing = 0x02,
             }
@@ -154,6 +169,7 @@ namespace Alvovio.Diag.Framework
             {
                 IsoIsColumnName = 0,
                 IsoIsCaption = 1,
+                First = IsoIsColumnName,
             }
 
 			public string IsoLang { get { return m_isoLang; } set { m_isoLang = value; } }
@@ -519,6 +535,28 @@ namespace Alvovio.Diag.Framework
                 
                 return translated != null;
 			}
+            /// <summary>
+            /// The text of one id. A token that is not an id, or an id with no row, comes back as
+            /// it is; a missing id is logged unless Ignore.Missing is given.
+            /// </summary>
+            private string GetText(string ltid, string isoLang, Ignore ignore = Ignore.None)
+            {
+                Stats.GetText++;
+                if (!Field.IsEitherLT_x(ltid))
+                {
+                    Stats.UnnecessaryGetText++;
+                    return ltid;
+                }
+
+                string translated;
+                if (TryLookupLTID(ltid, isoLang, out translated))
+                    return translated;
+
+                if ((ignore & Ignore.Missing) == 0)
+                    Stats.LogMissingLTID(ltid);
+                return ltid;
+            }
+
             /// <summary>
             /// Interprets the string text that was pulled from db and parses out to pull out the
             /// correct text or data value

@@ -20,6 +20,10 @@ namespace Alvovio.Diag.Framework
     /// </summary>
     public class LtString : NotifyPropertyChanged, IComparable, IComparable<LtString>
     {
+        /// <summary>Translation ids the case and upload pages name.</summary>
+        public const string BeginUpload = "BeginUpload_LT", ChooseADifferentCase = "ChooseADifferentCase_LT", Close = "Close_LT",
+            SfdcCaseClosedWarning = "SfdcCaseClosedWarning_LT", SfdcCaseInvalidWarning = "SfdcCaseInvalidWarning_LT";
+
         public bool IsEnglishOnly {get; set;}
 
         private string _TextFromDb;

@@ -31,13 +31,13 @@ namespace Alvovio.Help.Database
                 }
 
                 // Calc timeout
-                if (SymHelpSharedGlobals.SymHelpProperties.Current.CmdLine.IsCmdLineOption(CmdLineOption.CommandTimeout))
+                if (SymHelpSharedGlobals.SymHelpProperties.Current.CmdLine.IsCmdLineOption(CmdLineOption.sqltimeout))
                 {
                     try
                     {
                         // Multiplying by ConvertCommandLine lets drivers that use milliseconds
                         // still take seconds on the command line.
-                        SavedCommandTimeout = (SymHelpSharedGlobals.SymHelpProperties.Current.CmdLine.GetCmdOption<int>(CmdLineOption.CommandTimeout) * ConvertCommandLine);
+                        SavedCommandTimeout = (SymHelpSharedGlobals.SymHelpProperties.Current.CmdLine.GetCmdOption<int>(CmdLineOption.sqltimeout) * ConvertCommandLine);
                     }
                     catch (Exception) // exception when says user entered a string (bad input)
                     {

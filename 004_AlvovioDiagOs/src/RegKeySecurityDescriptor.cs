@@ -6,6 +6,7 @@ using System.Data;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Tables;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.Os
 {

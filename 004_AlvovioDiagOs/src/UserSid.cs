@@ -9,6 +9,8 @@ using Alvovio.Diag.Framework.WinApi;
 
 namespace Alvovio.Diag.Os
 {
+	using Permissions = Alvovio.Diag.Framework.WinApi.Permissions;
+
 	public class UserSid
 	{
 		UserSid(DataRow row)
@@ -71,7 +73,7 @@ namespace Alvovio.Diag.Os
 		internal static UserSid Lookup(Db db, string sid)
 		{
 			Sql<UserSids> ss = new Sql<UserSids>(db);
-			ss.Where.And(UserSids.SID_LTH, sid);
+			ss.Where.And(UserSids.SID_LTH, SqlWhere.Operator.Equals, sid);
 			ss.AddFields(columns);
 			
 			DataTable rows = ss.ExecuteRows();

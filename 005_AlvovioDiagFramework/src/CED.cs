@@ -1,7 +1,6 @@
 namespace Alvovio.Diag.Framework
 {
     using System;
-    using DiagTables;
     using Help;
     using Alvovio.Diag;
 
@@ -40,6 +39,14 @@ namespace Alvovio.Diag.Framework
         public static string UrlForCedKb(string rptGuid, int subRptGuid)
         {
             return UrlForCed("kbclick", rptGuid + "." + subRptGuid);
+        }
+
+        /// <summary>
+        /// A knowledge-base click on a report with no sub-report: rptGuid alone is the error.
+        /// </summary>
+        public static string UrlForCedKb(string rptGuid)
+        {
+            return UrlForCed("kbclick", rptGuid);
         }
 
         public static string GetKnowledgeUrl(string rptGuid, int subRptGuid)

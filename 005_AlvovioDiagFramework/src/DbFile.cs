@@ -8,24 +8,16 @@ using System.Windows.Forms;
 using System.Threading;
 using System.CodeDom;
 using System.Linq;
-using Language;
 using Microsoft.CSharp;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
 using System.Configuration.Assemblies;
-using Alvovio.Win.Mem;
-using Alvovio.Win.Mem.Enum;
 using Microsoft.Win32;
-using Alvovio.Diagnostic.StateSetting;
-using Alvovio.Win;
-using Alvovio.Win.Native;
-using Alvovio.Win.TaskScheduler;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Detect;
-using Alvovio.Fixit;
 using Alvovio.Help;
 using Alvovio.Help.DC;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {
@@ -41,7 +33,7 @@ namespace Alvovio.Diag.Framework
             // being added to the archive.
             App.Current.Sdb.ForceClose(sourceFile, true);
             Exception exception;
-            if (SdFile.IsFolderPresent(Path.GetDirectoryName(destFile), out exception))
+            if (SdFile.IsFolderPresent(System.IO.Path.GetDirectoryName(destFile), out exception))
             {
 
 
@@ -148,6 +140,9 @@ namespace Alvovio.Diag.Framework
         public string Version { get; set; }
         public Globals.SymHelpProperties.ClrType Clr { get; set; }
         public UiDotNetType UiDotNet { get; set; }
+        public string SessionId { get; set; }
+        public Globals.PlatformId PlatformId { get; set; }
+        public bool IsWindows { get { return PlatformId == Globals.PlatformId.Windows; } }
         /// <summary>
         /// Variable names under which each setting is stored; changing one makes values written
         /// earlier unreadable through it.
@@ -165,6 +160,7 @@ namespace Alvovio.Diag.Framework
             internal const string UiDotNet = "UiDotNet.Sd";
             internal const string TelemetryMachineId = "Telemetry.MachineId.Sd";
             internal const string TelemetrySessionId = "Telemetry.SessionId.Sd";
+            internal const string PlatformId = "PlatformId.Sd";
         }
 
         internal DbFileSetting()
@@ -194,6 +190,8 @@ namespace Alvovio.Diag.Framework
             }
 
             Clr = App.Current.Clr;
+            SessionId = App.Current.SessionId;
+            PlatformId = Globals.OsProperties.Current.CodePlatform;
 
             var objectName = new ObjectName(this);
             DbVar.Set(db, VarFolder.DateCreated, DateCreated, objectName);
@@ -207,7 +205,16 @@ namespace Alvovio.Diag.Framework
 
             // Write telemetery info.
             DbVar.Set(db, VarFolder.TelemetryMachineId, App.Current.MachineId, objectName);
-            DbVar.Set(db, VarFolder.TelemetrySessionId, App.Current.SessionId, objectName);
+            DbVar.Set(db, VarFolder.TelemetrySessionId, SessionId, objectName);
+            DbVar.Set(db, VarFolder.PlatformId, (int)PlatformId, objectName);
+        }
+
+        public void Write(DbFile dbFile)
+        {
+            using (Db db = dbFile.OpenDb(new ObjectName(this)))
+            {
+                Write(db);
+            }
         }
 
         public void WriteUiDotNet(Db db, UiDotNetType uiDotNet)
@@ -239,7 +246,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        internal void Lookup(Db db)
+        internal DbFileSetting Lookup(Db db)
         {
             Version = DbVar.Get(db, VarFolder.Version, String.Empty);
             VersionMajor = DbVar.Get(db, VarFolder.VersionMajor, String.Empty);
@@ -252,6 +259,10 @@ namespace Alvovio.Diag.Framework
             Clr = DbVar.Get(db, VarFolder.Clr, default(Globals.SymHelpProperties.ClrType));
             // A missing value reads as Both, matching the fallback in Lookup().
             UiDotNet = (UiDotNetType)DbVar.Get(db, VarFolder.UiDotNet, (int)UiDotNetType.Both);
+            SessionId = DbVar.Get(db, VarFolder.TelemetrySessionId, String.Empty);
+            // Reports that store no platform were collected on Windows.
+            PlatformId = (Globals.PlatformId)DbVar.Get(db, VarFolder.PlatformId, (int)Globals.PlatformId.Windows);
+            return this;
         }
     }
 

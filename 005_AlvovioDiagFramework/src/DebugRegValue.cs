@@ -1,7 +1,6 @@
 using System;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework.WinApi;
-using Language;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework
@@ -179,7 +178,7 @@ namespace Alvovio.Diag.Framework
                 RegValue rv;
                 // The registry is read with the name after the last "__" only, while writes use
                 // the full ValueName.
-                if (RegKey.TryGetValue(KeyName, ConvertValueName(ValueName), SystemView, out rv))
+                if (Win.RegKey.TryGetValue(KeyName, ConvertValueName(ValueName), SystemView, out rv))
                 {
                     _Value = rv;
                     // Read through the Value getter, so this holds the converted object rather

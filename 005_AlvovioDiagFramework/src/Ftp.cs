@@ -6,6 +6,7 @@ using System.Net;
 using System.Security.Cryptography;
 
 using Alvovio.Diag.Framework.HTTP;
+using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework
 {

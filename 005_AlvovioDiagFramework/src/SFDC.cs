@@ -12,10 +12,11 @@ using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Sfdc;
 using Alvovio.Help;
-using Alvovio.Help.Search;
 
 namespace Alvovio.Diag.Framework
 {
+    using Product = Alvovio.Diag.Framework.Sfdc.Product;
+
     /// <summary>
     /// Maintains the state of a connection to SFDC
     /// </summary>
@@ -96,7 +97,11 @@ namespace Alvovio.Diag.Framework
             NotAPortalUser,
             SystemError,
             Failed,
-            NotSelected
+            NotSelected,
+            // Names the wizard pages use: aliases of the results above, and two page states
+            // (no result yet, file-transfer route chosen).
+            Passed = Success, NoPortalAccount = NotAPortalUser, Timeout = NoResponse, Other = Failed,
+            NotLoggedIn = BadCredentials, NotSet, MftVisible
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Alvovio.Help;
 using Alvovio.Help.Pings;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Sfdc;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
    {
@@ -121,7 +122,7 @@ namespace Alvovio.Diag.Framework
          {
          try
             {
-            using (Db db = Alvovio.Diag.App.Current.Sdb.OpenDb())
+            using (Db db = App.Current.Sdb.OpenDb())
                {
                // Two steps: first the distinct product row ids with processed scans, then the
                // product rows for those ids.

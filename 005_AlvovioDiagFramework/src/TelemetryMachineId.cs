@@ -44,14 +44,14 @@ namespace Alvovio.Diag.Framework
         {
             _IsKeyPresent = KeyPresent.NotPresent;
             //firts test HKLM
-            if (IsMachineIdPresent(Registry.LocalMachine))
+            if (IsMachineIdPresent(Microsoft.Win32.Registry.LocalMachine))
             {
                 //key present and save it for update later
                 _IsKeyPresent = KeyPresent.PresentHklm;
             }
             else 
             {
-                if (IsMachineIdPresent(Registry.CurrentUser))
+                if (IsMachineIdPresent(Microsoft.Win32.Registry.CurrentUser))
                 {
                     _IsKeyPresent = KeyPresent.PresentHkcu;
                 }            
@@ -93,10 +93,10 @@ namespace Alvovio.Diag.Framework
         string GetMachineId(string machineId)
         {
             string value = machineId;            
-            RegistryKey rk = Registry.LocalMachine;                        
+            RegistryKey rk = Microsoft.Win32.Registry.LocalMachine;                        
             if (_IsKeyPresent == KeyPresent.PresentHkcu)
             {
-                rk = Registry.CurrentUser;                            
+                rk = Microsoft.Win32.Registry.CurrentUser;                            
             }
 
             RegistryKey key = null;
@@ -119,9 +119,9 @@ namespace Alvovio.Diag.Framework
         void CreateMachineId(string machineId)
         {
             //prefer to use HKLM if not found then use HKCU
-            if (!CreateMachineId(Registry.LocalMachine, machineId))
+            if (!CreateMachineId(Microsoft.Win32.Registry.LocalMachine, machineId))
             {
-                CreateMachineId(Registry.CurrentUser, machineId);
+                CreateMachineId(Microsoft.Win32.Registry.CurrentUser, machineId);
             }
         }
         

@@ -21,7 +21,14 @@ namespace Alvovio.Help.DC.OS.Files.Win
         {
             // SetErrorMode returns the mode that was in effect before this call, which is what
             // Dispose later restores.
-            old_mode = SetErrorMode(ErrorModes.SEM_FAILCRITICALERRORS);
+            try
+            {
+                old_mode = SetErrorMode(ErrorModes.SEM_FAILCRITICALERRORS);
+            }
+            catch (DllNotFoundException)
+            {
+                // No kernel32 (not Windows): there are no critical-error dialogs to suppress.
+            }
         }
 
         /// <summary>

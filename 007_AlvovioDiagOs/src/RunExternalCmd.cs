@@ -87,7 +87,8 @@ namespace Alvovio.Diag.Os
 					process.OutputDataReceived += (sender, args) => output.AppendLine(args.Data);
 					process.ErrorDataReceived += (sender, args) => output.AppendLine(args.Data);
 					process.StartInfo.UseShellExecute = false;
-					process.StartInfo.FileName = fullExeFilePath;
+					// Quotes are stripped as in the other branch; the launcher quotes the path itself.
+					process.StartInfo.FileName = fullExeFilePath.Replace("\"", "");
 					if (useOutputFileNameInExeArgument)
 						process.StartInfo.Arguments = exeArgs + fullFilePathDump;
 					else

@@ -8,6 +8,7 @@ using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
 using Alvovio.Diag.Framework.WinApi;
 using System.Windows.Markup;
+using Path = System.IO.Path;
 
 namespace Alvovio.Diag.Os
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Windows.Markup;
 using Alvovio.Diag.Framework;
@@ -23,6 +24,14 @@ namespace Alvovio.Diag.Os
 		/// Defines if the script should be allowed to collect to multiple archive folders.
 		/// </summary>
 		public bool AllowMultipleArchivePaths { get; set; }
+
+		/// <summary>
+		/// The files found by all items, in item order.
+		/// </summary>
+		public List<long> ItemUIDs
+		{
+			get { return Items.SelectMany(item => item.ItemUIDs).ToList(); }
+		}
 
 		/// <summary>
 		/// Collect the individual files using the collector.

@@ -10,6 +10,7 @@ using Alvovio.Diag.Permissions;
 
 using SdCmdLogTbl = Alvovio.Diag.Tables.SdCmdLogTbl;
 using SdCmdTbl = Alvovio.Diag.Tables.SdCmdTbl;
+using CmdLogEntry = Alvovio.Diag.Tables.CmdLogEntry;
 
 namespace Alvovio.Diag.Os
 {
@@ -19,7 +20,7 @@ namespace Alvovio.Diag.Os
     /// </summary>
     public class ScExternalCmd : ScriptItem
     {
-        public enum CollectionDestType { SDB, SDBZ }
+        public enum CollectionDestType { SDB, SDBZ, TXT = SDB, Archive = SDBZ, Share }  // Share: both the text file and the archive
         public enum CommandLibrary { winapi, dotnet }
 
         private Collector _ScriptCmd;
@@ -136,9 +137,8 @@ namespace Alvovio.Diag.Os
                 {
                     OutFilePath = _Finaloutputfilepath;
                 }
-                switch (FileDestination)
                 {
-                    case CollectionDestType.SDB:
+                    if (FileDestination == CollectionDestType.SDB || FileDestination == CollectionDestType.Share)
                         {
                             DebugLog.Current.Write(DebugLog.EntryType.Debug, "CollectionDestType.SDB");
                             // The quotes added by SetFilePath are stripped because the file
@@ -157,9 +157,8 @@ namespace Alvovio.Diag.Os
                             // below is recorded under the parent collector's name instead.
                             ScTextFiles textFiles = new ScTextFiles { Items = { textFile }, Name = _ScriptCmd.Name };
                             textFiles.DirectCmd(new ObjectName(this), Name + "." + OutputFilename, _ScriptCmd);
-                            break;
                         }
-                    case CollectionDestType.SDBZ:
+                    if (FileDestination == CollectionDestType.SDBZ || FileDestination == CollectionDestType.Share)
                         {
                             DebugLog.Current.Write(DebugLog.EntryType.Debug, "CollectionDestType.SDBZ");
                             ScBinaryFile binFile = new ScBinaryFile();
@@ -174,7 +173,6 @@ namespace Alvovio.Diag.Os
                             ScBinaryFiles binFiles = new ScBinaryFiles { Items = { binFile }, Name = _ScriptCmd.Name };
 
                             binFiles.DirectCmd(new ObjectName(this), _ScriptCmd.Name + "." + OutputFilename, _ScriptCmd);
-                            break;
                         }
                 }
             }
@@ -224,21 +222,22 @@ namespace Alvovio.Diag.Os
             string returnValue = "\"";
             returnValue += instPath;
 
-            // insert backslash if it's the last character (maybe trailing backslash was stripped due to adding quote.)
-            if (returnValue[returnValue.Length - 1] == "\\"[0])
+            // insert the separator (a backslash on Windows) unless it's the last character (maybe trailing separator was stripped due to adding quote.)
+            string separator = System.IO.Path.DirectorySeparatorChar.ToString();
+            if (returnValue[returnValue.Length - 1] == separator[0])
             {
                 returnValue += inFileName;
             }
             else
             {
-                returnValue = returnValue + "\\" + inFileName;
+                returnValue = returnValue + separator + inFileName;
             }
 
             // end with end quote
             returnValue += "\"";
 
-            // strip double backslash
-            returnValue = returnValue.Replace("\\\\", "\\");
+            // strip double separator
+            returnValue = returnValue.Replace(separator + separator, separator);
             return returnValue;
         }
 

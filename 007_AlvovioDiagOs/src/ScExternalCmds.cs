@@ -51,7 +51,7 @@ namespace Alvovio.Diag.Os
             // A progress failure is logged as information only and does not stop the commands.
             try
             {
-                ResetProgress(Help.ProgressModeType.Blocks, ScriptProgress.OperationLTID, Commands.Count, Help.ProgressBarType.Collect);
+                ResetProgress(Help.ProgressModeType.Blocks, ScriptProgress.OperationLTID, Commands.Count);
             }
             catch (Exception e)
             {

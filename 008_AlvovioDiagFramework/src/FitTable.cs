@@ -8,7 +8,7 @@ namespace Alvovio.Diag.Framework
 	/// <summary>
 	/// Calculate and resize the collumns width based on the content
 	/// </summary>
-	public class FitTable: Table
+	public class FitTable: System.Windows.Documents.Table
 	{
 		#region ctor
 

@@ -26,9 +26,12 @@ namespace Alvovio.Diag.Framework
         public const string OsSummary = "OsSummary";
 
         /// <summary>
-        /// Create the doc.
+        /// Create the doc. Documents built from a model in their constructor have nothing more
+        /// to create.
         /// </summary>
-        public abstract void CreateDoc();
+        public virtual void CreateDoc()
+        {
+        }
 
         /// <summary>
         /// The flow document to display.
@@ -284,6 +287,11 @@ namespace Alvovio.Diag.Framework
             /// Localize the text with language file sdb_lang.tdb4
             /// </summary>
             Sdb, // Sdb means Resource.tdb4
+
+            // Names the proactive-service views use.
+            None = DoNotLocalize,
+            All = Local,
+            FirstCell = Sdb,
         }
     }
 }

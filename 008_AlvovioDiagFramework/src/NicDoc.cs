@@ -7,6 +7,7 @@ using System.Windows;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Framework.WinApi;
+using WindowsFirewall = Alvovio.Diag.Framework.WinApi.WindowsFirewall;
 using System.Data;
 
 namespace Alvovio.Diag.Framework
@@ -42,14 +43,14 @@ namespace Alvovio.Diag.Framework
 
             FlowDocument.Blocks.Add(para);
 
-            Table table = SetupNicDataTable();
+            System.Windows.Documents.Table table = SetupNicDataTable();
             AddNicDataRows(table);
             FlowDocument.Blocks.Add(table);
         }
 
-        private Table SetupNicDataTable()
+        private System.Windows.Documents.Table SetupNicDataTable()
         {
-            Table table = new Table();
+            System.Windows.Documents.Table table = new System.Windows.Documents.Table();
             // Every table here has two columns, label and value, and NicDataRow always fills both.
             int numOfCol = 2;
             for (int col = 0; col < numOfCol; ++col)
@@ -64,7 +65,7 @@ namespace Alvovio.Diag.Framework
             return table;
         }
 
-        private void AddNicDataRows(Table table)
+        private void AddNicDataRows(System.Windows.Documents.Table table)
         {
             NicGlobal nicGlobal = NicGlobal.Lookup(Db);
             if (nicGlobal != null)
@@ -109,7 +110,7 @@ namespace Alvovio.Diag.Framework
 
         private void NicData(Nic nic)
         {
-            Table table = SetupNicDataTable();
+            System.Windows.Documents.Table table = SetupNicDataTable();
 
             table.RowGroups[0].Rows.Add(NicDataRow("Connection-specific DNS Suffix", nic.DnsSuffix));
             table.RowGroups[0].Rows.Add(NicDataRow("Description", nic.Description));
@@ -136,7 +137,7 @@ namespace Alvovio.Diag.Framework
             FlowDocument.Blocks.Add(table);
         }
 
-        private void AddIP4(Table table, Nic nic)
+        private void AddIP4(System.Windows.Documents.Table table, Nic nic)
         {
             Sql<NicIpTbl> sql = new Sql<NicIpTbl>(Db);
             sql.AddFields(NicIpTbl.Address_LTH, NicIpAddressTbl.IPv4Mask_LTH);
@@ -168,7 +169,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        private void AddNicServer(Table table, string nicId, string parameter, NicIpTbl.Type serverType)
+        private void AddNicServer(System.Windows.Documents.Table table, string nicId, string parameter, NicIpTbl.Type serverType)
         {
             SqlWhere where = new SqlWhere();
             where.And(NicIpTbl.TypeI, SqlWhere.Operator.EQ, (int)serverType);
@@ -184,7 +185,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        private void AddDnsSuffix(Table table, string dnsSuffix)
+        private void AddDnsSuffix(System.Windows.Documents.Table table, string dnsSuffix)
         {
             if (dnsSuffix.IsNullOrEmpty())
                 return;
@@ -192,7 +193,7 @@ namespace Alvovio.Diag.Framework
             table.RowGroups[0].Rows.Add(NicDataRow("DNS Connection suffix", dnsSuffix));
         }
 
-        private void AddProfileInfo(Table table, WindowsFirewall.NetFwProfileType2 netFwProfileType2)
+        private void AddProfileInfo(System.Windows.Documents.Table table, WindowsFirewall.NetFwProfileType2 netFwProfileType2)
         {
             // A zero profile value means no firewall profile, so no category row is written.
             if(netFwProfileType2 == 0)
@@ -221,7 +222,7 @@ namespace Alvovio.Diag.Framework
             table.RowGroups[0].Rows.Add(NicDataRow("Network category", profileInfo));
         }
 
-        private void AddLease(Table table, string nicId)
+        private void AddLease(System.Windows.Documents.Table table, string nicId)
         {
             SqlWhere where = new SqlWhere();
             where.And(NicIpAddressTbl.PrefixOriginI, SqlWhere.Operator.EQ, (int)NicIpAddressTbl.PrefixOrigin.Dhcp);
@@ -234,7 +235,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        private void AddFileDriverInfo(Table table, string nicfileDriver)
+        private void AddFileDriverInfo(System.Windows.Documents.Table table, string nicfileDriver)
         {
             if (string.IsNullOrEmpty(nicfileDriver))
                 return;

@@ -20,6 +20,12 @@ namespace Alvovio.Diag.Framework
             Loaded += new RoutedEventHandler(Paragraph_Loaded);
         }
 
+        public Paragraph(Inline inline)
+            : this()
+        {
+            Inlines.Add(inline);
+        }
+
         void Paragraph_Loaded(object sender, RoutedEventArgs e)
         {
             // A paragraph with no script is shown unchanged.

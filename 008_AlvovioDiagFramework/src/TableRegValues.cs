@@ -5,6 +5,7 @@ using System.Windows.Documents;
 using Alvovio.Diag;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
+using Alvovio.Diag.Framework.Win;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework

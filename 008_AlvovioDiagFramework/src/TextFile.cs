@@ -7,6 +7,7 @@ using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Help;
+using Alvovio.Help.DC;
 
 namespace Alvovio.Diag.Framework
 {

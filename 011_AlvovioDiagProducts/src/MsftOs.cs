@@ -7,7 +7,8 @@ using Alvovio.Diag;
 using Alvovio.Diag.Reports;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using Alvovio.Diag.Tables;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Help;
 using Alvovio.Help.ScriptEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using Alvovio.Help;
 using Alvovio.Help.ScriptEngine;
-using Alvovio.Diag.Framework.Reflection;
 namespace Alvovio.Diag.Products
 {
     class MsftOsOptional
@@ -23,13 +22,17 @@ namespace Alvovio.Diag.Products
                 })
             {
                 // Command line options that turn the group policy script off or on.
-                CmdLineDisable = CmdLineOption.Group_Policy,
+                CmdLineDisable = CmdLineOption.grouppolicy,
                 CmdLineEnable = CmdLineOption.Run_Winsys
             },
             new OptionalScript(
                 false,
                 "BasicThreatScanUi_LT",
                 new OptionalScriptCmd("Alvovio.Diag.Smr.ScThreatScan"))
+            {
+                // The ts (threat scan) command line option turns the threat scan on.
+                CmdLineEnable = CmdLineOption.ts
+            }
         };
     }
 }

@@ -2,12 +2,13 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Linq;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Database.ProdScan;
-using Alvovio.Diag.Ui.Net3.ScanOptions;
+using static Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Ui.Net3.ScanOptions;
 using Alvovio.Help;
 using Alvovio.Help.ScriptEngine;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Products
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Alvovio.Diag.Cmd;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 using Alvovio.Diag.Text;
 using Alvovio.Help;
 
@@ -188,8 +188,8 @@ namespace Alvovio.Diag.Products
 
             // Error and Ok both complete normally; only an exception makes the run Failed.
             if (status != SdRptTbl.StatusType.NoData)
-                return Status.Completed;
-            return Status.Failed;
+                return SdCmdTbl.Status.Completed;
+            return SdCmdTbl.Status.Failed;
         }
 
         /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Cmd;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Database.ProdScan;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Text;
 using Alvovio.Help;
@@ -68,7 +68,7 @@ namespace Alvovio.Diag.Products
                 else
                     AddTestResult(SdRptTbl.StatusType.Ok);
                 
-                return Status.Completed; 
+                return SdCmdTbl.Status.Completed; 
             }
             catch (Exception e)
             {
@@ -76,7 +76,7 @@ namespace Alvovio.Diag.Products
                 // with a NoData line rather than escaping Run.
                 e.ReportTo(ReportException.To.Customer, this.Db);
                 AddTestResult( SdRptTbl.StatusType.NoData );
-                return Status.InternalError;
+                return SdCmdTbl.Status.InternalError;
             }
         }
 

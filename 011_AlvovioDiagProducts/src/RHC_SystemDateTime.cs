@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
-using Alvovio.Diag.Cmd;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Help;
@@ -45,7 +45,7 @@ namespace Alvovio.Diag.Products
             } 
         }
         public override string TitleForReporting { get { return "Check the system's time"; } }
-        protected override bool CanFixNow
+        protected internal override bool CanFixNow
         {
             get { return base.Status == SdRptTbl.StatusType.Warning || base.Status == SdRptTbl.StatusType.Error; }
         }
@@ -58,7 +58,7 @@ namespace Alvovio.Diag.Products
         public override Status Run()
         {
             CheckSystemDate();
-            return Status.Completed;
+            return SdCmdTbl.Status.Completed;
         }
 
         public RHC_SystemDateTime()

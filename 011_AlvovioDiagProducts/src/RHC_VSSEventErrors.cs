@@ -1,5 +1,5 @@
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Registry;
 using Alvovio.Diag.Framework.Win;
@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ServiceProcess;
-using Alvovio.Diag.Framework.Exceptions;
 
 namespace Alvovio.Diag.Products
 {

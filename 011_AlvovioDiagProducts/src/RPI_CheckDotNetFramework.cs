@@ -4,6 +4,7 @@ using Alvovio.Diag.Tables;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.Products
 {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.Products
 {

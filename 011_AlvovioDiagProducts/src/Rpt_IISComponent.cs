@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
+using Alvovio.Diag.Os;
 using Alvovio.Help;
 using Alvovio.Diag.Database;
 

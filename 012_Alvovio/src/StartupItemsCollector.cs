@@ -6,6 +6,8 @@ using System.Management;
 using Microsoft.Win32;
 
 using Alvovio.Diag.Framework.WinApi;
+using Registry = Microsoft.Win32.Registry;
+using Path = System.IO.Path;
 
 namespace Alvovio
 {

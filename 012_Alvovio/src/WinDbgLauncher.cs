@@ -6,7 +6,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Help.Wizards;
 using Alvovio.Diag.Products.Events;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Ui;
@@ -102,7 +101,7 @@ namespace Alvovio
 
                     // The message box returns the token of the button that was pressed, so
                     // cancelling is detected by comparing against the cancel token.
-                    if (LtMessageBox.Show(Tables.SdRptTbl.StatusType.Yellow, "WinDbg_Install_Caption_LT", message, "WinDbg_Install_Continue_Button_LT", "LRT_BUTTON_CANCEL_LT").Equals("LRT_BUTTON_CANCEL_LT"))
+                    if (LtMessageBox.Show(message, "WinDbg_Install_Caption_LT", "WinDbg_Install_Continue_Button_LT", "LRT_BUTTON_CANCEL_LT").Equals("LRT_BUTTON_CANCEL_LT"))
                     {
                         SubmitResults("LRT_TASK_CANCELLED_LT", Diag.Reporting.AutofixResult.Type.Cancel);
                         return false;

@@ -28,7 +28,7 @@ namespace Alvovio.Diag.Products
                                 Activity = UiActivityType.AutomaticFix,
                                 Category = Database.ProdScan.CategoryType.SimplifiedSelsarex,
                                 IsRebootRequired = true,
-                                fix = () => { return new RHC_BfeAutofix(isCommandLine: true).DoFix(); }
+                                fix = () => { return new RHC_BfeAutofix(bCreatedFromToolsMenu: true).DoFix(); }
                             }
                         },
                         new CustomMenuItemController("LicensingReset8504_421_LT", true)
@@ -39,7 +39,7 @@ namespace Alvovio.Diag.Products
                                 Activity = UiActivityType.LicensingResetFix,
                                 Category = Database.ProdScan.CategoryType.SimplifiedSelsarex,
                                 IsRebootRequired = true,
-                                fix = () => { return new Alvovio.Diag.Products.Report.RHC_CorruptedLicenseAutofix(isCommandLine: true){FixData = new Alvovio.Diag.Products.Report.RHC_CorruptedLicenseAutofixData()}.DoFix(); }
+                                fix = () => { return new Alvovio.Diag.Products.Report.RHC_CorruptedLicenseAutofix(createdFromToolsMenu: true){FixData = new Alvovio.Diag.Products.Report.RHC_CorruptedLicenseAutofixData()}.DoFix(); }
                             }
                         }
                     }                
@@ -51,7 +51,7 @@ namespace Alvovio.Diag.Products
             this._menuItems = new List<Help.CustomMenuItem>();
 
             // The agent flag is read once, when the menu is constructed.
-            var IsAgent = Framework.App.Current.CmdLine.IsCmdLineOption(Help.CmdLineOption.Agent);
+            var IsAgent = Framework.App.Current.CmdLine.IsCmdLineOption(Help.CmdLineOption.agent);
             foreach (var controller in S_MENU_ITEMS)
                 AddItemToMenuList(controller, IsAgent, ref this._menuItems);
         }

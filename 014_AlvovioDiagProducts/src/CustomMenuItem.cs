@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Help = Alvovio.Help;
 
 using Alvovio.Diag.Reporting;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Database.Reports.Licensing;
 
 namespace Alvovio.Diag.Products

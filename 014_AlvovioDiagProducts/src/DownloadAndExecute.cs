@@ -8,6 +8,7 @@ using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Ui;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
+using WinApi = Alvovio.Diag.Framework.WinApi;
 
 namespace Alvovio.Diag.Products
 {

@@ -11,14 +11,11 @@ using System.Reflection;
 using System.Diagnostics;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Tables.NAtpNet;
 using Alvovio.Help;
 using Alvovio.Help.Factory;
-using HF64.Version;
-using ACE;
-using NIS;
-using Selsarex.NPP.Diagnostics;
 using Alvovio.Diag.Framework.Win.MsiApi;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -30,14 +27,11 @@ using Alvovio.Diag.Framework.Win.NamedPipe;
 using System.Security.Principal;
 using Alvovio.Diag.Ui;
 using SDFW = Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Framework.Data;
 using Alvovio.Diag.Js;
 using System.Windows.Forms;
 using Alvovio.Diag.Tables.BFE.Win;
-using Alvovio.Diag.Framework.Win.Process;
 using Alvovio.Diag.Tables.VulnativeSW;
 using Alvovio.Diag.Tables.NFSW2000x;
-using Alvovio.Diag.Tables.App.Mwa;
 using Alvovio.Diag.Tables.PcTuneUp;
 using StreamWriter = System.IO.StreamWriter;
 
@@ -116,8 +110,9 @@ namespace Alvovio.Diag.Products
 
         private void LoadPCTuneUp(ICustomMenuItems menuItems)
         {
-            // NAT.dll is optional; without it nat stays null and LoadNat does nothing.
-            string natFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NAT.dll");
+            // The NAT add-in is built into the program assembly; if it fails to load, nat stays
+            // null and LoadNat does nothing.
+            string natFile = typeof(N360).Assembly.Location;
             if (File.Exists(natFile))
             {
                 try

@@ -197,9 +197,8 @@ namespace Alvovio.Diag.Products
         //PC tune up use case
         private void LoadPCTuneUp()
         {
-            string nataddinassemblypath1 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NAT.dll");
-            // The add-in is optional: a missing file skips it, and load or Init errors are
-            // ignored.
+            // The add-in is built into the program assembly; load or Init errors are ignored.
+            string nataddinassemblypath1 = typeof(NIS).Assembly.Location;
             if (File.Exists(nataddinassemblypath1))
                 try
                 {

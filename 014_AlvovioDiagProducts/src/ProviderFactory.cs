@@ -18,7 +18,7 @@ namespace Alvovio.Diag.Products
         /// </summary>
         private static Regex GuidRegex = new Regex(@"[({]?[0-9A-F]{8}[-]{1}([0-9A-F]{4}[-]{1}){3}[0-9A-F]{12}[)}]?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
         // url for downloading dynamic ETW Provider List
-        private static string BaseUrl = @"https://support-downloads.example/downloads/premium_services/support/";
+        private static string BaseUrl { get { return ServerSettings.Get("SelsarexProviderListUrl", @"https://support-downloads.example/downloads/premium_services/support/"); } }
         private static string NS_ProviderFile = @"NS_Providers.txt";
 
 
@@ -130,7 +130,7 @@ namespace Alvovio.Diag.Products
             {
                 // Any failure, from the network or the file system, is logged and returns empty,
                 // so callers fall back to the built-in list only.
-                TableRow logRow = new SdCmdLog(new ObjectName(), SdCmdLogTbl.EntryType.Error, string.Format("Failed to download dynamic provider list {0}.", url));
+                var logRow = new SdCmdLog(new ObjectName(), SdCmdLogTbl.EntryType.Error, string.Format("Failed to download dynamic provider list {0}.", url));
                 logRow.Write(App.Current.Sdb.OpenDb());
                 return String.Empty;
             }

@@ -7,11 +7,10 @@ using System.Security.Principal;
 
 using Microsoft.Win32;
 
-using Alvovio.Diag.App;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Crypto;
 using Alvovio.Diag.Framework.Grid;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
@@ -19,10 +18,10 @@ using Alvovio.Diag.Tables;
 
 using ReporterBase = Alvovio.Diag.Framework.ReporterBase;
 using ReporterWithAutofix = Alvovio.Diag.Framework.ReporterWithAutofix;
-using ReporterWithDetailReport = Alvovio.Diag.Framework.ReporterWithDetailReport;
 using TestsSingleCol = Alvovio.Diag.Framework.TestsSingleCol;
 using TestResult = Alvovio.Diag.Framework.TestResult;
 using RegKeySecurityDescriptor = Alvovio.Diag.Os.RegKeySecurityDescriptor;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Products
 {
@@ -135,7 +134,7 @@ namespace Alvovio.Diag.Products
             }
         }
 
-        protected override Boolean CanFixNow
+        protected internal override Boolean CanFixNow
         {
             get
             {

@@ -79,7 +79,7 @@ namespace Alvovio.Diag.Products
             return _AutoFix.AutofixResult;
         }
 
-        protected override bool CanFixNow
+        protected internal override bool CanFixNow
         {
             get
             {

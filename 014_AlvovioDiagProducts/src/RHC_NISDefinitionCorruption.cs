@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 //////////////////////////////////////////////////////////////////////////
 

@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alvovio.Help;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using Alvovio.Diag.Tables;
+using StatusType = Alvovio.Diag.Tables.SdRptTbl.StatusType;
 
 namespace Alvovio.Diag.Products
 {
@@ -97,7 +99,7 @@ namespace Alvovio.Diag.Products
 		/// A repair is offered only after a Warning or Error result; Ok and NoData leave nothing to
 		/// fix.
 		/// </summary>
-		protected override bool CanFixNow
+		protected internal override bool CanFixNow
 		{
 			get { return Status == Tables.SdRptTbl.StatusType.Error
 				|| Status == Tables.SdRptTbl.StatusType.Warning; }

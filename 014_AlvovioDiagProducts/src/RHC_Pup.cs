@@ -1,6 +1,7 @@
 using System.Collections.Generic;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
+using StatusType = Alvovio.Diag.Tables.SdRptTbl.StatusType;
 
 namespace Alvovio.Diag.Products
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Grid;
 using Alvovio.Diag.Framework.WinApi;
@@ -13,6 +13,7 @@ using Alvovio.Diag.Ui;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
 using Alvovio.Diag.Products.Report.Selsarex;
+using Path = System.IO.Path;
 
 namespace Alvovio.Diag.Products {
 
@@ -46,15 +47,15 @@ namespace Alvovio.Diag.Products {
                                                        if (Status != SdRptTbl.StatusType.Ok || ScGlobal.CmdLine.AllStatusType != ScGlobal.CmdLineParser.AllStatusTypeDefault)
                                                          return new List<RptKb>
                                                              {
-                                                                 new RptKb("RHC_UpdateFailure_KBTitle_License_LT", objectName, index: 1,
-                                                                           url: "https://support.vendor.example/solutions/v105336966?pv=off"),
-                                                                 new RptKb("RHC_UpdateFailure_KBTitle_Activate_LT", objectName, index: 2,
-                                                                           url: "https://support.vendor.example/solutions/kb20080409073508EN"),
-                                                                 new RptKb("RHC_UpdateFailure_KBTitle_NRT_LT", objectName, index: 0,
-                                                                           url: "https://support.vendor.example/solutions/v62545568")
+                                                                 new RptKb("RHC_UpdateFailure_KBTitle_License_LT", objectName, reportSubGuid: 1, purpose: string.Empty,
+                                                                           destUrl: "https://support.vendor.example/solutions/v105336966?pv=off"),
+                                                                 new RptKb("RHC_UpdateFailure_KBTitle_Activate_LT", objectName, reportSubGuid: 2, purpose: string.Empty,
+                                                                           destUrl: "https://support.vendor.example/solutions/kb20080409073508EN"),
+                                                                 new RptKb("RHC_UpdateFailure_KBTitle_NRT_LT", objectName, reportSubGuid: 0, purpose: string.Empty,
+                                                                           destUrl: "https://support.vendor.example/solutions/v62545568")
                                                              };
                                                        return new List<RptKb>(); } }
-    protected override bool                         CanFixNow                    => Status == SdRptTbl.StatusType.Error;
+    protected internal override bool                CanFixNow                    => Status == SdRptTbl.StatusType.Error;
     public override string                          AutofixId                    => $"{ShortName}|{_AutofixId}";
 
     public override SdCmdTbl.Status                 Run() {
@@ -160,7 +161,7 @@ namespace Alvovio.Diag.Products {
     private int                                     ChkEngineDir(TestsSingleCol tests, string engine) {
                                                        var fsRegMap   = FsRegMap.Lookup(Db, SelsarexPaths.MakeKeyName(engine), FsRegMapTbl.LinkType.Dir);
                                                        var directory  = Os.DirectoryInfo.Lookup(Db, fsRegMap.DirId);
-                                                       var subDirs    = directory.GetSubdirs();
+                                                       var subDirs    = directory.GetSubdirs(SystemView.Default);
                                                        var status     = subDirs.Count == 1 ? SdRptTbl.StatusType.Ok : subDirs.Count == 2 ? SdRptTbl.StatusType.Error : SdRptTbl.StatusType.Warning;
 
                                                        foreach (var subDir in subDirs) {

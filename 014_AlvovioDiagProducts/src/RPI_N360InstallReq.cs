@@ -1,8 +1,9 @@
 using System.Collections.Generic;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.SqlGenerators;
 using Alvovio.Diag.Os;
+using Alvovio.Diag.Reports;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Help.SHS;

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
-using Alvovio.Diag.Database.ProdScan;
+using Alvovio.Diag.Reports;
+using static Alvovio.Diag.Database.ProdScan;
+using StatusType = Alvovio.Diag.Tables.SdRptTbl.StatusType;
 
 namespace Alvovio.Diag.Products
 {

@@ -5,6 +5,7 @@ using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 
 namespace Alvovio.Diag.Products
 {

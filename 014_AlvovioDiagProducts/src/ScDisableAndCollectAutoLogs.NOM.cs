@@ -8,6 +8,7 @@ using DC=Alvovio.Help.DC;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 
 namespace Alvovio.Diag.Products
 {

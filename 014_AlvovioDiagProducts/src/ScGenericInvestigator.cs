@@ -26,9 +26,9 @@ namespace Alvovio.Diag.Products
             {
                 RegistryCollector collector = new RegistryCollector(this);
 
-                collector.CollectKey("HKCU");
-                collector.CollectKey("HKLM");
-                collector.CollectKey("HKCR");
+                collector.CollectKey("HKCU", SystemView.Default, ScRegKey.CollectType.AllValues);
+                collector.CollectKey("HKLM", SystemView.Default, ScRegKey.CollectType.AllValues);
+                collector.CollectKey("HKCR", SystemView.Default, ScRegKey.CollectType.AllValues);
 
                 return SdCmdTbl.Status.Success;
             }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Diag.Tables;

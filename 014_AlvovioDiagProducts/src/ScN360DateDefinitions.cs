@@ -34,7 +34,7 @@ namespace Alvovio.Diag.Products
                 rk2.Key = @"HKLM\SOFTWARE\Selsarex\" + appGuid + @"\ProductInfo";
                 sc.Keys.Add(rk1);
                 sc.Keys.Add(rk2);
-                sc.DirectCmd(this, base.Name);
+                sc.DirectCmd(new ObjectName(this), base.Name, this);
                 return sc.CmdStatus;
             }
 

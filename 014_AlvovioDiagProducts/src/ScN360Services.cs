@@ -16,7 +16,7 @@ namespace Alvovio.Diag.Products {
             try {
                 ScServices sc = new ScServices(N360Services.CurrentServices);
                 // Falls back to a name built from the product short name when no Name is set.
-                sc.DirectCmd(this, base.Name ?? (N360.CurrentProductSettings.Prod_ShortName + "SepServices"));
+                sc.DirectCmd(new ObjectName(this), base.Name ?? (N360.CurrentProductSettings.Prod_ShortName + "SepServices"), this);
                 return SdCmdTbl.Status.Success;
             } catch (Exception e) {
                 e.ReportToAlvovio(base.Db);

@@ -30,7 +30,7 @@ namespace Alvovio.Diag.Products
             {
                 var sc = new ScServices(NISServices.CurrentServices);
                 // Falls back to a name built from the product short name when no Name is set.
-                sc.DirectCmd(this, base.Name ?? (NIS.CurrentProductSettings.Prod_ShortName + "SepServices"));
+                sc.DirectCmd(new ObjectName(this), base.Name ?? (NIS.CurrentProductSettings.Prod_ShortName + "SepServices"), this);
                 return SdCmdTbl.Status.Success;
             }
             catch (Exception e)

@@ -6,7 +6,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help.DC;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using System.Linq;
 using Alvovio.Help.Win;
 namespace Alvovio.Diag.Products

@@ -5,6 +5,7 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Newtonsoft.Json;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using System.Threading;
 using System.ComponentModel;
 using Alvovio.Help;
@@ -78,7 +79,7 @@ namespace Alvovio.Diag.Products
 
                 // The request runs synchronously. Any network or JSON error falls through to the
                 // catch and yields CommandFailure.
-                Stream responseStream = SdWebRequest.GetHttpResponse("https://pups.example/pup/", null).GetResponseStream();
+                Stream responseStream = SdWebRequest.GetHttpResponse(ServerSettings.Get("SelsarexPupUrl", "https://pups.example/pup/"), null).GetResponseStream();
                 m_lPups = null;
                 using(StreamReader reader = new StreamReader(responseStream))
                 {

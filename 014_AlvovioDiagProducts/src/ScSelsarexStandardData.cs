@@ -23,7 +23,7 @@ namespace Alvovio.Diag.Products
                 if (string.IsNullOrEmpty(siloId))
                 {
 
-                    base.Log(new CmdLogEntry(this, SdCmdLogTbl.EntryType.ScriptWarn,
+                    base.Log(new CmdLogEntry(new ObjectName(this), SdCmdLogTbl.EntryType.ScriptWarn,
                         "ScSelsarexStandardData : siloId not found."));
 
                     //Return success so that the entire report doesn't fail.
@@ -40,7 +40,7 @@ namespace Alvovio.Diag.Products
                         ;
 
                 binaryDirectories.Items.Add(directorySelsarexStandardData);
-                binaryDirectories.DirectCmd(this, base.Name);
+                binaryDirectories.DirectCmd(new ObjectName(this), base.Name, this);
                 SdCmdTbl.Status dirStatus = binaryDirectories.CmdStatus;
 
                 var binaryfiles = new ScBinaryFiles {Name = base.Name};
@@ -90,7 +90,7 @@ namespace Alvovio.Diag.Products
                 };
                 binaryfiles.Items.Add(binaryfileplugins);
 
-                binaryfiles.DirectCmd(this, base.Name);
+                binaryfiles.DirectCmd(new ObjectName(this), base.Name, this);
 
                 // When both statuses are equal, that shared status is returned. Otherwise the
                 // first non-success status is returned, checking the directory collection before

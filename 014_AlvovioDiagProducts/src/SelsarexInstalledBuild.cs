@@ -6,6 +6,7 @@ using System.Resources;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
@@ -203,7 +204,7 @@ namespace Alvovio.Diag.Products
         private const string NGC = "NGC";
         private const string ccSet_NGC = "ccSet_NGC";
 
-        private const string ProductFileLocation = @"https://updates.example/versions/";
+        private static string ProductFileLocation { get { return ServerSettings.Get("SelsarexVersionsUrl", @"https://updates.example/versions/"); } }
 
         public override ProductBrand Brand { get { return ProductBrand.Selsarex; } }
         public override ProductType Type { get { return ProductType.ConsumerProduct; }set { } }

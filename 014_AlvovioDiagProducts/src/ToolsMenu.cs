@@ -13,6 +13,33 @@ namespace Alvovio.Diag.Products
     {
         protected List<CustomMenuItem> _menuItems;
 
+        /// <summary>
+        /// The add-in's menus build the same list under this name.
+        /// </summary>
+        protected ref List<CustomMenuItem> m_lstMenuItems { get { return ref _menuItems; } }
+
+        /// <summary>
+        /// Set by SetInvalidMenuItems: entries whose action is disabled are invalid and are left out.
+        /// </summary>
+        static bool s_LeaveOutInvalidItems;
+
+        protected void SetInvalidMenuItems()
+        {
+            s_LeaveOutInvalidItems = true;
+        }
+
+        /// <summary>
+        /// The entries under this menu's downloads item; empty when it has none.
+        /// </summary>
+        public List<CustomMenuItem> DowloadMenuItems
+        {
+            get
+            {
+                var downloads = _menuItems.Find(item => item != null && item.LTID == "ToolMenuDownloads_LT");
+                return (downloads != null && downloads.SubMenuItems != null) ? downloads.SubMenuItems : new List<CustomMenuItem>();
+            }
+        }
+
         public override string Product
         {
             get
@@ -84,7 +111,8 @@ namespace Alvovio.Diag.Products
         {
             // Agent-only items are kept only while the agent is running. Other items are always
             // kept.
-            if (IsAgentRunning == cmic.AgentOnly || !cmic.AgentOnly)
+            if ((IsAgentRunning == cmic.AgentOnly || !cmic.AgentOnly) &&
+                !(s_LeaveOutInvalidItems && cmic.FixAction is FixActionBase && !((FixActionBase)cmic.FixAction).IsEnabled))
             {
                 // An empty ID adds a null entry, which acts as a separator. RunAction skips null
                 // entries.

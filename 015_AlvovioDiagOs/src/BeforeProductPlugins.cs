@@ -5,6 +5,7 @@ using Alvovio.Help;
 using Alvovio.Help.DC;
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Os
 {
@@ -158,9 +159,9 @@ namespace Alvovio.Diag.Os
 
 		void LogThreadStatusChanges()
 		{
-			// Only collectors still in the PreCollected state are taken, and each is then moved to
-			// PreCollectLogged, so no collector is logged twice.
-			List<MultiThreadCollector> colectorsPrecollected = _MultiThreadCollectors.FindAll(p => p.State == MultiThreadCollector.StateType.CollectorPreCollected);
+			// Only collectors whose PreCollect has completed are taken, and each is then moved to
+			// Logged, so no collector is logged twice.
+			List<MultiThreadCollector> colectorsPrecollected = _MultiThreadCollectors.FindAll(p => p.State == MultiThreadCollector.StateType.Completed);
 			if (colectorsPrecollected.Count > 0)
 			{
 				// With no user database open yet the states are left alone, so a later call logs
@@ -181,8 +182,8 @@ namespace Alvovio.Diag.Os
 						{
 							c.SdCmdLog.Write(db);
 						}
-						new Alvovio.Diag.Tables.SdCmdLog(objectName, Alvovio.Diag.Tables.SdCmdLogTbl.EntryType.Info, string.Format("Collector {0}'s PreCollect() completed in {1} seconds", c.GetType().Name, c.GetSecondsRan())).Write(db);
-						c.State = MultiThreadCollector.StateType.CollectorPreCollectLogged;
+						new Alvovio.Diag.Tables.SdCmdLog(objectName, Alvovio.Diag.Tables.SdCmdLogTbl.EntryType.CmdInfo, string.Format("Collector {0}'s PreCollect() completed in {1} seconds", c.GetType().Name, c.GetSecondsRan())).Write(db);
+						c.State = MultiThreadCollector.StateType.Logged;
 					}
 					Alvovio.Diag.Framework.Sql.TransactionEnd(db);
 				}

@@ -4,7 +4,9 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
+using Properties = Alvovio.Diag.Framework.WinApi.EventTracing.Properties;
+using WinApi = Alvovio.Diag.Framework.WinApi;
 
 namespace Alvovio.Diag.Os
 {

@@ -4,6 +4,7 @@ using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Help;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Os
 {

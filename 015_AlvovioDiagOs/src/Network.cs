@@ -13,6 +13,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework;
 using System.Net;
 using Alvovio.Help;
+using Win = Alvovio.Diag.Framework.Win;
 
 namespace Alvovio.Diag.Os
 {
@@ -462,8 +463,8 @@ namespace Alvovio.Diag.Os
             {
                 
                 RegistryCollector registryCollector = new RegistryCollector(this);                
-                registryCollector.CollectValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\AppID\" + appId, "LaunchPermission");
-                registryCollector.CollectValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\AppID\" + appId, "AccessPermission");
+                registryCollector.CollectValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\AppID\" + appId, "LaunchPermission", SystemView.Default);
+                registryCollector.CollectValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\AppID\" + appId, "AccessPermission", SystemView.Default);
             }
         }
         

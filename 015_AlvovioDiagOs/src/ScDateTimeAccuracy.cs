@@ -38,8 +38,13 @@ namespace Alvovio.Diag.Os
                     // is handled by the catch below.
                     serverTimestampOffset = DateTime.Parse(serertTimestamp).ToUniversalTime() - DateTime.UtcNow;
 
+                    // The web server is the appSettings key DateTimeAccuracyUrl when given.
+                    string timeUrl = "http://www.alvovio.com";
+                    try { timeUrl = (string)new System.Configuration.AppSettingsReader().GetValue("DateTimeAccuracyUrl", typeof(string)); }
+                    catch (InvalidOperationException) { }
+
                     // Redirects are disabled, so the Date header comes from the first response.
-                    using (SdWebResponse _Response = Alvovio.Help.SdWebRequest.GetHttpResponse("http://www.alvovio.com", (request) => request.AllowAutoRedirect = false))
+                    using (SdWebResponse _Response = Alvovio.Help.SdWebRequest.GetHttpResponse(timeUrl, (request) => request.AllowAutoRedirect = false))
                     {
                         internetOffset = DateTime.Parse(_Response.GetResponseHeader("Date")).ToUniversalTime() - DateTime.UtcNow;
                     }

@@ -5,7 +5,7 @@ using System.Windows.Markup;
 
 //WPP Imports
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
 using Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Os
@@ -175,13 +175,13 @@ namespace Alvovio.Diag.Os
         protected TraceLevel traceLevel;
 
         /// <summary>
-        /// The level is read once per instance. High gives VERBOSE and every other setting gives
-        /// INFORMATION.
+        /// The level is read once per instance. High gives Verbose and every other setting gives
+        /// Information.
         /// </summary>
         protected WppDataCollector()
         {
             traceLevel = (Alvovio.Help.Globals.BrileRoProperties.Current.DebugLoggingTraceLevel == Alvovio.Help.Globals.BrileRoProperties.WppLoggingTraceLevel.High)
-                        ? TraceLevel.VERBOSE : TraceLevel.INFORMATION;
+                        ? TraceLevel.Verbose : TraceLevel.Information;
         }
 
         /// <summary>

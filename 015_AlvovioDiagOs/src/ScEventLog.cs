@@ -6,6 +6,8 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Sql_Conditions;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using EventLog = System.Diagnostics.EventLog;
+using EventLogEntry = Alvovio.Diag.Tables.EventLogEntry;
 
 namespace Alvovio.Diag.Os
 {

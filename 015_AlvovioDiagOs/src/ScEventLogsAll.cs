@@ -2,6 +2,7 @@ using System.Diagnostics;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using EventLog = System.Diagnostics.EventLog;
 
 namespace Alvovio.Diag.Os
 {

@@ -7,6 +7,7 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Registry;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Tables;
+using Process = System.Diagnostics.Process;
 
 namespace Alvovio.Diag.Os
 {

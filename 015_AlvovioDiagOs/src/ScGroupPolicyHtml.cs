@@ -38,7 +38,7 @@ namespace Alvovio.Diag.Os
             if (!File.Exists(OutputFilename))
                 return false;
 
-            FileInfo fi = new FileInfo(OutputFilename);
+            System.IO.FileInfo fi = new System.IO.FileInfo(OutputFilename);
 
             // A file of two bytes or less counts as empty, for example one holding only a byte
             // order mark.

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Management;
 using Microsoft.Win32;
 
@@ -6,6 +7,7 @@ using Alvovio.Help;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Tables;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 //MSIOsUpdatesTbl
 //PatchID
@@ -309,7 +311,7 @@ namespace Alvovio.Diag.Os
                 sqlUpdate.AddField(MSIOsUpdatesTbl.ReleaseType_LTH, m_release_type);
                 // DbException.Throw lets an insert failure reach the caller's catch, where that
                 // entry is counted as failed.
-                sqlUpdate.Insert(DbException.Throw);
+                sqlUpdate.Insert(DbException.Throw.Yes);
                 return true;
             }
         }

@@ -52,7 +52,7 @@ namespace Alvovio.Diag.Os
 							{
 								pagefilefields[0] = pagefilefields[0].Replace(@"?:\", systemdrive);
 							}
-							FileInfo fi = new FileInfo(pagefilefields[0].ToString());
+							System.IO.FileInfo fi = new System.IO.FileInfo(pagefilefields[0].ToString());
 							long basesize, maxsize;
 							basesize = maxsize = 0;
 							// Sizes are in MB and stay 0 when an entry has no numbers; for example

@@ -94,7 +94,7 @@ namespace Alvovio.Diag.Os
                 List<long> regIds = new List<long>();
                 // A zero return is taken as "key not collected", and no rows are written.
                 if (regColl.CollectKeyValues(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\WindowsUpdate\Auto Update\RebootRequired",
-                                             SystemView.x32on32, ref regIds) != 0)
+                                             SystemView.x32on32, out regIds) != 0)
                 {
                     if (regIds.Count > 0)
                     {

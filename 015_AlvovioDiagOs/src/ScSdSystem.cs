@@ -11,6 +11,7 @@ using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using SdOs = Alvovio.Diag.Framework.SdOs;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.Os
 {

@@ -1,5 +1,6 @@
 using System;
 using System.ServiceProcess;
+using Alvovio.Help;
 
 using Alvovio.Diag.Framework;
 

@@ -4,6 +4,7 @@ using Alvovio.Help;
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using Process = System.Diagnostics.Process;
 
 namespace Alvovio.Diag.Os
 {

@@ -17,7 +17,11 @@ namespace Alvovio.Diag.Os
             /// <summary>
             /// Safe mode with network
             /// </summary>
-            Network = 1
+            Network = 1,
+            /// <summary>
+            /// The safe boot the tool's service is installed for (012): safe mode without networking
+            /// </summary>
+            Safe = Minimal
         }
 
         // WMI Safe Mode

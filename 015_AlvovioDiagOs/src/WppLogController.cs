@@ -5,7 +5,9 @@ using System.Threading;
 
 using Alvovio.Help;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
+using Properties = Alvovio.Diag.Framework.WinApi.EventTracing.Properties;
+using WinApi = Alvovio.Diag.Framework.WinApi;
 
 namespace Alvovio.Diag.Os
 {

@@ -10,7 +10,7 @@ using SdCmdLogTbl = Alvovio.Diag.Tables.SdCmdLogTbl;
 using SdEnvSettingTbl = Alvovio.Diag.Tables.SdEnvSettingTbl;
 using SdProdSettingTbl = Alvovio.Diag.Tables.SdProdSettingTbl;
 using SdProdSetting = Alvovio.Diag.Tables.SdProdSetting;
-using Alvovio.Diag.Win;
+using Alvovio.Diag.Framework.Win;
 
 namespace Alvovio.Diag.Os
 {

@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using Alvovio.Diag.Framework;
 using Spec = Alvovio.Diag.Framework.SpecificScript;
 using SdCmdLogTbl = Alvovio.Diag.Tables.SdCmdLogTbl;
+using SdCmdLog = Alvovio.Diag.Tables.SdCmdLog;
 
 namespace Alvovio.Diag.Os
 {

@@ -1,5 +1,5 @@
 using System;
-using System.ExtensionMethods;
+using static System.ExtensionMethods;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using System.Collections.Generic;
@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 using System.Text;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.Os
 {
@@ -586,6 +587,9 @@ namespace Alvovio.Diag.Os
 				if (this.ProgressController != null) {
 					this.ProgressController.Increment(key.FullPath, false);
 				}
+			}
+			else if (this.DisplayProgress == RegistryCollector.ProgressType.ControllerOnly && this.ProgressController != null) {
+				this.ProgressController.Increment();
 			}
 			if (key.IsHiveRoot) {
 				return this.CollectHive(key.Hive, out resolved_key, out resolved_uid);
@@ -1192,7 +1196,9 @@ namespace Alvovio.Diag.Os
 			None,
 			Keys,
 			Values,
-			All
+			All,
+			/// <summary>The controller advances once a key, with no text of its own.</summary>
+			ControllerOnly
 		}
 	}
 }

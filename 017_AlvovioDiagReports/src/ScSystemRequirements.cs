@@ -8,13 +8,16 @@ using Alvovio.Help;
 namespace Alvovio.Diag.Reports
 {
     /// <summary>
-    /// Collector with no work of its own; it always reports a pass with no result.
+    /// Collects what RptSystemRequirements judges beyond the minimal OS data: remote desktop
+    /// mode, processor models and displays. Each part that fails (no WMI, no display) is skipped.
     /// </summary>
     public class ScSystemRequirements : Collector
     {
         public override SdCmdTbl.Status Run()
         {
-            // Do nothing.
+            try { TerminalServices.Collect(Db); } catch (System.Exception) { }
+            try { CpuModelInfo.Collect(Db); } catch (System.Exception) { }
+            try { DisplayInfo.Collect(Db); } catch (System.Exception) { }
             return SdCmdTbl.Status.Passed_WithNoResult;
         }
     }

@@ -38,7 +38,8 @@ namespace Alvovio.Diag.Reports
         {
             x86 = 0x20,
             x64 = 0x40,
-            AnyIntel = x86 | x64
+            AnyIntel = x86 | x64,
+            X86 = x86, X32 = x86, X64 = x64
         }
     }
 

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework;
+using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework
 {

@@ -6,6 +6,7 @@ using Alvovio.Help;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help.ScriptEngine;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {

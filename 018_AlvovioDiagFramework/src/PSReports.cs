@@ -4,6 +4,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Diag.Reporting;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {
@@ -136,7 +137,7 @@ namespace Alvovio.Diag.Framework
 					status = PsReportScore.ComputeAverageScore(this, context, sData, db, out avgScore);
 				}
 
-				var sessionId = DbFileSetting.Lookup(db).SessionId;
+				var sessionId = new DbFileSetting().Lookup(db).SessionId;
 			}
 			// An empty list becomes null so no empty additional data is carried.
 			if (sData.Count == 0)
@@ -176,7 +177,7 @@ namespace Alvovio.Diag.Framework
 			string sessionId;
 			using(var db = App.Current.Sdb.OpenDb())
 			{
-				sessionId = DbFileSetting.Lookup(db).SessionId;
+				sessionId = new DbFileSetting().Lookup(db).SessionId;
 			}
 			var psScore = new PsScore()
 				{

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.AutoFix;
+using Globals = Alvovio.Help.Globals;
 
 
 namespace Alvovio.Diag.Framework

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework.Internal;
 using Alvovio.Help;

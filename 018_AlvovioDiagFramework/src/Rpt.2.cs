@@ -5,7 +5,7 @@ using System.Windows.Markup;
 using System.Xml.Serialization;
 
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework.PsDoc;
 using Alvovio.Diag.Tables;
 using Doc = Alvovio.Diag.Document;
@@ -198,7 +198,7 @@ namespace Alvovio.Diag.Framework
         {
             if (text != null)
                 report.AddParagraphBefore(text);
-            report.Table = new Table() { AlternateStyle = true, Title = tabletitle,
+            report.Table = new PsDoc.Table() { AlternateStyle = true, Title = tabletitle,
                                          DataSource = new TableDataSource() { TableName = table, AutoTranslateColumnHeaderPrefix = "", ColumnMap = columnmap }
                                        };
         }
@@ -207,7 +207,7 @@ namespace Alvovio.Diag.Framework
         {
             if (text != null)
                 report.AddParagraphBefore(text);
-            report.Table = new Table() { AlternateStyle = true, Title = tabletitle,
+            report.Table = new PsDoc.Table() { AlternateStyle = true, Title = tabletitle,
                                          DataSource = new SqlDataSource() { Sql = sql, AutoTranslateColumnHeaderPrefix = "", MergeTables = mergeTables }
                                        };
         }

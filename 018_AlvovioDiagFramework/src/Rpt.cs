@@ -64,11 +64,11 @@ namespace Alvovio.Diag.Framework
 			{
 				var rptInfo = new RptInfo(_Reporter);
 
-				// With the dlog option, the report's article links are appended to the named CSV
+				// With the logkbs option, the report's article links are appended to the named CSV
 				// file before the info is stored.
-				if (ScGlobal.CmdLine.IsCmdLineOption(Help.CmdLineOption.dlog))
+				if (ScGlobal.CmdLine.IsCmdLineOption(Help.CmdLineOption.logkbs))
 				{
-					var dlogfilename = ScGlobal.CmdLine.GetCmdOption<string>(Help.CmdLineOption.dlog);
+					var dlogfilename = ScGlobal.CmdLine.GetCmdOption<string>(Help.CmdLineOption.logkbs);
 					rptInfo.LogKbs(dlogfilename);
 				}
 

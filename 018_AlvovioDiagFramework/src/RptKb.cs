@@ -182,7 +182,7 @@ namespace Alvovio.Diag.Framework
 				}
 			}
 			if (_dest_url != null)
-				_dest_url.SetTranslation(isoLang, dbLang, Alvovio.Help.DbLang.Ignore.Default);
+				_dest_url.SetTranslation(isoLang, dbLang, DbLang.Ignore.Default);
 		}
 
 		// Convert to old approach

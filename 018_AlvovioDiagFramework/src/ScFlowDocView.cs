@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 
 namespace Alvovio.Diag.Framework
 {

@@ -2,6 +2,7 @@ using System;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {
@@ -49,6 +50,14 @@ namespace Alvovio.Diag.Framework
         public static string PrivateTempDir
         {
             get { return App.Current != null ? App.Current.PrivateTempDir : Globals.BrileRoProperties.Current.PrivateTempDir.Path; }
+        }
+
+        /// <summary>
+        /// What the command line's AllStatusType is when no all* option (allok, allerror ...) is given.
+        /// </summary>
+        public static class CmdLineParser
+        {
+            public const Alvovio.Diag.Tables.SdRptTbl.StatusType AllStatusTypeDefault = Alvovio.Diag.Tables.SdRptTbl.StatusType.unknown;
         }
 
         private static readonly Progress _ProgressOverall = new Progress();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Markup;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Status = Alvovio.Diag.Tables.SdCmdTbl.Status;
 
 namespace Alvovio.Diag.Framework
 {

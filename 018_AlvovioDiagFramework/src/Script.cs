@@ -322,7 +322,11 @@ namespace Alvovio.Diag.Framework
         {
             ErrorNotPresent = 0,
             ErrorAccessing,
-            Code
+            Code,
+            // Names the file collectors use for the same three policies.
+            AutoErrorOnFile = ErrorNotPresent, ErrorIfNoFilesMatch = ErrorNotPresent, Exit = ErrorNotPresent,
+            AutoErrorOnAccess = ErrorAccessing, ErrorIfFileIsError = ErrorAccessing, Continue = ErrorAccessing,
+            FileNotAutoError = Code, SkipIfNoFilesMatch = Code
         }
 		public virtual void AddNoDataTest(Reporter dataReporter) {
 
@@ -393,7 +397,7 @@ namespace Alvovio.Diag.Framework
         private bool IsWriteable {
             get {
                 if (!IsWriteLogCmd.HasValue) {
-                    IsWriteLogCmd = ScGlobal.CmdLine.IsCmdLineOption(CmdLineOption.LogCmds);
+                    IsWriteLogCmd = ScGlobal.CmdLine.IsCmdLineOption(CmdLineOption.logcmds);
                 }
                 return (bool)IsWriteLogCmd;
             }

@@ -8,6 +8,7 @@ using Alvovio.Help;
 using Alvovio.Help.Languages;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {
@@ -607,6 +608,14 @@ namespace Alvovio.Diag.Framework
             {
                 ScriptProgress.Reset(mode, operation, range ?? 0, update_step);
             }
+        }
+
+        /// <summary>
+        /// Progress with no known range (range 0).
+        /// </summary>
+        protected void ResetProgress(ProgressModeType _Type, string _Operation)
+        {
+            ResetProgress(_Type, _Operation, null);
         }
 
         protected void ResetProgress(ProgressModeType mode, LtStringEx operation, long? range, int update_step = 1)

@@ -113,7 +113,7 @@ namespace Alvovio.Diag.Framework
         /// </summary>
         private string Start(bool inNewThread, ScriptBackgroundWorker bw)
         {
-            EventLog.Write(EventLog.EventId.SCAN_START);
+            EventLog.Write(EventLog.EventId.ScanStart);
 
             ScanGuid = SdGuid.Guid();
             _StartTime = DateTime.Now;

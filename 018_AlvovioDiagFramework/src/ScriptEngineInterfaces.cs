@@ -48,7 +48,9 @@ namespace Alvovio.Diag.Framework
     {
         None = 0,
         SpaceLessThan100MB = 1,
-        SpaceLessThan200MB = 2
+        SpaceLessThan200MB = 2,
+        LessThan100MB = SpaceLessThan100MB,
+        LessThan200MB = SpaceLessThan200MB,
     }
 
     public interface IScriptCmdStatus

@@ -13,6 +13,13 @@ namespace Alvovio.Diag.Framework
 		{
 		}
 
+		/// <summary>
+		/// Width 0: the column takes the width its cells need.
+		/// </summary>
+		public TestColHeader(string title) : this(title, 0)
+		{
+		}
+
 		public TestColHeader(string title, int width)
 		{
 			Title	= new LtString(title);

@@ -136,7 +136,12 @@ namespace Alvovio.Diag.Framework
                 AddTest(test);
         }
 
-        public enum OptionTypes { Text, Status_Text, Expander_Text, Epander_Status_Text }
+        /// <summary>
+        /// Later names callers combine with |: those that add a status column are Status_Text,
+        /// the others Text (0), so a combination gives the layout with the status column.
+        /// </summary>
+        public enum OptionTypes { Text, Status_Text, Expander_Text, Epander_Status_Text,
+            Numbers = Text, ColumnNotUsed = Text, StatusIcons = Status_Text, Result = Status_Text, ColumnsAreSeparatedByDashes = Status_Text }
         /// <summary>
         /// Expander and status columns come before the text column, in the order the AddTest
         /// overloads fill cells. HasStatusColumn stays false here even when a Status header is

@@ -1,8 +1,9 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
 {

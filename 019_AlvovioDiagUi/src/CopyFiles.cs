@@ -8,6 +8,8 @@ using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Reporting;
 using System.Diagnostics.CodeAnalysis;
+using Path = System.IO.Path;
+
 namespace Alvovio.Diag.Ui
 {
 	/// <summary>

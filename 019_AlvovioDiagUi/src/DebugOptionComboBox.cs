@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Ui
@@ -17,6 +18,7 @@ namespace Alvovio.Diag.Ui
 
 		[Localize]
 		public List<LtString> DisplayValues { get; set; }
+		public string ToolTip { get; set; }
 		public OnValueChanged Value_Changed;
 		public delegate void OnValueChanged( object newValue, object oldValue );
 

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Framework.WinApi;
+using Path = System.IO.Path;
+
 namespace Alvovio.Diag.Ui
 {
 	public class GlobalSmr

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Text;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
 

@@ -6,6 +6,8 @@ using Alvovio.Diag.Reporting;
 using System.Linq;
 
 using Alvovio.Help.SymLib;
+using Globals = Alvovio.Help.Globals;
+
 namespace Alvovio.Diag.Ui
 {
     public static class ProductsWithLicensingInfoForPings

@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using Microsoft.Win32;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
+using ExtensionMethods = System.ExtensionMethods;
 
 namespace Alvovio.Diag.Ui
 {
@@ -14,6 +16,7 @@ namespace Alvovio.Diag.Ui
 		public override string DisplayType { get { return "ComboBox"; } }
 		[Localize]
 		public List<LtString> DisplayValues { get; set; }
+		public string ToolTip { get; set; }
 
 		/// <summary>
 		/// The stored DWORD is clamped to the list, so out-of-range registry data shows the nearest

@@ -1,6 +1,7 @@
 using Microsoft.Win32;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;

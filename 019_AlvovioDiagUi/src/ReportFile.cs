@@ -8,6 +8,7 @@ using Alvovio.Diag.Framework.Win;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.SymLib;
+using SdPath = Alvovio.Diag.Framework.Win.SdPath;
 
 namespace Alvovio.Diag.Ui
 {

@@ -4,6 +4,8 @@ using Alvovio.Help;
 using Alvovio.Help.Pings;
 
 using Alvovio.Help.SymLib;
+using Globals = Alvovio.Help.Globals;
+
 namespace Alvovio.Diag.Ui
 {
     public class ReportOpenedPing

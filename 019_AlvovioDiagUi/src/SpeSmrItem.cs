@@ -7,7 +7,8 @@ using System.Security.Permissions;
 using Draw = System.Drawing;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Os;

@@ -1,7 +1,9 @@
+using System;
 using Alvovio.Diag.Framework.PsDoc;
 
 namespace Alvovio.Diag.Ui.Net3
 {
+    using Document = Alvovio.Diag.Framework.PsDoc.Document;
     public class AddCustomerNameStep : WizardStep
     {
         public AddCustomerNameStep(WizardOverlayVM dialog)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace Alvovio.Diag.Ui.Net3
 {
+    using Document = Alvovio.Diag.Framework.PsDoc.Document;
     public class AddCustomerNameVM : WizardPageVM<AddCustomerName>
     {
         string _Customer;

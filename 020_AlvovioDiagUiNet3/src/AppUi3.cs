@@ -10,14 +10,13 @@ using Alvovio.Diag.Factory;
 using Alvovio.Diag.Tables;
 using WinLib = Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Imaging;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Smr;
 using System.Windows.Data;
 using System.Net.NetworkInformation;
 using Alvovio.Help;
-using Registry = Alvovio.Diag.Os.Registry;
 
 namespace Alvovio.Diag.Ui.Net3
 {

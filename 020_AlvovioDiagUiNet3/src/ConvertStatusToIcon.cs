@@ -1,4 +1,3 @@
-using FlowDoc;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -23,19 +22,19 @@ namespace Alvovio.Diag.Ui.Net3
 			switch (status)
 			{
 				case SdRptTbl.StatusType.Error:
-					return "/SharedUi3;component/Images/Error48.png";
+					return "/Alvovio;component/Images/Error48.png";
 
 				case SdRptTbl.StatusType.Warning:
-					return "/SharedUi3;component/Images/Warning48.png";
+					return "/Alvovio;component/Images/Warning48.png";
 
 				case SdRptTbl.StatusType.Unknown:
-					return  "/SharedUi3;component/Images/Unknown48.png";
+					return  "/Alvovio;component/Images/Unknown48.png";
 
 				case SdRptTbl.StatusType.Ok:
-					return "/SharedUi3;component/Images/Ok48.png";
+					return "/Alvovio;component/Images/Ok48.png";
 
 				case SdRptTbl.StatusType.Information:
-					return "/SharedUi3;component/Images/Information48.png";
+					return "/Alvovio;component/Images/Information48.png";
 
 				default:
 					return String.Empty;

@@ -24,7 +24,7 @@ namespace Alvovio.Diag.Ui.Net3
         /// </summary>
         public IconRefresh() : base()
         {
-            Source = new BitmapImage(new Uri("/SharedUi3;component/Images/Refresh.png", UriKind.Relative));
+            Source = new BitmapImage(new Uri("/Alvovio;component/Images/Refresh.png", UriKind.Relative));
             ImageWidth = 16;
             ImageHeight = 16;
         }
@@ -210,7 +210,7 @@ namespace Alvovio.Diag.Ui.Net3
             : base()
         {
             // Same pack URI rule as the refresh icon, shown at 32 by 32.
-            Source = new BitmapImage(new Uri("/SharedUi3;component/Images/SymHelp.png", UriKind.Relative));
+            Source = new BitmapImage(new Uri("/Alvovio;component/Images/SymHelp.png", UriKind.Relative));
             ImageWidth = 32;
             ImageHeight = 32;
         }
@@ -231,5 +231,24 @@ namespace Alvovio.Diag.Ui.Net3
         {
             InitializeComponent();
         }
+    }
+}
+
+namespace Alvovio.Diag.Ui.Net3
+{
+    /// <summary>Gray vector icons of the potential-risk actions: copy, remove and insight.</summary>
+    public partial class IconCopy : GrayVectorIcon
+    {
+        public IconCopy() : base() { InitializeComponent(); }
+    }
+
+    public partial class IconRemove : GrayVectorIcon
+    {
+        public IconRemove() : base() { InitializeComponent(); }
+    }
+
+    public partial class IconInsight : GrayVectorIcon
+    {
+        public IconInsight() : base() { InitializeComponent(); }
     }
 }

@@ -9,9 +9,13 @@ namespace Alvovio.Diag.Ui.Net3
 	using System.Windows.Media;
 
 	using Alvovio.Diag.Framework;
-	using Alvovio.Diag.Framework.Language;
+	using static Alvovio.Diag.Framework.Language;
+	using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 	using Alvovio.Diag.Smr;
 	using Alvovio.Diag.Tables;
+	using Table = System.Windows.Documents.Table;
+	using Paragraph = System.Windows.Documents.Paragraph;
+	using SmrLpTest = Alvovio.Diag.Smr.SmrLpTest;
 
 	/// <summary>
 	/// Window model that sends the selected items for a reputation lookup in the background and

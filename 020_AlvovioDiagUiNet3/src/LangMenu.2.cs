@@ -1,6 +1,6 @@
-using App;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using System;
 using System.Collections.Generic;
 using System.Windows;

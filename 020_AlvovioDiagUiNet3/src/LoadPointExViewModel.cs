@@ -1,7 +1,8 @@
 using LibWin = Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Grid;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.SymHelpPlugin;
@@ -10,13 +11,9 @@ using System;
 using System.Linq;
 using System.Windows.Controls;
 using System.Diagnostics.Eventing.Reader;
-using Registry = Alvovio.Diag.Os.Registry;
-using Alvovio.Diag.Tests;
 using Alvovio.Diag.Framework.Ini;
 using System.Windows;
 using Alvovio.Diag.Factory;
-using Alvovio.Diag.Plugin.Syvenor.Smr.ITScanner;
-using Alvovio.Diag.Process;
 
 namespace Alvovio.Diag.Ui.Net3
 {
@@ -72,8 +69,8 @@ namespace Alvovio.Diag.Ui.Net3
                             this, 
                             (int)AppUi.Button.LoadPointEx, 
                             AppUi.Button.LoadPointEx, 
-                            "/SharedUi3;component/Images/Reports_reflective_24.png", 
-                            "/SharedUi3;component/Images/Reports_reflective_24_gray.png"
+                            "/Alvovio;component/Images/Reports_reflective_24.png", 
+                            "/Alvovio;component/Images/Reports_reflective_24_gray.png"
                 );
             topMenuLpa.SubCommand += SubCommand;
 

@@ -9,7 +9,7 @@ namespace Alvovio.Diag.Ui.Net3
     /// </summary>
     public partial class LpaProcess : UserControl
     {
-        SortableListView _SortableListView = null;
+        Obsolete.SortableListView _SortableListView = null;
 
         public LpaProcess()
         {
@@ -26,7 +26,7 @@ namespace Alvovio.Diag.Ui.Net3
             // carries over between clicks.
             if(_SortableListView==null)
             {
-                _SortableListView = new SortableListView(this,ListView, null);
+                _SortableListView = new Obsolete.SortableListView(this,ListView, null);
             }
             _SortableListView.GridViewColumnHeaderClickedHandler(sender, e);
         }

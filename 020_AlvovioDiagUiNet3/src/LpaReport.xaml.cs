@@ -5,7 +5,8 @@ using Alvovio.Help;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Framework.Grid;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.Ui.Net3

@@ -13,6 +13,7 @@ using Alvovio.Help.DC;
 
 namespace Alvovio.Diag.Ui.Net3
 {
+    using Document = Alvovio.Diag.Framework.PsDoc.Document;
     /// <summary>
     /// Manages the data model used when merging one or more reports.
     /// You typically subclass MergeReportsModel<T> to define T to be the subclass of Report you need to keep track of

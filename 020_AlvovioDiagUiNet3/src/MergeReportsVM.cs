@@ -35,7 +35,7 @@ namespace Alvovio.Diag.Ui.Net3
             // meanwhile.
             var reports = _Model.Reports.ToList();
             // Counts one step per report; the database write adds one more progress report.
-            Progress.Reset(Help.ProgressModeType.ProgressBar, LtString.Format("Analyzing_LT"), max: reports.Count, stepsPerUpdate: 1);
+            Progress.Reset(Help.ProgressModeType.ProgressBar, LtString.Format("Analyzing_LT"), total: reports.Count, update_step: 1);
 
             SdBackgroundWorker.Do(bw =>
             {

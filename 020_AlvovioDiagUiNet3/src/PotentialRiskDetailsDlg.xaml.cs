@@ -14,10 +14,13 @@ using Alvovio.Help;
 using Alvovio.Help.UI;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Tables.SdRptTbl;
+using static Alvovio.Diag.Tables.SdRptTbl;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
+
+using SmrSideEffect = Alvovio.Diag.Tables.SmrSideEffect;
 
 namespace Alvovio.Diag.Ui.Net3
 {
@@ -521,13 +524,13 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 switch (ThreatItem.Recommend)
                 {
-                    case SmrItem.RecommendType.RecommendGood:
+                    case SmrItem.RecommendType.Good:
                         return "SmrItemRecommendType_Good_LT";
-                    case SmrItem.RecommendType.RecommendInvestigate:
+                    case SmrItem.RecommendType.Investigate:
                         return "SmrItemRecommendType_Investigate_LT";
-                    case SmrItem.RecommendType.RecommendRemove:
+                    case SmrItem.RecommendType.Remove:
                         return "SmrItemRecommendType_Remove_LT";
-                    case SmrItem.RecommendType.RecommendSubmit:
+                    case SmrItem.RecommendType.Submit:
                         return "SmrItemRecommendType_Submit_LT";
                     default:
                         return "Unknown_LT";

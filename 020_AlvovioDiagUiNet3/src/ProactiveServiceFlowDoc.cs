@@ -36,11 +36,11 @@ namespace Alvovio.Diag.Ui.Net3
             FlowDocument.Resources = new ResourceDictionary();
             FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
-                Source = new Uri("/SharedUi3;component/Resources/Dictionary.xaml", UriKind.RelativeOrAbsolute),
+                Source = new Uri("/Alvovio;component/Resources/Dictionary.xaml", UriKind.RelativeOrAbsolute),
             });
             FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
-                Source = new Uri("/SharedUi3;component/Resources/ExpanderTemplates/ButtonExpander.xaml", UriKind.RelativeOrAbsolute),
+                Source = new Uri("/Alvovio;component/Resources/ExpanderTemplates/ButtonExpander.xaml", UriKind.RelativeOrAbsolute),
             });
         }
 

@@ -15,6 +15,9 @@ namespace Alvovio.Diag.Ui.Net3
 	using Alvovio.Help;
 	using Alvovio.Help.Factory;
 	using Alvovio.Linq;
+	using DependsOnAttribute = Alvovio.Diag.Framework.DependsOnAttribute;
+	using Display = Alvovio.Diag.Framework.PsDoc.Display;
+	using Globals = Alvovio.Help.Globals;
 
 	/// <summary>
 	/// View model for one proactive service tab; it renders either an SdPsDoc, when the service has
@@ -44,7 +47,7 @@ namespace Alvovio.Diag.Ui.Net3
 		}
 		
 		/// <summary>
-		/// Built again on every read, so it loads the wizard from SharedUi4.dll each time; null
+		/// Built again on every read, so it loads the wizard from the program's assembly each time; null
 		/// means the config review is unavailable, and the visibility and text properties below
 		/// rely on that.
 		/// </summary>
@@ -63,7 +66,7 @@ namespace Alvovio.Diag.Ui.Net3
 				}
 
 				var overlay = ObjectFactory.CreateFromFile<WizardOverlayVM>(
-					Path.Combine(App.Current.ExecutionDir, "SharedUi4.dll"),
+					typeof(AppUi3).Assembly.Location,
 					"Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview.ConfigReviewWizard",
 					this) as WizardOverlayVM;
 

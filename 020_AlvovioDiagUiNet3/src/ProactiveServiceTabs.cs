@@ -4,6 +4,7 @@ using System.Linq;
 using Alvovio.Diag.Ui.UserControls;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Ui.Net3
 {

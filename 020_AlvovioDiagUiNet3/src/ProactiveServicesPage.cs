@@ -185,7 +185,7 @@ namespace Alvovio.Diag.Ui.Net3 {
 		}
 		public static bool GetSaveFilename(out string filename) {
 			SaveFileDialog saveDlg = new SaveFileDialog() {
-				Filter = Alvovio.Diag.Ui.Net.SaveFormat.FilterString(SaveFormats.WordDoc),
+				Filter = SaveFormat.FilterString(SaveFormats.WordDoc),
 				OverwritePrompt = true
 			};
 			// ShowDialog returns a nullable bool, so comparing with true treats a closed dialog as
@@ -211,10 +211,10 @@ namespace Alvovio.Diag.Ui.Net3 {
 				return;
 			try {
 				sdPsDoc.Company = CompanyNameUI.ReadCompanyName();
-				// The dialog type is loaded by name from an assembly next to the executable, so
-				// renaming either breaks this at run time, not at build time.
+				// The dialog type is loaded by name from the program's own assembly, so renaming it
+				// breaks this at run time, not at build time.
 				Alvovio.Help.Factory.ObjectFactory.CreateFromFile<IDialog>(
-					Path.Combine(App.Current.ExecutionDir, "SharedUi4.dll"),
+					typeof(AppUi3).Assembly.Location,
 					"Alvovio.Diag.Ui.Net4.CreateWordDocVM", sdPsDoc, display, filename).ShowDialog();
 			} catch(Exception ex) {
 				LtMessageBox.Show(LtString.Format("CreateWordDocError_LT", ex.Message), null);

@@ -5,9 +5,11 @@ using System.Windows;
 using System.Windows.Input;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
+using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.Ui.Net3
 {

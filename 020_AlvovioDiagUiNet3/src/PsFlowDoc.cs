@@ -51,11 +51,11 @@ namespace Alvovio.Diag.Ui.Net3
         {
             FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
-                Source = new Uri("/SharedUi3;component/Resources/Dictionary.xaml", UriKind.RelativeOrAbsolute),
+                Source = new Uri("/Alvovio;component/Resources/Dictionary.xaml", UriKind.RelativeOrAbsolute),
             });
             FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
-                Source = new Uri("/SharedUi3;component/Resources/NorthStarUi.xaml", UriKind.RelativeOrAbsolute),
+                Source = new Uri("/Alvovio;component/Resources/NorthStarUi.xaml", UriKind.RelativeOrAbsolute),
             });
         }
 

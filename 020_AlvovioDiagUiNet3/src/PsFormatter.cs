@@ -201,6 +201,17 @@ namespace Alvovio.Diag.Ui.Net3
         {
             // Only certain elements support adding inlines
         }
+
+        // The element is handed on as the T this formatter was registered for.
+        protected override void DoFormat(FlowDocument doc, Element e, FontStyle parent_style)
+        {
+            DoFormat(doc, (T)e, parent_style);
+        }
+
+        protected override void DoFormat(System.Windows.Documents.Paragraph paragraph, Element e, FontStyle parent_style)
+        {
+            DoFormat(paragraph, (T)e, parent_style);
+        }
     }
 
 
@@ -216,6 +227,30 @@ namespace Alvovio.Diag.Ui.Net3
                 Format(p, span, FontStyle.Merge(parent_style, paragraph.Style));
             }
             doc.Blocks.Add(p);
+        }
+    }
+
+    /// <summary>
+    /// A bullet list: its title as a paragraph, then a WPF List with one item per entry.
+    /// </summary>
+    class PsBulletListFormatter : PsFormatter<BulletList>
+    {
+        protected override void DoFormat(FlowDocument doc, BulletList bulletList, FontStyle parent_style)
+        {
+            if (bulletList.Title != null)
+                Format(doc, bulletList.Title, parent_style);
+
+            var list = new System.Windows.Documents.List() { MarkerStyle = System.Windows.TextMarkerStyle.Disc };
+            foreach (Alvovio.Diag.Framework.PsDoc.ListItem item in bulletList.Items)
+            {
+                System.Windows.Documents.Paragraph p = new System.Windows.Documents.Paragraph();
+                foreach (SpanBase span in item.Spans)
+                {
+                    Format(p, span, parent_style);
+                }
+                list.ListItems.Add(new System.Windows.Documents.ListItem(p));
+            }
+            doc.Blocks.Add(list);
         }
     }
 
@@ -254,7 +289,7 @@ namespace Alvovio.Diag.Ui.Net3
             paragraph.Inlines.Add(new System.Windows.Documents.InlineUIContainer(
                 new WebLink()
                 {
-                    Url = new Grid.Url(span.Text, span.Uri, "", false),
+                    Url = new Alvovio.Diag.Framework.Grid.Url(span.Text, span.Uri, "", false),
                     Text = span.Text,
                 }));
         }

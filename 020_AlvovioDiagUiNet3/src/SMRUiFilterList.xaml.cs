@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
+using static Alvovio.Diag.Ui.ViewModel;
 
 namespace Alvovio.Diag.Ui.Net3
 {

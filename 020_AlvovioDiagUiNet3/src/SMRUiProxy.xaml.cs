@@ -7,7 +7,6 @@ using Microsoft.Win32;
 using Alvovio.Diag.Framework.Grid;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Global;
-using Debug = Alvovio.Diag.Framework.Log.Debug;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -26,7 +26,7 @@ namespace Alvovio.Diag.Ui.Net3
             SpeNoCopy
         }
 
-        private SortableListView _SortableListView;
+        private Obsolete.SortableListView _SortableListView;
 
         internal SMRUiScanExVM ViewModel => DataContext as SMRUiScanExVM;
 
@@ -100,7 +100,7 @@ namespace Alvovio.Diag.Ui.Net3
             // by CreateGridViewHeaders.
             if (_SortableListView == null)
             {
-                _SortableListView = new SortableListView(this, ListView, ViewModel.MapHeaderProperties);
+                _SortableListView = new Obsolete.SortableListView(this, ListView, ViewModel.MapHeaderProperties);
             }
             _SortableListView.GridViewColumnHeaderClickedHandler(sender, e);
         }

@@ -2,14 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Reporting.UiActionCopy;
+using static Alvovio.Diag.Reporting.UiActionCopy;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework.Errors;
+
+using SdPath = Alvovio.Diag.Framework.Win.SdPath;
 
 namespace Alvovio.Diag.Ui.Net3
 {

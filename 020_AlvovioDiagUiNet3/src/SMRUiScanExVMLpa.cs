@@ -4,11 +4,12 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Reporting.UiActionCopy;
+using static Alvovio.Diag.Reporting.UiActionCopy;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Diag.Framework.Errors;
 
 namespace Alvovio.Diag.Ui.Net3

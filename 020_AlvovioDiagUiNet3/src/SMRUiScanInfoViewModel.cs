@@ -2,7 +2,8 @@ using System;
 using System.Windows.Documents;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.UiShared;
@@ -11,6 +12,10 @@ using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Tables;
 using System.Collections.Generic;
 using System.Windows.Media;
+using Table = System.Windows.Documents.Table;
+using Paragraph = System.Windows.Documents.Paragraph;
+using SmrSideEffect = Alvovio.Diag.Tables.SmrSideEffect;
+
 namespace Alvovio.Diag.Ui.Net3
 {
 	[Localize]

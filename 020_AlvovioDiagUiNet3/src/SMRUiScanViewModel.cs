@@ -5,7 +5,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.IO;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win.SMR;
 using System.Collections.ObjectModel;
 using Alvovio.Diag.Framework.WinApi;
@@ -13,6 +14,8 @@ using Alvovio.Diag.Smr;
 using Alvovio.Help;
 
 
+
+using Path = System.IO.Path;
 
 namespace Alvovio.Diag.Ui.Net3
 {

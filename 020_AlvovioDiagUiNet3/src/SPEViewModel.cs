@@ -5,7 +5,7 @@ namespace Alvovio.Diag.Ui.Net3
         public SPEViewModel()
         {
             // The button takes slot 4 in the menu and uses the gray icon when it is not selected.
-            new MenuButton(this, 4, AppUi.Button.SPE, "/SharedUi3;component/Images/Reports_reflective_24.png", "/SharedUi3;component/Images/Reports_reflective_24_gray.png");
+            new MenuButton(this, 4, AppUi.Button.SPE, "/Alvovio;component/Images/Reports_reflective_24.png", "/Alvovio;component/Images/Reports_reflective_24_gray.png");
             Loaded += SPEViewModel_Loaded;
             Unloaded += SPEViewModel_Unloaded;
         }

@@ -1,6 +1,7 @@
 using System;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Help;
 using Alvovio.Diag.Framework.Log;
 
@@ -37,7 +38,7 @@ namespace Alvovio.Diag.Ui.Net3
         public LtString ToolTip { get; set; }
         public LtString Text { get; set; }
 
-        public string UriSource => "/SharedUi3;component/Images/" + ImageFileName;
+        public string UriSource => "/Alvovio;component/Images/" + ImageFileName;
 
         public event EventHandler Clicked;
 

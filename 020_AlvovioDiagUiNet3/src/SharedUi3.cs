@@ -252,7 +252,7 @@ namespace Alvovio.Diag.Ui.Net3 {
         private void Update(string file, List<MergeOp> ops) {
             ReportFile reportFile;
             try {
-                reportFile = new ReportFile(file);
+                reportFile = new ReportFile(file, true);
             }
             catch {
                 return;

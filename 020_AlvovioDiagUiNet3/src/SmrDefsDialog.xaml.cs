@@ -4,6 +4,7 @@ using System.Windows;
 
 namespace Alvovio.Diag.Ui.Net3
 {
+    using Smr = Alvovio.Diag.Framework.Win.SMR.Smr;
     /// <summary>
     /// Interaction logic for SmrDefsDialog.xaml
     /// </summary>

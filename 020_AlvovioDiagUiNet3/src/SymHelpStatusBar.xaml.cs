@@ -14,7 +14,7 @@ namespace Alvovio.Diag.Ui.Net3
 			set { SetValue(StatusTextProperty, value); }
 		}
 
-		public static readonly DependencyProperty LogoSourceProperty = DependencyProperty.Register("LogoSource", typeof(string), typeof(SymHelpStatusBar) , new PropertyMetadata("/SharedUi3;component/Images/alvovio_footer_144DPI.png"));
+		public static readonly DependencyProperty LogoSourceProperty = DependencyProperty.Register("LogoSource", typeof(string), typeof(SymHelpStatusBar) , new PropertyMetadata("/Alvovio;component/Images/alvovio_footer_144DPI.png"));
 		public string LogoSource
 		{
 			get { return (string)GetValue(LogoSourceProperty); }
@@ -56,11 +56,11 @@ namespace Alvovio.Diag.Ui.Net3
 		{
 			if(IsConsumerMode)
 			{
-				LogoSource = "/SharedUi3;component/Images/Selsarex_Horiz.png";
+				LogoSource = "/Alvovio;component/Images/Selsarex_Horiz.png";
 			}
 			else
 			{
-				LogoSource = "/SharedUi3;component/Images/alvovio_footer_144DPI.png";
+				LogoSource = "/Alvovio;component/Images/alvovio_footer_144DPI.png";
 			}
 		}
 

@@ -2,10 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Smr;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Ui.Net3
@@ -76,12 +77,12 @@ namespace Alvovio.Diag.Ui.Net3
         {
             // Only a true value changes ProxyType; a radio button being cleared sets false and is
             // ignored, so the group always keeps exactly one type selected.
-            get => ProxyType == SmrProxySettings.ProxyType.IESettings;
+            get => ProxyType == SmrProxySettings.ProxyType.IEConfiguration;
             set
             {
                 if (value)
                 {
-                    ProxyType = SmrProxySettings.ProxyType.IESettings;
+                    ProxyType = SmrProxySettings.ProxyType.IEConfiguration;
                 }
             }
         }
@@ -93,12 +94,12 @@ namespace Alvovio.Diag.Ui.Net3
         [DependsOn(nameof(ProxyType))]
         public bool UseAutoDetect
         {
-            get => ProxyType == SmrProxySettings.ProxyType.AutoDetectProxy;
+            get => ProxyType == SmrProxySettings.ProxyType.AutoDetect;
             set
             {
                 if (value)
                 {
-                    ProxyType = SmrProxySettings.ProxyType.AutoDetectProxy;
+                    ProxyType = SmrProxySettings.ProxyType.AutoDetect;
                 }
             }
         }
@@ -110,12 +111,12 @@ namespace Alvovio.Diag.Ui.Net3
         [DependsOn(nameof(ProxyType))]
         public bool UseExplicitProxyServer
         {
-            get => ProxyType == SmrProxySettings.ProxyType.ExplicitProxy;
+            get => ProxyType == SmrProxySettings.ProxyType.Explicit;
             set
             {
                 if (value)
                 {
-                    ProxyType = SmrProxySettings.ProxyType.ExplicitProxy;
+                    ProxyType = SmrProxySettings.ProxyType.Explicit;
                 }
             }
         }
@@ -126,8 +127,8 @@ namespace Alvovio.Diag.Ui.Net3
         [DependsOn(nameof(ProxyType))]
         public bool AllowAutoConfigScript
         {
-            get => ProxyType == SmrProxySettings.ProxyType.AutoDetectProxy
-                || ProxyType== SmrProxySettings.ProxyType.IESettings;
+            get => ProxyType == SmrProxySettings.ProxyType.AutoDetect
+                || ProxyType== SmrProxySettings.ProxyType.IEConfiguration;
         }
 
         public bool UseAutoConfigScript

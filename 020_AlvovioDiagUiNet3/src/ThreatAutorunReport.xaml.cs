@@ -1,11 +1,13 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Ui.Net3
@@ -210,7 +212,7 @@ namespace Alvovio.Diag.Ui.Net3
                 }
                 // Drives are sorted by path, ignoring case, so the list order does not depend on
                 // the database order.
-                Extensions.Sort(DriveAutoruns, (a, b) => string.Compare(a.Dir, b.Dir, System.StringComparison.InvariantCultureIgnoreCase));
+                DriveAutoruns.Sort((a, b) => string.Compare(a.Dir, b.Dir, System.StringComparison.InvariantCultureIgnoreCase));
             }
             catch { }
             int countbad = 0;

@@ -5,7 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 
 using Alvovio.Diag.ComponentRegistry;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,6 +1,7 @@
 using Alvovio.Diag.ComponentRegistry;
 using Alvovio.Diag.Framework.Algorithms;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Logging;
 using Alvovio.Diag.Fw.FileSignature;
 using Alvovio.Diag.Framework.UiFw;
@@ -24,6 +25,9 @@ using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Collections.Generic;
 using System.IO;
+
+using SmrLpTest = Alvovio.Diag.Smr.SmrLpTest;
+using SmrSideEffect = Alvovio.Diag.Tables.SmrSideEffect;
 
 namespace Alvovio.Diag.Ui.Net3
 {
@@ -364,10 +368,10 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 switch (ThreatItem.Recommend)
                 {
-                    case SmrItem.RecommendType.Keep:
+                    case SmrItem.RecommendType.Good:
                         returnValue = "SmrItemRecommendType_Good_LT";
                         break;
-                    case SmrItem.RecommendType.Inspect:
+                    case SmrItem.RecommendType.Investigate:
                         returnValue = "SmrItemRecommendType_Investigate_LT";
                         break;
                     case SmrItem.RecommendType.Remove:

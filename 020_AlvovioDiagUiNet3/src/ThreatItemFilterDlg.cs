@@ -2,7 +2,7 @@ using System.Windows;
 
 using Alvovio.Help.DC;
 using Alvovio.Diag.ComponentRegistry;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Framework.Logging;
 
 namespace Alvovio.Diag.Ui.Net3

@@ -7,12 +7,13 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
 using Alvovio.Help.UI;
 using DefStatusType = Alvovio.Diag.Framework.Win.SMR.Smr.DefStatusType;
@@ -292,7 +293,7 @@ namespace Alvovio.Diag.Ui.Net3
                 CopyButton = new ThreatListButton
                 {
                     Label = "CopyThreatFiles_LT",
-                    ImageSource = "/SharedUi3;component/Images/Copy_32.png",
+                    ImageSource = "/Alvovio;component/Images/Copy_32.png",
                     ToolTip = "CopyThreatFilesTip_LT",
                     ClickCmd = new RelayCommand(o => { CopyFiles(); }),
                     IsEnabled = false
@@ -303,7 +304,7 @@ namespace Alvovio.Diag.Ui.Net3
             InsightButton = new ThreatListButton
             {
                 Label = "ThreatInsight_LT",
-                ImageSource = "/SharedUi3;component/Images/Cloud.png",
+                ImageSource = "/Alvovio;component/Images/Cloud.png",
                 ToolTip = "ThreatInsightTip_LT",
                 ClickCmd = new RelayCommand(o => { ShowInsightDlg(); })
             };
@@ -318,7 +319,7 @@ namespace Alvovio.Diag.Ui.Net3
                 RemoveButton = new ThreatListButton
                 {
                     Label = "RemoveThreat_LT",
-                    ImageSource = "/SharedUi3;component/Images/delete.png",
+                    ImageSource = "/Alvovio;component/Images/delete.png",
                     ToolTip = "RemoveThreatTip_LT",
                     ClickCmd = new RelayCommand(o => { RemoveItems(); })
                 };
@@ -328,7 +329,7 @@ namespace Alvovio.Diag.Ui.Net3
             ThreatListButton FilterButton = new ThreatListButton
             {
                 Label = "Filter_LT",
-                ImageSource = "/SharedUi3;component/Images/Filter_32.png",
+                ImageSource = "/Alvovio;component/Images/Filter_32.png",
                 ClickCmd = new RelayCommand(o => { ShowFilterDlg(); })
             };
             ButtonList.Add(FilterButton);
@@ -420,7 +421,7 @@ namespace Alvovio.Diag.Ui.Net3
             copy.Worker = worker;
             // The converter lets CopyItems treat the items as SmrItem without building a new list.
             var converter = new EnumerableConverter<CombinedSmrItem, SmrItem>(itemlist);
-            return copy.CopyItems(destfolder, converter);
+            return copy.CopyItems(destfolder, converter, UiActionCopy.CopyType.ThreatScan);
         }
 
         private void ShowInsightDlg()

@@ -8,12 +8,12 @@ using System.Windows.Input;
 
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Framework.Win.WinApi;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Tables.SdRptTbl;
+using static Alvovio.Diag.Tables.SdRptTbl;
 using Alvovio.Diag.Ui.Net3.Controls;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Help;
 
 

@@ -4,7 +4,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,5 +1,6 @@
 using Alvovio.Diag;
 using Alvovio.Diag.Factory;
+using Alvovio.Diag.Framework;
 using System.Windows;
 using System.Windows.Threading;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 

@@ -1,5 +1,4 @@
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.LogExport;
 using Alvovio.Diag.Tables;
 using Alvovio.Help.Globals;
 
@@ -11,6 +10,8 @@ namespace Alvovio.Diag.Smr
 /// </summary>
 public class DbThreatScanSettings : DbVarClass<DbThreatScanSettings>
 {
+	protected override string Dll { get { return "Smr.dll"; } }
+
 	public ThreatScanSettings Settings {get;set;}
 
 	public	DbThreatScanSettings() : base()  {}

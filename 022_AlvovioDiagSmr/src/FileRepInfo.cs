@@ -6,7 +6,6 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using db = Alvovio.Diag.Framework.Db;
-using tok = Alvovio.Diag.Framework.Tok;
 
 namespace Alvovio.Diag.Smr
 {

@@ -4,17 +4,12 @@ using System.Text;
 using System.Linq;
 using System.Collections.Generic;
 
-using Alvovio.Errors;
-using Alvovio.UI;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework.Win.SMR;
 using Alvovio.Diag.Framework.Views;
-using Alvovio.Diag.Cmd;
 using Alvovio.Diag.Os;
-using Alvovio.Diag.Os.Win;
-using Alvovio.Diag.Net;
 
 
 namespace Alvovio.Diag.Smr
@@ -23,7 +18,7 @@ namespace Alvovio.Diag.Smr
 	{
 		private Dictionary<string, string> _Services = new Dictionary<string, string> ();
 
-		internal List<SmrLpTest> _Tests = new List<SmrLpTest>();
+		internal List<Diag.Tables.SmrLpTest> _Tests = new List<Diag.Tables.SmrLpTest>();
 
 		private List<SmrProgram> _NonfilePrograms = new List<SmrProgram>();
 
@@ -50,7 +45,7 @@ namespace Alvovio.Diag.Smr
 		/// <summary>
 		/// Replaces, rather than extends, any tests set before.
 		/// </summary>
-		internal void AddTests (List<SmrLpTest> tests)
+		internal void AddTests (List<Diag.Tables.SmrLpTest> tests)
 		{
 			_Tests = tests;
 		}
@@ -122,7 +117,7 @@ namespace Alvovio.Diag.Smr
 					worker.CheckForCancel ();
 				}
 
-				foreach (SmrLpTest test in _Tests) {
+				foreach (Diag.Tables.SmrLpTest test in _Tests) {
 					test.Write (db);
 				}
 
@@ -201,7 +196,7 @@ namespace Alvovio.Diag.Smr
 		{
 			// Attempt to get reputation information
 			SmrReputation reputation = null;
-			if (program.Type != SmrType.Registry) {
+			if (program.Type != ProgramType.SystemSettings) {
 				try {
 					// A reputation lookup failure leaves reputation null, and the status is then
 					// decided as if no reputation existed.
@@ -273,7 +268,7 @@ namespace Alvovio.Diag.Smr
 			long id = smrFile.Write(db);
 
 			foreach (var sideEffect in program.GetSideEffects()) {
-				var se = new SmrSideEffect(id, sideEffect.Target, sideEffect.Type.ToString());
+				var se = new Diag.Tables.SmrSideEffect(id, sideEffect.Target, sideEffect.Type.ToString());
 				se.Write(db);
 
 				// Only side effects under the services key, and only for programs tied to a

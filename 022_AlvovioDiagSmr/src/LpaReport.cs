@@ -6,7 +6,6 @@ using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using db = Alvovio.Diag.Framework.Db;
-using tok = Alvovio.Diag.Framework.Tok;
 using LT = Alvovio.Diag.Framework.LtString;
 
 namespace Alvovio.Diag.Smr

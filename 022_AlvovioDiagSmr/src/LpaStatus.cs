@@ -147,7 +147,13 @@ namespace Alvovio.Diag.Smr
             /// </summary>
             NotRun,
             NeedReputation,
-            Completed
+            Completed,
+            Attention,
+            ResultsComplete,
+            ResultsEmpty,
+            Available,
+            Unavailable,
+            Submitted
         }
         #endregion
     }

@@ -59,7 +59,7 @@ namespace Alvovio.Diag.Smr
         #endregion
 
         [TESTED]
-        public SmrLpTest IsFileDoubleExt(IFileInfo file)
+        public Diag.Tables.SmrLpTest IsFileDoubleExt(IFileInfo file)
         {
             int score = 0;
             string pass = LpTestNo;
@@ -73,7 +73,7 @@ namespace Alvovio.Diag.Smr
                 pass = LpTestYes;
             }
 
-            return new SmrLpTest(file.UID, score, "SmrTestMultipleExtensions_LT", desc, pass);
+            return new Diag.Tables.SmrLpTest(file.UID, score, "SmrTestMultipleExtensions_LT", desc, pass);
         }
 
         public static int CountExtensions(string filename)

@@ -9,10 +9,12 @@ using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Tables;
 using System.Xml.Serialization;
 using Alvovio.Diag.Os;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
 using Alvovio.Help;
 using Alvovio.Help.DC.OS.Files;
-using Alvovio.Diag.Framework.WinApi.Network;
+using static Alvovio.Diag.Framework.WinApi.Network;
+using Globals = Alvovio.Help.Globals;
+using Process = Alvovio.Diag.Framework.WinApi.Process;
 
 namespace Alvovio.Diag.Smr
 {
@@ -173,11 +175,11 @@ namespace Alvovio.Diag.Smr
                 var query = new SmrReputationQuery();
                 
                 query.BeginQuery("<REPUTATION_QUERY_KEY>",
-                                 "rep-service.example",
+                                 RepServerSetting.Host("rep-service.example"),
                                  "Support Tool",
                                  SmrSetting.Proxy.GetProxyConfig());
 
-                var smrInfo = GetBrileRoSmrFileInfo();
+                var smrInfo = GetSymHelpSmrFileInfo();
                 query.AddToQuery(smrInfo);
                 query.SubmitQuery();
 
@@ -282,7 +284,7 @@ namespace Alvovio.Diag.Smr
         {
             if (Token != IntPtr.Zero)
             {
-                Permissions.CloseHandle(Token);
+                Framework.WinApi.Permissions.CloseHandle(Token);
                 Token = IntPtr.Zero;
             }
         }

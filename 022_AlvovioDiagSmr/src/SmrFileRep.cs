@@ -42,7 +42,7 @@ namespace Alvovio.Diag.Smr
         {
             // The stored row keeps both the mapped band and the raw score, so the band can be
             // worked out again if the thresholds change.
-            TableRow tbl = new SmrRep(FileId, Reputation(rep.Reputation, rep.FirstSeen),
+            SmrRep tbl = new SmrRep(FileId, Reputation(rep.Reputation, rep.FirstSeen),
                 rep.FirstSeen, Prevelance(rep.PrevalenceBand), rep.Reputation);
 
             // The new row id is then written back onto the LP file record as its reputation key.
@@ -61,7 +61,7 @@ namespace Alvovio.Diag.Smr
         {
             // This overload keys the row by MD5 instead of a file id and does not update any LP
             // file record.
-            TableRow tbl = new SmrRep(md5Hash, Reputation(rep.Reputation, rep.FirstSeen),
+            SmrRep tbl = new SmrRep(md5Hash, Reputation(rep.Reputation, rep.FirstSeen),
                             rep.FirstSeen, Prevelance(rep.PrevalenceBand), rep.Reputation);
             tbl.Write(db);
         }

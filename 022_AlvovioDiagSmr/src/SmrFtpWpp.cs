@@ -7,6 +7,7 @@ using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Smr;
 using Alvovio.Help;
 using Alvovio.Help.Pings;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Smr
 {

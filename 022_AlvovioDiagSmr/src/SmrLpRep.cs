@@ -3,7 +3,6 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win.SMR;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Alvovio.Diag.Interface;
 using Alvovio.Diag.Tables;
 using System.Data;
 using System.Text;
@@ -122,7 +121,7 @@ namespace Alvovio.Diag.Smr
                     query = new SmrReputationQuery();
                     query.BeginQuery(
                         "PUBLIC_KEY_PLACEHOLDER", // publicKey
-                        "reputation-service.example", //hostName,
+                        RepServerSetting.Host("reputation-service.example"), //hostName,
                         "Support Tool", //applicationName,
                         proxy_config);                     //proxyConfig);
 
@@ -168,7 +167,7 @@ namespace Alvovio.Diag.Smr
 
                     query.BeginQuery(
                             "PUBLIC_KEY_PLACEHOLDER", // publicKey
-                            "reputation-service.example", //hostName,
+                            RepServerSetting.Host("reputation-service.example"), //hostName,
                             "Support Tool", //applicationName,
                             proxy_config);                     //proxyConfig);
                 }

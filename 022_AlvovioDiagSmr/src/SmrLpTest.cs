@@ -8,7 +8,6 @@ using Alvovio.Diag.Os;
 
 using Alvovio.Help;
 using Alvovio.Help.DC;
-using ThreatScan;
 
 namespace Alvovio.Diag.Smr
 {

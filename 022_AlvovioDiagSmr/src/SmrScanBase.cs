@@ -255,7 +255,7 @@ namespace Alvovio.Diag.Smr
                 return IsRepDbAvailable;
 
             SmrReputationQuery rep_query = new SmrReputationQuery();
-            rep_query.BeginQuery("REPUTATION_QUERY_KEY_PLACEHOLDER", "rrs.support-tool.example", "Support Tool", ThreatScanSettings.Current.Proxy.GetProxyConfig());
+            rep_query.BeginQuery("REPUTATION_QUERY_KEY_PLACEHOLDER", RepServerSetting.Host("rrs.support-tool.example"), "Support Tool", ThreatScanSettings.Current.Proxy.GetProxyConfig());
             SmrFileInfo symhelp_info = GetSymHelpSmrFileInfo();
             rep_query.AddToQuery(symhelp_info);
             rep_query.SubmitQuery();
@@ -337,14 +337,14 @@ namespace Alvovio.Diag.Smr
         [SecurityPermission(SecurityAction.Demand, UnmanagedCode = true)]
         protected static SmrFileInfo GetSymHelpSmrFileInfo()
         {
-            // Looks for SymDiag.exe first and falls back to SHViewer.exe in the same folder; the
-            // file whose hash is sent is whichever exists.
+            // Looks for SymDiag.exe first and falls back to the program's own file (this build
+            // ships neither SymDiag.exe nor SHViewer.exe); the file whose hash is sent is whichever exists.
             if (File.Exists(Path.Combine(App.Current.ExecutionDir, "SymDiag.exe")))
             {
                 return SmrHelpers.GetSmrFileInfo(Path.Combine(App.Current.ExecutionDir, "SymDiag.exe"));
             }
 
-            return SmrHelpers.GetSmrFileInfo(Path.Combine(App.Current.ExecutionDir, "SHViewer.exe"));
+            return SmrHelpers.GetSmrFileInfo(typeof(SmrScanBase).Assembly.Location);
         }
 
         public void StartScan()
@@ -403,7 +403,7 @@ namespace Alvovio.Diag.Smr
             _Progress = new Alvovio.Help.ProgressController(_Bw, "Script");
             try
             {
-                var ua_type = ScanType.GetEnumItem<Diag.Reporting.UiActivityType>();
+                var ua_type = SdConvert.GetEnumItem<Diag.Reporting.UiActivityType>(ScanType);
                 if (ua_type != Diag.Reporting.UiActivityType.GeneralSettings)
                     Help.Pings.JsonPing.Send(new Diag.Reporting.UiAction { Activity = ua_type, Mode = (App.Current.IsSilentMode ? Diag.Reporting.UiModeType.Implant : Diag.Reporting.UiModeType.Tool) });
             }
@@ -738,7 +738,7 @@ namespace Alvovio.Diag.Smr
                         // in place.
                         SmrStarted = false;
                     }
-                }, null);
+                }, (SdAction)null);
             }
         }
 

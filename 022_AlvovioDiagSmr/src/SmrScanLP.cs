@@ -17,6 +17,7 @@ using Alvovio.Help.DC.OS.Files.Win;
 using HashAlgorithm = Alvovio.Diag.Framework.Win.SMR.HashAlgorithm;
 using FileInfo = Alvovio.Diag.Os.FileInfo;
 using DirectoryInfo = Alvovio.Diag.Os.DirectoryInfo;
+using Path = System.IO.Path;
 
 
 namespace Alvovio.Diag.Smr
@@ -295,13 +296,13 @@ namespace Alvovio.Diag.Smr
                         smrLpFile.Write(db);
                         collector.UpdateCollectFile(fileUid, md5, strSHA256, sigStatus);
 
-                        foreach (SmrSideEffect smrSideEffect in smrProgram.GetSideEffects())
+                        foreach (Framework.Win.SMR.SmrSideEffect smrSideEffect in smrProgram.GetSideEffects())
                         {
                             if (fileUid == 0)
                             {
                                 continue;
                             }
-                            new SmrSideEffect(fileUid, smrSideEffect.Target, smrSideEffect.Type.ToString()).Write(db);
+                            new Diag.Tables.SmrSideEffect(fileUid, smrSideEffect.Target, smrSideEffect.Type.ToString()).Write(db);
                         }
                     }
                     catch (Exception ex)
@@ -383,7 +384,7 @@ namespace Alvovio.Diag.Smr
                 // apostrophe cannot end the SQL string literal early; a null name becomes empty
                 // and then matches any service key.
                 string where = "Target LIKE '%HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Services\\" + (KeyName ?? string.Empty).Replace("'", "''") + "%'";
-                SmrSideEffect smrSideEffect = SmrSideEffect.Lookup(db, new SqlWhere(where));
+                Diag.Tables.SmrSideEffect smrSideEffect = Diag.Tables.SmrSideEffect.Lookup(db, new SqlWhere(where));
 
                 // Only the first row for a key name is kept, so running the native and 64-on-32
                 // views over the same key does not create duplicates.
@@ -470,26 +471,26 @@ namespace Alvovio.Diag.Smr
                 FileInfoCollector fileInfoCollector = new FileInfoCollector(db);
                 db.TransactionBegin();
 
-                List<Process> processlist = Process.LookupList(db) as List<Process>;
+                List<Diag.Tables.Process> processlist = Diag.Tables.Process.LookupList(db) as List<Diag.Tables.Process>;
 
                 if (_Progress != null)
                 {
                     _Progress.Reset(ProgressModeType.Additive, "CollectingProcessFileHashes_LT", processlist.Count);
                 }
 
-                foreach (Process process in processlist)
+                foreach (Diag.Tables.Process process in processlist)
                 {
                     CollectFileHashes(fileInfoCollector, db, process.FileId, ProgramType.Process);
                 }
 
-                List<ProcessModule> processModuleList = ProcessModule.LookupList(db) as List<ProcessModule>;
+                List<Diag.Tables.ProcessModule> processModuleList = Diag.Tables.ProcessModule.LookupList(db) as List<Diag.Tables.ProcessModule>;
 
                 if (_Progress != null)
                 {
                     _Progress.Reset(ProgressModeType.Additive, "CollectingProcessModuleFileHashes_LT", processModuleList.Count);
                 }
 
-                foreach (ProcessModule processModule in processModuleList)
+                foreach (Diag.Tables.ProcessModule processModule in processModuleList)
                 {
                     // Module files are recorded with the process type too, so a DLL loaded into a
                     // process is listed the same way as the process image.
@@ -931,7 +932,7 @@ namespace Alvovio.Diag.Smr
         {
             // Files are hashed first, then the method recurses into subfolders when asked, so deep
             // trees reset the progress bar once per folder.
-            List<IFileInfo> fileList = dirInfo.GetFiles() as List<IFileInfo>;
+            List<IFileInfo> fileList = dirInfo.GetFiles(SystemView.Default) as List<IFileInfo>;
 
             if (_Progress != null)
             {
@@ -948,7 +949,7 @@ namespace Alvovio.Diag.Smr
                 return;
             }
 
-            foreach (IDirectoryInfo subDir in dirInfo.GetSubdirs())
+            foreach (IDirectoryInfo subDir in dirInfo.GetSubdirs(SystemView.Default))
             {
                 CollectDirHashes(db, collector, subDir, true);
             }

@@ -4,7 +4,8 @@ using Alvovio.Help;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Os;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
+using Path = System.IO.Path;
 
 
 namespace Alvovio.Diag.Smr
@@ -32,7 +33,7 @@ namespace Alvovio.Diag.Smr
             get { return new List<Provider> { new Provider("BE4171F1-8285-41B8-A4AB-7D6E73BD8712") }; }
         }
 
-        public SmrWppLogger(string op, ProgressController progress)
+        public SmrWppLogger(string op, ProgressController progress = null)
         {
             // The operation name goes into the file prefix, so op "Scan" gives "SmrTrace_Scan_".
             // Collect's "SmrTrace_*.etl" pattern gathers the traces of every operation.

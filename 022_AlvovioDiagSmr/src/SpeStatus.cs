@@ -47,8 +47,8 @@ namespace Alvovio.Diag.Smr
         {
             get
             {
-                // Any stored state other than Missing counts as saved.
-                return LpaStatus.ReportStatus(SpeReport) != LpaStatus.ReportStatusType.Missing;
+                // Any stored state other than NotRun (also read for a missing value) counts as saved.
+                return LpaStatus.ReportStatus(SpeReport) != LpaStatus.StatusType.NotRun;
             }
         }
 

@@ -4,13 +4,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Framework.Win.SdfS;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Diag.Framework.Sdf;
-using Alvovio.Diag.Core;
 using Alvovio.Diag.Factory;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
@@ -472,6 +469,14 @@ namespace Alvovio.Diag.Smr
 			get { return FinalResultType.ScanCompleted; }
 		}
 
+		protected override void OnScanDone(bool canceled)
+		{
+			// A scan that ran to its end marks the selected areas done, so a later run does not
+			// repeat them.
+			if (!canceled && !RebootRequired)
+				ThreatScanSettings.Current.OnScanCompleted();
+		}
+
 		#endregion
 
 		#region Output Collection related functions
@@ -904,7 +909,7 @@ namespace Alvovio.Diag.Smr
 			}
 			CheckForCancel();
 
-			foreach (ProcessModule rec in TableRow<ProcessModule, ProcessModuleTbl>.LookupList(db))
+			foreach (Alvovio.Diag.Tables.ProcessModule rec in TableRow<Alvovio.Diag.Tables.ProcessModule, ProcessModuleTbl>.LookupList(db))
 			{
 				fileids.Add(new Item(rec.FileId, ProgramType.LpProcess));
 			}
@@ -1516,7 +1521,7 @@ namespace Alvovio.Diag.Smr
 			{
 				try
 				{
-					if (App.Current.CmdLine.IsCmdLineOption(CmdLineOption.EnableWpp))
+					if (App.Current.CmdLine.IsCmdLineOption(CmdLineOption.sepwpp))
 					{
 						// Logging is only enabled when the command line asks for it, and only one
 						// logger exists at a time.
@@ -1620,7 +1625,7 @@ namespace Alvovio.Diag.Smr
 					// them back.
 					new Sql<SmrLpTestTbl>(db).Delete();
 					SmrLpTest lptncoll = new SmrLpTest(null);
-					foreach (SmrLpTest lptest in lptncoll.Test(list))
+					foreach (Diag.Tables.SmrLpTest lptest in lptncoll.Test(list))
 					{
 						lptest.Write(db);
 

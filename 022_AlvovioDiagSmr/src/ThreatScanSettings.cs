@@ -2,17 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Core;
-using Alvovio.Diag.Framework.Exceptions;
-using Alvovio.Diag.Framework.Util;
 using Alvovio.Diag.Framework.Win.SMR;
-using Alvovio.Diag.Framework.Win.Threat;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Diag.System.Win;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
-using FSI = Alvovio.Diag.Framework.FileSystemItem;
+using Path = System.IO.Path;
+using Process = Alvovio.Diag.Framework.WinApi.Process;
 
 namespace Alvovio.Diag.Smr
 {
@@ -390,6 +386,7 @@ namespace Alvovio.Diag.Smr
 			NotSelected = 0,
 			Selected = 1,
 			Completed = 2,
+			NoChanges = 3,
 		}
 	}
 }

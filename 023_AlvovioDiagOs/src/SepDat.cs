@@ -7,7 +7,7 @@ using Alvovio.Help.DC;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using System.Xml;
-using Alvovio.Diag.Framework.Blob;
+using static Alvovio.Diag.Framework.Blob;
 using System.IO;
 using System.Reflection;
 using System.Text;

@@ -1,6 +1,5 @@
 using System;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Diag.Framework.Win32;
 using Alvovio.Diag.Framework;
 using Alvovio.Help.DC;
 using Alvovio.Diag.Tables;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Alvovio.Help.DataCollector.Reg;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Os.Tables;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 

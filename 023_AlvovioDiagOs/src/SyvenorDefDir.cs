@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Alvovio.Help.DataCollector.Reg;
 using System.Data;
 using System.Linq;
 using Alvovio.Diag.Framework;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Alvovio.Help.DataCollector.Reg;
 using System.Data;
 using System.Linq;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Os.Tables;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Os
@@ -193,12 +191,12 @@ namespace Alvovio.Diag.Os
         static SyvenorDefDirStatus AddDefStatus(Db db, DataRow defStatusRow)
         {
             // Column positions follow the AddFields order in Read; the stored lists are split back
-            // by ToList.
+            // at the commas.
             return new SyvenorDefDirStatus((defStatusRow.ItemArray[0].ToString()).ChangeType<SdOs.OsArchitecture>())
             {
-                MissingFiles = defStatusRow.ItemArray[1].ToString().ToList(), 
-                CorruptedFiles = defStatusRow.ItemArray[2].ToString().ToList(), 
-                Sections = defStatusRow.ItemArray[3].ToString().ToList()
+                MissingFiles = defStatusRow.ItemArray[1].ToString().Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).ToList(), 
+                CorruptedFiles = defStatusRow.ItemArray[2].ToString().Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).ToList(), 
+                Sections = defStatusRow.ItemArray[3].ToString().Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).ToList()
             };
         }
     }

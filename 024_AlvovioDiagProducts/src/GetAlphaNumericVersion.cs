@@ -25,7 +25,7 @@ namespace Alvovio.Diag.Products
             }
             catch (Exception e)
             {
-                e.ReportTo(input: ProductShortName);
+                e.ReportTo(ReportException.To.Db, Db, ProductShortName);
                 return SdCmdTbl.Status.UnknownError;
             }
         }

@@ -123,7 +123,7 @@ namespace Alvovio.Diag.Products
             try
             {
                 Table table = new Tables.LiveupdateLogTbl();
-                string sql = CreateTable.Sql(table, ref General);
+                string sql = CreateTable.Sql(table, out General);
                 Sql.ExecuteNonScalar(_db, sql);
                 foreach (string Sidx in General)
                 {

@@ -2,6 +2,7 @@ using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using System.Diagnostics.CodeAnalysis;
+using PsDoc = Alvovio.Diag.Framework.PsDoc;
 
 namespace Alvovio.Diag.Products
 {

@@ -301,7 +301,7 @@ namespace Alvovio.Diag.Products {
 			try {
 				// duplicate products in usage.dat
 				string query = string.Format("select count(*), product_lth from symcdefusage where product_lth in ({0}) group by product_lth having count(*) > 1", GetProdInStr());
-				DataTable rows = Sql.ExecuteRows(Db, query, DbException.Throw);
+				DataTable rows = Sql.ExecuteRows(Db, query, DbException.Throw.Yes);
 
 				if(rows.Rows.Count == 0) {
 					AddTest(new RptTestSingleCol(testId, SdRptTbl.StatusType.NotCorrupt, BuildLT("NoDupInUsage")));
@@ -510,7 +510,7 @@ namespace Alvovio.Diag.Products {
 			if(!string.IsNullOrEmpty(DbVar.Get<string>(this.Db, "RptDefs." + this.DefType.ToString())))
 				return;
 			
-			if(App.Current.CmdLine.IsCmdLineOption(CmdLineOption.CorruptDef)) {
+			if(App.Current.CmdLine.IsCmdLineOption(CmdLineOption.corrupt)) {
 				// remove the option and read the products
 				List<String> prods = new List<string>(
 					App.Current.CmdLine.SafeCommandLine.Remove(0, 7).Split(new char[] { ',' },

@@ -54,7 +54,7 @@ namespace Alvovio.Diag.Products
                 Response = string.Format("{0} stack trace: {1}", ex.Message, ex.StackTrace),
                 Result = EpClientCloudManagedTestTbl.ResultType.failed
             };
-            ex.ReportTo(db: DB, input: string.Format("Source: {0}", GetType().Name));
+            ex.ReportTo(ReportException.To.Db, DB, string.Format("Source: {0}", GetType().Name));
         }
 
         protected internal string GetWebResponseAsString(SdWebResponse response)

@@ -1,3 +1,4 @@
+using System;
 using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.Products

@@ -1,12 +1,14 @@
 using System.Windows.Forms;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using Alvovio.Diag.Reporting;
 using System.IO;
 using System;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag
 {
@@ -96,7 +98,7 @@ namespace Alvovio.Diag
 		
 		public bool IsExtractFiles()
 		{
-			return App.Current.CmdLine.IsCmdLineOption(CmdLineOption.FileList) && App.Current.CmdLine.CommandData.Length != 0;
+			return App.Current.CmdLine.IsCmdLineOption(CmdLineOption.x) && App.Current.CmdLine.CommandData.Length != 0;
 		}
 		
 		public bool IsUiDisplayed()
@@ -183,10 +185,10 @@ namespace Alvovio.Diag
 		private static bool UseDestCmdLine(out string dir)
 		{
 			dir = null;
-			if (!App.Current.CmdLine.IsCmdLineOption(CmdLineOption.Evt))
+			if (!App.Current.CmdLine.IsCmdLineOption(CmdLineOption.evt))
 				return false;
 			
-			var cmdData = App.Current.CmdLine.GetCmdOption<string>(CmdLineOption.Evt);
+			var cmdData = App.Current.CmdLine.GetCmdOption<string>(CmdLineOption.evt);
 			// A missing or nonexistent folder is treated as if the option were not given.
 			if (!string.IsNullOrEmpty(cmdData) && 
 			    Directory.Exists(cmdData)) {

@@ -136,7 +136,7 @@ namespace Alvovio.Diag
                 {
                     product_scan.Category = SdConvert.GetEnumItem<ProdScan.CategoryType>(parent.Attributes.GetNamedItem("Category").Value);
                 }
-                product_scan.Status = SdProdScanTbl.StatusType.Unknown;
+                product_scan.Status = SdProdScanTbl.StatusType.NotRun;
                 _Product.ScanList.Add(product_scan);
             }
 

@@ -17,16 +17,16 @@ namespace Alvovio.Diag
         [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.RowId)]
         public long RowId { get; set; }
 
-        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.ProdRowIdFk)]
+        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.ProdRowIdFK)]
         public long ProdRowIdFK { get; set; }
 
-        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.Title)]
+        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.Title_LTHD)]
         public string Title { get; set; }
 
-        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.Status, SdProdScanTbl.Fields.StatusText)]
+        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.StatusI, SdProdScanTbl.Fields.Status_LTHD)]
         public SdProdScanTbl.StatusType Status { get; set; }
 
-        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.Category, SdProdScanTbl.Fields.CategoryText)]
+        [FieldProperty(typeof(SdProdScanTbl), SdProdScanTbl.Fields.CategoryI, SdProdScanTbl.Fields.Category_LTHD)]
         public ProdScan.CategoryType Category { get; set; }
 
         public List<ScriptFile> ScriptFileList { get; set; }

@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 using Alvovio.Help.DC;
 using Alvovio.Help.Pings;
 using Alvovio.Help.ScriptEngine;
@@ -481,7 +482,7 @@ namespace Alvovio.Diag
         {
             get
             {
-                return ProductDataCollectionType.Never;
+                return ProductDataCollectionType.None;
             }
         }
 

@@ -4,10 +4,12 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
+using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 
 namespace Alvovio.Diag
 {
@@ -39,7 +41,7 @@ namespace Alvovio.Diag
 			if(!cmdlineScanned && ConfigureScans())
 			{
 				// The ping reports ForSupport even when no option was given at all.
-				SendScanPing(CmdLineOption.ForSupport);
+				SendScanPing(CmdLineOption.forsupport);
 				RunScriptEngine();
 			}
 		}
@@ -69,9 +71,9 @@ namespace Alvovio.Diag
 				List<SdProd> products = SdProd.LookupDisplayedProducts(sdbDb);
 				
 				List<string> cmdlineproducts = new List<string>();
-				if(App.Current.CmdLine.IsCmdLineOption(CmdLineOption.ScanProds))
+				if(App.Current.CmdLine.IsCmdLineOption(CmdLineOption.prod))
 				{
-					string prods = App.Current.CmdLine.GetCmdOption<string>(CmdLineOption.ScanProds);
+					string prods = App.Current.CmdLine.GetCmdOption<string>(CmdLineOption.prod);
 					if(!string.IsNullOrEmpty(prods))
 					{
 	                    // Names are split on commas only, so spaces around a name stay and will
@@ -140,7 +142,7 @@ namespace Alvovio.Diag
 						// ForSupportAllData maps to ProductState, so this widens it to ShowProduct
 						// and AvailableOnDemandLogs; the Contains check keeps categories free of a
 						// duplicate ShowProduct from HealthCheck or AutoDetect.
-						if(kvpair.Key == CmdLineOption.ForSupportAllData)
+						if(kvpair.Key == CmdLineOption.alldata)
 						{
 							//Ensure ForSupportAllData also enables ShowProduct and AvailableOnDemandLogs
 							SdProdScan.EnableProductScans(sdbDb, CategoryType.ShowProduct, prodshortnames);
@@ -272,7 +274,7 @@ namespace Alvovio.Diag
 			switch(cmd)
 			{
 				case CmdLineOption.AutoDetect:
-				case CmdLineOption.HealthCheck:
+				case CmdLineOption.healthchk:
 				case CmdLineOption.DiagnosticFile:
 					activityType = UiActivityType.AutoDetect;
 					break;
@@ -281,11 +283,11 @@ namespace Alvovio.Diag
 					activityType = UiActivityType.ReadEvtLogsManual;
 					break;
 				
-				case CmdLineOption.ForSupport:
+				case CmdLineOption.forsupport:
 					activityType = UiActivityType.ForSupport;
 					break;
 					
-				case CmdLineOption.ForSupportLogsOnly:
+				case CmdLineOption.logs:
 					activityType = UiActivityType.ForSupportLogsOnly;
 					break;
 					
@@ -293,7 +295,7 @@ namespace Alvovio.Diag
 					activityType = UiActivityType.ScanProdsActive;
 					break;
 				
-				case CmdLineOption.ForSupportAllData:
+				case CmdLineOption.alldata:
 					activityType = UiActivityType.ForSupportAllData;
 					break;
 				
@@ -331,14 +333,14 @@ namespace Alvovio.Diag
 		List<Product> _ProductList = new List<Product>();
 		private Dictionary<CmdLineOption, CategoryType> cmdLineMap =
 			new Dictionary<CmdLineOption, CategoryType>() {
-				{ CmdLineOption.HealthCheck,        CategoryType.ShowProduct },
+				{ CmdLineOption.healthchk,        CategoryType.ShowProduct },
 				{ CmdLineOption.ReadEvtLogsManual,  CategoryType.AvailableOnDemandLogs },
 				{ CmdLineOption.DiagnosticFile,     CategoryType.NAVDiagFile },
 				{ CmdLineOption.ScanProdsActive,    CategoryType.MalwareDetectionLogs },
-				{ CmdLineOption.ForSupport,         CategoryType.PassiveScan },
-				{ CmdLineOption.ForSupportLogsOnly, CategoryType.AllLogs },
+				{ CmdLineOption.forsupport,         CategoryType.PassiveScan },
+				{ CmdLineOption.logs, CategoryType.AllLogs },
 				{ CmdLineOption.AutoDetect,         CategoryType.ShowProduct },
-				{ CmdLineOption.ForSupportAllData,  CategoryType.ProductState } };
+				{ CmdLineOption.alldata,  CategoryType.ProductState } };
 	    /// <summary>
 	    /// Order matters: the first present option in this list decides the ping type in the
 	    /// constructor.
@@ -346,16 +348,16 @@ namespace Alvovio.Diag
 	    private List<CmdLineOption> cmdLinePrecedence = new List<CmdLineOption>
 	    {
             // Tier 1 precedence: Takes immediate precedence over lower scans, when on cmdline
-            CmdLineOption.ForSupport,
+            CmdLineOption.forsupport,
 	        CmdLineOption.ScanProdsActive,
 	        // Tier 2 precedence: After tier 1, but before remaining scans, when on the cmdline
-            CmdLineOption.ForSupportLogsOnly,
-	        CmdLineOption.HealthCheck,
+            CmdLineOption.logs,
+	        CmdLineOption.healthchk,
 	        // Tier 3 precedence: Only if neither tier 1 nor 2 are on the cmdline.
 	        CmdLineOption.AutoDetect,
 	        CmdLineOption.DiagnosticFile,
 	        CmdLineOption.ReadEvtLogsManual,
-	        CmdLineOption.ForSupportAllData
+	        CmdLineOption.alldata
 	    };
 		#endregion
 	}

@@ -106,7 +106,9 @@ namespace Alvovio.Diag.Tables
             HTTP,
             HTTPS,
             Both,
-            Unknown
+            Unknown,
+            // Other names callers use.
+            http = HTTP, https = HTTPS, both = Both, either = Unknown + 1,
         }
 
         /// <summary>

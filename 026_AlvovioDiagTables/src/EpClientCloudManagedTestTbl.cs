@@ -54,7 +54,9 @@ namespace Alvovio.Diag.Tables
         {
             Ok,
             Error,
-            Duplicate
+            Duplicate,
+            passed = Ok,
+            failed = Error,
         }
     }
 }

@@ -26,6 +26,7 @@ namespace Alvovio.Diag.Tables
       public enum FormatType
       {
          Unknown,
+         NULL = Unknown,
          NotReady,
          FAT,
          FAT32,
@@ -195,6 +196,8 @@ namespace Alvovio.Diag.Tables
 
          //Internal use only, don't persist to database
          NoData = 10,
+          // Other names callers use.
+          Off = NotProtected, On = UnLocked, Unknown = Locked, UnknownError = NoData + 1,
       }
    }
 }

@@ -2,7 +2,7 @@ using System.Dynamic;
 using Newtonsoft.Json;
 using Alvovio.Diag.Framework;
 using System.Windows.Forms;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Newtonsoft.Json.Linq;
 
 namespace Alvovio.Diag.Tables
@@ -46,21 +46,28 @@ namespace Alvovio.Diag.Tables
         FileSystemCommon, // file system startup items for all users
         FileSystemUser, // file system startup items for current user
         ScheduledTask,
-        Service
+        Service,
+        // Other names callers use.
+        AutoStartKey = Registry, Startup = FileSystemCommon, StartupFolder = FileSystemUser, SchedTask = ScheduledTask, Scheduled_Task = ScheduledTask,
     }
 
     public enum SelsarexDeletionStatus
     {
         Deleted,
         DeletionOnReboot,
-        Failed
+        Failed,
+        // Other names callers use.
+        Unknown,
     }
 
     public enum TaskStatus
     {
         Cancelled,
         Failed,
-        Succeeded
+        Succeeded,
+        // Other names callers use.
+        Completed = Succeeded, Success = Succeeded, Error = Failed, Failure = Failed,
+        Incomplete = Succeeded + 1, Warning,
     }
 
 

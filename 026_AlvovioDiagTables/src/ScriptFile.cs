@@ -20,6 +20,15 @@ namespace Alvovio.Diag.Tables
 		}
 
 		/// <summary>
+		/// A script of a resource file, with level, description and weight left at their defaults.
+		/// </summary>
+		public ScriptFile(string resourceFile, string resourceName) : this()
+		{
+			this.ResourceFile = resourceFile;
+			this.ResourceName = resourceName;
+		}
+
+		/// <summary>
 		/// Create an instance based on the parameters
 		/// </summary>
 		/// <param name="resourceFile">The file resource, which is defined by the externalresource table name</param>

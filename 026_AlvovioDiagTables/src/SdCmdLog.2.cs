@@ -87,6 +87,39 @@ namespace Alvovio.Diag.Tables
 			OptionalCmdNotRun,			// 36 identifies a command that is optional, that was NOT run. Use to show what optional files are NOT present.
 			OptionalCmdNotUsed,			// 37 indicated an optional commands was available for a run but it was not run and for some reason couldn't run.  Reason is in the entry.
 			OptionalCmdWithAnEntry,		// 38 if an optional command generated an log entry {soc_laptop_media_shlddatadir will log about its internal puid}
+
+			// Other spellings the collectors use, each the entry type it stands for.
+			Debug = CmdDebug, Verbose = CmdDebug, Diagnostic = CmdDebug, PlatformAndVersion = CmdDebug,
+			CmdStarting = CmdStart, StartPostBg = CmdStart, cmd = CmdStart,
+			CompleteStatus = CmdDone, end = CmdDone, success = CmdDone, Success = CmdDone, FStatus = CmdDone,
+			DuplicateCmd = CmdDup,
+			Error = CmdError, ERROR = CmdError, Error1 = CmdError, Error_2 = CmdError, ERROR_GENERAL = CmdError,
+			GENERAL = CmdError, failure = CmdError, ErrorMessage = CmdError, PropertyError = CmdError,
+			SdLogError = CmdError, TestError = CmdError, ScriptError = CmdError, FileError = CmdError,
+			Exception = CmdExceptionNotReported, Exception2 = CmdExceptionNotReported,
+			ExceptionFault = CmdExceptionNotReported, CaughtException = CmdExceptionNotReported,
+			UnhandledException = CmdExceptionNotReported, InfoExcept = CmdExceptionNotReported,
+			CaughtExceptionNotReportedToAlvovio = CmdExceptionNotReported,
+			CaughtExceptionReportedToAlvovio = CmdExceptionReported,
+			Info = CmdInfo, Information = CmdInfo, Informational = CmdInfo, Warning = CmdInfo, Warn = CmdInfo,
+			ScriptWarn = CmdInfo, Caution = CmdInfo, User = CmdInfo, Unintended = CmdInfo, Qry1 = CmdInfo,
+			REMarkerMissing = CmdInfo,
+			AutoFileNotFound = DataNotCollected,
+			XAML_START = ScriptFileLoad,
+			XAML_END = ScriptFileDone, LoadingScriptCompleted = ScriptFileDone,
+			XAML_LOAD_FAIL = ScriptFileNotLoaded, XAML_CANT_RUN = ScriptFileNotLoaded, XAML_EXCEPTION = ScriptFileNotLoaded,
+			LoadXamlException = ScriptFileNotLoaded, LoadingDeleteFile = ScriptFileNotLoaded,
+			XAML_DUPLICATE = ScriptFileDup,
+			HidingReport = CmdStatusDoNotSave,
+			AutofixFailure = FixError,
+			NotApplicable = CmdNotRunByOs, WrongPlatform = CmdNotRunByOs,
+			SCAN_EXCEPTION = ScanExceptionSwallowed,
+			DEBUG_SCAN_DONE = ScanStop,
+			OptionalCmdInserted = OptionalCmdRun,
+			OptionalCmdIgnored = OptionalCmdNotUsed, OptionalCmdNotRegistered = OptionalCmdNotUsed,
+			AddingOptionalScriptError = OptionalCmdWithAnEntry,
+			FindingHigh = FindingFailedHigh, FindingMedium = FindingFailedMedium, FindingLow = FindingFailedLow,
+			Trace = Debug, eStackTrace = Exception,
 		}
 
 		/// <summary>

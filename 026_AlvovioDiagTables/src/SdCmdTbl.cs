@@ -71,6 +71,29 @@ namespace Alvovio.Diag.Tables
 			Deleted,                               // 14 Command was removed from cmd table because we are no longer running in OSE mode
 			CantRunByOs,                           // 15 This is used for the support checks when checking the OS
 			RunningInBackground,                   // 16 The command was actually launch for execution but there was no need for execution monitoring
+
+			// Other spellings the collectors use, each the status it stands for.
+			Ready = HasNotRun, Pending = HasNotRun, Unknown = HasNotRun,
+			Collect = HasNotRun, CollectCmdWorking = Running,
+			Ok = RanOk, OK = RanOk, Success = RanOk, SUCCESS = RanOk, Successful = RanOk, Succeeded = RanOk,
+			Complete = RanOk, Completed = RanOk, COMPLETED = RanOk, Done = RanOk, Pass = RanOk,
+			Passed_WithNoResult = RanOk, ProgramFinished = RanOk, Collected = RanOk, Fixable = RanOk,
+			Canceled = RunningCanceled, Cancelled = RunningCanceled, Aborted = RunningCanceled,
+			STOPPED = RunningCanceled, Exit = RunningCanceled,
+			Error = RanError, Failed = RanError, CommandFailure = RanError, GENERAL_ERROR = RanError,
+			ProcessCommandError = RanError, UnknownError = RanError, OK_Error = RanError,
+			LoadXamlFailed = RanError, ParameterMissing = RanError,
+			Exception = RanErrorExceptionNotReported, SCAN_EXCEPTION = RanErrorExceptionNotReported,
+			NotFound = RanErrorNotPresent, NoDataEmsg = RanErrorNotPresent,
+			TimedOut = RanErrorTimeout,
+			Incomplete = RanErrorNotEnoughInfo, InComplete = RanErrorNotEnoughInfo, Partial = RanErrorNotEnoughInfo,
+			FilesSkipped = RanErrorNotEnoughInfo, Warning = RanErrorNotEnoughInfo,
+			Duplicate = DuplicateCmd,
+			NotApplicable = CantRun, NotSupported = CantRun, Unsupported = CantRun, Incompatible = CantRun,
+			Skip = CantRun,
+			WrongPlatforms = CantRunByOs,
+			None = HasNotRun, TO_DO = HasNotRun, RUNNING = Running, Executed = RanOk, ERROR = RanError,
+			InternalError = RanErrorExceptionNotReported,
 		}
 
 		/// <summary>

@@ -16,6 +16,8 @@ namespace Alvovio.Diag.Tables
             Warning,             //theres a warning present
             Ok,                  //Check passed
             Information,         //Information is present but not necessarily in an error or warning status, but it may be useful
+            Info = Information,
+            OK = Ok,
         }
 
         //Fields

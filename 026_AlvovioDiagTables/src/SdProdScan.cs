@@ -13,6 +13,11 @@ namespace Alvovio.Diag.Tables
 	public class SdProdScan
 	{
 		/// <summary>
+		/// Scan status numbers (SdProdScanTbl.StatusI) under the names the upload page uses.
+		/// </summary>
+		public enum StatusType { Completed = SdProdScanTbl.StatusType.Completed }
+
+		/// <summary>
 		/// Toggle a single product scan ru. Make sure that the scan is set as runable
 		/// </summary>
 		/// <param name="title">the product scan title ex.. PPPresComponents_LTHD</param>
@@ -370,8 +375,7 @@ namespace Alvovio.Diag.Tables
 
 		/// <summary>
 		/// Counts completed scans but leaves out self-help and the file and script validation
-		/// categories. The values come from ConsoleUI.CategoryType, so they must stay numerically
-		/// aligned with ProdScan.CategoryType.
+		/// categories, compared as ProdScan.CategoryType numbers.
 		/// </summary>
 		public static int NonSelfHelpScans(Db db)
 		{
@@ -379,10 +383,10 @@ namespace Alvovio.Diag.Tables
 			{
 				sql.Where.And(SdProdScanTbl.StatusI, SqlWhere.Operator.Equal, (int)SdProdScanTbl.StatusType.HasRun);
 
-				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ConsoleUI.CategoryType.SelfHelpScan);
-				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ConsoleUI.CategoryType.FileValidation);
-				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ConsoleUI.CategoryType.ValidateScriptFile);
-				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ConsoleUI.CategoryType.FileSignatureAnalysis);
+				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ProdScan.CategoryType.SelfHelpScan);
+				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ProdScan.CategoryType.FileValidation);
+				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ProdScan.CategoryType.ValidateScriptFile);
+				sql.Where.And(SdProdScanTbl.CategoryI, SqlWhere.Operator.NotEqual, (int)ProdScan.CategoryType.FileSignatureAnalysis);
 
 				return sql.RowCount();
 			}
@@ -398,6 +402,13 @@ namespace Alvovio.Diag.Tables
 		/// Field accessors and ToString return this name, so it must match the stored table name.
 		/// </summary>
 		private const string _tableName = "SdProdScanTbl";
+
+		/// <summary>
+		/// Category numbers (CategoryI) and status numbers (StatusI) under the names the upload
+		/// pings use: support files are the custom files a user adds, a processed scan has run.
+		/// </summary>
+		public enum Category { Support_files = ProdScan.CategoryType.CustomFile }
+		public enum Status { Scan_Processed = StatusType.HasRun }
 
 		/// <summary>
 		/// Define the enum status types.
@@ -419,7 +430,13 @@ namespace Alvovio.Diag.Tables
 			/// <summary>
 			/// Defines that the scan has been run.
 			/// </summary>
-			HasRun = 3
+			HasRun = 3,
+			// Spellings the script engine uses.
+			WAITING = ToRun,
+			COMPLETED = HasRun,
+			Completed = HasRun,
+			CANCELED = Canceled,
+			ALL_SCANS_OFF = NotRun,
 		}
 
 		/// <summary>
@@ -435,7 +452,7 @@ namespace Alvovio.Diag.Tables
 			/// <summary>
 			/// The row Id for the prod table foreign key.
 			/// </summary>
-			[FieldEnum(FieldType.ForeignKey, FieldIndex.Unique)]
+			[FieldEnum(FieldType.ForeignKey, FieldIndex.Index)]
 			ProdRowIdFK,
 			/// <summary>
 			/// The integer value of the eum status.

@@ -34,6 +34,31 @@ namespace Alvovio.Diag.Tables
             DoNotSave = 0x0040,  // Due to \dock 'R'
             DoNotDisplay = 0x0080,  // Due to \dock 'D'
             All = -1,
+
+            // Spellings read by the command line's forced status (allok, allmissing); unknown
+            // means no status is forced.
+            unknown = 0,
+            OK = Ok,
+            Missing = NoData,
+
+            // Other names callers use, each joined to the status it reports.
+            Good = Ok, GOOD = Ok, Pass = Ok, Passed = Ok, Okay = Ok, NotCorrupt = Ok, Complete = Ok, Done = Ok, Helpful = Ok,
+            Bad = Error, BAD = Error, ERROR = Error, E = Error, Failed = Error, Problem = Error, Serious = Error,
+            ScriptError = Error, InternalError = Error, High = Error, Incomplete = Error, VitalNoRun = Error,
+            W = Warning, WARNING = Warning, Warn = Warning, Caution = Warning, Attention = Warning, INVESTIGATE = Warning,
+            STATUS_WARNING = Warning, Medium = Warning, NeedTier1 = Warning, NeedTier2 = Warning,
+            Info = Information, Informational = Information, StInformational = Information, FyiPositive = Information,
+            FyiNegative = Information, Gathered = Information, collected = Information, QResult = Information,
+            Unknown = NoData, UNKNOWN = NoData, UnknownStatus = NoData, STATUS_UNKNOWN = NoData, Undefined = NoData,
+            NotSet = NoData, Not_Checked = NoData, Unchecked = NoData, Empty = NoData, NoDataTests = NoData,
+            NothingFound = NoData, NotAvailable = NoData, N = NoData, NA = NoData, NotApplicable = NoData,
+            NotInstall = NoData, NotNeeded = NoData, Inactive = NoData, InProgress = NoData, Init = NoData,
+            Ready = NoData, Running = NoData,
+            NotRunning = HasNotRun, Canceled = HasNotRun,
+            Hidden = DoNotDisplay, Hide = DoNotDisplay, Suppress = DoNotDisplay, Ignore = DoNotDisplay, Ignored = DoNotDisplay,
+            None = unknown, A = All, ALL = All,
+            fail = Error, TaskIssue = Error, warn = Warning, Yellow = Warning, Inconclusive = Warning,
+            info = Information, pass = Ok, Completed = Ok,
         }
 
         public static new string ToString() { return _tableName; }

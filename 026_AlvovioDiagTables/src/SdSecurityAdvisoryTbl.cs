@@ -14,7 +14,9 @@ namespace Alvovio.Diag.Tables
             Ok,
             Low,
             Medium,
-            High
+            High,
+            // Other names callers use.
+            none = Na, low = Low, moderate = Medium, critical = High, unknown = High + 1,
         }
         private const string _tableName = "SdSecurityAdvisoryTbl";
         public static new string ToString() { return _tableName; }

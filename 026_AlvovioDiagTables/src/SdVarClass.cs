@@ -109,7 +109,8 @@ namespace Alvovio.Diag.Tables
         public object GetObject(string exeDir)
         {
             string assemblyName = SdVarClassesMoved.CurrentAssembly(XmlTypeStr, XmlAssembly);
-            Type objType = Activator.CreateInstanceFrom(Path.Combine(exeDir, assemblyName), XmlTypeStr).Unwrap().GetType();
+            // Types built into this program are found here; others load from their assembly file.
+            Type objType = Type.GetType(XmlTypeStr) ?? Activator.CreateInstanceFrom(Path.Combine(exeDir, assemblyName), XmlTypeStr).Unwrap().GetType();
             return IsJson ? JsonConvert.DeserializeObject(XmlObjectStr, objType) : DeserializeFromXml(objType, XmlObjectStr);
         }
 

@@ -3,11 +3,9 @@ using System.Windows.Controls;
 using SR = Alvovio.Diag.Ui.Properties.Resources;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Ui.Properties;
-using Foundation;
 
 using Alvovio.Help;
 using Alvovio.Help.UI;
-using Alvovio.Diag.Ui.Net3.Products;
 using System.Windows;
 
 namespace Alvovio.Diag.Ui.Net3

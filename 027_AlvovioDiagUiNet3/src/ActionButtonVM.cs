@@ -1,9 +1,8 @@
-using Foundation;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Ui.Net3.Products;
 using Alvovio.Diag.Ui.Properties;
 using Alvovio.Help;
 using Alvovio.Help.UI;

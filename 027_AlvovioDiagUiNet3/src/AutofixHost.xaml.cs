@@ -3,15 +3,12 @@ using System.Linq;
 using System.Windows;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Tracing;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.Ui.App;
-using Alvovio.Diag.Ui.DebugAction;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.DebugAction;
 
+using SymHelpUi3 = Alvovio.Diag.Ui.Net3.BrileRoUi3;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>
@@ -183,7 +180,7 @@ namespace Alvovio.Diag.Ui.Net3
             autofixvm.IsSystemChangesFailedDetailsVisible = false;
             autofixvm.IsSystemChangesFailedDetailsLinkVisible = false;
             autofixvm.Status = SdRptTbl.StatusType.Ok;
-            SymHelpUi3.Current.OnScanCompleted();
+            SymHelpUi3.Current.FireScanCompleted();
             return true;
         }
     }

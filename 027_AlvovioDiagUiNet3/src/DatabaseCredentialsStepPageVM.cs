@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 using Alvovio.Diag;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 
 namespace Alvovio.Diag.Ui.Net3

@@ -7,8 +7,10 @@ using System.Linq;
 
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 
+using SymHelpUi3 = Alvovio.Diag.Ui.Net3.BrileRoUi3;
+using Globals = Alvovio.Help.Globals;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>
@@ -206,7 +208,7 @@ namespace Alvovio.Diag.Ui.Net3
 
                 // Field order decides which empty field receives focus first.
                 foreach (var item in CredModel.Credential.Items)
-                    Fields.Add(item.Value);
+                    Fields.Add(item);
 
                 OnPropertyChanged("Fields");
 
@@ -249,8 +251,8 @@ namespace Alvovio.Diag.Ui.Net3
         internal void PasswordBoxChanged(PasswordBox passwordBox)
         {
             // Assumes the box's tag is the Id of an existing Field item.
-            Field fld = (Field)CredModel.Credential.Items.Find(p => p.Id == (string)passwordBox.Tag);
-            fld.Value = passwordBox.Password;
+            var fld = (CredFieldSecureString)CredModel.Credential.Items.Find(p => p.Id == (string)passwordBox.Tag);
+            fld.Value = SdFactory.Create<Alvovio.Help.SdSecureStringBase>().SetFrom(passwordBox.Password);
             TextUpdated();
         }
 
@@ -260,8 +262,8 @@ namespace Alvovio.Diag.Ui.Net3
         /// <param name="passwordBox"></param>
         internal void PasswordBoxInitialized(PasswordBox passwordBox)
         {
-            Field fld = (Field)CredModel.Credential.Items.Find(p => p.Id == (string)passwordBox.Tag);
-            passwordBox.Password = fld.Value;
+            var fld = (CredFieldSecureString)CredModel.Credential.Items.Find(p => p.Id == (string)passwordBox.Tag);
+            passwordBox.Password = fld.Value == null ? null : fld.Value.GetStringInsecure();
         }
 
 

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.ExtensionMethods.Logging;
 
+using SymHelpUi3 = Alvovio.Diag.Ui.Net3.BrileRoUi3;
 namespace Alvovio.Diag.Ui.Net3
 {
     class FileMenu : SdMenuItem

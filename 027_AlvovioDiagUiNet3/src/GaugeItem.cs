@@ -1,8 +1,7 @@
 using Alvovio.Help;
-using Alvovio.Help.Net3;
 using Alvovio.Diag.Framework;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 
 namespace Alvovio.Diag.Ui.Net3
 {

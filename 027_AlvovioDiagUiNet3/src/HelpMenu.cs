@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.ExtensionMethods.Logging;
 using Alvovio.Diag.Ui;
-using UiExt = Alvovio.Help.ExtensionMethods.Ui;
+using Alvovio.Diag.Reporting;
 
 
 namespace Alvovio.Diag.Ui.Net3

@@ -8,6 +8,7 @@ using Alvovio.Diag.Tables;
 using System.Windows;
 using Alvovio.Help.UI;
 using Alvovio.Help;
+using SymHelpUi3 = Alvovio.Diag.Ui.Net3.BrileRoUi3;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
 namespace Alvovio.Diag.Ui.Net3

@@ -12,7 +12,8 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Tables;
 
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,7 +1,8 @@
 using System.Windows;
 using Alvovio.Help;
-using Alvovio.Diag.Ui.ViewModel;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework;
 
 using DbLang = Alvovio.Diag.Framework.DbLang;

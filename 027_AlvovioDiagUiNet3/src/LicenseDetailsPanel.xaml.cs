@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Ui.App;
 using Alvovio.Help;
 using DbLang = Alvovio.Diag.Framework.DbLang;
 

@@ -2,15 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 using Microsoft.Win32;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.SilentLogger.Interface;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.App;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
-using Alvovio.Diag.Framework.Service;
-using Alvovio.Diag.Main;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -1,10 +1,6 @@
-using Alvovio.Diag.Dal;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.SdDestination;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Database;
-using Alvovio.Help.Api.Actions;
-using Alvovio.Help.Api;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Ui.Net3;
 using Alvovio.Diag.Ui.Properties;
@@ -14,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Alvovio.Diag.Reporting;
 
+using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>

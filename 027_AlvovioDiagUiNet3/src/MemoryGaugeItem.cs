@@ -36,7 +36,7 @@ namespace Alvovio.Diag.Ui.Net3
                     //If the perf counter cannot be initialized, stop using it.
                     _MemCounter = null;
                 }
-            }, null);
+            }, (SdAction)null);
         }
 
 

@@ -1,5 +1,6 @@
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Ui.Net3;
 using System;
 using SR = Alvovio.Diag.Ui.Properties.Resources;

@@ -2,7 +2,6 @@ using Alvovio.Diag.Tables;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
-using Alvovio.Diag.Dal;
 
 namespace Alvovio.Diag.Ui.Net3
 {

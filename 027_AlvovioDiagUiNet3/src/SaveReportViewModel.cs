@@ -8,11 +8,13 @@ using Alvovio.Help.UI;
 using Alvovio.Diag;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Smr;
 
 using Alvovio.Diag.Tables;
 
+using SymHelp = Alvovio.Diag.BrileRo;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>

@@ -5,7 +5,6 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui.Net3;
 using Alvovio.Help.DC;
-using Alvovio.Help.Util;
 
 namespace Alvovio.Diag.Ui.Net3
 {

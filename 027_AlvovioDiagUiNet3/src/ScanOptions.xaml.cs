@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Alvovio.Diag.Framework.Language;
+using Alvovio.Diag.Framework;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Help.ScriptEngine;
 
 namespace Alvovio.Diag.Ui.Net3

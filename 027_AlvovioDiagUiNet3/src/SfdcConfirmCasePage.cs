@@ -4,8 +4,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
-using Alvovio.Diag.Ui.Net3.AST;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -6,10 +6,9 @@ using System.Windows.Media;
 using System.Text;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.Net3.AST;
-using Alvovio.Diag.Agent.DataCollector;
 using Alvovio.Help;
 using Alvovio.Help.UI;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Ui.Net3.AST;
 
 namespace Alvovio.Diag.Ui.Net3
 {

@@ -6,13 +6,15 @@ using System.Windows.Data;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Sfdc;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Os;
 
+using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 namespace Alvovio.Diag.Ui.Net3 {
     using Product = Alvovio.Diag.Framework.Sfdc.Product;
 

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Sfdc;
 using System.ComponentModel;
 using Alvovio.Diag.Ui.Net3.SfdcWidgets;
@@ -351,6 +352,21 @@ namespace Alvovio.Diag.Ui.Net3
             // Sorting reorders the items, so the selection is reapplied by LT id rather than kept
             // as an index.
             TrySelect("AnyProduct_LT");
+        }
+
+        /// <summary>
+        /// Selects the product entry with the given LT id, when the list has it.
+        /// </summary>
+        private void TrySelect(string ltid)
+        {
+            for (int i = 0; i < ProductNames.Count; i++)
+            {
+                if (ProductNames[i].Id == ltid)
+                {
+                    SelectedProduct = i;
+                    return;
+                }
+            }
         }
 
         internal void LoadEntitlements()

@@ -10,8 +10,10 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Ui.ViewModel;
-using Alvovio.Diag.Framework.Language;
+using WinApi = Alvovio.Diag.Framework.WinApi;
+using static Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Ui.Net3.Controls;
 using Alvovio.Diag.Ui.Net3.Dialogs.Sfdc.Pages;
 using Alvovio.Diag.Ui.Net3.SfdcWidgets;
@@ -20,6 +22,7 @@ using Alvovio.Diag.Reporting;
 using Alvovio.Diag.SaaUpload;
 using Alvovio.Diag.Tables;
 
+using Globals = Alvovio.Help.Globals;
 namespace Alvovio.Diag.Ui.Net3
 {
     /// <summary>

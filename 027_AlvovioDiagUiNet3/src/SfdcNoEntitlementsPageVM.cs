@@ -1,12 +1,12 @@
 using System.Windows;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
-using Alvovio.Diag.Ui.Controls;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Ui.Net3.Controls;
 using Alvovio.Diag.Ui.Net3.SfdcWidgets;
 using System.Windows.Input;
-using Alvovio.Diag.Ui.ViewModel;
+using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Diag.SaaUpload;
 
 namespace Alvovio.Diag.Ui.Net3

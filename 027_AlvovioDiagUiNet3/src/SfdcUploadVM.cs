@@ -11,17 +11,15 @@ using System.Threading;
 using Alvovio.Diag.Database;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using WinApi = Alvovio.Diag.Framework.WinApi;
+using Alvovio.Diag.SaaUpload;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.UI;
-using Alvovio.Help.ExtensionMethods.Collections;
-using WpfExt = Alvovio.Help.ExtensionMethods.Wpf;
-using UiExt = Alvovio.Help.ExtensionMethods.Ui;
-using Alvovio.Help.BackgroundWork;
-using Alvovio.Diag.Settings;
 
 
 namespace Alvovio.Diag.Ui.Net3

@@ -3,7 +3,6 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help.UI;
 using Alvovio.Help;
-using Alvovio.Help.Urls;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -234,7 +233,7 @@ namespace Alvovio.Diag.Ui.Net3
             catch (Exception e )
             {
                 // Launch errors are reported rather than thrown into the command system.
-                e.ReportToAlvovio( "Error launching URL", "SupportResourceCed" );
+                e.ReportToAlvovio( "Error launching URL", "SupportResourceCed", ExceptionReportType.CaughtException );
             }
         }
     }
@@ -274,7 +273,7 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 // Exceptions from the action are reported and swallowed, so a failing action never
                 // crashes the UI.
-                e.ReportToAlvovio("Error executing action", "SupportResourceAction");
+                e.ReportToAlvovio("Error executing action", "SupportResourceAction", ExceptionReportType.CaughtException);
             }
         }
     }

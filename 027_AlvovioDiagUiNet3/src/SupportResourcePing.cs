@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Reporting;
-using Alvovio.Diag.Dal;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
-using Alvovio.Help.Api;
-using Alvovio.Diag.SdDestination;
 using Alvovio.Diag;
 
+using Globals = Alvovio.Help.Globals;
 namespace Alvovio.Diag.Ui.Net3
 {
     class SupportResourcePing

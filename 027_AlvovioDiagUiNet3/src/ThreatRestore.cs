@@ -12,7 +12,8 @@ using Alvovio.Diag.Ui;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win.SMR;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
 using Alvovio.Help;
 

@@ -1,8 +1,9 @@
 using System;
 using System.ComponentModel;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.ExtensionMethods.Logging;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
+using Type = System.Type;
 using Alvovio.Help.UI;
 
 namespace Alvovio.Diag.Ui.Net3

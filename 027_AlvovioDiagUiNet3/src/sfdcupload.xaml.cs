@@ -6,8 +6,6 @@ namespace Alvovio.Diag.Ui.Net3
     using System.Windows;
 
 	using Smr;
-	using FileSystem;
-	using Alvovio.Diag.Sfdc.Net3;
 
     public partial class SfdcUpload : UserControl
     {

@@ -4,7 +4,6 @@ namespace Alvovio.Diag.Ui.Net3
     using System.Windows.Controls;
 
     using Smr;
-    using Alvovio.Diag.Sfdc.Net3;
 
     public partial class SfdcUploadPage : UserControl
     {

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Framework.HTTP;
+using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework.Sfdc
    {

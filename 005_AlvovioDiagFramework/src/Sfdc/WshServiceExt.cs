@@ -1,3 +1,5 @@
+using System;
+
 namespace Alvovio.Diag.Framework.Sfdc
 {
     static class WshServiceExt

@@ -692,6 +692,12 @@ namespace System.Collections.Generic
                 action(i);
         }
 
+        public static void Iter<T>(this IEnumerable<T> enumerable, Action<T> action)
+        {
+            foreach (var i in enumerable)
+                action(i);
+        }
+
         public static bool TrueForAll<T>(this IEnumerable<T> enumerable, Predicate<T> condition)
         {
             foreach (var i in enumerable)

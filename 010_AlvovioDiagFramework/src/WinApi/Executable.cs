@@ -32,7 +32,16 @@ namespace Alvovio.Diag.Framework.WinApi
 				// No info buffer is passed, so the return value itself carries the result: the low
 				// word holds the signature and the high word the version.
 				uint flags = 0x2000; // SHGFI_EXETYPE
-				uint shval = (uint)SHGetFileInfo(path, 0, IntPtr.Zero, 0, flags);
+				uint shval;
+				try
+				{
+					shval = (uint)SHGetFileInfo(path, 0, IntPtr.Zero, 0, flags);
+				}
+				catch (DllNotFoundException)
+				{
+					// No shell here (not Windows): the headers are read directly below.
+					shval = 0;
+				}
 				uint lo_word = (shval & 0x0000FFFF);
 				switch (lo_word)
 				{

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Alvovio.Diag.Framework.Utility;
 
 namespace Alvovio.Diag.Framework.Ipc
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Alvovio.Diag.Products.Events;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Products.Events
 {

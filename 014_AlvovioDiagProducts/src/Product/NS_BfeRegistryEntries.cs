@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Alvovio.Diag.Os.Permissions;
-using Alvovio.Diag.Framework.SdOs;
+using static Alvovio.Diag.Framework.SdOs;
 using Alvovio.Diag.Products.ProductRegEntries;
-using Alvovio.Diag.Os.Registry;
 using System.Security.AccessControl;
 using System.Security.Principal;
 

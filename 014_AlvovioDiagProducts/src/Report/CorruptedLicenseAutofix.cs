@@ -14,6 +14,8 @@ using Alvovio.Diag.Api;
 using Alvovio.Diag.Products;
 using Alvovio.Diag.Utils;
 using Alvovio.Diag.Framework.WinApi;
+using Path = System.IO.Path;
+using Process = Alvovio.Diag.Framework.WinApi.Process;
 
 namespace Alvovio.Diag.Products.Report
 {
@@ -23,6 +25,8 @@ namespace Alvovio.Diag.Products.Report
     /// </summary>
     public class RHC_CorruptedLicenseAutofixData : DbVarClass<RHC_CorruptedLicenseAutofixData>
     {
+        protected override string Dll { get { return "Selsarex.dll"; } }
+
         public List<string> LicenseDirectory { get; set; }
         public string LicFolder82 = "00000082";
         public string LicFolder83 = "00000083";

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Text;
 using Alvovio.Help;
@@ -58,7 +58,7 @@ namespace Alvovio.Diag.Framework.SReporter
         {
             if (AreReportersRun() == false)
             {
-                return Status.Ok;
+                return SdCmdTbl.Status.Ok;
             }
 
             foreach (var reporter in Reporters)
@@ -68,14 +68,14 @@ namespace Alvovio.Diag.Framework.SReporter
                 reporter.SetParent(GetParent());
                 reporter.Execute();
             }
-            return Status.Ok;
+            return SdCmdTbl.Status.Ok;
         }
 
         protected abstract bool AreReportersRun();
 
         protected override SdCmdTbl.Status Init()
         {
-            return Status.Ok;
+            return SdCmdTbl.Status.Ok;
         }
     }
 }

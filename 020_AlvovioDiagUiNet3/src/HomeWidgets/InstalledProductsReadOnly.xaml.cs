@@ -9,7 +9,8 @@ using System.Windows;
 using System.Windows.Input;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Smr;
@@ -430,15 +431,15 @@ namespace Alvovio.Diag.Ui.Net3.HomeWidgets
 		#endregion //Wrapper Classes
 
 		/// <summary>
-		/// Snapshot of the threat-scan settings: system and program files count only when set to
-		/// All, and custom files only when at least one is marked Scanned.
+		/// Snapshot of the threat-scan settings: system and program files count only when
+		/// Completed, and custom files only when at least one is marked Scanned.
 		/// </summary>
 		public class ThreatScanType
 		{
 			public ThreatScanType( ThreatScanSettings settings ) {
-				SystemFiles = settings.ScanSystemFiles == ThreatScanSettings.State.All;
+				SystemFiles = settings.ScanSystemFiles == ThreatScanSettings.State.Completed;
 				RootKits = settings.ScanForRootkits;
-				ProgramFiles = settings.ScanProgramFiles == ThreatScanSettings.State.All;
+				ProgramFiles = settings.ScanProgramFiles == ThreatScanSettings.State.Completed;
 				CustomFiles = settings.ScanCustomFiles && settings.CustomFiles != null && settings.CustomFiles.Count( f=>f.Scanned ) > 0;
 				UserProfiles = settings.ScanUserProfiles;
 			}

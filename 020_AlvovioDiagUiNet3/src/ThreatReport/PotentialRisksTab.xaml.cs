@@ -17,7 +17,8 @@ using SmrStatusType = Alvovio.Diag.Tables.SmrLpFileTbl.StatusType;
 using SmrDefStatusType = Alvovio.Diag.Framework.Win.SMR.Smr.DefStatusType;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Framework.Win.SMR;
-using Alvovio.Diag.Framework.Win.Tables;
+
+using SdPath = Alvovio.Diag.Framework.Win.SdPath;
 
 namespace Alvovio.Diag.Ui.Net3.ThreatReport
 {

@@ -9,6 +9,7 @@ using Alvovio.Diag.Os;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using StatusType = Alvovio.Diag.Tables.SdRptTbl.StatusType;
+using Win = Alvovio.Diag.Framework.Win;
 
 #if USE_UI3
 

@@ -98,7 +98,7 @@ namespace Alvovio.Diag.Os.SepSettings
             /// Never yields CcFileTime; a ULong always becomes a plain CcULong here. None or
             /// unknown tags throw.
             /// </summary>
-            internal CcValue Convert()
+            internal SepSettings.CcValue Convert()
             {
                 switch (ValueType)
                 {

@@ -24,9 +24,9 @@ namespace Alvovio.Diag.Framework
             // Product names are trimmed and lowercased, and empty entries are skipped: "Abc, ,def"
             // gives {"abc","def"}.
             if (SymHelpProperties.Current != null && SymHelpProperties.Current.CmdLine != null &&
-                SymHelpProperties.Current.CmdLine.IsCmdLineOption(CmdLineOption.Products))
+                SymHelpProperties.Current.CmdLine.IsCmdLineOption(CmdLineOption.prod))
             {
-                string prod_list = SymHelpProperties.Current.CmdLine.GetCmdOption<string>(CmdLineOption.Products);
+                string prod_list = SymHelpProperties.Current.CmdLine.GetCmdOption<string>(CmdLineOption.prod);
 
                 if ( ! string.IsNullOrEmpty(prod_list))
                 {

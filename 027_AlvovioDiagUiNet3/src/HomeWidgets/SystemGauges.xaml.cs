@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Tables.Os;
 
 namespace Alvovio.Diag.Ui.Net3.HomeWidgets
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Alvovio.Help;
 using Alvovio.Help.UI;
 using System.Windows;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Ui.Net3.ScanPages

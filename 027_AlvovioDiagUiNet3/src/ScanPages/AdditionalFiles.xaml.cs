@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Ui;
 using Alvovio.Help.DC;

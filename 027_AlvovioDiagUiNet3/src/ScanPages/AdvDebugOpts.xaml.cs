@@ -7,8 +7,6 @@ using System.Windows.Input;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Ui.Resources.Commands;
-using Alvovio.Diag.Ui.Net3.Shared;
 using Alvovio.Help;
 
 namespace Alvovio.Diag.Ui.Net3.ScanPages
@@ -206,7 +204,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
         private string GetDebugConfigFilePath(string productShortName)
         {
             //get user selecte folder
-            string strFolderPath = SdFolderBrowserDialog.ShowDialog(Folder: GetPublicDesktopPath());
+            string strFolderPath = SdFolderBrowserDialog.ShowDialog(null, GetPublicDesktopPath());
 
             //1. PRODUCTSHORTNAME_SaveDebugConfiguration_RANDOM.xml"
             string filename = string.Format("{0}_SaveDebugConfiguration_{1}.xml",

@@ -93,7 +93,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 				if (canceling)
 					Overlay.CloseSfdcUpload();
 				else
-					Overlay.Close(this);
+					ViewModel.Close(Overlay);
 			}
 		}
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Alvovio.Diag;
-using Alvovio.Diag.Ui.WizardButton;
+using static Alvovio.Diag.Ui.WizardButton;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help.Globals;

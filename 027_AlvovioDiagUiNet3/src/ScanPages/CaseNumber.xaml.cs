@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
-using Alvovio.Diag.Ui.WizardButton;
+using static Alvovio.Diag.Ui.WizardButton;
 using Alvovio.Diag.Framework;
 
 namespace Alvovio.Diag.Ui.Net3.ScanPages

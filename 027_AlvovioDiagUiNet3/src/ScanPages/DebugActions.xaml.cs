@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -572,6 +573,19 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 }
             }
             SaveDebugSettingsToDb(products);
+        }
+        //--------------------------------------------------------------------------
+        /// <summary>
+        /// The products checked for debug logging, and their debug settings to turn on.
+        /// </summary>
+        List<ProductItem> SelectedDebugProducts
+        {
+            get { return ScanDialog.DebuggableProducts.Where(p => p.IsChecked == true).ToList(); }
+        }
+        //--------------------------------------------------------------------------
+        List<DebugModel> SelectedDebugModels
+        {
+            get { return SelectedDebugProducts.Select(p => p.EnabledDebugSettings).Where(m => m != null).ToList(); }
         }
         //--------------------------------------------------------------------------
         public bool EnableDebug()

@@ -1,7 +1,7 @@
 namespace Alvovio.Diag.Ui.Net3.ScanPages
 {
     using System;
-    using Alvovio.Diag.Framework.Language;
+    using static Alvovio.Diag.Framework.Language;
     using LtString = Diag.Framework.LtString;
 
 

@@ -1,16 +1,16 @@
 namespace Alvovio.Diag.Ui.Net3.ScanPages
 {
     using Diag.Ui;
-    using Help;
-    using Tables.SdProd;
+    using Alvovio.Help;
+    using static Tables.SdProd;
     using App = Diag.Framework.App;
     using LtString = Diag.Framework.LtString;
     using IProductPlugin = Alvovio.Help.IProductPlugin;
     using System.Linq;
-    using Diag.Framework.Language;
+    using static Diag.Framework.Language;
     using System;
     using System.Collections.Generic;
-    using Alvovio.Diag.Database.ProdScan;
+    using static Alvovio.Diag.Database.ProdScan;
 
 
     /// <summary>
@@ -55,6 +55,16 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
         public string ShortName => Plugin.ShortName;
 
+
+        private bool _IsEnabled = true;
+        /// <summary>
+        /// False while a checked product requires this one, so it cannot be unchecked.
+        /// </summary>
+        public bool IsEnabled
+        {
+            get { return _IsEnabled; }
+            set { _IsEnabled = value; OnPropertyChanged("IsEnabled"); }
+        }
 
         public bool UseShortName
         {

@@ -6,17 +6,20 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.Ui.Net2;
 using Alvovio.Diag.Smr;
 using Alvovio.Help.UI;
 using Alvovio.Help;
 using UiNames = Alvovio.Help.UiNames;
 using Db = Alvovio.Diag.Framework.Db;
 
+using Globals = Alvovio.Help.Globals;
+using Path = System.IO.Path;
+using SymHelp = Alvovio.Diag.BrileRo;
 namespace Alvovio.Diag.Ui.Net3.ScanPages
 {
 	[Localize]
@@ -447,7 +450,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 				var viewModel = Overlay as ViewModel;
 				if (viewModel != null)
 				{
-					viewModel.Close(this);
+					ViewModel.Close(viewModel);
 				}
 			}
 		}
@@ -485,7 +488,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 			{
 				using (Db db = Globals.UserSdb.Current.OpenDb())
 				{
-					logDuration = SdVar.Get<Int64>(db, "LogDuration");
+					logDuration = SdVar.Get<Int64>(db, "LogDuration", SdVarTbl.VarType.Var);
 					// The stored value is in milliseconds; only minutes and seconds are shown, so
 					// whole hours are dropped.
 					TimeSpan logSpan = TimeSpan.FromMilliseconds(logDuration);
@@ -506,7 +509,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 			{
 				try
 				{
-					caseNumber = SdVar.Get<string>(db, "CaseNumber");
+					caseNumber = SdVar.Get<string>(db, "CaseNumber", SdVarTbl.VarType.File);
 				}
 				catch (Exception) { }
 			}

@@ -1,8 +1,7 @@
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
-using Alvovio.Diag.Ui.Reporting;
-using Alvovio.Diag.Ui.Resources;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,12 +17,12 @@ using Alvovio.Diag.Smr;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.UI;
-using Alvovio.Diag.Ui.Resources.Commands;
-using Alvovio.Help.ReportException;
+using static Alvovio.Help.ReportException;
 using DbVar = Alvovio.Diag.Framework.DbVar;
-using MessageBox = Alvovio.Diag.Framework.SdMessageBox;
+using MessageBox = Alvovio.Diag.Ui.Net3.SdMessageBox;
 using Timer = System.Timers.Timer;
 
+using Globals = Alvovio.Help.Globals;
 namespace Alvovio.Diag.Ui.Net3.ScanPages
 {
     [Localize]
@@ -91,7 +90,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
         public override void RunSilent()
         {
             _SilentDoneEvent = new ManualResetEvent(false);
-            SdBackgroundWorker.Do(() => { OnLoaded(); }, null);
+            SdBackgroundWorker.Do(() => { OnLoaded(); }, (SdAction)null);
             _SilentDoneEvent.WaitOne();
         }
 
@@ -270,7 +269,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                         ex.ReportToAlvovio();
                     }
                     else if (ex != null)
-                        ex.ReportToAlvovio("", "ThreatScan");
+                        ex.ReportToAlvovio("", "ThreatScan", ExceptionReportType.CaughtException);
                     break;
                 case FinalResultType.PendingReboot:
                     if (AppUi.Current.EnableReboot(AppUi.RebootType.RootkitScan, true))

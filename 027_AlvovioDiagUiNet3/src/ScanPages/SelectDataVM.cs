@@ -2,8 +2,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 {
     using System.Collections.Generic;
     using System.Windows.Input;
-    using Alvovio.Diag.Framework.Language;
-    using Alvovio.Diag.Tools.Scan;
+    using static Alvovio.Diag.Framework.Language;
     using Alvovio.Help;
     using Alvovio.Help.Globals;
     using Alvovio.Help.Settings;

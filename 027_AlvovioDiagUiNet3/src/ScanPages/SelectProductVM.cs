@@ -1,9 +1,9 @@
-using Alvovio.Diag.App;
 using Alvovio.Diag.Framework;
 using System.Collections.Generic;
 using System;
 using System.ComponentModel;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Framework.WinApi;

@@ -1,4 +1,3 @@
-using Alvovio.Diag.App;
 using Alvovio.Diag.Smr;
 
 namespace Alvovio.Diag.Ui.Net3.ScanPages
@@ -14,10 +13,10 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
             if (tsSettings != null)
             {
-                ScanSystemFiles = tsSettings.ScanSystemFiles != ThreatScanSettings.State.Disabled;
+                ScanSystemFiles = tsSettings.ScanSystemFiles != ThreatScanSettings.State.NotSelected;
                 ScanForRootkits = tsSettings.ScanForRootkits;
                 EnableScanLoadPoints = !tsSettings.ScanLPCompleted;
-                EnableScanSystemFiles = tsSettings.ScanSystemFiles != ThreatScanSettings.State.ForceEnabled;
+                EnableScanSystemFiles = tsSettings.ScanSystemFiles != ThreatScanSettings.State.Completed;
                 EnableScanForRootkits = !tsSettings.ScanLPCompleted;
             }
         }
@@ -42,7 +41,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
             if (EnableScanSystemFiles)
             {
-                tsSettings.ScanSystemFiles = ScanSystemFiles ? ThreatScanSettings.State.Enabled : ThreatScanSettings.State.Disabled;
+                tsSettings.ScanSystemFiles = ScanSystemFiles ? ThreatScanSettings.State.Selected : ThreatScanSettings.State.NotSelected;
             }
             if (EnableScanForRootkits)
             {

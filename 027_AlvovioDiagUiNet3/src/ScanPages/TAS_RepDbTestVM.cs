@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
-using Alvovio.Diag.App;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.WinApi;
 using Alvovio.Diag.Smr;
@@ -104,7 +103,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
             try
             {
                 ((NotifyPropertyChanged)ThreatAnalysisRepDbStatus.Current).PropertyChanged -= RepStatusChanged;
-                if (ThreatAnalysisRepDbStatus.Current.RepDbStatus == ThreatAnalysisRepDbStatus.Status.Failure)
+                if (ThreatAnalysisRepDbStatus.Current.RepDbStatus == ThreatAnalysisRepDbStatus.Status.NotAvailable)
                 {
                     TestStatus = Status.Failed;
                 }

@@ -66,7 +66,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 {
                     NativePath = wnd.Path,
                     IncludeSubfolders = wnd.IncludeSubfolders,
-                    Type = searchFolder ? ThreatScanSettings.CustomItem.ItemType.Folder : ThreatScanSettings.CustomItem.ItemType.File
+                    Type = searchFolder ? ThreatScanSettings.CustomItem.ItemType.Directory : ThreatScanSettings.CustomItem.ItemType.File
                 };
 
                 if (searchFolder)
@@ -75,22 +75,22 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                     // gets the multi-item icon.
                     if (wnd.PathHasWildcards || wnd.IncludeSubfolders)
                     {
-                        item.IconPath = "/SharedUi3;component/Images/MultiDirectory.png";
+                        item.IconPath = "/Alvovio;component/Images/MultiDirectory.png";
                     }
                     else
                     {
-                        item.IconPath = "/SharedUi3;component/Images/Directory.png";
+                        item.IconPath = "/Alvovio;component/Images/Directory.png";
                     }
                 }
                 else
                 {
                     if (wnd.PathHasWildcards || wnd.IncludeSubfolders)
                     {
-                        item.IconPath = "/SharedUi3;component/Images/MultiTextFile.png";
+                        item.IconPath = "/Alvovio;component/Images/MultiTextFile.png";
                     }
                     else
                     {
-                        item.IconPath = "/SharedUi3;component/Images/TextFile.png";
+                        item.IconPath = "/Alvovio;component/Images/TextFile.png";
                     }
                 }
 
@@ -114,7 +114,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 }
                 else
                 {
-                    bool isFolder = (selected.Type == ThreatScanSettings.CustomItem.ItemType.Folder);
+                    bool isFolder = (selected.Type == ThreatScanSettings.CustomItem.ItemType.Directory);
 
                     CustomFilesPathDlgVM wnd = new CustomFilesPathDlgVM(isFolder, true);
 
@@ -137,22 +137,22 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                         {
                             if (wnd.PathHasWildcards || wnd.IncludeSubfolders)
                             {
-                                selected.IconPath = "/SharedUi3;component/Images/MultiDirectory.png";
+                                selected.IconPath = "/Alvovio;component/Images/MultiDirectory.png";
                             }
                             else
                             {
-                                selected.IconPath = "/SharedUi3;component/Images/Directory.png";
+                                selected.IconPath = "/Alvovio;component/Images/Directory.png";
                             }
                         }
                         else
                         {
                             if (wnd.PathHasWildcards || wnd.IncludeSubfolders)
                             {
-                                selected.IconPath = "/SharedUi3;component/Images/MultiTextFile.png";
+                                selected.IconPath = "/Alvovio;component/Images/MultiTextFile.png";
                             }
                             else
                             {
-                                selected.IconPath = "/SharedUi3;component/Images/TextFile.png";
+                                selected.IconPath = "/Alvovio;component/Images/TextFile.png";
                             }
                         }
 
@@ -244,9 +244,9 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
             if (settings != null)
             {
-                // Any state other than Off, including ForcedOff, counts as checked.
-                ScanInstalledPrograms = (settings.ScanProgramFiles != ThreatScanSettings.State.Off);
-                EnableScanInstalledPrograms = (settings.ScanProgramFiles != ThreatScanSettings.State.ForcedOff);
+                // Any state other than NotSelected, including Completed, counts as checked.
+                ScanInstalledPrograms = (settings.ScanProgramFiles != ThreatScanSettings.State.NotSelected);
+                EnableScanInstalledPrograms = (settings.ScanProgramFiles != ThreatScanSettings.State.Completed);
 
                 ScanCustomFiles = settings.ScanCustomFiles;
                 // Once any custom item has been scanned, the custom-files option can no longer be
@@ -267,7 +267,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
             // was.
             if (EnableScanInstalledPrograms)
             {
-                settings.ScanProgramFiles = ScanInstalledPrograms ? ThreatScanSettings.State.On : ThreatScanSettings.State.Off;
+                settings.ScanProgramFiles = ScanInstalledPrograms ? ThreatScanSettings.State.Selected : ThreatScanSettings.State.NotSelected;
             }
 
             // Settings are only written when the option is on and the list is non-empty;

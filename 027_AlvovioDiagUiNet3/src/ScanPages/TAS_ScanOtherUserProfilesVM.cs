@@ -240,5 +240,33 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
             }
         }
         #endregion
+
+        /// <summary>
+        /// Signs the user on (interactive logon) to get the token and SID that the threat scan
+        /// uses for the user's profile; false when Windows refuses the name or password.
+        /// </summary>
+        private bool AuthenticateUser(string username, Alvovio.Diag.Framework.WinApi.SdSecureString password, out SmrUserToken userToken)
+        {
+            userToken = null;
+            string domain = Environment.MachineName, user = username;
+            int slash = username.IndexOf('\\');
+            if (slash >= 0)
+            {
+                domain = username.Substring(0, slash);
+                user = username.Substring(slash + 1);
+            }
+            IntPtr token;
+            if (!LogonUser(user, domain, password.GetStringInsecure(), LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, out token))
+                return false;
+            var sid = new NTAccount(domain, user).Translate(typeof(SecurityIdentifier)).Value;
+            userToken = new SmrUserToken(username, sid, token);
+            return true;
+        }
+
+        const int LOGON32_LOGON_INTERACTIVE = 2;
+        const int LOGON32_PROVIDER_DEFAULT = 0;
+
+        [System.Runtime.InteropServices.DllImport("advapi32.dll", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        static extern bool LogonUser(string user, string domain, string password, int logonType, int logonProvider, out IntPtr token);
     }
 }

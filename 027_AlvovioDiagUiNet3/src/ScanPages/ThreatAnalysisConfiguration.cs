@@ -5,7 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Smr;
 using Alvovio.Diag.Ui;
 

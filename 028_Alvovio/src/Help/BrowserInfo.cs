@@ -60,7 +60,7 @@ namespace Alvovio.Help
                 // Edge is added separately from the package repository, so it appears even without
                 // a StartMenuInternet entry.
                 if (IsEdgeBrowserPresent(out MicrosoftEdgeVersion))
-                    InstalledBrowsers.Add(value: new Browser() { DisplayName = "Microsoft Edge", BROWSERNAME = BROWSERNAMES.MICROSOFTEDGE, InstalledVersion = MicrosoftEdgeVersion });
+                    InstalledBrowsers.Add(new Browser() { DisplayName = "Microsoft Edge", BROWSERNAME = BROWSERNAMES.MICROSOFTEDGE, InstalledVersion = MicrosoftEdgeVersion });
             }
             catch (Exception ex)
             {

@@ -17,6 +17,17 @@ namespace Alvovio.Help
         ItemProgress,
         KilobyteProgress,
         Spinner,
+
+        // Other names callers use: a count with no known end ...
+        Indefinite = ItemCount, Indeterminate = ItemCount, indeterminate = ItemCount, IndeterminateProgress = ItemCount,
+        Unknown = ItemCount, CountItems = ItemCount, Marquee = ItemCount, Circular = ItemCount, CircularProgress = ItemCount,
+        // ... and a position out of a known total.
+        Determinate = ItemProgress, Determinable = ItemProgress, DetermineProgress = ItemProgress, Known = ItemProgress,
+        CurrentOfMax = ItemProgress, ProgressBar = ItemProgress, Continuous = ItemProgress, ByItem = ItemProgress,
+        Items = ItemProgress, Additive = ItemProgress, Multiple = ItemProgress, Blocks = ItemProgress,
+        Collection = ItemProgress, Discrete = ItemProgress, DiscreteProgress = ItemProgress, PerCall = ItemProgress,
+        Percent = ItemProgress, Percentage = ItemProgress, Value = ItemProgress, ProcessCount = ItemProgress,
+        upDownAlvovio = ItemProgress,
     }
 
     /// <summary>
@@ -37,5 +48,10 @@ namespace Alvovio.Help
         NotCollecting = ~Collecting,
         NotClosed = ~Closed,
         NotOpened = ~Opened,
+
+        // Other names callers use.
+        NoReport = Closed, NoReportOpen = Closed,
+        ReportOpen = Opened, ValidReport = Opened,
+        FilterByFiredMatches = Opened,
     }
 }

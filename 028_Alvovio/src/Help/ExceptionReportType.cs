@@ -6,6 +6,7 @@ namespace Alvovio.Help
 	public enum ExceptionReportType
 	{
 		ExceptionCaught,
-		UncaughtException
+		UncaughtException,
+		CaughtException = ExceptionCaught,
 	}
 }

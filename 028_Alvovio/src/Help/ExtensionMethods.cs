@@ -59,6 +59,37 @@ namespace Alvovio.Help
 			}
 		}
 
+		/// <summary>
+		/// The text of an _LT id in the UI's language, from the given or the program's language database.
+		/// </summary>
+		public static string Translate(this string ltid)
+		{
+			return LtStringEx.Translate(ltid);
+		}
+
+		public static string Translate(this string ltid, DbLang db)
+		{
+			return LtStringEx.Translate(ltid, db);
+		}
+
+		public static string Translate(this string ltid, string iso, DbLang db)
+		{
+			return LtStringEx.Translate(ltid, iso, db);
+		}
+
+		public static string Translate(this LtString ltString)
+		{
+			return LtStringEx.Translate(ltString.Id);
+		}
+
+		/// <summary>
+		/// The id's text, or fallback when the language database has none (LtString.FormatOption).
+		/// </summary>
+		public static string FormatOption(this string ltid, string fallback)
+		{
+			return LtString.FormatOption(ltid, fallback);
+		}
+
 		public static void ReportToAlvovio(this Exception ex)
 		{
 			new ExceptionCaught(ObjectName.ParentMethod, ex).Send();

@@ -17,7 +17,12 @@ namespace Alvovio.Help
 		NoActionOnReboot,
 		ExecutePreReboot,
 		ExecutePostReboot,
-		ExecutePreAndPostReboot
+		ExecutePreAndPostReboot,
+
+		// Other names callers use.
+		No = NoActionOnReboot,
+		Optional = NoActionOnReboot,
+		Warm = ExecutePreReboot,
 	}
 
 	public interface IDebugActionItem

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Help.ScriptEngine;
 
 namespace Alvovio.Help
@@ -20,6 +20,15 @@ namespace Alvovio.Help
         AlvovioEnterprise = 1,
         SelsarexConsumer = 2,
         All = -1,
+
+        // Further display modes.
+        Intern = 4, Sfdc = 8, SymFA = 16, SymSup = 32, ChalLenGermAnalyst = 64, WPC = 128, MOBILE = 256,
+
+        // Other names callers use.
+        Unknown = None, ALL = All,
+        Enterprise = AlvovioEnterprise, Alvovio = AlvovioEnterprise,
+        Consumer = SelsarexConsumer, Selsarex = SelsarexConsumer, NIS = SelsarexConsumer,
+        Combined = AlvovioEnterprise | SelsarexConsumer,
     }
 
     /// <summary>
@@ -34,6 +43,9 @@ namespace Alvovio.Help
         AllData = 3,  // Dump the registry, all files in install directory, etc.
         Proactive180 = 4,  // Follow on from ProactiveFull
         ProactiveFull = 5,  // Follow on from AllData
+
+        // Other names callers use.
+        UNKNOWN = None, NEW_LOGS = LogsOnly, Minimal = LogsOnly, Maximum = AllData, Proactive = Proactive180,
     }
 
     /// <summary>
@@ -110,5 +122,12 @@ namespace Alvovio.Help
         DebugCommand=7,
         SepWppDebugCommand=8,
         SepWppDebugDisableCommand=9,
+        RelaunchedElevated=10,
+        RelaunchedAsUser=11,
+        CommandLine=12,
+        Cleanup=13,
+        Collect=14,
+        Restore=15,
+        GUI=Normal,
     }
 }

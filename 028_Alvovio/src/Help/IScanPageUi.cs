@@ -1,4 +1,4 @@
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 
 namespace Alvovio.Help {
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 
 namespace Alvovio.Help
 {

@@ -225,7 +225,16 @@ namespace Alvovio.Help
 			Db = 4,
 			AlvovioAndDb = 5,
 			Log = 8,
-			All = 255
+			All = 255,
+
+			// Other names callers use, by the destination they name.
+			Both = AlvovioAndDb, UserAndAlvovio = AlvovioAndUser, DebugLogAndDb = Log | Db,
+			App = Alvovio, Az = Alvovio, BugReportEmail = Alvovio, DARWIN = Alvovio, MethodSupport = Alvovio,
+			TechSupport = Alvovio, ServerLegacy = Alvovio, SymDiag = Alvovio, Sdr = Alvovio, ReportAndForget = Alvovio,
+			Customer = User, Dialog = User, MessageBoxStackTrace = User,
+			DBStored = Db, Database = Db, LocalDb = Db, Document = Db,
+			Console = Log, DcLog = Log, Debug = Log, Developer = Log, DeveloperLog = Log, Diag = Log,
+			Logs = Log, Newline = Log, EventLog = Log, EventLogAndFile = Log,
 		}
 	}
 }

@@ -157,6 +157,7 @@ namespace Alvovio.Help
             {
                 ParameterList.Add( new Diag.Framework.Parameter( "Info", Info ) );
             }
+            base.Send();
         }
 
         private string GetStacktraceInEn( int levels )

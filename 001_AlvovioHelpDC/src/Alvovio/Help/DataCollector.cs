@@ -95,7 +95,7 @@ namespace Alvovio.Help
                 DC.ProductStatusPings.Current.Send();
 
                 SP_FX.DbLog.Entry(db, SP_FX.DbLog.EntryType.Info, source, "Loading plugins Done");
-                if (SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.DebugClean) || SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.Debug))
+                if (SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.DebugClean) || SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.debug))
                 {
                     SetDebugStates(db);
                 }
@@ -105,7 +105,7 @@ namespace Alvovio.Help
         private void SetDebugStates(Diag.Framework.Db db)
         {
             var clean = SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.DebugClean);
-            var debug = SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.Debug);
+            var debug = SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.debug);
 
             var shortname = new List<string>();
             foreach (var plugin in SP_G.PelnoFenucts.Current.Plugins.Values)
@@ -145,7 +145,7 @@ namespace Alvovio.Help
                 }
             }
 
-            var uiActivityType = SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.Debug)
+            var uiActivityType = SP_G.SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.debug)
                 ? UiActivityType.CmdlineDebugAllProducts
                 : UiActivityType.CmdlineDebugCleangAllProducts;
             new Pings.JsonPing<UiAction>(new UiAction { Activity = uiActivityType, Mode = default(UiModeType) }).Send();
@@ -243,12 +243,12 @@ namespace Alvovio.Help
         {
             var cmdline = SP_G.SymHelpProperties.Current.CmdLine;
             var cmdlineList = new List<string>();
-            if (!cmdline.IsCmdLineOption(CmdLineOption.OnlyProduct))
+            if (!cmdline.IsCmdLineOption(CmdLineOption.prod))
             {
                 return cmdlineList;
             }
 
-            var opt = cmdline.GetCmdOption<string>(CmdLineOption.OnlyProduct);
+            var opt = cmdline.GetCmdOption<string>(CmdLineOption.prod);
             if (!string.IsNullOrEmpty(opt))
             {
                 // Names are not trimmed, so "a, b" yields " b", which matches no short name.
@@ -349,7 +349,22 @@ namespace Alvovio.Help
 
     public class StartupSymHelp : StartupManager
     {
-        private const string UPDATE_FILE_URL = "https://support.example/content/dam/Enterprise%20Support/SymHelp/sdupdate.dat?";
+        /// <summary>
+        /// The UpdateFileUrl setting replaces the address.
+        /// </summary>
+        private static string UPDATE_FILE_URL
+        {
+            get
+            {
+                try
+                {
+                    string url = (string)new AppSettingsReader().GetValue("UpdateFileUrl", typeof(string));
+                    if (!string.IsNullOrEmpty(url)) return url;
+                }
+                catch (InvalidOperationException) { }
+                return "https://support.example/content/dam/Enterprise%20Support/SymHelp/sdupdate.dat?";
+            }
+        }
 
         private AppPlugins _AppPlugins;
 
@@ -387,7 +402,7 @@ namespace Alvovio.Help
 
         public void BeginInitialDataCollection()
         {
-            _bw = SP_FX.SdBackgroundWorker.Do(DoInitialDataCollection, () => InitialDataCollectionCompleted.Fire(this), ReportProgress);
+            _bw = SP_FX.SdBackgroundWorker.Do(DoInitialDataCollection, () => InitialDataCollectionCompleted.Fire(this, EventArgs.Empty), ReportProgress);
         }
         public void DoInitialDataCollection(BackgroundWorker bw = null)
         {
@@ -404,13 +419,13 @@ namespace Alvovio.Help
 
             // With a background worker the completion callback fires the event, so it is fired
             // here only when running inline.
-            if (bw == null) InitialDataCollectionCompleted.Fire(this);
+            if (bw == null) InitialDataCollectionCompleted.Fire(this, EventArgs.Empty);
         }
 
         private SP_DC.InitialDataPatcher BeginDbUpdateCheck()
         {
             var patcher = Alvovio.Diag.SdFactory.Create<SP_DC.InitialDataPatcher>();
-            var disableUpdate = _cmdline.IsCmdLineOption(CmdLineOption.DisableAutoUpdate);
+            var disableUpdate = _cmdline.IsCmdLineOption(CmdLineOption.noup);
             patcher.BeginUpdateCheck(UPDATE_FILE_URL, disableUpdate);
             return patcher;
         }
@@ -450,7 +465,7 @@ namespace Alvovio.Help
             Alvovio.Help.Startup.IStartupForOs istartup;
             if (Alvovio.Diag.SdFactory.TryCreate<Alvovio.Help.Startup.IStartupForOs>(out istartup)) 
                 istartup.BackgroundInit();
-            Factory.ObjectFactory.CreateFromFile<Alvovio.Help.Startup.ICreateSdbViews>(System.IO.Path.Combine(SP_G.SymHelpProperties.Current.ExecutionDir, "ScriptEngine.dll"), @"Alvovio.Diag.SdbViews").Create();
+            Factory.ObjectFactory.CreateFromFile<Alvovio.Help.Startup.ICreateSdbViews>(typeof(StartupSymHelp).Assembly.Location, @"Alvovio.Diag.SdbViews").Create();
         }
 
         private void DoPluginDataCollection(BackgroundWorker bw)
@@ -466,7 +481,7 @@ namespace Alvovio.Help
         {
             // Both events fire on completion, so waiters on the initial collection are released on
             // the relaunch path too.
-            _bw = Alvovio.Diag.Framework.SdBackgroundWorker.Do(DoReOpenSdb, () => { InitialDataCollectionCompleted.Fire(this); ReOpenSdbCompleted.Fire(this); }, ReportProgress);
+            _bw = Alvovio.Diag.Framework.SdBackgroundWorker.Do(DoReOpenSdb, () => { InitialDataCollectionCompleted.Fire(this, EventArgs.Empty); ReOpenSdbCompleted.Fire(this, EventArgs.Empty); }, ReportProgress);
         }
 
         public void DoReOpenSdb(BackgroundWorker bw = null)
@@ -494,7 +509,7 @@ namespace Alvovio.Help
         public override void BeginOpenSdb()
         {
             // No data collection runs on this path, so the event is fired before opening.
-            InitialDataCollectionCompleted.Fire(this);
+            InitialDataCollectionCompleted.Fire(this, EventArgs.Empty);
             SP_G.UserSdb.Current.Sdb = new SP_H.SdbFile(true);
             base.BeginOpenSdb();
         }

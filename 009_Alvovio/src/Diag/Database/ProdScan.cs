@@ -36,6 +36,18 @@ namespace Alvovio.Diag.Database
             DirectFix,
             ProactiveServices,
             SalesEngineerValue,
+            // Names callers use: later spellings of the members above, and categories added after them.
+            None = Unknown, Undefined = Unknown, Health = HealthCheck, BestPractices = BestPractice, Preinstall = PreInstallation,
+            SYSTEM = SalesEngineerValue + 1, ShowProduct, OsProblem, ProductDetection, InstallFolderValidation, OrphanGUIDScan,
+            FileSignatureAnalysis, ValidateScriptFile, BasicProductInformation, RegistryValidation, FileValidation,
+            ServiceValidation, FileVersionValidation, SelfHelpScan, LpaBasePolicy, RHCutilities, Agent, Virus,
+            SimplifiedSelsarex, ProductState, PassiveScan, NAVDiagFile, Integration, Configuration, AvailableOnDemandLogs,
+            Application, diagScanSummary, Upload, SystemInfo, Requirements, ProductScanning, ProactiveStatusCheck, Proactive,
+            PerformanceTest, PerformanceData, Overall, Other, Normal, NonProductRelated, NetUpdStat, MalwareDetectionLogs,
+            LuInf, LoadPoints, InstallInfo, InfoCollection, HelpDb, Definitions, CodePolicyDetection, BasicPropertyData,
+            AllPropertyData, AllLogs, Activation, ActionItem,
+            AutoRun,
+            Req = Requirements,
          }
         #endregion Enums      
     }

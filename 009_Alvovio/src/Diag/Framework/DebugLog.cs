@@ -14,7 +14,9 @@ namespace Alvovio.Diag.Framework
             Exception,
             Info,
             Enter,
-            Exit
+            Exit,
+            Debug, Warning, Fine, Phase, Message, Status, Fatal, Launch, Low, UiMethod, Verbose,
+            Err = Error, Information = Info, Informational = Info, Entry = Enter,
         }
 
 		/// <summary>

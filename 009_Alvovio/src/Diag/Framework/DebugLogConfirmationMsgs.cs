@@ -20,7 +20,10 @@ namespace Alvovio.Diag.Framework
     /// </summary>
     public class DebugLogConfirmationMsgs
     {
-        public enum EntryType { Error, Exception, Info, Enter, Exit }
+        public enum EntryType { Error, Exception, Info, Enter, Exit,
+    // Other names callers use.
+    Informational = Info,
+}
         public enum LogStatus { NoFile, Writing, NotWriting }
         /// <summary>
         /// Eagerly created singleton. The empty static constructor keeps it from being initialised

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -115,7 +116,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        public EnttTelemetry(string product, string version, string error,
+        public EnttTelemetry(string product, string version, string error = null,
                                 string module = null,
                                 string build = null,
                                 string language = null)
@@ -417,6 +418,14 @@ namespace Alvovio.Diag.Framework
 
         private static string getServerName(bool useDebugServer)
         {
+            // The CedServer setting (host or host:port) points every request at another server.
+            try
+            {
+                string server = (string)new AppSettingsReader().GetValue("CedServer", typeof(string));
+                if (!string.IsNullOrEmpty(server)) return server;
+            }
+            catch (InvalidOperationException) { }
+
             if (useDebugServer)
             {
                 return "telemetry-stg.example";
@@ -471,15 +480,62 @@ namespace Alvovio.Diag.Framework
         }
 
         /// <summary>
-        /// Always returns 0 with empty outputs. Every ping therefore counts as failed, and callers
-        /// see an empty timestamp.
+        /// Posts the parameters to /entt on the CED server. Returns the server's status (0 when no
+        /// answer came), the redirect target from Location and the server's Date header. Redirects
+        /// are not followed, so a knowledge request gets its redirect target.
         /// </summary>
         static HttpStatusCode sendCEDRequest(string parameters, out string redirect_url, out string response_timestamp, bool use_https = false, int timeout_ms = 10000, int attempt = 0)
         {
             redirect_url = "";
             response_timestamp = "";
+            HttpStatusCode status = 0;
+            string error = null;
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http" + (use_https ? "s" : "") + "://" + getServerName(use_debug_server) + "/entt");
+                request.Method = "POST";
+                request.KeepAlive = false;
+                request.AllowAutoRedirect = false;
+                request.Timeout = timeout_ms;
+                request.ContentType = "application/x-www-form-urlencoded";
+                if (ProxyCredentials != null && request.Proxy != null) request.Proxy.Credentials = ProxyCredentials;
+                byte[] body = Encoding.UTF8.GetBytes(parameters);
+                request.ContentLength = body.Length;
+                using (var stream = request.GetRequestStream()) stream.Write(body, 0, body.Length);
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                {
+                    status = response.StatusCode;
+                    redirect_url = response.Headers[HttpResponseHeader.Location] ?? "";
+                    response_timestamp = response.Headers[HttpResponseHeader.Date] ?? "";
+                }
+            }
+            catch (WebException e)
+            {
+                HttpWebResponse response = e.Response as HttpWebResponse;
+                if (response != null)
+                {
+                    using (response)
+                    {
+                        status = response.StatusCode;
+                        response_timestamp = response.Headers[HttpResponseHeader.Date] ?? "";
+                    }
+                }
+                error = e.Status.ToString();
+            }
+            catch (Exception e)
+            {
+                error = e.GetType().Name;
+            }
 
-            return 0;
+            if (!((status == HttpStatusCode.OK) || (status == HttpStatusCode.MovedPermanently) || (status == HttpStatusCode.Found)))
+            {
+                lock (PingErrorsLock)
+                {
+                    PingErrors++;
+                }
+                LogPingError(status != 0 ? ((int)status).ToString() : error);
+            }
+            return status;
         }
 
         private static readonly object PingErrorsLock = new Object();

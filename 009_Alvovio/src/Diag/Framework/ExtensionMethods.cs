@@ -66,6 +66,49 @@ namespace Alvovio.Diag.Framework
             return (valleInt & flagInt) == flagInt;
         }
 
+        /// <summary> The value converted to T as SdConvert.ChangeType does; defaultValue when it does not convert. </summary>
+        public static T ChangeType<T>(this object value, T defaultValue) { return SdConvert.ChangeType(value, defaultValue); }
+        public static T ChangeType<T>(this object value) { return SdConvert.ChangeType<T>(value); }
+
+        public static bool Exists<T>(this System.Collections.ObjectModel.ObservableCollection<T> collection, Predicate<T> match)
+        {
+            foreach (var item in collection) { if (match(item)) return true; }
+            return false;
+        }
+
+        /// <summary>
+        /// Sorts the collection in place by moving its items, so bound views see moves, not a reset.
+        /// </summary>
+        public static void Sort<T>(this System.Collections.ObjectModel.ObservableCollection<T> collection, Comparison<T> comparison)
+        {
+            var sorted = new System.Collections.Generic.List<T>(collection);
+            sorted.Sort(comparison);
+            for (int i = 0; i < sorted.Count; i++)
+            {
+                int old = collection.IndexOf(sorted[i]);
+                if (old != i)
+                    collection.Move(old, i);
+            }
+        }
+
+        /// <summary>
+        /// True when the display includes a Word document output (in the given context).
+        /// </summary>
+        public static bool IsWordDoc(this PsDoc.Display display)
+        {
+            return (display & PsDoc.Display.WordDoc) != 0;
+        }
+
+        public static bool IsWordDoc(this PsDoc.Display display, PsDoc.Display context)
+        {
+            return (display & PsDoc.Display.WordDoc & context) != 0;
+        }
+
+        public static bool IsFlowDoc(this PsDoc.Display display)
+        {
+            return (display & PsDoc.Display.FlowDoc) != 0;
+        }
+
         /// <summary>
         /// check for the cancel signal when the job is cancellable by the user
         /// </summary>

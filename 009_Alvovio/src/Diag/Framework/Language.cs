@@ -6,7 +6,7 @@ namespace Alvovio.Diag.Framework
 	[TESTED]
 	public static class Language
 	{
-		public enum Type { LT, LTH, LTHD }
+		public enum Type { LT, LTH, LTHD, Base = LT }
 
 		[TESTED]
 		public static string Append(Enum value) { return Append(value.ToString(), Type.LT); }
@@ -59,12 +59,12 @@ namespace Alvovio.Diag.Framework
 		}
 
 		[AttributeUsage(AttributeTargets.Class | AttributeTargets.Property)]
-		public class Localize : Attribute { }
+		public class LocalizeAttribute : Attribute { }
 
 		[AttributeUsage(AttributeTargets.Class | AttributeTargets.Property)]
 		public class NonLocalize : Attribute { }
 
 		[AttributeUsage(AttributeTargets.Property)]
-		public class LocalizeFromCollected : Localize { }
+		public class LocalizeFromCollected : LocalizeAttribute { }
 	}
 }

@@ -7,7 +7,7 @@ using System.Text;
 
 namespace Alvovio.Diag.Framework
 {
-    public class SdConvert
+    public static class SdConvert
     {
         //
         //  Format some value with the specified scale.  Return the
@@ -359,7 +359,7 @@ namespace Alvovio.Diag.Framework
         /// <typeparam name="T"></typeparam>
         /// <param name="name"></param>
         /// <returns></returns>
-        public static T GetEnumItem<T>(string name)
+        public static T GetEnumItem<T>(this string name)
         {
             return (T)GetEnumItem(typeof(T), name);
         }

@@ -20,6 +20,9 @@ namespace Alvovio.Diag.Framework
             /// </summary>
             Win32 = 32,
             Win64 = 64,
+            // Other names callers use.
+            X32 = Win32, X86 = Win32, Os32Bit = Win32,
+            X64 = Win64, x64 = Win64, Bit64 = Win64, _64 = Win64,
 		}
         /// <summary>
         /// Workstation is 0, the default value of the enum.
@@ -28,10 +31,13 @@ namespace Alvovio.Diag.Framework
         {
 			Workstation = 0,
 			Server = 1,
+			// Other names callers use: the non-server entries of SdSystemIdentify, and Windows.
+			Temporary = Workstation,
+			Windows = Workstation,
         }
         /// <summary>
-        /// Members from Win95 to Win2019 are numbered implicitly from 1 in declaration order,
-        /// ending at 27. Inserting or reordering one shifts every later value, which breaks any
+        /// Members from Win95 to WinXP64 are numbered implicitly from 1 in declaration order,
+        /// ending at 29. Inserting or reordering one shifts every later value, which breaks any
         /// stored or compared number. New Windows members belong at the end of that block, below
         /// OsX. The non-Windows groups have fixed bases: OsX at 100, Linux at 200, and Red Hat
         /// releases running consecutively from 201 up to 236 for Rhel73.
@@ -94,6 +100,25 @@ namespace Alvovio.Diag.Framework
 			Win2016,
 			/// <summary>Server only has Pro Version. Converted from Win10 based on Build Number.</summary>
 			Win2019,
+			NT31,
+			WinXP64,
+			// Other names callers use for the members above.
+			Undefined = Unknown,
+			Win95Type = Win95, Win98Type = Win98, Win98SecondEditionType = Win98SE, WinmeType = WinMe,
+			NT31StandardType = NT31, NT4ServerType = NT40, Win2000 = NT2000, Win2000Type = NT2000,
+			WinXp = WinXP, WinXpType = WinXP, WindowsXp = WinXP, WinXPMediaCenter = WinXP, WindowsXp64 = WinXP64,
+			Server2003Type = Win2003, Windows2003 = Win2003, Server2003SbsType = Win2003_SBS, Win2003Small = Win2003_SBS,
+			Server2003R2Type = Win2003R2, Windows2003_R2 = Win2003R2, Server2003R2SbsType = Win2003R2_SBS,
+			Vista = WinVista, Windows_Vista = WinVista, OS_VistaX64 = WinVista, OS_VistaX86 = WinVista,
+			Server2008Type = Win2008, WinServer2008 = Win2008, WinSrv2008 = Win2008, Server_2008 = Win2008, Windows2008 = Win2008,
+			Server2008SbsType = Win2008_SBS,
+			Windows7 = Win7, Windows_7 = Win7,
+			Server2008R2Type = Win2008R2, WinServer2008R2 = Win2008R2, Server_2008_R2 = Win2008R2,
+			Server2011EssentialsType = Win2008R2_SBS, Server2011SbsType = Win2008R2_SBS2011,
+			Win8 = Win8Client, Windows_8 = Win8Client,
+			Win8_1 = Win81, Windows8_1 = Win81, Windows_8_1 = Win81,
+			WinSrv2012 = Win2012, Server_2012 = Win2012, Server_2012_R2 = Win2012R2,
+			Windows_10 = Win10, Server_2016 = Win2016, Server_2019 = Win2019,
 			/// <summary> Mac Osx</summary>
 			OsX = 100,
 			/// <summary> Linux</summary>

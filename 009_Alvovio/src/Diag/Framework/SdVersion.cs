@@ -7,8 +7,11 @@ namespace Alvovio.Diag.Framework
     [TESTED]
     public class SdVersion
     {
-        public enum Type { Dotted }
-        public enum Result { Error, NotInstalled, LessThan, Equal, GreaterThan }
+        /// <summary>
+        /// Every version kind callers name is compared as dotted numbers.
+        /// </summary>
+        public enum Type { Dotted, Normal = Dotted, Application = Dotted, Full = Dotted, IIS = Dotted, LooseVersioning = Dotted, ProdVer = Dotted, Product = Dotted, Sd = Dotted, Std = Dotted, ProdVer2 = Dotted }
+        public enum Result { Error, NotInstalled, LessThan, Equal, GreaterThan, Less = LessThan, Greater = GreaterThan }
 
         private Type _Type;
         private String _VersionStr;

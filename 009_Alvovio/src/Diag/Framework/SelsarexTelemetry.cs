@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -15,9 +16,21 @@ namespace Alvovio.Diag.Framework
     public static class SelsarexTelemetry
     {
         /// <summary>
-        /// QARS server URL
+        /// QARS server URL; the TelemetryUrl setting replaces it
         /// </summary>
-        private const string BaseUrl = "https://telemetry.example/n/p";
+        private static string BaseUrl
+        {
+            get
+            {
+                try
+                {
+                    string url = (string)new AppSettingsReader().GetValue("TelemetryUrl", typeof(string));
+                    if (!string.IsNullOrEmpty(url)) return url;
+                }
+                catch (InvalidOperationException) { }
+                return "https://telemetry.example/n/p";
+            }
+        }
 
         #region Module
         /// <summary>
@@ -277,7 +290,7 @@ namespace Alvovio.Diag.Framework
                 SKU = "0000",
                 MID = "0000"
             };
-            var key = Registry.LocalMachine.OpenSubKey(PRODUCT_REG_KEY);
+            var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(PRODUCT_REG_KEY);
             // Without the product key, Name and Version stay null and go into the URL as empty
             // text.
             if (key == null) return productInfo; //product is not installed
@@ -285,13 +298,13 @@ namespace Alvovio.Diag.Framework
             productInfo.Name = key.GetValue(ProductName) != null ? key.GetValue(ProductName).ToString() : string.Empty;
             productInfo.Version = key.GetValue(ProductVersion) != null ? key.GetValue(ProductVersion).ToString() : string.Empty;
 
-            RegistryKey prodInfo = Registry.LocalMachine.OpenSubKey(Path.Combine(PRODUCT_REG_KEY, ProdductInfoKey));
+            RegistryKey prodInfo = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Path.Combine(PRODUCT_REG_KEY, ProdductInfoKey));
             if (prodInfo != null)
             {
                 productInfo.SKU = prodInfo.GetValue(ProductSKU) != null ? prodInfo.GetValue(ProductSKU).ToString() : "00000";
             }
 
-            RegistryKey identifiers = Registry.LocalMachine.OpenSubKey(Path.Combine(PRODUCT_REG_KEY, IdentifierKey));
+            RegistryKey identifiers = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Path.Combine(PRODUCT_REG_KEY, IdentifierKey));
             if (identifiers != null)
             {
                 productInfo.MID = identifiers.GetValue(Mid) != null ? identifiers.GetValue(Mid).ToString() : "00000";

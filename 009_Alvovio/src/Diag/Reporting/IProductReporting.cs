@@ -9,7 +9,7 @@ namespace Alvovio.Diag.Reporting
     public interface IProductReporting
     {
         string ShortName { get; set; }
-        ProductStatus Status { get; set; }
+        Database.ProductStatus Status { get; set; }
         ProductType ProdType { get; set; }
         string Version { get; set; }
         Nullable<int> RVersion { get; set; }

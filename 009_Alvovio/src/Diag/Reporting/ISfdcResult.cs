@@ -15,6 +15,8 @@ namespace Alvovio.Diag.Reporting
         CreateCaseCancelAddEvidence,// 3   
         CreateCaseFailAddEvidence,  // 4
         FailCreateCase,             // 5
+        // Other names callers use.
+        CreateCaseSuccessful = CreateCase, CreateCaseFailed = FailCreateCase, CreateFtpUploadFailed = CreateCaseFailAddEvidence, CreateUploadCanceled = CreateCaseCancelAddEvidence, UploadCaseSuccessful = AddEvidenceToCase, UploadCanceled = FailCreateCase + 1,
     }
 
     /// <summary>

@@ -7,7 +7,9 @@ namespace Alvovio.Diag.Reporting
     {
         Online,
         Offline,
-        OnlineUpdate
+        OnlineUpdate,
+        // Other names callers use.
+        Ok = Online, Error = Offline,
     }
 
     /// <summary>

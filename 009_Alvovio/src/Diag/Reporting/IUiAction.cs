@@ -11,7 +11,9 @@ namespace Alvovio.Diag.Reporting
     public enum UiModeType
     {
         Ui, // 0
-        Silent // 1
+        Silent, // 1
+        // Other names callers use.
+        Normal = Ui, Automated = Silent, OffLine, Unknown, Unset = Unknown, Panel, Implant, Tool,
     }
 
     // Do not change numbers for existing activities. New activities should be added at the end. 
@@ -204,6 +206,22 @@ namespace Alvovio.Diag.Reporting
         /// Last member, value 124; new activities take 125 onward.
         /// </summary>
         ToolMenuClearLUDefinitionsClicked, // 124 
+        // Activities callers report, from 125 on.
+        ActErr6, AdditionalProductCheck, AleReset, AutoDetect, AutomaticFix, Autoruns, BackupRegistry,
+        CTUCleanTrigger, CTUReportButtonTrigger, CTUScanTrigger, CaseUploadMod, ClearLUDefinitions,
+        CmdlineDebugAllProducts, CmdlineDebugCleangAllProducts, CommonIssuesDataCollection, ConnectionToolMenu,
+        Coreinfo, CreateNTRepairFile, CreateRestorePoint, CustomFilesOnly, DatsBfeServiceFixFailed, DebugReboot,
+        DeleteSelsarexDir, DetailsScreenProductSection, DetailsScreenQuickLinkSection, DiagShuttingDownDebugOn,
+        DisableAutoRun, DnsFlush, DoNotShowHiddenFiles, EnableWUA, FilterToolMenu, ForSupport, ForSupportLogsOnly,
+        LUFix, LicensingRepair, LicensingResetFix, LmiCleanHosts, LmiClearProxy, LmiFlushDns, LmiResetDns,
+        LmiResetFirewall, LmiStopNetworkFilter, LmiWinsockReset, LoginBadCredentials, LoginFail,
+        LoginFailSuccessfully, LoginNoPortalAccount, LoginPass, LoginTimedOut, MaximumDataCollection,
+        MinimalDataCollection, NetStat, None, NormalDataCollection, OpenPdf, OpenPdfFolder, OpenQuarantine, OpenUrl,
+        OpenVirusAndThreatProtection, PRODUCTS_PROTECTION_OVERVIEW, PROTECTION_SAVE_AS_WORD, PasswordFix, Procexp,
+        Procmon, ReadEvtLogsManual, ReportOpened, RptKbLink, ScanProdsActive, SdSfdcCaseStatus, Sdelete, SfcScan,
+        SfdcLogout, ShowHiddenFiles, SkipItem, StartMenuDiag, Subinacl, SubinaclUninstall,
+        SupportSiteSseV31OfflineSydiag, Tcpview, UnlockEdge, UploadDirect, Windbg, customFiles,
+        GeneralSettings, SecRemUploadBegin,
     }
 
     // Activity-only, no association with any product.
@@ -223,6 +241,9 @@ namespace Alvovio.Diag.Reporting
 
         Training,           // 6
 
+        // Other kinds callers report, from 7 on.
+        RptKbLink, UrlClick, FaqHyper, FindCases, OpenPdf, OpenPdfFolder, OpenQuarantine, OpenUrl,
+        OpenVirusAndThreatProtection, AdditionalProductCheck, InternalLink,
     }
 
     /// <summary>

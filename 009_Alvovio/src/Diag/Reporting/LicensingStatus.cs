@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Generic;
 
 #endregion
 

@@ -15,7 +15,9 @@ namespace Alvovio.Diag.Reporting
             Sfdc,
             UnknownVersion,
             DatabaseAuthentication,
-            ProactiveScore
+            ProactiveScore,
+            // Other names callers use.
+            ProdInfo, ScanPO,
         }
 
         public override int CurrentJsonVersion

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
-using Alvovio.Diag.Core;
 using Alvovio.Diag.Database;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 
 
@@ -17,7 +16,9 @@ namespace Alvovio.Diag.Reporting
     /// </summary>
     public class AutofixResult
     {
-        public enum Type { Succeeded, Error, Canceled, SafeMode }
+        public enum Type { Succeeded, Error, Canceled, SafeMode,
+            // Results the fixes report under their own names (stored as written).
+            Success, Failure, Fail, FAIL, FAILURE, SUCCESS, Cancel, Cancelled, Denied, MIXED, Nok_KB, Ok, RequiresUserIntervention, Stopped }
 
         /// <summary>
         /// Stored as a string column, so renaming a member of Type changes the values written to
@@ -127,7 +128,7 @@ namespace Alvovio.Diag.Reporting
 
     public class UiActionCopy
     {
-        public enum CopyType { Lpa, Spe, ThreatScan }
+        public enum CopyType { Lpa, Spe, ThreatScan, CopyOriginalPath, SmrItems, Remove }
         /// <summary>
         /// Activity and category are fixed; the copy type name goes in Data and the count in Data2
         /// as text.

@@ -4,15 +4,12 @@ using System.Windows.Controls;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
+using Alvovio.Diag.Framework;
 using Alvovio.Diag.Products;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
-using Alvovio.Shared;
-using Alvovio.Shared.Logging;
-using Alvovio.Shared.Os;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using Alvovio.Diag.QuavoTiaTools.QuavoTiaInstallCollector;
 
 namespace Alvovio.Diag.QuavoTiaTools
 {

@@ -1,20 +1,14 @@
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using SharedGUI;
 using Alvovio.Help;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Database.ProdScan;
-using Alvovio.Diag.Nat.Common;
-using Alvovio.Diag.Nat.Scripting;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Products;
 using Alvovio.Diag.Reporting;
-using Alvovio.Diag.Resources;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.UpdateGenerator;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Alvovio.Diag.Products.StandardTools;
 
 namespace Alvovio.Diag.QuavoTiaTools
 {
@@ -58,6 +52,7 @@ namespace Alvovio.Diag.QuavoTiaTools
         static readonly string S_NT_RESTORE_POINT = "CreateRestorePointToolMenu_LT";
         static readonly string S_NT_CLEAR_NETWORK_STACK = "Clear_Network_Stack_LT";
         static readonly string S_NT_LU_REPAIR = "LU_Repair_LT";
+        static readonly string SysInternalsLocation = ServerSettings.Get("SysInternalsLocation", "https://live.sysinternals.com/");
 
         private AgentToolsMenu() : base()
         {
@@ -77,6 +72,40 @@ namespace Alvovio.Diag.QuavoTiaTools
             {
                 AddItemToMenuList(customMenuItem, showAll, ref m_lstMenuItems);
             }
+
+            // The fixes of the downloaded fix list come last, each run by the dynamic fix engine.
+            CustomMenuItemController dynamicFixes = CreateDynamicFixesMenu();
+            if (dynamicFixes != null)
+            {
+                AddItemToMenuList(dynamicFixes, showAll, ref m_lstMenuItems);
+            }
+        }
+
+        /// <summary>
+        /// One entry per fix of the fix list for this language (or for every language) and this
+        /// Windows version; null when there is no such fix (or no list).
+        /// </summary>
+        private static CustomMenuItemController CreateDynamicFixesMenu()
+        {
+            var fixes = new List<CustomMenuItemController>();
+            foreach (DynamicFixData fixData in DynamicFixDataLoader.GetDynamicFixData())
+            {
+                if ((string.IsNullOrEmpty(fixData.Iso) || fixData.Iso.Equals(App.Current.Iso, System.StringComparison.OrdinalIgnoreCase)) &&
+                    (fixData.MinimumOsMajorVersion == null || fixData.MinimumOsMajorVersion <= AgentScripts.GetWindowsMajorVersion()))
+                {
+                    fixes.Add(new CustomMenuItemController(fixData.MenuItem, true)
+                    {
+                        FixAction = new FixAction()
+                        {
+                            fix = delegate()
+                            {
+                                return new DynamicFixEngine { FixData = fixData }.ExecuteDynamicFix();
+                            }
+                        }
+                    });
+                }
+            }
+            return fixes.Count > 0 ? new CustomMenuItemController("ToolMenuDynamicFixes_LT", true) { SubMenuItems = fixes } : null;
         }
 
         /// <summary>
@@ -103,7 +132,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                                 // Keys in this dictionary are read by name by the view model.
                                 // "TaskType" selects the restore-point task, and "Title" is a
                                 // label key, not display text.
-                                TaskVM vm = ViewModelFactory.CreateViewModel<TaskVM>(new Dictionary<string, object>
+                                var vm = ViewModelFactory.CreateViewModel<TaskVM>(new Dictionary<string, object>
                                 {
                                     { "TaskType", TaskType.CreateRestorePoint },
                                     { "Title", S_NT_RESTORE_POINT }
@@ -136,7 +165,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.BackupRegistry,
                             fix = delegate()
                             {
-                                RegistryBackupVM vm = ViewModelFactory.CreateViewModel<RegistryBackupVM>(new Dictionary<string, object>());
+                                var vm = ViewModelFactory.CreateViewModel<RegistryBackupVM>(new Dictionary<string, object>());
                                 return vm.ShowDialog();
                             }
                         }
@@ -186,7 +215,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.PasswordFix,
                             fix = delegate()
                             {
-                                IdSafeFixVM vm = ViewModelFactory.CreateViewModel<IdSafeFixVM>(new Dictionary<string, object>());
+                                var vm = ViewModelFactory.CreateViewModel<IdSafeFixVM>(new Dictionary<string, object>());
                                 return vm.ShowDialog();
                             }
                         }
@@ -465,7 +494,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                                 // share and runs it. The third argument is the local file name and
                                 // the fifth is the expected publisher. The boolean flags differ
                                 // between entries and decide how each download is handled.
-                                return new DownloadAndExecute("SysInternalsAutoruns_LT", "https://live.sysinternals.com/autoruns.exe", "autoruns.exe", null, "Microsoft Corporation", false, false, true).Download();
+                                return new DownloadAndExecute("SysInternalsAutoruns_LT", SysInternalsLocation + "autoruns.exe", "autoruns.exe", null, "Microsoft Corporation", false, false, true).Download();
                             }
                         }
                     },
@@ -477,7 +506,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.Procexp,
                             fix = delegate()
                             {
-                                return new DownloadAndExecute("SysInternalsProcExp_LT", "https://live.sysinternals.com/procexp.exe", "procexp.exe", null, "Microsoft Corporation", false, false, true).Download();
+                                return new DownloadAndExecute("SysInternalsProcExp_LT", SysInternalsLocation + "procexp.exe", "procexp.exe", null, "Microsoft Corporation", false, false, true).Download();
                             }
                         }
                     },
@@ -489,7 +518,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.Tcpview,
                             fix = delegate()
                             {
-                                return new DownloadAndExecute("SysInternalsTcp_LT", "https://live.sysinternals.com/tcpview.exe", "tcpview.exe", null, "Microsoft Corporation", true, false, true).Download();
+                                return new DownloadAndExecute("SysInternalsTcp_LT", SysInternalsLocation + "tcpview.exe", "tcpview.exe", null, "Microsoft Corporation", true, false, true).Download();
                             }
                         }
                     },
@@ -501,7 +530,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.Procmon,
                             fix = delegate()
                             {
-                                return new DownloadAndExecute("SysInternalsProcMon_LT", "https://live.sysinternals.com/procmon.exe", "procmon.exe", null, "Microsoft Corporation", false, false, true).Download();
+                                return new DownloadAndExecute("SysInternalsProcMon_LT", SysInternalsLocation + "procmon.exe", "procmon.exe", null, "Microsoft Corporation", false, false, true).Download();
                             }
                         }
                     },
@@ -513,7 +542,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.Sdelete,
                             fix = delegate()
                             {
-                                return new DownloadAndExecute("SysInternalsSDelete_LT", "https://live.sysinternals.com/sdelete.exe", "sdelete.exe", null, "Microsoft Corporation", false, true, true).Download();
+                                return new DownloadAndExecute("SysInternalsSDelete_LT", SysInternalsLocation + "sdelete.exe", "sdelete.exe", null, "Microsoft Corporation", false, true, true).Download();
                             }
                         }
                     },
@@ -525,7 +554,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             Activity = UiActivityType.Coreinfo,
                             fix = delegate()
                             {
-                                return new DownloadAndExecute("SysInternalsCoreInfo_LT", "https://live.sysinternals.com/coreinfo.exe", "coreinfo.exe", null, "Microsoft Corporation", false, true, true).Download();
+                                return new DownloadAndExecute("SysInternalsCoreInfo_LT", SysInternalsLocation + "coreinfo.exe", "coreinfo.exe", null, "Microsoft Corporation", false, true, true).Download();
                             }
                         }
                     },
@@ -539,7 +568,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             {
                                 // Fetched through a short link, not the Sysinternals share, and
                                 // saved as a .diagcab troubleshooter package, not an .exe.
-                                return new DownloadAndExecute("MSDiagStartMenu_LT", "http://aka.ms/diag_StartMenu", "startmenu.diagcab", null, "Microsoft Corporation", false, true, true).Download();
+                                return new DownloadAndExecute("MSDiagStartMenu_LT", ServerSettings.Get("MSDiagStartMenuUrl", "http://aka.ms/diag_StartMenu"), "startmenu.diagcab", null, "Microsoft Corporation", false, true, true).Download();
                             }
                         }
                     }

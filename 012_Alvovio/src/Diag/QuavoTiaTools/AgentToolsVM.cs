@@ -1,11 +1,9 @@
-using NAT.Ctu;
-using NAT.Properties;
-using App;
-using LibShared;
+using Alvovio.Diag.QuavoTiaTools.Ctu;
+using Alvovio.Diag.QuavoTiaTools.Properties;
 using Newtonsoft.Json;
-using ScriptEngine;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.Win;
 using Alvovio.Diag.QuavoTiaTools;
 using Alvovio.Diag.Products;

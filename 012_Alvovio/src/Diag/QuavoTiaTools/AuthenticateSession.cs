@@ -8,6 +8,7 @@ using System.Threading;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.QuavoTiaTools
 {

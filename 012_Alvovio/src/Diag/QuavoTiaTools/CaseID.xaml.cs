@@ -8,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using Alvovio.Shared;
-using Alvovio.Shared.Logging;
-using Alvovio.Shared.Os;
 using System.Text.RegularExpressions;
 using System;
 

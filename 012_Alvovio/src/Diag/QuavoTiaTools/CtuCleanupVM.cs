@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.QuavoTiaTools.Ctu;
-using Alvovio.Diag.QuavoTiaTools.CTU;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui;

@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.QuavoTiaTools.Ctu;
 using Alvovio.Diag.Reporting;
+using Alvovio.Diag.Ui;
 using Alvovio.Diag.Ui.Net3;
 using Alvovio.Help.UI;
 

@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Os.ServiceInstaller;
-using Alvovio.Diag.Os.WmiBcd;
+using static Alvovio.Diag.Os.WmiBcd;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui;
@@ -22,7 +22,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 	internal static class DynamicFixDataLoader
 	{
 		private const string DynamicFixesDataFile = "MAT_DynamicFixes.json";
-		private const string DynamicFixesDataFileLocation = "https://downloads.example/premium_services/support/";
+		private static readonly string DynamicFixesDataFileLocation = Products.ServerSettings.Get("DynamicFixesDataFileLocation", "https://downloads.example/premium_services/support/");
 
 		public static IEnumerable<DynamicFixData> GetDynamicFixData()
 		{
@@ -180,6 +180,8 @@ namespace Alvovio.Diag.QuavoTiaTools
 
 	public class SafemodeDialogAutofixData : Alvovio.Diag.Tables.DbVarClass<SafemodeDialogAutofixData>
 	{
+		protected override string Dll { get { return "NAT.dll"; } }
+
 		public SafemodeDialogTarget TargetDialog { get; set; }
 	}
 
@@ -476,7 +478,9 @@ namespace Alvovio.Diag.QuavoTiaTools
 			eCheckingConnection,
 			eStartDownloading,
 			eDownloading,
-			eCompleted
+			eCompleted,
+			StartupScanning,
+			StartupScanFinish
 		}
 	}
 
@@ -485,7 +489,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 		public delegate void ProgressStatusUpdate(object sender, ProgressEventArgs e);
 		public event ProgressStatusUpdate OnProgressStatus;
 
-		private const string sLMISERVER = "secure.logmeinrescue.com";
+		private static readonly string sLMISERVER = Products.ServerSettings.Get("LMIServer", "secure.logmeinrescue.com");
 		private const string sLMI_URL_FORMAT = "https://{0}/R?i=2&Code={1}";
 		private Db Db;
 
@@ -657,7 +661,9 @@ namespace Alvovio.Diag.QuavoTiaTools
 			eUploading,
 			eUploadCompleted,
 			eUploadingError,
-			eUploadingUnauthorized
+			eUploadingUnauthorized,
+			eConnected,
+			eComplete
 		}
 	}
 

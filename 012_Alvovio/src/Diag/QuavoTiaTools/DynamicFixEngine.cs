@@ -14,7 +14,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 	/// </summary>
 	internal class DynamicFixEngine
 	{
-		private const string DownloadLocation = "https://downloads.example/downloads/premium_services/support/tools/";
+		private static readonly string DownloadLocation = ServerSettings.Get("DynamicFixDownloadLocation", "https://downloads.example/downloads/premium_services/support/tools/");
 
 		public DynamicFixData FixData { get; set; }
 
@@ -23,9 +23,9 @@ namespace Alvovio.Diag.QuavoTiaTools
 			if (!ConfirmFix())
 			{
 				WorkPerformedEventArgs eventArgs = new WorkPerformedEventArgs(
-					menuItemText: FixData.MenuItem,
-					autofixDescription: "AgentTool_User_Cancelled_LT",
-					autofixResultType: AutofixResult.Type.Cancel);
+					Title: FixData.MenuItem,
+					Output: "AgentTool_User_Cancelled_LT",
+					Result: AutofixResult.Type.Cancel);
 				WorkPerformedEventPublisher.SendEvent(null, eventArgs);
 
 				return false;
@@ -36,9 +36,9 @@ namespace Alvovio.Diag.QuavoTiaTools
 			int returnCode = Execute(DownloadFix());
 
 			WorkPerformedEventArgs resultEventArgs = new WorkPerformedEventArgs(
-					menuItemText: FixData.MenuItem,
-					autofixDescription: isSuccess(returnCode) ? "AgentTool_User_Success_LT" : "AgentTool_User_Error_LT",
-					autofixResultType: isSuccess(returnCode) ? AutofixResult.Type.Success : AutofixResult.Type.Failure);
+					Title: FixData.MenuItem,
+					Output: isSuccess(returnCode) ? "AgentTool_User_Success_LT" : "AgentTool_User_Error_LT",
+					Result: isSuccess(returnCode) ? AutofixResult.Type.Success : AutofixResult.Type.Failure);
 			WorkPerformedEventPublisher.SendEvent(null, resultEventArgs);
 			DisplayResult(returnCode);
 			return true;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Management;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Tables;
 using Alvovio.Diag.QuavoTiaTools.LicenseAndActivationRepair;
+using Alvovio.Diag.Tables;
 namespace Alvovio.Diag.QuavoTiaTools
 {
     /// <summary>

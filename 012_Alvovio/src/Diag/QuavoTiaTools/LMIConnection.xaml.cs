@@ -6,11 +6,7 @@ namespace Alvovio.Diag.QuavoTiaTools
     using System.Windows.Input;
     using System.Text.RegularExpressions;
     using Alvovio.Diag.Products;
-    using Alvovio.Diag.Products.Actions;
-    using Alvovio.Diag.Products.Actions.CollectProductInfo;
     using Alvovio.Diag.Framework;
-    using Alvovio.Diag.Products.Database;
-    using Alvovio.Diag.Utility;
     using Alvovio.Diag.Reporting;
     using Alvovio.Diag.Ui.Net3;
 

@@ -4,7 +4,7 @@ namespace Alvovio.Diag.QuavoTiaTools
     using System.Windows.Controls;
     using Alvovio.Diag.Framework;
     using Alvovio.Diag.Ui;
-    using Alvovio.Diag.Framework.Language;
+    using static Alvovio.Diag.Framework.Language;
     using Alvovio.Help;
     using Alvovio.Help.Globals;
     using Alvovio.Diag.Storage;

@@ -5,24 +5,21 @@ namespace Alvovio.Diag.QuavoTiaTools
     using System.Linq;
     using System.Security.Cryptography.X509Certificates;
     using System.Xml.Serialization;
-    using Alvovio.Diag.Crl;
-    using Alvovio.Diag.Crl.SDACrlResourceMgr;
     using Alvovio.Diag.Framework;
-    using Alvovio.Diag.Framework.Exceptions;
-    using Alvovio.Diag.Framework.IO;
-    using Alvovio.Diag.Framework.Language;
+    using static Alvovio.Diag.Framework.Language;
     using Alvovio.Diag.Framework.Xml;
     using Alvovio.Diag.Framework.Win;
     using Alvovio.Diag.Products.Events;
     using Alvovio.Diag.Reporting;
-    using Alvovio.Diag.Storage;
-    using Alvovio.Diag.Utility;
     using Alvovio.Diag.Ui;
     using Alvovio.Diag.Ui.Net3;
     using Alvovio.Help;
+    using Globals = Alvovio.Help.Globals;
     using Alvovio.Help.Globals;
     using Alvovio.Diag.Tables;
     using System.Windows;
+    using Alvovio.Help.UI;
+    using ToolsMenu = Alvovio.Diag.Products.ToolsMenu;
 
     /// <summary>
     /// Plugin that adds the agent tools menus and pages and starts session authentication when run

@@ -6,12 +6,11 @@ namespace Alvovio.Diag.QuavoTiaTools
     using System.Windows;
     using System.Windows.Controls;
     using Alvovio.Diag.Framework;
-    using Alvovio.Diag.Framework.IO;
-    using Alvovio.Diag.Framework.Language;
+    using static Alvovio.Diag.Framework.Language;
+    using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
     using Alvovio.Diag.Products.Events;
     using Alvovio.Diag.Reporting;
     using Alvovio.Diag.Ui.Net3;
-    using Alvovio.Diag.Utility;
     using Alvovio.Diag.Tables;
     using Alvovio.Help;
     using Alvovio.Help.Globals;

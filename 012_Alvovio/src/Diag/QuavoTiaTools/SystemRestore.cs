@@ -1,6 +1,7 @@
 using Alvovio.Diag.Framework.Win;
 using System.Management;
 using Alvovio.Diag.Tables;
+using EventType = Alvovio.Diag.Tables.SystemRestoreTbl.EventType;
 namespace Alvovio.Diag.QuavoTiaTools
 {
     internal class SystemRestore
@@ -81,7 +82,7 @@ namespace Alvovio.Diag.QuavoTiaTools
             outParams = proc.GetMethodParameters("CreateRestorePoint");
             outParams["Description"] = RestorePointDescription;
             outParams["RestorePointType"] = 0;            // application install
-            outParams["EventType"] = (int)EventType.BeginSystemChange;
+            outParams["EventType"] = (int)EventType.BEGIN_SYSTEM_CHANGE;
             
             // True only when CreateRestorePoint reports ReturnValue 0.
             return System.Convert.ToInt32(proc.InvokeMethod("CreateRestorePoint", outParams, null)["ReturnValue"]) == 0;

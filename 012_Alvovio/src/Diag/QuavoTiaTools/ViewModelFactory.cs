@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Alvovio.Help.UI;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui.ViewModel.UacDialog;
 
 namespace Alvovio.Diag.QuavoTiaTools
 {

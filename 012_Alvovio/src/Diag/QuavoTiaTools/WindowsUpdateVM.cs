@@ -2,11 +2,15 @@ using System;
 using System.Threading;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework.WinApi;
+using Alvovio.Diag.Os;
 using Alvovio.Diag.Products.Events;
 using Alvovio.Diag.Reporting;
+using Alvovio.Diag.Ui;
 using Alvovio.Diag.Ui.Net3;
+using Alvovio.Help.UI;
 
 namespace Alvovio.Diag.QuavoTiaTools
 {

@@ -7,6 +7,7 @@ using Alvovio.Diag.Products.Events;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Framework;
 using Alvovio.Help.Globals;
+using Globals = Alvovio.Help.Globals;
 using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.QuavoTiaTools

@@ -18,7 +18,7 @@ namespace NAT.Resources
         /// </summary>
         private static ResourceDictionary resourceDict = new ResourceDictionary()
         {
-            Source = new Uri("/SharedUi3;component/Resources/NorthStarUi.xaml", UriKind.RelativeOrAbsolute)
+            Source = new Uri("/Alvovio;component/Resources/NorthStarUi.xaml", UriKind.RelativeOrAbsolute)
         };
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)

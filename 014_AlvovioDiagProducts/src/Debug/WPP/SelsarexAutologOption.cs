@@ -6,13 +6,14 @@ using System.Xml.Serialization;
 using Alvovio.Diag.Finder.FindUtil;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Ui;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
 using Alvovio.Diag.Tables;
 using System.Diagnostics;
+using TraceLevel = Alvovio.Diag.Framework.WinApi.EventTracing.TraceLevel;
 
 namespace Alvovio.Diag.Products.Debug.WPP
 {

@@ -1,7 +1,8 @@
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
 using Alvovio.Help;
 using System.Collections.Generic;
 using System;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Products.Debug.WPP
 {

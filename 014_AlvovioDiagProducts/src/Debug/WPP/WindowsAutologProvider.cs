@@ -1,10 +1,11 @@
 using Microsoft.Win32;
-using Alvovio.Diag.Framework.WinApi.EventTracing;
+using static Alvovio.Diag.Framework.WinApi.EventTracing;
 using Alvovio.Diag.Products.Debug.WPP.ProvidersMF;
 using Alvovio.Help;
 using System;
 using System.Collections.Generic;
 using System.Security;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Products.Debug.WPP
 {

@@ -3,6 +3,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
 using Alvovio.Help.Startup;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag
 {

@@ -1,3 +1,5 @@
+using System;
+
 namespace Alvovio.Diag.Document.Word
 {
     internal class LinefeedFormatter : Formatter<Linefeed>

@@ -7,16 +7,20 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using Db;
+using Db = Alvovio.Diag.Framework.Db;
 using Novacode;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Ui.Net4;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Ext;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Document.Word
 {
+  using Alignment = Novacode.Alignment;
+  using Paragraph = Novacode.Paragraph;
+
   /// <summary>
   /// Builds the Word report in a fixed order, checking for cancellation between steps.
   /// </summary>
@@ -221,7 +225,7 @@ namespace Alvovio.Diag.Document.Word
     private void AddTableOfContents()
     {
       // The contents page is added only when the detail view contains at least one TOC entry.
-      if (!this.SdPsDoc.Find<PsDoc.TableOfContent>(Display.Detail).Any())
+      if (!this.SdPsDoc.Find<TableOfContent>(Display.Detail).Any())
         return;
       // Forces the table of contents onto a new page after the title page.
       this.DocX.Paragraphs[this.DocX.Paragraphs.Count - 1].InsertPageBreakAfterSelf();
@@ -236,36 +240,36 @@ namespace Alvovio.Diag.Document.Word
       // Each section type is bookmarked first and then written, in the order preface, numbered,
       // appendix.
       Finding.BeforeDisplay(SdPsDoc, _Display, Output.Word);
-      SetBookmark(PsDoc.TableOfContent.TypeOf.NotNumbered, settings);
-      SetBookmark(PsDoc.TableOfContent.TypeOf.Numbered, settings);
-      SetBookmark(PsDoc.TableOfContent.TypeOf.Appendix, settings);
-      this.AddTocType(PsDoc.TableOfContent.TypeOf.NotNumbered, settings);
-      this.AddTocType(PsDoc.TableOfContent.TypeOf.Numbered, settings);
-      this.AddTocType(PsDoc.TableOfContent.TypeOf.Appendix, settings);
+      SetBookmark(TableOfContent.TypeOf.NotNumbered, settings);
+      SetBookmark(TableOfContent.TypeOf.Numbered, settings);
+      SetBookmark(TableOfContent.TypeOf.Appendix, settings);
+      this.AddTocType(TableOfContent.TypeOf.NotNumbered, settings);
+      this.AddTocType(TableOfContent.TypeOf.Numbered, settings);
+      this.AddTocType(TableOfContent.TypeOf.Appendix, settings);
     }
 
-    private void SetBookmark(PsDoc.TableOfContent.TypeOf type, WordDocSettings wordDocSettings)
+    private void SetBookmark(TableOfContent.TypeOf type, WordDocSettings wordDocSettings)
     {
       CheckIfCancel();
-      IEnumerable<PsDoc.TableOfContent> tableOfContents = from p in this.SdPsDoc.FindTop<PsDoc.TableOfContent>(wordDocSettings.Display)
+      IEnumerable<TableOfContent> tableOfContents = from p in this.SdPsDoc.FindTop<TableOfContent>(wordDocSettings.Display)
                                                           where p != null && p.Type == type && p.IsDisplayed(wordDocSettings)
                                                           select p;
       CheckIfCancel();
       // Numbering restarts for each section type.
       wordDocSettings.ResetToc();
-      foreach (PsDoc.TableOfContent tocElement in tableOfContents)
+      foreach (TableOfContent tocElement in tableOfContents)
         tocElement.SetBookmark(wordDocSettings);
     }
 
-    private void AddTocType(PsDoc.TableOfContent.TypeOf type, WordDocSettings wordDocSettings)
+    private void AddTocType(TableOfContent.TypeOf type, WordDocSettings wordDocSettings)
     {
       CheckIfCancel();
-      IEnumerable<PsDoc.TableOfContent> tableOfContents = from p in this.SdPsDoc.FindTop<PsDoc.TableOfContent>(wordDocSettings.Display)
+      IEnumerable<TableOfContent> tableOfContents = from p in this.SdPsDoc.FindTop<TableOfContent>(wordDocSettings.Display)
         where p != null && p.Type == type && p.IsDisplayed(wordDocSettings)
         select p;
       CheckIfCancel();
       wordDocSettings.ResetToc();
-      foreach (PsDoc.TableOfContent tocElement in tableOfContents)
+      foreach (TableOfContent tocElement in tableOfContents)
         tocElement.AddToDocx(wordDocSettings);
     }
 

@@ -3,10 +3,13 @@ using System.Data;
 using System.Drawing;
 using Novacode;
 using Alvovio.Diag.Ui.Net4;
-using Table = Alvovio.Diag.Document.PsDoc.Table;
+using Table = Alvovio.Diag.Document.Table;
 
 namespace Alvovio.Diag.Document.Word
 {
+  using Alignment = Novacode.Alignment;
+  using Paragraph = Novacode.Paragraph;
+
   /// <summary>
   /// Writes a PsDoc table as a Word table whose first rows are an optional title row and then one
   /// column-label row, followed by data rows or a single "no data" row.

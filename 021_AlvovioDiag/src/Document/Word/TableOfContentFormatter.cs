@@ -6,13 +6,15 @@ using System.Drawing;
 
 namespace Alvovio.Diag.Document.Word
 {
+  using Paragraph = Novacode.Paragraph;
+
   /// <summary>
   /// Adds numbered chapter headings as Word list items so that Word numbers them.
   /// </summary>
   internal static class TableOfContentFormatterExtension
   {
     internal static List AddNumbered(
-      this Alvovio.Diag.Document.PsDoc.TableOfContent tocElement,
+      this Alvovio.Diag.Document.TableOfContent tocElement,
       WordDocSettings wordDocSettings,
       List list = null)
     {
@@ -49,7 +51,7 @@ namespace Alvovio.Diag.Document.Word
 
   }
 
-  internal class TableOfContentFormatter : Formatter<Alvovio.Diag.Document.PsDoc.TableOfContent>
+  internal class TableOfContentFormatter : Formatter<Alvovio.Diag.Document.TableOfContent>
   {
     /// <summary>
     /// The appendix letter is static, so it carries over between documents built in the same
@@ -61,7 +63,7 @@ namespace Alvovio.Diag.Document.Word
     /// Child entries are laid out one TOC level deeper than their parent.
     /// </summary>
     protected override WordDocSettings OnBeforeItems(
-      Alvovio.Diag.Document.PsDoc.TableOfContent element,
+      Alvovio.Diag.Document.TableOfContent element,
       WordDocSettings wordDocSettings)
     {
       WordDocSettings itemSettings = new WordDocSettings(wordDocSettings);
@@ -69,27 +71,27 @@ namespace Alvovio.Diag.Document.Word
       return itemSettings;
     }
 
-    protected override void OnSetBookmark(Alvovio.Diag.Document.PsDoc.TableOfContent element, WordDocSettings wordDocSettings)
+    protected override void OnSetBookmark(Alvovio.Diag.Document.TableOfContent element, WordDocSettings wordDocSettings)
     {
       wordDocSettings.IncrementTocOrdinal();
     }
 
     protected override void OnAdd(
-      Alvovio.Diag.Document.PsDoc.TableOfContent element,
+      Alvovio.Diag.Document.TableOfContent element,
       WordDocSettings wordDocSettings)
     {
       switch (element.Type)
       {
-        case Alvovio.Diag.Document.PsDoc.TableOfContent.TypeOf.Appendix:
+        case Alvovio.Diag.Document.TableOfContent.TypeOf.Appendix:
           this.AddAppendix(element, wordDocSettings);
           break;
-        case Alvovio.Diag.Document.PsDoc.TableOfContent.TypeOf.Numbered:
+        case Alvovio.Diag.Document.TableOfContent.TypeOf.Numbered:
           element.AddNumbered(wordDocSettings);
           break;
-        case Alvovio.Diag.Document.PsDoc.TableOfContent.TypeOf.NotNumbered:
+        case Alvovio.Diag.Document.TableOfContent.TypeOf.NotNumbered:
           this.AddPreface(element, wordDocSettings);
           break;
-        case Alvovio.Diag.Document.PsDoc.TableOfContent.TypeOf.Custom:
+        case Alvovio.Diag.Document.TableOfContent.TypeOf.Custom:
           // Custom entries add nothing and do not advance the ordinal.
           return;
         default:
@@ -98,7 +100,7 @@ namespace Alvovio.Diag.Document.Word
       wordDocSettings.IncrementTocOrdinal();
     }
 
-    private void AddAppendix(Alvovio.Diag.Document.PsDoc.TableOfContent tocElement, WordDocSettings wordDocSettings)
+    private void AddAppendix(Alvovio.Diag.Document.TableOfContent tocElement, WordDocSettings wordDocSettings)
     {
       string titleText = string.Format("Appendix {0}  {1}", _Appendix, tocElement.Title.GetTranslated());
       this.AddTocTitle(wordDocSettings, titleText, tocElement.SuppressPageBreak);
@@ -106,7 +108,7 @@ namespace Alvovio.Diag.Document.Word
       ++TableOfContentFormatter._Appendix;
     }
 
-    private void AddPreface(Alvovio.Diag.Document.PsDoc.TableOfContent tocElement, WordDocSettings wordDocSettings)
+    private void AddPreface(Alvovio.Diag.Document.TableOfContent tocElement, WordDocSettings wordDocSettings)
     {
       this.AddTocTitle(wordDocSettings, tocElement.Title.GetTranslated(), tocElement.SuppressPageBreak);
     }

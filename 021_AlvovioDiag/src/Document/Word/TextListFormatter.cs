@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Novacode;
-using Alvovio.Diag.Document.PsDoc;
 using Alvovio.Diag.Ui.Net4;
 
 namespace Alvovio.Diag.Document.Word

@@ -10,6 +10,7 @@ using Alvovio.Help;
 using Microsoft.Win32;
 using System.ComponentModel;
 using Alvovio.Diag.Ui.Net4;
+using SdMessageBox = Alvovio.Diag.Ui.Net3.SdMessageBox;
 
 namespace Alvovio.Diag.Ui.Net4
 {

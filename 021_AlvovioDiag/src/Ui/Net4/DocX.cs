@@ -10,5 +10,11 @@ namespace Alvovio.Diag.Ui.Net4
     {
         protected abstract void OnModify(DocX docX);
         protected T Element { get; set; }
+
+        public void Modify(DocX docX, PsElement psElement)
+        {
+            Element = (T)psElement;
+            OnModify(docX);
+        }
     }
 }

@@ -5,6 +5,8 @@ using System.Text;
 using Novacode;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
+using Table = Novacode.Table;
+using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Ui.Net4
 {

@@ -83,6 +83,16 @@ namespace Alvovio.Diag.Ui.Net4
     {
         protected abstract void DoFormat(DocX doc, T e, Display context, FontStyle parent_style);
 
+        protected override void DoFormat(DocX doc, Element e, Display context, FontStyle parent_style)
+        {
+            DoFormat(doc, (T)e, context, parent_style);
+        }
+
+        protected override void DoFormat(DocX doc, Novacode.Paragraph paragraph, Element e, Display context, FontStyle parent_style)
+        {
+            DoFormat(doc, paragraph, (T)e, context, parent_style);
+        }
+
         protected virtual void DoFormat(DocX doc, Novacode.Paragraph paragraph, T e, Display context, FontStyle parent_style)
         {
             //just a stub... we can do better by making this abstract, but this will save

@@ -4,7 +4,6 @@ using System.Linq;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.PsDoc;
 using Alvovio.Help;
-using Alvovio.Help.Types;
 using Novacode;
 using Table = Alvovio.Diag.Framework.PsDoc.Table;
 using Paragraph = Alvovio.Diag.Framework.PsDoc.Paragraph;

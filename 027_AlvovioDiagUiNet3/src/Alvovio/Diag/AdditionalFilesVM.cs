@@ -8,7 +8,8 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Ui;
 using Alvovio.Diag.Tables;
@@ -19,6 +20,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 
+using Globals = Alvovio.Help.Globals;
 namespace Alvovio.Diag
 {
   namespace Ui.Net3.ScanPages

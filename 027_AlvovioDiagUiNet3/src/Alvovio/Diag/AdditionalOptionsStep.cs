@@ -1,6 +1,6 @@
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 using Alvovio.Help;
 using System.Windows;
 

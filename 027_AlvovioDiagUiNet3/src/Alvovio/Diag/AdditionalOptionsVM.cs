@@ -1,9 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 
 namespace Alvovio.Diag
 {

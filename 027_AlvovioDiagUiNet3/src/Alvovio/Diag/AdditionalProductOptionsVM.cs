@@ -4,10 +4,10 @@ using System.Windows.Controls;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Ui;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using System.Collections.Generic;
 using Alvovio.Help;
-using Alvovio.Diag.Framework.Language;
+using static Alvovio.Diag.Framework.Language;
 using System.ComponentModel;
 
 namespace Alvovio.Diag

@@ -15,6 +15,10 @@ namespace Alvovio.Diag.Document
 		Left             = 8,
 		CenterHorizontal = 16,
 		Right            = 32,
-		Centers          = CenterVertical | CenterHorizontal
+		Centers          = CenterVertical | CenterHorizontal,
+
+		// Other names callers use.
+		VerticalTop = Top, VerticalMiddle = CenterVertical, VerticalBottom = Bottom,
+		HorizontalLeft = Left, HorizontalCenter = CenterHorizontal, HorizontalRight = Right,
 	}
 }

@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using System.Windows.Markup;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 using System.Collections.Specialized;
 using System.Data;
 using Newtonsoft.Json;

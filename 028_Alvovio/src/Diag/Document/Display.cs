@@ -13,6 +13,10 @@ namespace Alvovio.Diag.Document
 		ConfigurationReview               = 1,
 		ProtectionOverview                = 2,
 		ConfigReviewAndProtectionOverview = ConfigurationReview | ProtectionOverview,
-		BreakFix                          = 4
+		BreakFix                          = 4,
+
+		// Other names callers use.
+		Detail = ConfigurationReview, ConfigReview = ConfigurationReview, SaveProWebExported = ConfigurationReview,
+		PreSales = ProtectionOverview, SaveProWebExported2 = ProtectionOverview, WITHOUT_QUESTION = ProtectionOverview,
 	}
 }

@@ -28,6 +28,14 @@ namespace Alvovio.Diag.Document
         #endregion
 
         /// <summary>
+        /// Shown by a formatter when the element is for the settings' display and output.
+        /// </summary>
+        public bool IsDisplayed(Settings settings)
+        {
+            return (Display & settings.Display) != 0 && (Output & settings.Output) != 0;
+        }
+
+        /// <summary>
         /// Depth-first, the element before its children; null children are skipped.
         /// </summary>
         public IEnumerable<T> Find<T>(Display display) where T : class
@@ -51,6 +59,31 @@ namespace Alvovio.Diag.Document
             }
         }
 
+
+        /// <summary>
+        /// Like Find, but an element of type T is returned without looking inside it.
+        /// </summary>
+        public IEnumerable<T> FindTop<T>(Display display) where T : class
+        {
+            if ((Display & display) == 0)
+                yield break;
+
+            T s = this as T;
+            if (s != null)
+            {
+                yield return s;
+                yield break;
+            }
+
+            foreach (Element content in GetChildren())
+            {
+                if (content == null)
+                    continue;
+
+                foreach (T element in content.FindTop<T>(display))
+                    yield return element;
+            }
+        }
 
         protected virtual IEnumerable<Element> GetChildren()
         { return new Element[0]; }

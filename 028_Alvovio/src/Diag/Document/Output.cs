@@ -10,6 +10,9 @@ namespace Alvovio.Diag.Document
 		/// </summary>
 		All          = -1,
 		WordDocument = 1,
-		FlowDocument = 2
+		FlowDocument = 2,
+
+		// Other names callers use.
+		Word = WordDocument, FlowDoc = FlowDocument,
 	}
 }

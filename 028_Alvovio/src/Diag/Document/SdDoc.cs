@@ -28,6 +28,14 @@ namespace Alvovio.Diag.Document
             }
         }
 
+        /// <summary>
+        /// Prepares the items of every display for storing.
+        /// </summary>
+        public void BeforeSerialize()
+        {
+            BeforeSerialize(Display.All);
+        }
+
         public IEnumerable<Element> GetItemsFor(Display display)
         {
             return this.Find<Element>(display);

@@ -12,6 +12,10 @@ namespace Alvovio.Diag.Document
 		NoData        = 8,
 		Low           = 16,
 		Medium        = 32,
-		High          = 64
+		High          = 64,
+
+		// Other names callers use.
+		OK = Ok, NoDataFound = NoData, Ignored = NotApplicable, Skip = NotApplicable,
+		Unknown = HasNotRun, UnknownAndHealthy = Information,
 	}
 }

@@ -39,6 +39,9 @@ namespace Alvovio.Diag.Document
         {
             IfNoData = 1,
             IfNoRows = 2,
+            // The table's head or its data rows are not shown.
+            Head = 4,
+            Data = 8,
         }
 
         public DoNotDisplayType DoNotDisplay { get; set; }

@@ -13,7 +13,14 @@ namespace Alvovio.Diag.Document
             Numbered,
             Preface,
             Appendix,
-            None
+            None,
+            // Other kinds and names callers use.
+            ToF,
+            ToT,
+            Custom,
+            ToC = Numbered,
+            NotNumbered = Preface,
+            Empty = None,
         }
 
         public TableOfContent.TypeOf Type { get; set; }

@@ -1,3 +1,5 @@
+using Alvovio.Diag.Framework;
+
 namespace Alvovio.Diag.Factory
 {
 	/// <summary>

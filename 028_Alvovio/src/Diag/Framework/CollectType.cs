@@ -8,6 +8,9 @@ namespace Alvovio.Diag.Framework
 		Dir,
 		Subdirs,
 		DirSubdirs,
-		Recursive
+		Recursive,
+
+		// Other names callers use.
+		SinglePath = Dir, DirCollectorAll = Recursive,
 	}
 }

@@ -8,5 +8,8 @@ namespace Alvovio.Diag.Framework
 		ContentsCollected,
 		ContentsDidNotMatch,
 		ErrorCollecting,
+
+		// Other names callers use.
+		OK = ContentsCollected, Failed = ErrorCollecting,
 	}
 }

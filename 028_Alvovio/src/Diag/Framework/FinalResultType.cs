@@ -21,6 +21,14 @@ namespace Alvovio.Diag.Framework
         SmrException = 7,
         Report = 8,
         ReportThreatAnalysis = 9,
-        ReportSEPAnalysis = 10
+        ReportSEPAnalysis = 10,
+
+		// Other names callers use.
+		Undefined = NoReport, Exit = NoReport,
+		OK = Report, Ok = Report, Complete = Report, ScanCompleted = Report, Modified = Report,
+		Cancel = Canceled, Interrupted = Canceled,
+		Exception = SmrException, NotOkFaulted = SmrException,
+		Reboot = RebootRemove, PendingReboot = RebootRemove, NotOkRebootRequired = RebootRemove,
+		TripwireRemainsAfterRootkitScan = RebootRootKit,
 	}
 }

@@ -8,6 +8,11 @@ namespace Alvovio.Diag.Framework
 		Binary,
 		Text,
 		Xml,
-		Html = 4
+		Html = 4,
+
+		// Other names callers use.
+		AsPlainText = Text, TextFile = Text, Ascii = Text, NiceDisplayNoWrap = Text, Fazgrid = Text,
+		AsHtml = Html,
+		Native = Binary,
 	}
 }

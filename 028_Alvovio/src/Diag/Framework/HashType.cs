@@ -9,6 +9,9 @@ namespace Alvovio.Diag.Framework
 	{
 		MD5       = 0,
 		SHA1      = 1,
-		SHA256    = 2
+		SHA256    = 2,
+
+		// Other names callers use.
+		Md5 = MD5, Sha1 = SHA1, Sha256 = SHA256,
 	}
 }

@@ -216,7 +216,7 @@ namespace Alvovio.Diag.Framework
             {
                 return _Message ?? new LtString("");
             }
-            private set
+            internal set
             {
                 lock (Mutex)
                 {

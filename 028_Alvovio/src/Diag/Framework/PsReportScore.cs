@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.POScore;
+using static Alvovio.Diag.POScore;
 using Alvovio.Diag.Tables;
 using Alvovio.Help.Globals;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Alvovio.Diag.POScore;
+using static Alvovio.Diag.POScore;
 
 namespace Alvovio.Diag.Framework
 {

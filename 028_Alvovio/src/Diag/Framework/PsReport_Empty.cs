@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Alvovio.Diag.POScore;
+using static Alvovio.Diag.POScore;
 using Alvovio.Diag.Framework.PsDoc;
 
 namespace Alvovio.Diag.Framework

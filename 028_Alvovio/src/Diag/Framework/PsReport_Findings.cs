@@ -15,11 +15,11 @@ namespace Alvovio.Diag.Framework
         /// The seveiry of the finding. If it's less than medium, then the finding is considered optional
         /// and won't be called out in TOC, bullet points, etc.
         /// </summary>
-        public Alvovio.Diag.Framework.PS.PsFinding.Rating Ps_Severity { get; set; }
+        public Alvovio.Diag.Framework.PS.PsFinding.Rating Severity { get; set; }
         /// <summary>
         /// The effort to recommendation. Used to hightlight quick wins
         /// </summary>
-        public Alvovio.Diag.Framework.PS.PsFinding.Rating Ps_Effort { get; set; }
+        public Alvovio.Diag.Framework.PS.PsFinding.Rating Effort { get; set; }
         /// <summary>
         /// What the finding is about
         /// </summary>
@@ -58,14 +58,14 @@ namespace Alvovio.Diag.Framework
                     // this is not exactly a pretty construct, but just create specific severity/effort paragraphs from
                     // the common Paragraph class
                     var p = this.PrependHeadingSpan(
-                        new Paragraph(Severity.BuildLT(), Translate.Yes),
+                        new PsDoc.Paragraph(Severity.BuildLT(), Translate.Yes),
                         LtString.Format("{1}: ", "Severity_LT"));
                     if (p != null)
                         yield return p;
                 }
                 {
                     var p = this.PrependHeadingSpan(
-                        new Paragraph(Effort.BuildLT(), Translate.Yes),
+                        new PsDoc.Paragraph(Effort.BuildLT(), Translate.Yes),
                         LtString.Format("{1}: ", "Effort_LT"));
                     if (p != null)
                         yield return p;
@@ -102,7 +102,7 @@ namespace Alvovio.Diag.Framework
                     yield return this.DetailedFindings;
                 }
                 // add the minimum element required for the report to show up in the final collation
-                yield return new Paragraph();
+                yield return new PsDoc.Paragraph();
             }
         }
 
@@ -111,9 +111,9 @@ namespace Alvovio.Diag.Framework
         /// p's style, and p itself is not changed. KeepWithNext keeps the label on the same page as
         /// the content after it.
         /// </summary>
-        private Paragraph PrependHeadingSpan(Paragraph p, string span_text)
+        private PsDoc.Paragraph PrependHeadingSpan(PsDoc.Paragraph p, string span_text)
         {
-            var tmp = new Paragraph()
+            var tmp = new PsDoc.Paragraph()
             {
                 Style = p.Style,
                 KeepWithNext = true

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Alvovio.Diag.Framework.PS;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.POScore;
+using static Alvovio.Diag.POScore;
 
 namespace Alvovio.Diag.Framework
 {

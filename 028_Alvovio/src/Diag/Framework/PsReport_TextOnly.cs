@@ -11,7 +11,7 @@ namespace Alvovio.Diag.Framework
     {
         public void AddParagraph(string s, Translate translate = Translate.Yes)
         {
-            _Paragraphs.Add(new Paragraph(s, translate));
+            _Paragraphs.Add(new PsDoc.Paragraph(s, translate));
         }
         
         public List<TextElement> Paragraphs

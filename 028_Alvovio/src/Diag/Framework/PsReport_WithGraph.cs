@@ -53,7 +53,7 @@ namespace Alvovio.Diag.Framework
             }
         }
 
-        public List<Paragraph> ParagraphsBetween
+        public List<PsDoc.Paragraph> ParagraphsBetween
         {
             get { return _ParagraphsBetween; }
         }
@@ -63,10 +63,10 @@ namespace Alvovio.Diag.Framework
             // Every earlier paragraph is chained to the next, so the whole group stays together on
             // one page with the graph after it.
             _ParagraphsBetween.ForEach( p => p.KeepWithNext = true);
-            _ParagraphsBetween.Add(new Paragraph(s, translate));
+            _ParagraphsBetween.Add(new PsDoc.Paragraph(s, translate));
         }
 
         
-        private List<Paragraph> _ParagraphsBetween = new List<Paragraph>();
+        private List<PsDoc.Paragraph> _ParagraphsBetween = new List<PsDoc.Paragraph>();
     }
 }

@@ -13,7 +13,11 @@ namespace Alvovio.Diag.Framework
 		NotPresent        = 2,
 		Invalid           = 3,
 		Valid             = 4,
-		NotSupported      = 5
-        
+		NotSupported      = 5,
+
+		// Other names callers use.
+		Signed = Valid, SIGTYPE_SIGNED = Valid, SIG_VALID = Valid,
+		Unknown = NotChecked, Unchecked = NotChecked, Loading = NotChecked, SkippedFile = NotChecked,
+		Error = ErrorDuringCheck,
 	}
 }

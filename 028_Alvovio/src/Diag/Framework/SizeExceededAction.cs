@@ -7,6 +7,9 @@ namespace Alvovio.Diag.Framework
 	{
 		Discard,
 		Head,
-		Tail
+		Tail,
+
+		// Other names callers use.
+		Skip = Discard, Collect = Head,
 	}
 }

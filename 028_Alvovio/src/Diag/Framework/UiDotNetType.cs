@@ -7,5 +7,9 @@ namespace Alvovio.Diag.Framework
 	{
 		V2 = 2,
 		V3 = 3,
+		/// <summary>
+		/// Both UIs (V2 + V3).
+		/// </summary>
+		Both = V2 + V3,
 	}
 }

@@ -3,7 +3,6 @@ using System.Data.OleDb;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Helper;
 using Db = Alvovio.Diag.Framework.Db;
-using QueryCell = Alvovio.Diag.Framework.Query.Cell;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
 using Alvovio.CarbonDiag.FileCollection.Blob;

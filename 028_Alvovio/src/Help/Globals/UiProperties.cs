@@ -5,12 +5,17 @@ using Alvovio.Diag.Framework;
 namespace Alvovio.Help.Globals
 {
     /// <summary>
-    /// Flags, so one value can name several platforms, such as Windows | WinConsole.
+    /// One value can name several platforms, such as Windows | WinConsole. Not [Flags]: with two
+    /// names for 0, Mono's ToString of a flags value gives "Default, Unix", and plugins.config
+    /// matches platforms by the plain name.
     /// </summary>
-    [Flags]
     public enum PlatformId
     {
         None = 0,
+        /// <summary>
+        /// No platform named: applies on every platform.
+        /// </summary>
+        Default = None,
         Windows = 1,
         Unix = 2,
         Mac = 4,
@@ -35,7 +40,7 @@ namespace Alvovio.Help.Globals
         /// <summary>
         /// Runs fn on the UI thread; wait chooses whether the caller blocks until it finishes.
         /// </summary>
-        bool InvokeUiThread(Diag.SdAction fn, bool wait = false);
+        bool InvokeUiThread(Diag.Framework.SdAction fn, bool wait = false);
         string GetScheduledRelaunchFilename(bool ask);
     }
 }

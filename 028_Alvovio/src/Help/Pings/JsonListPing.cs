@@ -121,6 +121,7 @@ namespace Alvovio.Help.Pings
 
             ParameterList.Add(
                 new Parameter("json", JsonConvert.SerializeObject(CreatePingObject())));
+            base.Send();
         }
 
         /// <summary>

@@ -35,6 +35,7 @@ namespace Alvovio.Help.Pings
 
             ParameterList.Add(
                 new Parameter("json", JsonConvert.SerializeObject(_tSource)));
+            base.Send();
         }
     }
 
@@ -70,14 +71,16 @@ namespace Alvovio.Help.Pings
         }
 
         /// <summary>
-        /// Empty bodies; calling these sends nothing.
+        /// Sends source as a json ping; SendSecure sends it over the secure channel.
         /// </summary>
         public static void Send<T>(T source) where T : class
         {
+            new JsonPing<T>(source).Send();
         }
 
         public static void SendSecure<T>(T source) where T : class
         {
+            new JsonPing<T>(source) { Secure = true }.Send();
         }
     }
 }

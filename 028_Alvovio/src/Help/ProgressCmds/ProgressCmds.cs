@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using Alvovio.Diag.Framework;
 
 namespace Alvovio.Help.ProgressCmds
@@ -20,6 +21,22 @@ namespace Alvovio.Help.ProgressCmds
         internal override void Update(Progress progress)
         {
             progress.Message = Mesg;
+        }
+    }
+
+    /// <summary>
+    /// Progress commands queued from worker threads (Overall), applied in order to a Progress by
+    /// the thread that shows it.
+    /// </summary>
+    public class ProgressReport
+    {
+        public ConcurrentQueue<Cmd> Overall { get; } = new ConcurrentQueue<Cmd>();
+
+        public void Update(Progress progress)
+        {
+            Cmd cmd;
+            while (Overall.TryDequeue(out cmd))
+                cmd.Update(progress);
         }
     }
 }

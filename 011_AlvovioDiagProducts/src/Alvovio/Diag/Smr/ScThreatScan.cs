@@ -2,6 +2,7 @@ using System;
 using F = Alvovio.Diag.Framework;
 using System.ComponentModel;
 using System.Threading;
+using Alvovio.Help;
 
 namespace Alvovio.Diag.Smr
 {
@@ -45,7 +46,9 @@ namespace Alvovio.Diag.Smr
                         if (_doneEvent.WaitOne(2000))
                             scanComplete = true;
                     }
-                    Help.UI.UiProperties.Current.InvokeUiThread(AddPage, true);
+                    // A quiet run has no window to show the results page in.
+                    if (!Help.Globals.SymHelpProperties.Current.IsSilent)
+                        Help.UI.UiProperties.Current.InvokeUiThread(AddPage, true);
                     return Tables.SdCmdTbl.Status.Pass;
                 }
                 else
@@ -106,6 +109,8 @@ namespace Alvovio.Diag.Smr
             s.ScanSystemFiles = GetState(s.ScanSystemFiles, ThreatScanSettings.State.Selected);
             s.ScanUserProfiles = false;
             s.UseRootkitResults = false;
+            // The command line's choices (the ts option's software and file switches) come last.
+            s.ConfigureFromCmdLine();
         }
 
         ThreatScanSettings.State GetState(ThreatScanSettings.State current, ThreatScanSettings.State ifNotCompleted)

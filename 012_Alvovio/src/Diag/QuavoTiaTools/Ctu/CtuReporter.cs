@@ -13,6 +13,8 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
 
     using IWshRuntimeLibrary;
     using System.Collections.Generic;
+    using LtStringExtensions = Alvovio.Diag.QuavoTiaTools.LtStringExtensions;
+    using Process = System.Diagnostics.Process;
 
     internal class CtuReporter
     {

@@ -5,8 +5,7 @@ using System.Linq;
 using System.ServiceProcess;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Logger.Framework.EventArguments;
-using Alvovio.Diag.QuavoTiaTools.Framework;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.QuavoTiaTools.Ctu

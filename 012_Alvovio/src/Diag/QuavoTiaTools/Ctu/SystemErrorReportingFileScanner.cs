@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.IO;
 using Alvovio.Diag.Framework.Win;
+using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 
 namespace Alvovio.Diag.QuavoTiaTools.Ctu {
     internal class SystemErrorReportingFileScanner : FileScanner {

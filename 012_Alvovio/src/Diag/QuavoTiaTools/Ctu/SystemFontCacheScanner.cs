@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Alvovio.Diag.Framework.IO;
 using System.IO;
 using System.Security.Cryptography;
 

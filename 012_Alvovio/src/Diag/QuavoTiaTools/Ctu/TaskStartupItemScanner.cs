@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Alvovio.Diag.Framework.WinApi.TaskScheduler1;
+using TaskStatus = Alvovio.Diag.Framework.WinApi.TaskScheduler1.TaskStatus;
 using Alvovio.Diag.Framework.WinApi.TaskScheduler2;
 using Alvovio.Diag.Tables;
 using System.Collections;

@@ -132,7 +132,7 @@ namespace Alvovio.Diag.Ui.Net4.Xlsx
         #region private methods
         private void SavePart( Package package, string packed_path, XElement xml, string content_type )
         {
-			using ( var stream = package.CreatePart( PackUriHelper.CreatePartUri( new Uri( packed_path, UriKind.Relative ) ), content_type, CompressionOption.Maximum ).GetStream( FileMode.Open, FileAccess.Write ) )
+			using ( var stream = package.CreatePart( PackUriHelper.CreatePartUri( new Uri( packed_path.Replace( '\\', '/' ), UriKind.Relative ) ), content_type, CompressionOption.Maximum ).GetStream( FileMode.Open, FileAccess.Write ) )
 			{
 				using ( XmlWriter w = XmlWriter.Create( stream ) )
 				{
@@ -146,7 +146,7 @@ namespace Alvovio.Diag.Ui.Net4.Xlsx
         /// </summary>
         private void SavePart( Package package, string packed_path, XStreamingElement xml, string content_type )
         {
-			using ( var stream = package.CreatePart( PackUriHelper.CreatePartUri( new Uri( packed_path, UriKind.Relative ) ), content_type, CompressionOption.Maximum ).GetStream( FileMode.Open, FileAccess.Write ) )
+			using ( var stream = package.CreatePart( PackUriHelper.CreatePartUri( new Uri( packed_path.Replace( '\\', '/' ), UriKind.Relative ) ), content_type, CompressionOption.Maximum ).GetStream( FileMode.Open, FileAccess.Write ) )
 			{
 				using ( XmlWriter w = XmlWriter.Create( stream ) )
 				{

@@ -27,6 +27,16 @@ namespace Alvovio.Diag.Framework
         /// Multi variants sit apart from their single forms, ProductVar and FsRegMap.
         /// </summary>
         ProductVarMulti = 12,
-        FsRegMapMulti = 13
+        FsRegMapMulti = 13,
+
+        // Other names callers use: spellings of the kinds above, then kinds of their own from 14 on.
+        None = NoExpansion, Default = NoExpansion, String = NoExpansion, Value = NoExpansion,
+        Env = DosProcessVar, Environment = DosProcessVar, EnvVariable = DosProcessVar, EnvironmentStrings = DosProcessVar,
+        ThreadEnvironment = DosProcessVar, EnvVariableList = DosProcessVar,
+        SdVar = DbVar,
+        Reg = NativeRegValue, RegExpand64 = NativeRegValue, WinReg64 = NativeRegValue,
+        RegExpand32 = Wow64RegValue, WinReg32 = Wow64RegValue,
+        RegAll = 14, UserRegistry, UserRegistry64, Data, Path, File, FileSystemObject, CustomFiles, RegFileName,
+        ExtDllConfig, ExtDllExecutable,
     }
 }

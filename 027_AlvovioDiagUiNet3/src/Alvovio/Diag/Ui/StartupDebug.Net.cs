@@ -7,14 +7,10 @@ using System.Reflection.Emit;
 using System.Threading;
 using System.Windows.Threading;
 using Alvovio.Diag;
-using Alvovio.Diag.Database.ProdScan;
+using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Framework.Win;
-using Alvovio.Diag.Pnl;
-using Alvovio.Diag.Resources;
-using Alvovio.Diag.Scripts;
 using Alvovio.Diag.Tables;
-using Alvovio.Debug.Utils;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
@@ -23,13 +19,13 @@ using Alvovio.Diag.Ui.Net3;
 
 using RegKey = Alvovio.Diag.Framework.Win.RegKey;
 using RegValue = Alvovio.Diag.Framework.Win.RegValue;
-using XmlParserProgressCallback = Alvovio.Diag.CallBackAction<Alvovio.Diag.Ui.Net3.XmlParserEventArgs>;
 using LogText = Alvovio.Diag.Reporting.UiActivityType;
 using EventLog = Alvovio.Diag.Framework.EventLog;
 using EventId = Alvovio.Diag.Framework.EventLog.EventId;
 
 //-----------------------------------------------------------------------------
 
+using SymHelp = Alvovio.Diag.BrileRo;
 namespace Alvovio.Diag.Ui
 {
   //---------------------------------------------------------------------------
@@ -71,7 +67,7 @@ namespace Alvovio.Diag.Ui
     {
       // Confirmation messages are set up only when /debuglog was given. Without a path, a
       // timestamped file in the user temp folder is used.
-      if(false == SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.DebugLog))
+      if(false == SymHelpProperties.Current.InstanceCmdLine.IsCmdLineOption(CmdLineOption.debuglog))
       {
         return;
       }
@@ -128,11 +124,11 @@ namespace Alvovio.Diag.Ui
     private void Enable(DebugModel debugModel, string shortName)
     {
       // Clears any existing debug state before applying the defaults, so the result does not
-      // depend on earlier settings. Note that Commit here is passed enable: false, while Disable
+      // depend on earlier settings. Note that Commit here is passed restoring: false, while Disable
       // passes true.
       debugModel.DisableDebug();
       debugModel.EnableDefaultDebug();
-      debugModel.Commit(enable: false);
+      debugModel.Commit(restoring: false);
       DebugLog.Current.Write(DebugLog.EntryType.Informational,
           String.Format("Enabled cmdline debug for product: {0}", shortName));
 
@@ -142,7 +138,7 @@ namespace Alvovio.Diag.Ui
     private void Disable(DebugModel debugModel, string shortName)
     {
       debugModel.DisableDebug();
-      debugModel.Commit(enable: true);
+      debugModel.Commit(restoring: true);
       DebugLog.Current.Write(DebugLog.EntryType.Informational,
           String.Format("Disabled cmdline debug for product: {0}", shortName));
     }
@@ -229,7 +225,7 @@ namespace Alvovio.Diag.Ui
       };
       debugActionsON.AddRange(debugSettings.DebugActionsOn);
 
-      new BackgroundWorker().Do(delegate { PerformDebugActions(debugActionsON); });
+      new BackgroundWorker().Do(delegate() { PerformDebugActions(debugActionsON); });
       // Blocks this thread until StartSingleActionThread sets the event after the last queued
       // action. PerformDebugActions returns without queueing anything on an empty list, so the
       // event is set only if the list has items; the system-level action added above keeps it from
@@ -278,7 +274,7 @@ namespace Alvovio.Diag.Ui
       // The per-product OFF actions still come from the configuration read at start.
       debugActionsOFF.AddRange(debugSettings.DebugActionsOff);
 
-      new BackgroundWorker().Do(delegate { PerformDebugActions(debugActionsOFF); });
+      new BackgroundWorker().Do(delegate() { PerformDebugActions(debugActionsOFF); });
       _SilentDoneEvent.WaitOne();
 
       msg = "Debug Actions OFF (disable debug actions) for " + _productShortName + " product are done";
@@ -292,11 +288,11 @@ namespace Alvovio.Diag.Ui
         IEnumerable<CategoryType> scanCategories = GetScanCategories();
         foreach (var category in scanCategories)
         {
-          SdProdScan.EnableProductScans(dbToSyvenor: db, categoryType: category, productKey: this._productShortName);
+          SdProdScan.EnableProductScans(db: db, category: category, product: this._productShortName);
         }
         
         // enable product detection scan explicitly
-        SdProdScan.EnableProductScans(dbToSyvenor: db, categoryType: CategoryType.ProductDetection, productKey: this._productShortName);
+        SdProdScan.EnableProductScans(db: db, category: CategoryType.ProductDetection, product: this._productShortName);
       }
       // now start product scan again
       msg = this._productShortName + " product scan is enabled. Going for product scan.";
@@ -305,7 +301,7 @@ namespace Alvovio.Diag.Ui
 
       // Reset again so the wait below ends only when OnScanComplete sets the event.
       _SilentDoneEvent.Reset();
-      new BackgroundWorker().Do(delegate { ScanAndSave(); });
+      new BackgroundWorker().Do(delegate() { ScanAndSave(); });
       _SilentDoneEvent.WaitOne();
     }
 
@@ -418,7 +414,7 @@ namespace Alvovio.Diag.Ui
     //-------------------------------------------------------------------------
     private void OnScanComplete()
     {
-      EventLog.Write(EventId.ScanCompleted_1603);
+      EventLog.Write(EventId.ScanCompleted);
       var msg = _productShortName + " product scan is completed.";
       MakeCmdLogEntry(SdCmdLogTbl.EntryType.Success, msg);
       DebugLogConfirmationMsgs.Current.Write(DebugLogConfirmationMsgs.EntryType.Informational, msg);

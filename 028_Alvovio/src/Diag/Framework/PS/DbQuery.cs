@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Markup;
 using System;
 using Alvovio.Help;
+using Globals = Alvovio.Help.Globals;
 using Alvovio.Diag.Framework.PsDoc;
 using Alvovio.Diag.Tables;
 
@@ -113,12 +114,12 @@ namespace Alvovio.Diag.Framework.PS
 
             while (!String.IsNullOrEmpty(str))
             {
-                string prefix = str.BisectAt('{', ref str);
+                string prefix = str.BisectAt('{', out str);
                 b.Append(prefix);
 
                 if (str != null)
                 {
-                    string key = str.BisectAt('}', ref str);
+                    string key = str.BisectAt('}', out str);
                     string value;
                     if (map.TryGetValue(key, out value))
                         ProcessInsertStrings(b, value, map, max_recursion - 1);

@@ -6,6 +6,8 @@ using Alvovio.Help;
 
 namespace Alvovio.Diag.Framework.PS
 {
+    // The document model's types, not the framework's Table or the WPF Paragraph.
+    using Table = Alvovio.Diag.Framework.PsDoc.Table;
     public abstract class PsDataTableAction : PsFindingAction
     {
         protected DataTable DataTable { get; set; }

@@ -1,4 +1,5 @@
 using Alvovio.Diag.Framework.PsDoc;
+using Alvovio.Help;
 using SymPsDoc = Alvovio.Diag.Framework.PsDoc;
 using System;
 using System.Collections.Generic;
@@ -12,6 +13,9 @@ using System.Xml.Serialization;
 
 namespace Alvovio.Diag.Framework.PS
 {
+    // The document model's types, not the framework's Table or the WPF Paragraph.
+    using Table = Alvovio.Diag.Framework.PsDoc.Table;
+    using Paragraph = Alvovio.Diag.Framework.PsDoc.Paragraph;
     /// <summary>APIs for Support Pro project. <seealso cref="PsFindingAction"/>, <seealso cref="DisplayPsFinding"/></summary>
     /// <seealso cref="PsFindingList"/>
     [ContentProperty("Action")]
@@ -293,7 +297,7 @@ namespace Alvovio.Diag.Framework.PS
 
             while ( str != null && str.Length > 0 )
             {
-                var open_bracket = str.BisectAt( '{', ref str );
+                var open_bracket = str.BisectAt( '{', out str );
                 b.Append( open_bracket );
 
                 // Handle replacement
@@ -301,7 +305,7 @@ namespace Alvovio.Diag.Framework.PS
                 {
                     // Text up to the next '}' is the key; if there is no closing brace, str
                     // becomes null and the loop ends.
-                    var s = str.BisectAt( '}', ref str ); // open bracket already removed by BisectAt function.
+                    var s = str.BisectAt( '}', out str ); // open bracket already removed by BisectAt function.
 
                     string value;
                     // A known key is replaced by its value, which is expanded again one level

@@ -5,6 +5,8 @@ using Alvovio.Diag.Framework.PsDoc;
 
 namespace Alvovio.Diag.Framework.PS
 {
+    // The document model's types, not the framework's Table or the WPF Paragraph.
+    using Table = Alvovio.Diag.Framework.PsDoc.Table;
     public class PsDataTableFinding : PsDataTableFinding<DataTableFinding>
     {
     }

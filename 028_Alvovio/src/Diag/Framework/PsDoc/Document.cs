@@ -16,6 +16,8 @@ namespace Alvovio.Diag.Framework.PsDoc
     { 
         #region Properties
 
+        protected override string Dll { get { return "Alvovio.exe"; } }
+
         public SpanBase Title { get; set; }
         public SpanBase ShortTitle { get; set; }
         public SpanBase Company { get; set; }

@@ -6,7 +6,14 @@ namespace Alvovio.Diag.Framework.PsDoc
 	public enum Translate
     {
 		Yes,
-		No
+		No,
+		// Other kinds and names callers use.
+		Strictly,
+		Transparent,
+		SplitLines,
+		DoTranslate = Yes,
+		Dynamically = Yes,
+		None = No,
 	}
 
 	/// <summary>
@@ -49,6 +56,14 @@ namespace Alvovio.Diag.Framework.PsDoc
 		/// <summary>
 		/// Every bit set, so it includes any later values.
 		/// </summary>
-		All = ~0
+		All = ~0,
+
+		// Other names callers use.
+		AllUsers = All,
+		ConfigReview = BCSPremiere,
+		SaveProWebExported = WordDocBCSPremiere,
+		SINGLE_SCAN = WordDocBCSPremiere,
+		WITHOUT_QUESTION = WordDocProtectionOverview,
+		docsOnly = WordDoc,
     };
 }

@@ -41,8 +41,8 @@ namespace Alvovio.Diag.Document.FlowDocUi3
 		/// <summary>Sets the resource dictionary.</summary>
 		private void SetResourceDictionary()
 		{
-			FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary {Source = new System.Uri("/SharedUi3;component/Resources/Dictionary.xaml", System.UriKind.RelativeOrAbsolute)});
-			FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary {Source = new System.Uri("/SharedUi3;component/Resources/NorthStarUi.xaml", System.UriKind.RelativeOrAbsolute)});
+			FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary {Source = new System.Uri("/Alvovio;component/Resources/Dictionary.xaml", System.UriKind.RelativeOrAbsolute)});
+			FlowDocument.Resources.MergedDictionaries.Add(new ResourceDictionary {Source = new System.Uri("/Alvovio;component/Resources/NorthStarUi.xaml", System.UriKind.RelativeOrAbsolute)});
 		}
 
 		private void AddTocType(TableOfContent.TypeOf type, FlowDocSettings flowDocSettings)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
-using Alvovio.Diag.Ui.Net3.Report;
 
 namespace Alvovio.Diag.Ui.Net4
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using Alvovio.Diag.Data;
 using Alvovio.Diag.Framework;
 using Alvovio.Help;
 using Alvovio.Help.DC;
@@ -71,11 +70,11 @@ namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 		private static ReportFile GetReportFile(string file)
 		{
 			ReportFile reportFile;
-			try { reportFile = new ReportFile(file); }
+			try { reportFile = new ReportFile(file, true); }
 			catch { return null; }
 
 			if (!reportFile.TryOpenFile()) return null;
-			if (!reportFile.TryCopySdbToTemp()) return null;
+			if (!reportFile.TryCopySdbToTemp(null, false)) return null;
 			return reportFile;
 		}
 	}

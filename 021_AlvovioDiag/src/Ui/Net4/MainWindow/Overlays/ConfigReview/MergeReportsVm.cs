@@ -2,9 +2,8 @@ using System;
 using System.Data;
 using System.Linq;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Ui.Net3.Facelets;
+using Alvovio.Help;
 
 namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 {

@@ -1,5 +1,4 @@
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Ui.Net3;
 
 namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview

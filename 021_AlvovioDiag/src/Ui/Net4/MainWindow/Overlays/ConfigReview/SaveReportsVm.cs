@@ -4,6 +4,7 @@ using System.Linq;
 using Alvovio.Diag.Document;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Ui.Net3;
+using Table = Alvovio.Diag.Document.Table;
 
 namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 {

@@ -1,11 +1,10 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Ui.Net3;
-using Alvovio.Diag.Ui.Net3.Facelets;
 using Help = Alvovio.Help;
 
 namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Input;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.Language;
 using Alvovio.Diag.Ui.Net3;
 using Help = Alvovio.Help;
 

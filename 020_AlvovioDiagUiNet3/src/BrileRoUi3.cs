@@ -1,0 +1,133 @@
+using System;
+using System.Windows;
+using Alvovio.Diag.Framework;
+using Alvovio.Help;
+
+namespace Alvovio.Diag.Ui.Net3
+{
+    /// <summary>
+    /// The program's displayed application: its menus (File, Tools, language, Help), the home
+    /// page of a new collection or the pages of a report opened from the command line, the save
+    /// page, and the Word export of the proactive-service documents.
+    /// </summary>
+    public class BrileRoUi3 : AppUi3
+    {
+        public new static BrileRoUi3 Current { get { return AppUi3.Current as BrileRoUi3; } }
+
+        public StartupSymHelp Startup { get; private set; }
+
+        public event EventHandler ScanCompleted;
+
+        public BrileRoUi3(StartupSymHelp startup)
+        {
+            Startup = startup;
+            PsWordDoc = new Alvovio.Diag.Ui.Net4.PsDocx();
+        }
+
+        public override void CreateMenuButtons()
+        {
+            Menus.Add(new FileMenu());
+            Menus.Add(new ToolsMenu());
+            Menus.Add(new LangMenu());
+            Menus.Add(new HelpMenu());
+        }
+
+        /// <summary>
+        /// A report given on the command line is opened and shown; otherwise the home page, from
+        /// which the scan wizard starts.
+        /// </summary>
+        public override void CreateWizardUi()
+        {
+            if (Startup.RunMode == RunMode.OpenSdb)
+            {
+                new OpenReportFile().OpenFile(App.Current.CmdLine.OpenFilename, true);
+            }
+            else
+            {
+                Pages.Add(new HomePage());
+                if (Startup.RunMode == RunMode.Relaunch)
+                    OnRelaunched();
+            }
+            NavigateFirst();
+        }
+
+        public override void AddSavePage()
+        {
+            AddPage(new SavePage());
+        }
+
+        public void FireScanCompleted()
+        {
+            FileMenu.EnableSaveMenu();
+            ScanCompleted.FireEvent(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Creates the application and its main window and runs it until the window closes.
+        /// </summary>
+        public static void Run(StartupSymHelp startup)
+        {
+            var app = new Application();
+            app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/Alvovio;component/Resources/Dictionary.xaml", UriKind.Relative) });
+            AppUi3.Current = new BrileRoUi3(startup);
+            startup.BeginInitialDataCollection();
+            BrileRo.Current.AfterInitApp();
+
+            var window = new SymHelpAppWindow();
+            AppUi3.Current.SetBindings(window);
+            AppUi3.Current.CreateMenuButtons();
+            AppUi3.Current.CreateWizardUi();
+            app.Run(window);
+        }
+    }
+
+    /// <summary>
+    /// The save entry of the navigation bar: shows the save overlay; the sub-command
+    /// "UpdateCase" goes on to attach the report to a support case.
+    /// </summary>
+    public class SavePage : NavBarOverlayPage
+    {
+        public new const string Name = "SaveReport_LT";
+        private SaveOverlayVM _Overlay;
+
+        public SavePage()
+        {
+            base.Name = Name;
+        }
+
+        public override bool IsRightAligned { get { return true; } }
+
+        public override void DisplayOverlay()
+        {
+            _Overlay = new SaveOverlayVM();
+            AppUi3.Current.QueueOverlay(_Overlay);
+        }
+
+        public override void ExecuteSubcommand(string command)
+        {
+            if (command == "UpdateCase")
+            {
+                if (_Overlay == null)
+                    DisplayOverlay();
+                _Overlay.UpdateCase();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The home page of an opened report: its products and the results of its scans.
+    /// </summary>
+    public class HomeReadOnlyPage : NavBarPage
+    {
+        public new const string Name = "Home_LT";
+
+        public HomeReadOnlyPage()
+        {
+            base.Name = Name;
+            var panel = new System.Windows.Controls.StackPanel();
+            panel.Children.Add(new HomeWidgets.InstalledProductsReadOnly());
+            panel.Children.Add(new HomeWidgets.ScanStatusReadOnly());
+            PageContent = new System.Windows.Controls.ScrollViewer { Content = panel };
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.IO;
+
+using Alvovio.Diag.Framework;
+using Alvovio.Help.Globals;
+
+namespace Alvovio.Help
+{
+	/// <summary>
+	/// Copies a database shipped beside the program (Source, a file name) to Destination. When
+	/// Source is missing, the shipped databases that are missing there (the report template
+	/// DalreLinTables.SdDb and the language database SdLang.SdDb) are first made from the
+	/// program's table classes by CreateDb.
+	/// </summary>
+	public class CopyDatabase : ICopyDatabase
+	{
+		public string Source { get; set; }
+		public string Destination { get; set; }
+
+		public void Copy()
+		{
+			string dir = SymHelpProperties.Current.ExecutionDir;
+			string source = Path.Combine(dir, Source);
+			if (!File.Exists(source))
+				CreateShippedDatabases(dir);
+			File.Copy(source, Destination, true);
+		}
+
+		/// <summary>
+		/// Made in a folder of their own, so that a shipped database that exists is never
+		/// replaced.
+		/// </summary>
+		static void CreateShippedDatabases(string dir)
+		{
+			string temp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(temp);
+			try
+			{
+				CreateDb.CreateShippedDatabases(typeof(CopyDatabase).Assembly.Location, temp);
+				foreach (string file in Directory.GetFiles(temp, "*.SdDb"))
+				{
+					string target = Path.Combine(dir, Path.GetFileName(file));
+					if (!File.Exists(target))
+						File.Copy(file, target);
+				}
+			}
+			finally
+			{
+				Directory.Delete(temp, true);
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using System;
+using System.ComponentModel;
+
+using Alvovio.Diag;
+using Alvovio.Diag.Framework;
+using Alvovio.Help.Globals;
+
+namespace Alvovio.Help
+{
+	/// <summary>
+	/// Which kind of customer the program is set up for.
+	/// </summary>
+	public enum EditionType
+	{
+		Business,
+		Consumer,
+	}
+
+	/// <summary>
+	/// Start-up of the program: telemetry identity, the SQLite factory for report databases, the
+	/// OS's type registrations and the product plug-ins. The program's start-up class derives from
+	/// it and runs the collection.
+	/// </summary>
+	public abstract class StartupManager
+	{
+		protected readonly CmdLine _cmdline;
+		protected BackgroundWorker _bw;
+		RegisterTypes _RegisterTypes;
+
+		protected StartupManager(CmdLine cmdline)
+		{
+			_cmdline = cmdline;
+		}
+
+		protected abstract string TelemetryProductName { get; }
+		protected abstract string UiDbFileName { get; }
+		protected abstract EditionType Edition { get; }
+		protected abstract void RegisterProductPlugins();
+
+		/// <summary>
+		/// The type registrations of the OS the program runs on.
+		/// </summary>
+		protected RegisterTypes RegisterTypes
+		{
+			get
+			{
+				return _RegisterTypes ?? (_RegisterTypes = OsProperties.Current.CodePlatform == PlatformId.Windows
+					? (RegisterTypes)new Alvovio.Diag.Os.RegisterWindowTypes()
+					: new RegisterUnixTypes());
+			}
+		}
+
+		/// <summary>
+		/// How this run was started, from its command line.
+		/// </summary>
+		public RunMode RunMode
+		{
+			get
+			{
+				if (_cmdline.IsAnyCmdLineOption(CmdLineOption.relaunch, CmdLineOption.relaunchsafemode))
+					return RunMode.Relaunch;
+				if (_cmdline.IsCmdLineOption(CmdLineOption.sepwppdebug))
+					return RunMode.SepWppDebugCommand;
+				if (_cmdline.IsCmdLineOption(CmdLineOption.sepwppdebugdisable))
+					return RunMode.SepWppDebugDisableCommand;
+				if (SymHelpProperties.Current.IsSilent)
+					return RunMode.Silent;
+				if (_cmdline.OpenFilename != null)
+					return RunMode.OpenSdb;
+				return RunMode.Normal;
+			}
+		}
+
+		public void Init()
+		{
+			PingSingleton.Current.Init(TelemetryProductName, new SdMd5().ComputeHash(Environment.MachineName));
+			Db.DbFactory = DbFactory.Init(SymHelpProperties.Current.ExecutionDir, OsProperties.Current.CodePlatform);
+			// New report databases are copied from the template on every OS.
+			SdFactory.Register<ICopyDatabase, CopyDatabase>(TranslationContext.Local);
+			// The one set of product plug-ins that PelnoFenucts.Current (and App.ProductPlugins) gives.
+			SdFactory.Register<PelnoFenucts, PelnoFenucts>(TranslationContext.Local);
+			RegisterTypes.InitialRegister(true);
+			RegisterProductPlugins();
+		}
+
+		/// <summary>
+		/// Opening a saved report: the remaining registrations run in the background.
+		/// </summary>
+		public virtual void BeginOpenSdb()
+		{
+			_bw = SdBackgroundWorker.Do(bw => RegisterTypes.BackgroundRegister(true), (SdAction)null, ReportProgress);
+		}
+
+		public event ProgressChangedEventHandler ProgressChanged;
+
+		protected void ReportProgress(ProgressChangedEventArgs e)
+		{
+			if (ProgressChanged != null)
+				ProgressChanged(this, e);
+		}
+	}
+}

@@ -1,0 +1,192 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Alvovio.Diag.Database;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.Framework.HTTP;
+using Alvovio.Diag.Reporting;
+using Alvovio.Help;
+using Alvovio.Stubs;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// Pings and page fetches against the telemetry stand-in (stubs/TelemetryServer) on 127.0.0.1.
+    /// The program reads its settings once a process, so the code under test runs in an app domain
+    /// whose config file points the CedServer and TelemetryUrl settings at the stand-in.
+    /// </summary>
+    public class TelemetryTests
+    {
+        class UiActionPing : Ping
+        {
+        }
+
+        sealed class SettingsDomain : IDisposable
+        {
+            readonly string _Config = Path.GetTempFileName();
+            readonly AppDomain _Domain;
+
+            public SettingsDomain(int port)
+            {
+                File.WriteAllText(_Config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
+                    "<add key=\"CedServer\" value=\"127.0.0.1:" + port + "\"/>" +
+                    "<add key=\"TelemetryUrl\" value=\"http://127.0.0.1:" + port + "/n/p\"/>" +
+                    "</appSettings></configuration>");
+                _Domain = AppDomain.CreateDomain("Part009", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
+                _Domain.SetData("port", port);
+            }
+
+            public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
+
+            public object this[string key] { get { return _Domain.GetData(key); } }
+
+            public void Dispose()
+            {
+                AppDomain.Unload(_Domain);
+                File.Delete(_Config);
+            }
+        }
+
+        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
+
+        static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void UiActionPingReachesStandInWithDeclaredFields()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() =>
+                {
+                    PingSingleton.Current.Init("StDiag", "machine1");
+                    var record = new UiAction { Mode = UiModeType.Silent, Activity = UiActivityType.HealthCheck, Category = ProdScan.CategoryType.HealthCheck };
+                    var ping = new UiActionPing { Module = "UiAction", Error = "json" };
+                    ping.ParameterList.Add(new Parameter("json", JsonConvert.SerializeObject(record)));
+                    ping.Send();
+                    Set("session", PingSingleton.Current.SessionId);
+                });
+
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/entt" && r.Form["module"] == "UiAction");
+                Assert.NotNull(got);
+                Assert.Equal("StDiag", got.Form["product"]);
+                Assert.Equal("json", got.Form["error"]);
+                Assert.Equal((string)domain["session"], got.Form["build"]);
+                Assert.Equal("0", got.Form["SilentPingSeq"]);
+                Assert.Equal("0", got.Form["SilentPingErrors"]);
+                Assert.EndsWith("&ping", got.Body);
+                var sent = JsonConvert.DeserializeObject<UiAction>(got.Form["json"]);
+                Assert.Equal(UiModeType.Silent, sent.Mode);
+                Assert.Equal(UiActivityType.HealthCheck, sent.Activity);
+                Assert.Equal(ProdScan.CategoryType.HealthCheck, sent.Category);
+            }
+        }
+
+        [Fact]
+        public void FailedPingIsQueuedAndSentAgainAfterNextSuccess()
+        {
+            int port = FreePort();
+            using (var domain = new SettingsDomain(port))
+            {
+                domain.Run(() =>
+                {
+                    var failed = new EnttTelemetry("StDiag", "1.0", "first", "queued");
+                    Set("sent", failed.sendTelemetry(false, 3000));
+                    Set("queued", EnttTelemetry.HasFailedPings);
+                    Set("errors", failed.GetPingErrors());
+                });
+                Assert.False((bool)domain["sent"]);
+                Assert.True((bool)domain["queued"]);
+                Assert.Equal(1, (int)domain["errors"]);
+
+                using (var server = new TelemetryServer(port))
+                {
+                    domain.Run(() => Set("sent", new EnttTelemetry("StDiag", "1.0", "second", "queued").sendTelemetry()));
+                    Assert.True((bool)domain["sent"]);
+
+                    Assert.NotNull(server.WaitFor(r => r.Form["error"] == "second"));
+                    // The success posts the queued ping again.
+                    Assert.NotNull(server.WaitFor(r => r.Form["error"] == "first"));
+                    domain.Run(() => Set("queued", EnttTelemetry.HasFailedPings));
+                    Assert.False((bool)domain["queued"]);
+                }
+            }
+        }
+
+        [Fact]
+        public void KnowledgeRequestReturnsServersRedirectAndTimestamp()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() =>
+                {
+                    var entt = new EnttTelemetry("StDiag", "1.0", "guid.3", "kbclick");
+                    string redirect;
+                    Set("ok", entt.getKnowledgeURL(out redirect));
+                    Set("redirect", redirect);
+                    Set("timestamp", entt.GetResponseTimestampUTC());
+                    Set("url", entt.getTelemetryURL());
+                });
+
+                Assert.True((bool)domain["ok"]);
+                Assert.Equal(server.BaseUrl + "/kb/guid.3", domain["redirect"]);
+                Assert.False(string.IsNullOrEmpty((string)domain["timestamp"]));
+                Assert.StartsWith(server.BaseUrl + "/entt?product=StDiag", (string)domain["url"]);
+            }
+        }
+
+        [Fact]
+        public void SelsarexUiPingReachesStandIn()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() => SelsarexTelemetry.SendUiPing("HealthCheck clicked"));
+
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/n/p");
+                Assert.NotNull(got);
+                Assert.Equal("24003", got.Query["module"]);
+                Assert.Equal("mat", got.Query["b"]);
+                Assert.Equal("HealthCheck clicked", got.Query["c"]);
+            }
+        }
+
+        [Fact]
+        public void WebResponseFetchesPageFromStandIn()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() => new EnttTelemetry("StDiag", "1.0", "listed", "page").sendTelemetry());
+                Assert.NotNull(server.WaitFor(r => r.Form["error"] == "listed"));
+
+                using (SdWebResponse response = SdWebRequest.GetHttpResponse(server.BaseUrl + "/", null))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.StartsWith("text/plain", response.ContentType);
+                    string page;
+                    using (var reader = new StreamReader(response.GetResponseStream())) page = reader.ReadToEnd();
+                    Assert.Contains("error=listed", page);
+                }
+
+                using (SdWebResponse response = SdWebRequest.GetResponse(server.BaseUrl + "/", null, true))
+                {
+                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+                    Assert.True(response.ContentLength > 0);
+                    Assert.IsAssignableFrom<WebResponse>(response.AsWebResponse());
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Alvovio.Diag;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.QuavoTiaTools;
+using Alvovio.Diag.Tables;
+using Alvovio.Help;
+using Alvovio.Help.DC;
+using Alvovio.Help.Globals;
+using Xunit;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// The dynamic-fix list of the agent tools, fetched from stubs/DynamicFixServer on 127.0.0.1.
+    /// The list address is a setting read once per app domain, so each case runs in a domain whose
+    /// config file points DynamicFixesDataFileLocation at the stand-in.
+    /// </summary>
+    public class DynamicFixTests : IClassFixture<DynamicFixServerStandIn>
+    {
+        const string FixList = "[" +
+            "{\"Iso\":null,\"MenuItem\":\"P012_FixForAll_LT\",\"ExecutableName\":\"Cleanup_LTTool\\\\p012tool.exe\",\"CommandArguments\":\"/quiet\"," +
+            "\"InitialPrompt\":\"P012_Prompt_LT\",\"SuccessMessage\":\"P012_Done_LT\",\"IsRebootRequired\":true,\"IsInverseReturnCode\":false}," +
+            "{\"Iso\":\"xx\",\"MenuItem\":\"P012_FixForOtherLanguage_LT\",\"ExecutableName\":\"other.exe\"}," +
+            "{\"MenuItem\":\"P012_FixForFutureWindows_LT\",\"ExecutableName\":\"future.exe\",\"MinimumOsMajorVersion\":99}]";
+
+        readonly DynamicFixServerStandIn _Server;
+
+        public DynamicFixTests(DynamicFixServerStandIn server)
+        {
+            _Server = server;
+        }
+
+        sealed class SettingsDomain : IDisposable
+        {
+            readonly string _Config = Path.GetTempFileName();
+            readonly AppDomain _Domain;
+
+            public SettingsDomain(string listLocation)
+            {
+                File.WriteAllText(_Config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
+                    "<add key=\"DynamicFixesDataFileLocation\" value=\"" + listLocation + "\"/>" +
+                    "<add key=\"CedServer\" value=\"127.0.0.1:9\"/>" +
+                    "<add key=\"TelemetryUrl\" value=\"http://127.0.0.1:9/n/p\"/>" +
+                    "</appSettings></configuration>");
+                _Domain = AppDomain.CreateDomain("Part012", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
+            }
+
+            public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
+
+            public object this[string key] { get { return _Domain.GetData(key); } }
+
+            public void Dispose()
+            {
+                AppDomain.Unload(_Domain);
+                File.Delete(_Config);
+            }
+        }
+
+        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
+
+        /// <summary>A fresh user temp folder (%TEMP%), so no list downloaded earlier is read again.</summary>
+        static string FreshTemp()
+        {
+            string temp = Path.Combine(Path.GetTempPath(), "Part012Temp" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(temp);
+            Set("savedTemp", Environment.GetEnvironmentVariable("TEMP"));
+            Environment.SetEnvironmentVariable("TEMP", temp);
+            return temp;
+        }
+
+        static void RemoveTemp(string temp)
+        {
+            Environment.SetEnvironmentVariable("TEMP", (string)AppDomain.CurrentDomain.GetData("savedTemp"));
+            Directory.Delete(temp, true);
+        }
+
+        static void ReadListAndBuildMenu()
+        {
+            string temp = FreshTemp();
+            try
+            {
+                Program.Start(new[] { "/quite" });
+                UserSdb.Current.Sdb = SdbFile.Create();
+                var fixes = DynamicFixDataLoader.GetDynamicFixData().ToList();
+                Set("count", fixes.Count);
+                Set("executable", fixes[0].ExecutableName);
+                Set("reboot", fixes[0].IsRebootRequired);
+                Set("minimumOs", fixes[2].MinimumOsMajorVersion);
+
+                CustomMenuItem group = AgentToolsMenu.getInstance.MenuItems.FirstOrDefault(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT");
+                Set("offered", group == null ? new string[0] : group.SubMenuItems.Select(i => i.LTID).ToArray());
+            }
+            finally
+            {
+                RemoveTemp(temp);
+            }
+        }
+
+        [Fact]
+        public void FixListFromTheStandInIsReadAndItsFixesAreOffered()
+        {
+            _Server.Publish("MAT_DynamicFixes.json", FixList);
+            using (var domain = new SettingsDomain(_Server.Url))
+            {
+                domain.Run(ReadListAndBuildMenu);
+
+                Assert.Equal(3, domain["count"]);
+                Assert.Equal("Cleanup_LTTool\\p012tool.exe", domain["executable"]);
+                Assert.Equal(true, domain["reboot"]);
+                Assert.Equal(99, domain["minimumOs"]);
+                // Only the fix for every language that this Windows can run is offered.
+                Assert.Equal(new[] { "P012_FixForAll_LT" }, (string[])domain["offered"]);
+            }
+        }
+
+        static void ReadMissingList()
+        {
+            string temp = FreshTemp();
+            try
+            {
+                Program.Start(new[] { "/quite" });
+                SdbFile sdb = SdbFile.Create();
+                UserSdb.Current.Sdb = sdb;
+                Set("count", DynamicFixDataLoader.GetDynamicFixData().Count());
+                Set("offered", AgentToolsMenu.getInstance.MenuItems.Any(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT"));
+
+                // The failures are logged to the report from the thread pool.
+                int errors = 0;
+                for (int wait = 0; wait < 50 && errors < 2; wait++)
+                {
+                    Thread.Sleep(100);
+                    using (Db db = sdb.OpenDb())
+                    {
+                        errors = SdCmdLog.LookupList(db, new SqlWhere().And(SdCmdLogTbl.EntryTypeI, SqlWhere.Operator.Equal, (int)SdCmdLogTbl.EntryType.Error)).Count;
+                    }
+                }
+                Set("errors", errors);
+            }
+            finally
+            {
+                RemoveTemp(temp);
+            }
+        }
+
+        [Fact]
+        public void ListThatCannotBeFetchedIsLoggedAndOffersNothing()
+        {
+            // The stand-in answers 404: its folder has no list under this name.
+            using (var domain = new SettingsDomain(_Server.Url + "missing/"))
+            {
+                domain.Run(ReadMissingList);
+
+                Assert.Equal(0, domain["count"]);
+                Assert.Equal(false, domain["offered"]);
+                // The failed download and the missing file are both logged as errors.
+                Assert.True((int)domain["errors"] >= 2);
+            }
+        }
+    }
+}

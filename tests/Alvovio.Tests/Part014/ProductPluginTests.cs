@@ -1,0 +1,105 @@
+using Alvovio.Diag;
+using ProductStatus = Alvovio.Diag.Database.ProductStatus;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.Products;
+using Alvovio.Diag.Reporting;
+using Alvovio.Diag.Tables;
+using Alvovio.Help;
+using Alvovio.Help.Globals;
+using Alvovio.Help.DC;
+using Xunit;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// The Selsarex product plug-ins of part 014 on a machine without the products: detection,
+    /// the product row they write, a reporter judging data the test writes, and the autofix
+    /// handlers their LookupFix hands out.
+    /// </summary>
+    [Collection("App.Current")]
+    public class ProductPluginTests
+    {
+        readonly SdbFile _Sdb;
+
+        public ProductPluginTests()
+        {
+            Program.Start(new[] { "/quite" });
+            _Sdb = SdbFile.Create();
+            Assert.NotNull(_Sdb);
+            UserSdb.Current.Sdb = _Sdb;
+        }
+
+        [Fact]
+        public void PluginsDetectNoInstalledProductAndWriteTheirRow()
+        {
+            Assert.False(ProductSettingsFactory.GetCurrentNISProductBuildSetting().IsInstalled);
+            Assert.False(ProductSettingsFactory.GetCurrentNAVProductBuildSetting().IsInstalled);
+            Assert.False(ProductSettingsFactory.GetCurrentNSTProductBuildSetting().IsInstalled);
+
+            var nav = new NAV();
+            nav.Init(new ObjectName("Part014"));
+            Assert.False(nav.IsInstalled);
+            Assert.Equal("NAV", nav.ShortName);
+
+            nav.Load(new ObjectName("Part014"));
+            using (Db db = _Sdb.OpenDb())
+            {
+                SdProd row = SdProd.Lookup(db, "NAV");
+                Assert.NotNull(row);
+                Assert.NotEqual(ProductStatus.Installed, row.Status);
+            }
+        }
+
+        [Fact]
+        public void NisAsksForTheDefaultNsEditionWhenNothingIsRegistered()
+        {
+            var nis = new NIS();
+            nis.Init(new ObjectName("Part014"));
+            Assert.False(nis.IsInstalled);
+            // Nothing registered: the cached settings are the not-installed NS edition.
+            Assert.Equal("NS", nis.ShortName);
+            Assert.False(nis.HasDebugLogging);
+        }
+
+        [Theory]
+        [InlineData(30.0, SdRptTbl.StatusType.Done)]      // half a minute: within the 2 minutes allowed
+        [InlineData(180.0, SdRptTbl.StatusType.Warning)]  // 3 minutes off
+        [InlineData(-600.0, SdRptTbl.StatusType.Error)]   // 10 minutes slow: past the 8-minute limit
+        public void SystemDateTimeReporterJudgesTheStoredClockOffset(double secondsOff, SdRptTbl.StatusType expected)
+        {
+            using (Db db = _Sdb.OpenDb())
+                DbVar.Set<double>(db, "TimeOffBySeconds", secondsOff, new ObjectName("Part014"));
+
+            var reporter = new RHC_SelsarexSystemDateTime();
+            reporter.DirectCmd(new ObjectName("Part014"), "RHC_SelsarexSystemDateTime" + (int)secondsOff);
+            Assert.Equal(expected, reporter.Status);
+        }
+
+        [Fact]
+        public void LookupFixHandsOutTheHandlerOfEachOfferedAutofix()
+        {
+            var nav = new NAV();
+            Assert.IsType<RHC_Bfe.Autofix>(nav.LookupFix("RHC_Bfe_Service"));
+            // Any id naming bfe, in any case, gets the Bfe handler.
+            Assert.IsType<RHC_Bfe.Autofix>(nav.LookupFix("SomeBFEcheck"));
+            Assert.IsType<RHC_UpdateFailure.Autofix>(nav.LookupFix("RHC_UpdateFailure"));
+            Assert.IsType<RHC_CorruptedLicense.Autofix>(new NIS().LookupFix("RHC_CorruptedLicense"));
+            Assert.Null(nav.LookupFix("RHC_Unknown"));
+        }
+
+        [Fact]
+        public void BfeAutofixWithoutAnInstalledProductFailsAndIsMarkedDone()
+        {
+            RHC_Bfe.AutofixData.ProductSettings = null;
+            var handler = (IAutofixHandlerBackground)new NAV().LookupFix("RHC_Bfe_Service");
+            bool completed = false;
+            handler.Completed = (s, e) => completed = true;
+
+            handler.Fix();
+
+            Assert.Equal(AutofixResult.Type.Error, handler.AutofixResult.Result);
+            Assert.True(completed);
+            Assert.True(handler.IsCompleted);
+        }
+    }
+}

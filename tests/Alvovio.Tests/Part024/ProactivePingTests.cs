@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using Alvovio.Diag;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.Products;
+using Alvovio.Help.DC;
+using Alvovio.Help.Globals;
+using Alvovio.Stubs;
+using Xunit;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// RPS_SendProactiveServicePing sends its ping to the telemetry stand-in (stubs/TelemetryServer):
+    /// the program runs in an app domain whose TelemetryUrl and CedServer settings name the stand-in.
+    /// </summary>
+    public class ProactivePingTests
+    {
+        static void SendPing()
+        {
+            Program.Start(new[] { "/quite" });
+            UserSdb.Current.Sdb = SdbFile.Create();
+            new RPS_SendProactiveServicePing { SetShortName = "P024PING" }.DirectCmd(new ObjectName("Part024"), "RPS_SendProactiveServicePingP024");
+        }
+
+        [Fact]
+        public void ProactiveServicePingReachesTheTelemetryStandIn()
+        {
+            using (var server = new TelemetryServer())
+            {
+                string config = Path.GetTempFileName();
+                File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
+                    "<add key=\"CedServer\" value=\"127.0.0.1:" + server.Port + "\"/>" +
+                    "<add key=\"TelemetryUrl\" value=\"" + server.BaseUrl + "/n/p\"/>" +
+                    "</appSettings></configuration>");
+                AppDomain domain = AppDomain.CreateDomain("Part024Ping", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+                try
+                {
+                    domain.DoCallBack(SendPing);
+                    // The scan status is not Completed, so an error ping names ScanPO and the status.
+                    TelemetryRecord got = server.WaitFor(r => r.Path == "/n/p" && r.Query["c"] != null && r.Query["c"].Contains("ScanPO"));
+                    Assert.NotNull(got);
+                    Assert.Contains("ok", got.Query["c"]);
+                    Assert.Equal("P024PING", got.Query["d"]);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    File.Delete(config);
+                }
+            }
+        }
+    }
+}

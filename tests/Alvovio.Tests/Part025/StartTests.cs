@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using Alvovio.Diag;
+using Alvovio.Diag.Framework;
+using Alvovio.Help;
+using Xunit;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// The start (Alvovio.Diag.Program) and the silent collection of issue 4. One class, since
+    /// App.Current and the Globals are process-wide.
+    /// </summary>
+    [Collection("App.Current")]
+    public class StartTests
+    {
+        static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "StartTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void QuietOptionChoosesSilentPathWithoutWpf()
+        {
+            CmdLine cmdline = Program.Start(new[] { "/quite" });
+
+            Assert.Same(BrileRo.Current, App.Current);
+            Assert.Same(cmdline, App.Current.CmdLine);
+            Assert.IsType<BrileRoCmdLine>(App.Current.CmdLine);
+            Assert.False(BrileRo.Current.IsUiDisplayed());
+            Assert.DoesNotContain(AppDomain.CurrentDomain.GetAssemblies(), a => a.GetName().Name == "PresentationFramework");
+        }
+
+        [Fact]
+        public void QuietQuickAndReportFolderAlsoChooseSilentPath()
+        {
+            Program.Start(new[] { "-QuietQuick" });
+            Assert.False(BrileRo.Current.IsUiDisplayed());
+
+            Program.Start(new[] { "/reportfolder" });
+            Assert.False(BrileRo.Current.IsUiDisplayed());
+        }
+
+        [Fact]
+        public void NoQuietOptionChoosesWindow()
+        {
+            Program.Start(new[] { "/forsupport", "/evt", Path.GetTempPath() });
+            Assert.True(BrileRo.Current.IsUiDisplayed());
+        }
+
+        [Fact]
+        public void EvtFolderIsWhereReportIsSaved()
+        {
+            string dir = NewFolder();
+            Program.Start(new[] { "/quite", "/evt", dir });
+            Assert.Equal(dir, BrileRo.DefaultSaveFolder);
+
+            // A folder that does not exist is ignored.
+            Program.Start(new[] { "/quite", "/evt", Path.Combine(dir, "missing") });
+            Assert.NotEqual(Path.Combine(dir, "missing"), BrileRo.DefaultSaveFolder);
+        }
+
+        [Fact]
+        public void SavedCommandLineHidesPassword()
+        {
+            CmdLine cmdline = Program.Start(new[] { "/quite", "/pass", "se cret" });
+            Assert.Equal("/quite /pass [password]", cmdline.SafeCommandLine);
+            Assert.Equal(new[] { "/quite", "/evt", "C:\\a b\\" }, cmdline.UnquoteCommandLine(cmdline.QuoteForCommandLine("/quite", "/evt", "C:\\a b\\")));
+        }
+
+        // Issue 4, job 1: a quiet collection with no other option saves an .sdbz in the Evt folder.
+        [Fact]
+        public void QuietCollectionSavesReportInEvtFolder()
+        {
+            string dir = NewFolder();
+            CmdLine cmdline = Program.Start(new[] { "/quite", "/evt", dir });
+
+            Assert.Equal(0, Program.CollectSilent(cmdline));
+            Assert.Single(Directory.GetFiles(dir, "*.sdbz"));
+        }
+
+        // Issue 4, job 4: LstProds lists the products and runs no scan, so nothing is saved.
+        [Fact]
+        public void LstProdsRunsNoScan()
+        {
+            string dir = NewFolder();
+            CmdLine cmdline = Program.Start(new[] { "/quite", "/lstprods", "/evt", dir });
+
+            Assert.Equal(0, Program.CollectSilent(cmdline));
+            Assert.Empty(Directory.GetFiles(dir, "*.sdbz"));
+        }
+    }
+}
