@@ -96,7 +96,7 @@ namespace Alvovio.Diag.Framework
         /// </summary>
         internal static bool CanFix(IReporterWithAutofix reporter)
         {
-            if (ScGlobal.CmdLine.AllStatusType != SdRptTbl.StatusType.NotSet)
+            if (ScGlobal.CmdLine.AllStatusType != ScGlobal.CmdLineParser.AllStatusTypeDefault)
             {
                 reporter.Status = ScGlobal.CmdLine.AllStatusType;
             }

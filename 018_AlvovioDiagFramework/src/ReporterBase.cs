@@ -97,7 +97,7 @@ namespace Alvovio.Diag.Framework
                             RptStatus.SendPing(Status, ShortName, DecoratedSource.Name);
                         }
                         // A status given on the command line overrides the status of every reporter.
-                        if (ScGlobal.CmdLine.AllStatusType != SdRptTbl.StatusType.NotSet)
+                        if (ScGlobal.CmdLine.AllStatusType != ScGlobal.CmdLineParser.AllStatusTypeDefault)
                         {
                             Status = ScGlobal.CmdLine.AllStatusType;
                         }

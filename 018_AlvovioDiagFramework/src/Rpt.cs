@@ -98,9 +98,9 @@ namespace Alvovio.Diag.Framework
 			{
 				_SdRpt = sdPsRpt = new SdPsRpt();
 			}
-			// A command-line status other than All overrides the reporter's own status, and the
+			// A command-line status (allok, allerror ...) overrides the reporter's own status, and the
 			// override is written back to the reporter.
-			if (ScGlobal.CmdLine.AllStatusType != SdRptTbl.StatusType.All)
+			if (ScGlobal.CmdLine.AllStatusType != ScGlobal.CmdLineParser.AllStatusTypeDefault)
 			{
 				_ReporterBase.Status = ScGlobal.CmdLine.AllStatusType;
 			}

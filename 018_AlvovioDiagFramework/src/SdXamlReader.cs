@@ -24,11 +24,13 @@ namespace Alvovio.Help
         }
 
         /// <summary>
-        /// Knows the program's own assembly and the base class libraries, and finds a
+        /// Knows the base class libraries, and finds a
         /// "clr-namespace:N;assembly=A" type by its name in the loaded assembly A. Mono's default
         /// context scans every loaded assembly instead, and fails once WindowsBase is loaded (it
         /// maps one CLR namespace to two XAML namespaces); given a list of assemblies it finds no
-        /// type in Alvovio.exe, whose GetTypes() throws for the WPF types Mono cannot load.
+        /// type in Alvovio.exe, whose GetTypes() throws for the WPF types Mono cannot load. Alvovio.exe
+        /// is not listed: reading its assembly attributes (the WPF build's content-file ones) needs
+        /// PresentationCore, which Mono lacks.
         /// </summary>
         class ClrNamespaceContext : XamlSchemaContext
         {
@@ -36,7 +38,7 @@ namespace Alvovio.Help
             const string AssemblyPart = "assembly=";
 
             public ClrNamespaceContext()
-                : base(new[] { typeof(SdXamlReader).Assembly, typeof(object).Assembly, typeof(Uri).Assembly, typeof(XamlServices).Assembly })
+                : base(new[] { typeof(object).Assembly, typeof(Uri).Assembly, typeof(XamlServices).Assembly })
             {
             }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Alvovio.Diag.Framework;
+using FileSystem = Alvovio.Diag.Framework.WinApi.FileSystem;
 using static Alvovio.Diag.Framework.WinApi.FileSystem;
 using Alvovio.Diag.Os;
 

@@ -92,7 +92,7 @@ namespace Alvovio.Diag.Smr
             // first.
             sql.Where.Or(SmrLpFileTbl.StatusI, SqlWhere.Operator.Equals, (int)SmrLpFileTbl.StatusType.Suspect);
             sql.Where.Or(SmrLpFileTbl.StatusI, SqlWhere.Operator.Equals, (int) SmrLpFileTbl.StatusType.Submit);
-            foreach (System.Data.DataRow row in sql.ExecuteRows(DbException.Throw).Rows)
+            foreach (System.Data.DataRow row in sql.ExecuteRows(DbException.Throw.Yes).Rows)
             {
                 var newRow = new Row();
                 newRow.Cells.Add(new Alvovio.Diag.Framework.Grid.TextCell(row.ItemArray[0].ToString()));
@@ -117,7 +117,7 @@ namespace Alvovio.Diag.Smr
             sql.AddOrderBy(SmrLpFileTbl.Score_LTH, SqlInst.OrderBy.Desc);
             // Lists only Bad files, highest score first.
             sql.Where.Or(SmrLpFileTbl.StatusI, SqlWhere.Operator.Equals, (int)SmrLpFileTbl.StatusType.Bad);
-            foreach (System.Data.DataRow row in sql.ExecuteRows(DbException.Throw).Rows)
+            foreach (System.Data.DataRow row in sql.ExecuteRows(DbException.Throw.Yes).Rows)
             {
                 var newRow = new Row();
                 newRow.Cells.Add(new Alvovio.Diag.Framework.Grid.TextCell(row.ItemArray[0].ToString()));

@@ -455,7 +455,7 @@ namespace Alvovio.Diag.Smr
 					catch (Exception ex)
 					{
 						Log(db, "Scan failed with exception: " + ex.Message + ex.StackTrace);
-						ex.ReportToAlvovio("Threat Analysis Scan failed with exception:", "ThreatScan");
+						ex.ReportToAlvovio("Threat Analysis Scan failed with exception:", "ThreatScan", ExceptionReportType.CaughtException);
 					}
 				}
 			}

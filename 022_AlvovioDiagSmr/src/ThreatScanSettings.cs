@@ -120,7 +120,7 @@ namespace Alvovio.Diag.Smr
 
 		public static void Write(Db db)
 		{
-			new DbThreatScanSettings() { Settings = ThreatScanSettings.Current }.Set(db, SymHelpProperties.Current.ExecutionDir);
+			new DbThreatScanSettings() { Settings = ThreatScanSettings.Current }.Write(db);
 		}
 
 		public bool ScanLPCompleted { get; set; }

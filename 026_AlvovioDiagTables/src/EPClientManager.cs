@@ -135,7 +135,7 @@ namespace Alvovio.Diag.Tables
         public static List<EPClientManager> LookupByAddressType(Db db, EPClientManagerTbl.AddressType addressType)
         {
             SqlWhere whereClause = new SqlWhere();
-            whereClause.And(EPClientManagerTbl.AddressType_LTH, SqlWhere.Operator.Equals, addressType);
+            whereClause.And(EPClientManagerTbl.AddressTypeI_LTH, SqlWhere.Operator.Equals, addressType);
             return new List<EPClientManager>(LookupList(db, whereClause));
         }
 
@@ -160,7 +160,7 @@ namespace Alvovio.Diag.Tables
             // Raw SQL on the text column, so it depends on the enum names Hostname and IPv4 being
             // stored as they are.
             whereClause.And(new SqlWhere("(AddressType_LTH='Hostname' OR AddressType_LTH='IPv4')"));
-            whereClause.And(EPClientManagerTbl.Derivation_LTH, SqlWhere.Operator.Equals, derivation);
+            whereClause.And(EPClientManagerTbl.DerivationI_LTH, SqlWhere.Operator.Equals, derivation);
             return new List<EPClientManager>(LookupList(db, whereClause));
         }
 

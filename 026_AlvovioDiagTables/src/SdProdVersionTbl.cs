@@ -13,15 +13,19 @@ namespace Alvovio.Diag.Tables
         public Fields Columns { get; private set; }
 
         /// <summary>
-        /// Stored in StatusI by value; append new members at the end.
+        /// Stored in StatusI by value; append new members at the end. RHC_LatestVersion casts it to
+        /// its own VersionStatus, so the order matches that enum.
         /// </summary>
         public enum VersionStatus
         {
-            Unknown,
             Current,
-            Release,
-            Unsupported,
-            Unrecognized,
+            Supported,
+            EndOfLife,
+            NotSupported,
+            Unknown,
+            EndOfLimitedSupport,
+            // Other names callers use.
+            Release = Supported, Unsupported = NotSupported, Unrecognized = Unknown,
         }
 
         public static Field RowId { get { return new Field(_tableName, Fields.RowId); } }

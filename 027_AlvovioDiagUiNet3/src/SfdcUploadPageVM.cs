@@ -738,10 +738,10 @@ namespace Alvovio.Diag.Ui.Net3
                     else
                     {
                         msg = "SymDiag evidence upload failed: ";
-                        msg_eng = msg + ex.Message.Translate("en");
+                        msg_eng = msg + LtStringEx.Translate(ex.Message, "en");
                     }
                     AttachNoteForUploadFailure(msg, msg_eng);
-                }, null);
+                });
                 // Rethrowing makes the worker finish as cancelled or failed. OnCompleted then
                 // closes the window rather than showing a confirmation.
                 throw; // cancels BackgroundWorker
@@ -751,7 +751,7 @@ namespace Alvovio.Diag.Ui.Net3
                 AttachEvidence(bw);
             else if (uploader != null && uploader.Message != null)
             {
-                string str_eng = uploader.Message.Translate("en");
+                string str_eng = LtStringEx.Translate(uploader.Message, "en");
                 AttachNoteForUploadFailure("SymDiag evidence upload failed: ", "SymDiag evidence upload failed: " + str_eng);
             }
             else

@@ -38,6 +38,7 @@ namespace Alvovio.Stubs
     public class TelemetryServer : IDisposable
     {
         private readonly HttpListener _Listener = new HttpListener();
+        private readonly object _Busy = new object();
         private readonly List<TelemetryRecord> _Records = new List<TelemetryRecord>();
 
         public int Port { get; private set; }
@@ -89,8 +90,11 @@ namespace Alvovio.Stubs
                 HttpListenerContext context;
                 try { context = _Listener.GetContext(); }
                 catch { return; }
-                try { Answer(context); }
-                catch (Exception e) { Console.Error.WriteLine(e); }
+                lock (_Busy)
+                {
+                    try { Answer(context); }
+                    catch (Exception e) { Console.Error.WriteLine(e); }
+                }
             }
         }
 
@@ -146,9 +150,10 @@ namespace Alvovio.Stubs
             response.Close();
         }
 
+        /// <summary>Closes the listener once the request being answered, if any, is done.</summary>
         public void Dispose()
         {
-            _Listener.Close();
+            lock (_Busy) _Listener.Close();
         }
 
         public static void Main(string[] args)

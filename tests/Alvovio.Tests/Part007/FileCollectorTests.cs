@@ -25,7 +25,8 @@ namespace Alvovio.Tests
 
         public FileCollectorTests()
         {
-            Program.Start(new[] { "/quite" });
+            // Init sets the SQLite factory and registers what SdbFile.Create needs.
+            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;

@@ -82,7 +82,7 @@ namespace Alvovio.Tests
             string temp = FreshTemp();
             try
             {
-                Program.Start(new[] { "/quite" });
+                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
                 UserSdb.Current.Sdb = SdbFile.Create();
                 var fixes = DynamicFixDataLoader.GetDynamicFixData().ToList();
                 Set("count", fixes.Count);
@@ -121,7 +121,7 @@ namespace Alvovio.Tests
             string temp = FreshTemp();
             try
             {
-                Program.Start(new[] { "/quite" });
+                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
                 SdbFile sdb = SdbFile.Create();
                 UserSdb.Current.Sdb = sdb;
                 Set("count", DynamicFixDataLoader.GetDynamicFixData().Count());

@@ -41,7 +41,7 @@ namespace Alvovio.Tests
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
 
-            Program.Start(new[] { "/quite" });
+            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             SdMessageBox.IsDisplayedByConsole = true;
             var sdb = SdbFile.Create();
             Assert.NotNull(sdb);

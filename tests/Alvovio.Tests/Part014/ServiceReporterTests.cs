@@ -4,6 +4,7 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Products;
 using Alvovio.Diag.Tables;
+using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
 using Xunit;
@@ -26,7 +27,8 @@ namespace Alvovio.Tests
 
         public ServiceReporterTests()
         {
-            Program.Start(new[] { "/quite" });
+            // Init sets the SQLite factory and registers what SdbFile.Create needs.
+            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;

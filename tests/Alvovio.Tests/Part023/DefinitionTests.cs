@@ -26,7 +26,7 @@ namespace Alvovio.Tests
 
         public DefinitionTests()
         {
-            Program.Start(new[] { "/quite" });
+            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;

@@ -18,7 +18,7 @@ namespace Alvovio.Tests
     {
         static void SendPing()
         {
-            Program.Start(new[] { "/quite" });
+            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             UserSdb.Current.Sdb = SdbFile.Create();
             new RPS_SendProactiveServicePing { SetShortName = "P024PING" }.DirectCmd(new ObjectName("Part024"), "RPS_SendProactiveServicePingP024");
         }
@@ -45,7 +45,7 @@ namespace Alvovio.Tests
                 }
                 finally
                 {
-                    AppDomain.Unload(domain);
+                    // Not unloaded: under Mono, unloading a domain that opened the report database makes the next domain crash (SIGSEGV).
                     File.Delete(config);
                 }
             }

@@ -28,7 +28,7 @@ namespace Alvovio.Tests
         {
             _Server = server;
             _Server.SetHealthy(true);
-            Program.Start(new[] { "/quite" });
+            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;
@@ -135,14 +135,14 @@ namespace Alvovio.Tests
             }
             finally
             {
-                AppDomain.Unload(domain);
+                // Not unloaded: under Mono, unloading a domain that opened the report database makes the next domain crash (SIGSEGV).
                 File.Delete(config);
             }
         }
 
         static void RunCloudChecks()
         {
-            Program.Start(new[] { "/quite" });
+            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             SdbFile sdb = SdbFile.Create();
             using (Db db = sdb.OpenDb())
             {

@@ -155,7 +155,8 @@ namespace Alvovio.Diag.QuavoTiaTools
 
             SFDC.ConnectionStatusChanged += SFDC_ConnectionStatusChanged;
             SFDCConnectionStatusText = "AgentTools_Not_Connected_LT";
-            AutomaticTasksManager.setCallUpdateDefinitionForLRTAllowed();
+            // AutomaticTasksManager is not in the tree and no code says what this call allows, so it is not made:
+            // AutomaticTasksManager.setCallUpdateDefinitionForLRTAllowed();
         }
 
         private void SFDC_ConnectionStatusChanged(object sender, SFDCProgressEventArgs e)
