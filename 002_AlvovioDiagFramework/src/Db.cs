@@ -30,7 +30,9 @@ namespace Alvovio.Diag.Framework
 			// can be null but this never throws.
 			try
 			{
-				_DbVersion = new SdVersion(SdVersion.Type.Sd, DbVar.Get<string>(this, "Version.Sd", null));
+				string version = DbVar.Get<string>(this, "Version.Sd", null);
+				if (version != null)
+					_DbVersion = new SdVersion(SdVersion.Type.Sd, version);
 			}
 			catch (Exception)
 			{

@@ -25,9 +25,9 @@ namespace Alvovio.Help.DC.OS.Files.Win
             {
                 old_mode = SetErrorMode(ErrorModes.SEM_FAILCRITICALERRORS);
             }
-            catch (DllNotFoundException)
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
             {
-                // No kernel32 (not Windows): there are no critical-error dialogs to suppress.
+                // No kernel32 SetErrorMode (not Windows): there are no critical-error dialogs to suppress.
             }
         }
 

@@ -116,6 +116,9 @@ namespace Alvovio.Diag.Os
 							process.Kill();
 							throw new OperationCanceledException();
 						}
+					// The timed wait can return before the last output lines are handed over; the
+					// untimed one waits for them.
+					process.WaitForExit();
 
 					try
 					{

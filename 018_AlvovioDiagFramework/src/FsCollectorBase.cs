@@ -244,7 +244,7 @@ namespace Alvovio.Diag.Framework
                 {
                     foreach (T item in Items)
                     {
-                        item.Register(this);
+                        status = item.Register(this, new ObjectName(this), status);
                         ExpandPath(item);
                         item.CollectItem(collector, this);
                         item.AddGroups(Db, Groups);

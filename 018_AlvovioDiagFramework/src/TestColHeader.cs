@@ -20,6 +20,13 @@ namespace Alvovio.Diag.Framework
 		{
 		}
 
+		/// <summary>
+		/// The column's header text id is the table field's name.
+		/// </summary>
+		public TestColHeader(Field field) : this(field.Name, 0)
+		{
+		}
+
 		public TestColHeader(string title, int width)
 		{
 			Title	= new LtString(title);

@@ -27,10 +27,10 @@ namespace Alvovio.Diag
             Unknown = None,
             Valid,
             Completed = Valid,
-            ok = Valid,
             Calculated = Valid,
             Exact = Valid,
             NoScore,
+            ok,
         }
     }
 }

@@ -904,8 +904,10 @@ static HRESULT repq_wait(iface *self, uint32_t ms)
 		struct pollfd pfd = { q->fd, POLLIN, 0 };
 		int r = poll(&pfd, 1, (int)ms);
 		if (r == 0) return E_TIMEOUT;
+		if (r < 0 && errno == EINTR) continue;	/* Mono's collector signals interrupt the wait */
 		if (r < 0) { q->error = E_FAIL; break; }
 		ssize_t n = recv(q->fd, buf, sizeof buf, 0);
+		if (n < 0 && errno == EINTR) continue;
 		if (n < 0) { q->error = E_FAIL; break; }
 		if (n == 0) { repq_parse(q); break; }
 		q->response = realloc(q->response, q->response_len + n + 1);

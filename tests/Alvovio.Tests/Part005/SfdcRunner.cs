@@ -41,18 +41,18 @@ namespace Alvovio.Tests
             return new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
         }
 
-        public string SignIn(string user, string password)
+        public SfdcSession.AuthError SignIn(string user, string password)
         {
             _Session?.Dispose();
             _Session = new SfdcSession();
-            return _Session.Authenticate(user, new SdSecureString(password.ToCharArray())).ToString();
+            return _Session.Authenticate(user, new SdSecureString(password.ToCharArray()));
         }
 
-        public string SignInSso(string uid, string email, string assertion, string jwt)
+        public SfdcSession.AuthError SignInSso(string uid, string email, string assertion, string jwt)
         {
             _Session?.Dispose();
             _Session = new SfdcSession();
-            return _Session.AuthenticateSSO(uid, email, assertion, jwt).ToString();
+            return _Session.AuthenticateSSO(uid, email, assertion, jwt);
         }
 
         public bool IsAuthenticated => _Session != null && _Session.IsAuthenticated;

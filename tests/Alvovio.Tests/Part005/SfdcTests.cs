@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using Alvovio.Diag.Framework;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -23,7 +24,7 @@ namespace Alvovio.Tests
         [Fact]
         public void SignIn_WithUserAndPassword_GetsToken()
         {
-            Assert.Equal("Success", _S.Runner.SignIn("alice@example.com", "right-pw"));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignIn("alice@example.com", "right-pw"));
             Assert.True(_S.Runner.IsAuthenticated);
             Assert.NotEmpty(JObject.Parse(_S.State())["tokens"]);
         }
@@ -31,10 +32,10 @@ namespace Alvovio.Tests
         [Fact]
         public void SignIn_WrongPasswordOrNoPortalUser_IsRefused()
         {
-            Assert.Equal("BadCredentials", _S.Runner.SignIn("alice@example.com", "wrong-pw"));
+            Assert.Equal(SfdcSession.AuthError.BadCredentials, _S.Runner.SignIn("alice@example.com", "wrong-pw"));
             Assert.False(_S.Runner.IsAuthenticated);
-            Assert.Equal("NotAPortalUser", _S.Runner.SignIn("carol@example.com", "carol-pw"));
-            Assert.Equal("BadCredentials", _S.Runner.SignIn("alice@example.com", ""));
+            Assert.Equal(SfdcSession.AuthError.NotAPortalUser, _S.Runner.SignIn("carol@example.com", "carol-pw"));
+            Assert.Equal(SfdcSession.AuthError.BadCredentials, _S.Runner.SignIn("alice@example.com", ""));
         }
 
         [Fact]
@@ -43,20 +44,20 @@ namespace Alvovio.Tests
             var page = JObject.Parse(_S.Post("/AuthenticationServices/sso", "{\"username\":\"alice@example.com\",\"password\":\"right-pw\"}"));
             string uid = (string)page["authenticatedUser"]["uid"], email = (string)page["authenticatedUser"]["email"], jwt = (string)page["jwtresponse"];
 
-            Assert.Equal("Success", _S.Runner.SignInSso(uid, email, "no-saml", jwt));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignInSso(uid, email, "no-saml", jwt));
             Assert.True(_S.Runner.IsAuthenticated);
             Assert.Contains("00000042", _S.Runner.Cases());
 
             // A JWT that the server did not sign is refused by the token server.
             var forged = jwt.Substring(0, jwt.LastIndexOf('.') + 1) + "AAAA";
-            Assert.NotEqual("Success", _S.Runner.SignInSso(uid, email, "no-saml", forged));
-            Assert.Equal("Failed", _S.Runner.SignInSso(uid, email, "no-saml", null));
+            Assert.NotEqual(SfdcSession.AuthError.Success, _S.Runner.SignInSso(uid, email, "no-saml", forged));
+            Assert.Equal(SfdcSession.AuthError.Failed, _S.Runner.SignInSso(uid, email, "no-saml", null));
         }
 
         [Fact]
         public void Entitlements_ListProductsOnceAndCurrentVersions()
         {
-            Assert.Equal("Success", _S.Runner.SignIn("alice@example.com", "right-pw"));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignIn("alice@example.com", "right-pw"));
 
             Assert.Equal(new[] { "Support Essential: Endpoint Protection, Data Loss Prevention" }, _S.Runner.Entitlements());
             // 12.1's end of support has passed; 14.2 has no date and is kept.
@@ -67,14 +68,14 @@ namespace Alvovio.Tests
         [Fact]
         public void Entitlements_AccountWithoutEntitlement_GetsNone()
         {
-            Assert.Equal("Success", _S.Runner.SignIn("bob@example.com", "bob-pw"));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignIn("bob@example.com", "bob-pw"));
             Assert.Empty(_S.Runner.Entitlements());
         }
 
         [Fact]
         public void Cases_CreateListGetAndAddNote()
         {
-            Assert.Equal("Success", _S.Runner.SignIn("alice@example.com", "right-pw"));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignIn("alice@example.com", "right-pw"));
 
             var created = _S.Runner.CreateCase("ACC-A", "PRD-EP", "VER-1", "ENT-A", "Scan fails");
             Assert.NotNull(created);
@@ -118,7 +119,7 @@ namespace Alvovio.Tests
         [Fact]
         public void Upload_ThenAddEvidenceWithHashes()
         {
-            Assert.Equal("Success", _S.Runner.SignIn("alice@example.com", "right-pw"));
+            Assert.Equal(SfdcSession.AuthError.Success, _S.Runner.SignIn("alice@example.com", "right-pw"));
             var created = _S.Runner.CreateCase("ACC-A", "PRD-EP", "VER-1", "ENT-A", "Evidence case");
             string number = created[0], id = created[1];
 

@@ -82,7 +82,8 @@ namespace Alvovio.Tests
             string temp = FreshTemp();
             try
             {
-                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
+                // Every agent tool, the fixes of the list too, is agent-only: listed with /AllTools.
+                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite", "/AllTools" })).Init();
                 UserSdb.Current.Sdb = SdbFile.Create();
                 var fixes = DynamicFixDataLoader.GetDynamicFixData().ToList();
                 Set("count", fixes.Count);

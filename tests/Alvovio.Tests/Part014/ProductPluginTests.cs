@@ -28,6 +28,14 @@ namespace Alvovio.Tests
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;
+            // The file layer the plug-ins reach through SdFactory (registered in the background at start).
+            foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })
+            {
+                SdFactory.Register<IFileInfoCollector, Alvovio.Diag.Os.FileInfoCollector>(context);
+                SdFactory.Register<IFileInfo, Alvovio.Diag.Os.FileInfo>(context);
+                SdFactory.Register<IDirectoryInfo, Alvovio.Diag.Os.DirectoryInfo>(context);
+                SdFactory.Register<IFileVersion, Alvovio.Diag.Os.FileVersion>(context);
+            }
         }
 
         [Fact]

@@ -30,6 +30,9 @@ namespace Alvovio.Tests
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;
+            // The file layer the collectors reach through SdFactory (the start registers it in the background).
+            SdFactory.Register<IFileInfo, Alvovio.Diag.Os.FileInfo>(TranslationContext.Sdb);
+            SdFactory.Register<IDirectoryInfo, Alvovio.Diag.Os.DirectoryInfo>(TranslationContext.Sdb);
             Directory.CreateDirectory(Path.Combine(_Dir, "20260301.001"));
         }
 

@@ -12,10 +12,10 @@ namespace Alvovio.Diag.Tables
 
         public enum Fields
         {
-            [FieldEnum(FieldType.DateTime)]     StartTime_LTH,           // 0
-            [FieldEnum(FieldType.DateTime)]     EndTime_LTH,             // 1
+            [FieldEnum(FieldType.String)]       StartTime_LTH,           // 0
+            [FieldEnum(FieldType.String)]       EndTime_LTH,             // 1
             [FieldEnum(FieldType.Int)]          ErrorCode_LTH,           // 2
-            [FieldEnum(FieldType.DateTime)]     ErrorDetails_LTH,        // 3
+            [FieldEnum(FieldType.String)]       ErrorDetails_LTH,        // 3
             [FieldEnum(FieldType.Int)]          AvailableUpdates_LTH,    // 4
             [FieldEnum(FieldType.Int)]          SuccessfulUpdates_LTH,   // 5
             [FieldEnum(FieldType.Int)]          FailesUpdates_LTH,       // 6
