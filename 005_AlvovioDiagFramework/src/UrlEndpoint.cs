@@ -17,8 +17,8 @@ namespace Alvovio.Diag.Framework
     /// </summary>
     public class UrlEndpoint: NotifyPropertyChanged
         {
-        internal static readonly SupportFtpUploader.UploadServer SftpMftPelnoFen = new SupportFtpUploader.UploadServer(Setting("EvidenceUploadServer", "sftp://sftp.vendor.example/SymHelpTransfer"), "UPLOAD_USER", "UPLOAD_PASSWORD");
-        private static readonly SupportFtpUploader.UploadServer FtpConsumerProd = new SupportFtpUploader.UploadServer(Setting("AgentPickupUploadServer", "sftp://scp.consumer.example:22/mat-sftp/mat-data"), "CONSUMER_UPLOAD_USER", "CONSUMER_UPLOAD_PASSWORD");
+        internal static readonly SupportFtpUploader.UploadServer SftpMftPelnoFen = new SupportFtpUploader.UploadServer(Alvovio.Help.Settings.ApplicationSettings.Get("EvidenceUploadServer", "sftp://sftp.vendor.example/SymHelpTransfer"), "UPLOAD_USER", "UPLOAD_PASSWORD");
+        private static readonly SupportFtpUploader.UploadServer FtpConsumerProd = new SupportFtpUploader.UploadServer(Alvovio.Help.Settings.ApplicationSettings.Get("AgentPickupUploadServer", "sftp://scp.consumer.example:22/mat-sftp/mat-data"), "CONSUMER_UPLOAD_USER", "CONSUMER_UPLOAD_PASSWORD");
 
         /// <summary>
         /// The consumer endpoint has only a pickup upload server, so IsSfdcAvailable is false for
@@ -43,31 +43,17 @@ namespace Alvovio.Diag.Framework
                 {
                 IsProduction = true,
                 DisplayName = "Salesforce PROD (BH-PROD)",
-                AuthProxy = Setting("SfdcAuthProxy", "https://auth.vendor.example/AuthenticationServices/rest/identity/1.0/authenticate/saml"),
-                SfdcWebService = Setting("SfdcWebService", "https://crm.vendor.example/services/Soap/class/WSH"),
-                OAuthRevoke = Setting("SfdcOAuthRevoke", "https://login.salesforce.com/services/oauth2/revoke"),
+                AuthProxy = Alvovio.Help.Settings.ApplicationSettings.Get("SfdcAuthProxy", "https://auth.vendor.example/AuthenticationServices/rest/identity/1.0/authenticate/saml"),
+                SfdcWebService = Alvovio.Help.Settings.ApplicationSettings.Get("SfdcWebService", "https://crm.vendor.example/services/Soap/class/WSH"),
+                OAuthRevoke = Alvovio.Help.Settings.ApplicationSettings.Get("SfdcOAuthRevoke", "https://login.salesforce.com/services/oauth2/revoke"),
                 EvidenceUploadServer = SftpMftPelnoFen,
-                MFTUploadServer = Setting("MFTUploadServer", "sftp://sftp.vendor.example"),
+                MFTUploadServer = Alvovio.Help.Settings.ApplicationSettings.Get("MFTUploadServer", "sftp://sftp.vendor.example"),
                 IsSSO = true,
                 }
 
             #endregion
             };
 
-        /// <summary>
-        /// The application setting of that name when one is set, so a run can point an address
-        /// at another server; otherwise the address given.
-        /// </summary>
-        private static string Setting(string name, string address)
-            {
-            try
-                {
-                string value = (string)new System.Configuration.AppSettingsReader().GetValue(name, typeof(string));
-                if (!String.IsNullOrEmpty(value)) return value;
-                }
-            catch (InvalidOperationException) { }
-            return address;
-            }
 
         public string DisplayName { get; set; }
         public bool IsNotDisplayed { get; set; }

@@ -49,7 +49,7 @@ namespace Alvovio
 
                     DownloadAndExecute downloadSubInAcl = new DownloadAndExecute(
                         "SubInAcl_Name_LT",
-                        ServerSettings.Get("SubInAclUrl", "https://download.microsoft.com/download/1/7/d/17d82b72-bc6a-4dc8-bfaa-98b37b22b367/subinacl.msi"),
+                        Alvovio.Help.Settings.ApplicationSettings.Get("SubInAclUrl", "https://download.microsoft.com/download/1/7/d/17d82b72-bc6a-4dc8-bfaa-98b37b22b367/subinacl.msi"),
                         "SubInACL.msi",
                         null,
                         false,

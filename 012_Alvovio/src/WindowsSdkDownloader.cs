@@ -7,7 +7,7 @@ namespace Alvovio.Diag.QuavoTiaTools
     /// </summary>
     internal static class WindowsSdkDownloader
     {
-        private static readonly string SdkInstallerUrl = ServerSettings.Get("WindowsSdkInstallerUrl", "https://go.microsoft.com/fwlink/p/?linkid=2120843");
+        private static readonly string SdkInstallerUrl = Alvovio.Help.Settings.ApplicationSettings.Get("WindowsSdkInstallerUrl", "https://go.microsoft.com/fwlink/p/?linkid=2120843");
 
         /// <summary>
         /// Downloads the signed installer and runs it for the debugging tools only; false when the

@@ -18,7 +18,7 @@ namespace Alvovio.Diag.Products
         /// </summary>
         private static Regex GuidRegex = new Regex(@"[({]?[0-9A-F]{8}[-]{1}([0-9A-F]{4}[-]{1}){3}[0-9A-F]{12}[)}]?", RegexOptions.Compiled | RegexOptions.IgnoreCase);
         // url for downloading dynamic ETW Provider List
-        private static string BaseUrl { get { return ServerSettings.Get("SelsarexProviderListUrl", @"https://support-downloads.example/downloads/premium_services/support/"); } }
+        private static string BaseUrl { get { return Alvovio.Help.Settings.ApplicationSettings.Get("SelsarexProviderListUrl", @"https://support-downloads.example/downloads/premium_services/support/"); } }
         private static string NS_ProviderFile = @"NS_Providers.txt";
 
 

@@ -91,7 +91,7 @@ namespace Alvovio.Diag.Products
 
         void Downloader(BackgroundWorker bw)
         {
-            WebDownload downloader = new WebDownload(ServerSettings.Get("SelsarexRemovalToolUrl", "https://updates.example/upgrade/RnR/NRnR.exe"), _DestFile) { BackgroundWorker = bw };
+            WebDownload downloader = new WebDownload(Alvovio.Help.Settings.ApplicationSettings.Get("SelsarexRemovalToolUrl", "https://updates.example/upgrade/RnR/NRnR.exe"), _DestFile) { BackgroundWorker = bw };
             downloader.Progress += Progress;
             Status = downloader.DownLoad();
         }

@@ -79,7 +79,7 @@ namespace Alvovio.Diag.Products
 
                 // The request runs synchronously. Any network or JSON error falls through to the
                 // catch and yields CommandFailure.
-                Stream responseStream = SdWebRequest.GetHttpResponse(ServerSettings.Get("SelsarexPupUrl", "https://pups.example/pup/"), null).GetResponseStream();
+                Stream responseStream = SdWebRequest.GetHttpResponse(Alvovio.Help.Settings.ApplicationSettings.Get("SelsarexPupUrl", "https://pups.example/pup/"), null).GetResponseStream();
                 m_lPups = null;
                 using(StreamReader reader = new StreamReader(responseStream))
                 {

@@ -204,7 +204,7 @@ namespace Alvovio.Diag.Products
         private const string NGC = "NGC";
         private const string ccSet_NGC = "ccSet_NGC";
 
-        private static string ProductFileLocation { get { return ServerSettings.Get("SelsarexVersionsUrl", @"https://updates.example/versions/"); } }
+        private static string ProductFileLocation { get { return Alvovio.Help.Settings.ApplicationSettings.Get("SelsarexVersionsUrl", @"https://updates.example/versions/"); } }
 
         public override ProductBrand Brand { get { return ProductBrand.Selsarex; } }
         public override ProductType Type { get { return ProductType.ConsumerProduct; }set { } }

@@ -39,9 +39,7 @@ namespace Alvovio.Diag.Os
                     serverTimestampOffset = DateTime.Parse(serertTimestamp).ToUniversalTime() - DateTime.UtcNow;
 
                     // The web server is the appSettings key DateTimeAccuracyUrl when given.
-                    string timeUrl = "http://www.alvovio.com";
-                    try { timeUrl = (string)new System.Configuration.AppSettingsReader().GetValue("DateTimeAccuracyUrl", typeof(string)); }
-                    catch (InvalidOperationException) { }
+                    string timeUrl = Alvovio.Help.Settings.ApplicationSettings.Get("DateTimeAccuracyUrl", "http://www.alvovio.com");
 
                     // Redirects are disabled, so the Date header comes from the first response.
                     using (SdWebResponse _Response = Alvovio.Help.SdWebRequest.GetHttpResponse(timeUrl, (request) => request.AllowAutoRedirect = false))

@@ -58,10 +58,7 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 // The CedServer setting (host or host:port), as the telemetry reads it, points the
                 // check at another server.
-                string server = null;
-                try { server = (string)new System.Configuration.AppSettingsReader().GetValue("CedServer", typeof(string)); }
-                catch (InvalidOperationException) { }
-                var wr = (HttpWebRequest)WebRequest.Create("https://" + (string.IsNullOrEmpty(server) ? "ced-stg.telemetry.example" : server) + "/cedmanager/Login.jsp");
+                var wr = (HttpWebRequest)WebRequest.Create("https://" + Alvovio.Help.Settings.ApplicationSettings.Get("CedServer", "ced-stg.telemetry.example") + "/cedmanager/Login.jsp");
                 wr.KeepAlive = false;
                 wr.ProtocolVersion = HttpVersion.Version10;
                 wr.Method = "GET";

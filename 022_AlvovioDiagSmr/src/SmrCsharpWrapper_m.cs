@@ -175,7 +175,7 @@ namespace Alvovio.Diag.Smr
                 var query = new SmrReputationQuery();
                 
                 query.BeginQuery("<REPUTATION_QUERY_KEY>",
-                                 RepServerSetting.Host("rep-service.example"),
+                                 Alvovio.Help.Settings.ApplicationSettings.Get("ReputationServer", "rep-service.example"),
                                  "Support Tool",
                                  SmrSetting.Proxy.GetProxyConfig());
 

@@ -81,7 +81,7 @@ namespace Alvovio.Diag.Smr
                     query = new SmrReputationQuery();
                     query.BeginQuery(
                         "PUBLIC_KEY_PLACEHOLDER", // publicKey
-                        RepServerSetting.Host("reputation-service.example"), //hostName,
+                        Alvovio.Help.Settings.ApplicationSettings.Get("ReputationServer", "reputation-service.example"), //hostName,
                         "Support Tool", //applicationName,
                         proxy_config);                     //proxyConfig);
                 }

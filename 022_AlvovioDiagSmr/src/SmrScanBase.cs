@@ -255,7 +255,7 @@ namespace Alvovio.Diag.Smr
                 return IsRepDbAvailable;
 
             SmrReputationQuery rep_query = new SmrReputationQuery();
-            rep_query.BeginQuery("REPUTATION_QUERY_KEY_PLACEHOLDER", RepServerSetting.Host("rrs.support-tool.example"), "Support Tool", ThreatScanSettings.Current.Proxy.GetProxyConfig());
+            rep_query.BeginQuery("REPUTATION_QUERY_KEY_PLACEHOLDER", Alvovio.Help.Settings.ApplicationSettings.Get("ReputationServer", "rrs.support-tool.example"), "Support Tool", ThreatScanSettings.Current.Proxy.GetProxyConfig());
             SmrFileInfo symhelp_info = GetSymHelpSmrFileInfo();
             rep_query.AddToQuery(symhelp_info);
             rep_query.SubmitQuery();

@@ -57,13 +57,13 @@ namespace Alvovio.Diag.Products
                 switch (manager.Address)
                 {
                     case "spoc.selsarex.com":
-                        SepCloudManagedTests.Add(new SpocTest(ServerSettings.Get("SepCloudSpocUrl", "https://spoc.status.example/status"), _db, manager));
+                        SepCloudManagedTests.Add(new SpocTest(Alvovio.Help.Settings.ApplicationSettings.Get("SepCloudSpocUrl", "https://spoc.status.example/status"), _db, manager));
                         break;
                     case "usea1.r3.securitycloud.alvovio.com":
-                        SepCloudManagedTests.Add(new R3SecurityCloudTest(ServerSettings.Get("SepCloudR3Url", "https://r3.cloud.example/r3_epmp_i/status"), _db, manager));
+                        SepCloudManagedTests.Add(new R3SecurityCloudTest(Alvovio.Help.Settings.ApplicationSettings.Get("SepCloudR3Url", "https://r3.cloud.example/r3_epmp_i/status"), _db, manager));
                         break;
                     case "s3.amazonaws.com":
-                        SepCloudManagedTests.Add(new AmazonAwsS3Test(ServerSettings.Get("SepCloudS3Url", "http://diag-bucket.storage.example/"), _db, manager));
+                        SepCloudManagedTests.Add(new AmazonAwsS3Test(Alvovio.Help.Settings.ApplicationSettings.Get("SepCloudS3Url", "http://diag-bucket.storage.example/"), _db, manager));
                         break;
                 }
             }

@@ -354,16 +354,7 @@ namespace Alvovio.Help
         /// </summary>
         private static string UPDATE_FILE_URL
         {
-            get
-            {
-                try
-                {
-                    string url = (string)new AppSettingsReader().GetValue("UpdateFileUrl", typeof(string));
-                    if (!string.IsNullOrEmpty(url)) return url;
-                }
-                catch (InvalidOperationException) { }
-                return "https://support.example/content/dam/Enterprise%20Support/SymHelp/sdupdate.dat?";
-            }
+            get { return Alvovio.Help.Settings.ApplicationSettings.Get("UpdateFileUrl", "https://support.example/content/dam/Enterprise%20Support/SymHelp/sdupdate.dat?"); }
         }
 
         private AppPlugins _AppPlugins;

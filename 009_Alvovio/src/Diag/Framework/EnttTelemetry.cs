@@ -419,12 +419,8 @@ namespace Alvovio.Diag.Framework
         private static string getServerName(bool useDebugServer)
         {
             // The CedServer setting (host or host:port) points every request at another server.
-            try
-            {
-                string server = (string)new AppSettingsReader().GetValue("CedServer", typeof(string));
-                if (!string.IsNullOrEmpty(server)) return server;
-            }
-            catch (InvalidOperationException) { }
+            string server = Alvovio.Help.Settings.ApplicationSettings.Get("CedServer", null);
+            if (server != null) return server;
 
             if (useDebugServer)
             {

@@ -20,16 +20,7 @@ namespace Alvovio.Diag.Framework
         /// </summary>
         private static string BaseUrl
         {
-            get
-            {
-                try
-                {
-                    string url = (string)new AppSettingsReader().GetValue("TelemetryUrl", typeof(string));
-                    if (!string.IsNullOrEmpty(url)) return url;
-                }
-                catch (InvalidOperationException) { }
-                return "https://telemetry.example/n/p";
-            }
+            get { return Alvovio.Help.Settings.ApplicationSettings.Get("TelemetryUrl", "https://telemetry.example/n/p"); }
         }
 
         #region Module

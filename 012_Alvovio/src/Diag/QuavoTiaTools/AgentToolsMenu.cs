@@ -52,7 +52,7 @@ namespace Alvovio.Diag.QuavoTiaTools
         static readonly string S_NT_RESTORE_POINT = "CreateRestorePointToolMenu_LT";
         static readonly string S_NT_CLEAR_NETWORK_STACK = "Clear_Network_Stack_LT";
         static readonly string S_NT_LU_REPAIR = "LU_Repair_LT";
-        static readonly string SysInternalsLocation = ServerSettings.Get("SysInternalsLocation", "https://live.sysinternals.com/");
+        static readonly string SysInternalsLocation = Alvovio.Help.Settings.ApplicationSettings.Get("SysInternalsLocation", "https://live.sysinternals.com/");
 
         private AgentToolsMenu() : base()
         {
@@ -568,7 +568,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                             {
                                 // Fetched through a short link, not the Sysinternals share, and
                                 // saved as a .diagcab troubleshooter package, not an .exe.
-                                return new DownloadAndExecute("MSDiagStartMenu_LT", ServerSettings.Get("MSDiagStartMenuUrl", "http://aka.ms/diag_StartMenu"), "startmenu.diagcab", null, "Microsoft Corporation", false, true, true).Download();
+                                return new DownloadAndExecute("MSDiagStartMenu_LT", Alvovio.Help.Settings.ApplicationSettings.Get("MSDiagStartMenuUrl", "http://aka.ms/diag_StartMenu"), "startmenu.diagcab", null, "Microsoft Corporation", false, true, true).Download();
                             }
                         }
                     }

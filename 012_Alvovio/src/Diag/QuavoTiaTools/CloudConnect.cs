@@ -12,9 +12,9 @@ namespace Alvovio.Diag.QuavoTiaTools
     class CloudConnect
     {
         #region Constants/Fields
-        static readonly string CCT_Url = Products.ServerSettings.Get("CloudConnectUrl", @"https://cloudconnect.example");
-        static readonly string LIC_ACT_Main_Url = Products.ServerSettings.Get("LicenseActivationMainUrl", @"https://license-main.example/activate");
-        static readonly string LIC_ACT_Alt_Url = Products.ServerSettings.Get("LicenseActivationAltUrl", @"https://license-alt.example/activate");
+        static readonly string CCT_Url = Alvovio.Help.Settings.ApplicationSettings.Get("CloudConnectUrl", @"https://cloudconnect.example");
+        static readonly string LIC_ACT_Main_Url = Alvovio.Help.Settings.ApplicationSettings.Get("LicenseActivationMainUrl", @"https://license-main.example/activate");
+        static readonly string LIC_ACT_Alt_Url = Alvovio.Help.Settings.ApplicationSettings.Get("LicenseActivationAltUrl", @"https://license-alt.example/activate");
 
         // Default value
         const int Timeout = 30000; //30secs

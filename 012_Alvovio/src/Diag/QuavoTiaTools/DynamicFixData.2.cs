@@ -22,7 +22,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 	internal static class DynamicFixDataLoader
 	{
 		private const string DynamicFixesDataFile = "MAT_DynamicFixes.json";
-		private static readonly string DynamicFixesDataFileLocation = Products.ServerSettings.Get("DynamicFixesDataFileLocation", "https://downloads.example/premium_services/support/");
+		private static readonly string DynamicFixesDataFileLocation = Alvovio.Help.Settings.ApplicationSettings.Get("DynamicFixesDataFileLocation", "https://downloads.example/premium_services/support/");
 
 		public static IEnumerable<DynamicFixData> GetDynamicFixData()
 		{
@@ -491,7 +491,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 		public delegate void ProgressStatusUpdate(object sender, ProgressEventArgs e);
 		public event ProgressStatusUpdate OnProgressStatus;
 
-		private static readonly string sLMISERVER = Products.ServerSettings.Get("LMIServer", "secure.logmeinrescue.com");
+		private static readonly string sLMISERVER = Alvovio.Help.Settings.ApplicationSettings.Get("LMIServer", "secure.logmeinrescue.com");
 		private const string sLMI_URL_FORMAT = "https://{0}/R?i=2&Code={1}";
 		private Db Db;
 

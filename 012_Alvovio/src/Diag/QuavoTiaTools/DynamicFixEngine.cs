@@ -14,7 +14,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 	/// </summary>
 	internal class DynamicFixEngine
 	{
-		private static readonly string DownloadLocation = ServerSettings.Get("DynamicFixDownloadLocation", "https://downloads.example/downloads/premium_services/support/tools/");
+		private static readonly string DownloadLocation = Alvovio.Help.Settings.ApplicationSettings.Get("DynamicFixDownloadLocation", "https://downloads.example/downloads/premium_services/support/tools/");
 
 		public DynamicFixData FixData { get; set; }
 

@@ -14,7 +14,7 @@ namespace Alvovio.Diag.QuavoTiaTools
     /// </summary>
     internal class SFDC
     {
-        private static readonly string SessionValidationUrl = Products.ServerSettings.Get("SessionValidationUrl", "https://support.example/services/session/validate");
+        private static readonly string SessionValidationUrl = Alvovio.Help.Settings.ApplicationSettings.Get("SessionValidationUrl", "https://support.example/services/session/validate");
         private static string _caseNumber;
 
         public static event EventHandler<SFDCProgressEventArgs> ConnectionStatusChanged;

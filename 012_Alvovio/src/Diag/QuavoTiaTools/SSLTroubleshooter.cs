@@ -16,7 +16,7 @@ namespace Alvovio.Diag.QuavoTiaTools
         private const int TLSv1_0 = 0x80;
         private const int TLSv1_1 = 0x200;
         private const int TLSv1_2 = 0x800;
-        private static readonly string SslLabsURL = Products.ServerSettings.Get("SslLabsUrl", "https://www.ssllabs.com/ssltest/viewMyClient.html");
+        private static readonly string SslLabsURL = Alvovio.Help.Settings.ApplicationSettings.Get("SslLabsUrl", "https://www.ssllabs.com/ssltest/viewMyClient.html");
         public bool IsTLSEnabled()
         {
             try

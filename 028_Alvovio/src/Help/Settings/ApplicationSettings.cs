@@ -8,6 +8,21 @@ namespace Alvovio.Help.Settings
         static string CONSUMER = "consumer";
 
         /// <summary>
+        /// The appSettings value of key when it is set and not empty, so a run can point an
+        /// address at another server; otherwise builtIn.
+        /// </summary>
+        public static string Get(string key, string builtIn)
+        {
+            try
+            {
+                string value = (string)new AppSettingsReader().GetValue(key, typeof(string));
+                if (!string.IsNullOrEmpty(value)) return value;
+            }
+            catch (InvalidOperationException) { }
+            return builtIn;
+        }
+
+        /// <summary>
         /// True when a UICHOICE key exists; AppSettingsReader throws InvalidOperationException for
         /// a missing key.
         /// </summary>
