@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// Runs the stand-in stubs/NAME under Mono (built first when its exe is missing) and takes its
+    /// address from the "READY url" line it prints; Dispose stops it.
+    /// </summary>
+    public sealed class StubProcess : IDisposable
+    {
+        public string Url { get; }
+        readonly Process _Process;
+
+        public StubProcess(string name, string args = "")
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", name)))
+                dir = dir.Parent;
+            if (dir == null)
+                throw new InvalidOperationException("stubs/" + name + " not found");
+            var project = Path.Combine(dir.FullName, "stubs", name);
+            var exe = Path.Combine(project, "bin", "Debug", "net48", name + ".exe");
+            if (!File.Exists(exe))
+            {
+                var build = Start("dotnet", "build \"" + project + "\" -nologo -v:q");
+                build.StandardOutput.ReadToEnd();
+                build.WaitForExit();
+            }
+            _Process = Start("mono", "\"" + exe + "\" " + args);
+            var ready = _Process.StandardOutput.ReadLine() ?? "";
+            if (!ready.StartsWith("READY"))
+                throw new InvalidOperationException(name + " did not start: " + ready + _Process.StandardError.ReadToEnd());
+            Url = ready.Split(' ')[1];
+        }
+
+        static Process Start(string file, string args)
+        {
+            return Process.Start(new ProcessStartInfo(file, args)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            });
+        }
+
+        /// <summary>A port on 127.0.0.1 where nothing listens.</summary>
+        public static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            try { _Process.Kill(); } catch (InvalidOperationException) { }
+            _Process.Dispose();
+        }
+    }
+}
