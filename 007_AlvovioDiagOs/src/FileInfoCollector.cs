@@ -113,6 +113,24 @@ namespace Alvovio.Diag.Os
             return uid;
         }
 
+        /// <summary>
+        /// Keeps data, the transformed text of the contents blob contentsId, as the HTML form of the files
+        /// that hold those contents, where TextFileCollector.GetFile with an HTML format reads it. Without
+        /// data nothing is kept, so that read finds no transformed text.
+        /// </summary>
+        public static void AddTextFileTransform(Db db, long contentsId, TextFileTransform.Transform transform, byte[] data, Blob.EncodingType? encoding = null)
+        {
+            if (data == null || contentsId == 0)
+                return;
+            long blobId = encoding.HasValue ? Blob.InsertBlob(db, data, encoding.Value) : Blob.InsertBlob(db, data);
+            using (var sql = new Sql<FsFiles>(db))
+            {
+                sql.AddField(FsFiles.ContentsHtml, blobId);
+                sql.Where.And(FsFiles.Contents_LTH, SqlWhere.Operator.Equals, contentsId);
+                sql.Update();
+            }
+        }
+
         void SetComplete(long dirUid)
         {
             using (var sql = new Sql<FsDirectories>(_Db))

@@ -10,7 +10,7 @@ namespace Alvovio.Diag.Os
     /// <summary>
     /// Collects Windows date and Time for offset and timezone adjustment
     /// </summary>
-    public class ScDateTimeAccuracy : Collector
+    public partial class ScDateTimeAccuracy : Collector
     {
         public override string ProgressOperation
         {

@@ -16,8 +16,6 @@ namespace Alvovio.Diag.Ui.Net3
 
         public StartupSymHelp Startup { get; private set; }
 
-        public event EventHandler ScanCompleted;
-
         public BrileRoUi3(StartupSymHelp startup)
         {
             Startup = startup;
@@ -46,7 +44,7 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 Pages.Add(new HomePage());
                 if (Startup.RunMode == RunMode.Relaunch)
-                    OnRelaunched();
+                    Startup.ReOpenSdbCompleted.Subscribe((s, e) => OnRelaunched());
             }
             NavigateFirst();
         }
@@ -56,10 +54,14 @@ namespace Alvovio.Diag.Ui.Net3
             AddPage(new SavePage());
         }
 
+        /// <summary>
+        /// The collected report is open now too, so the menu items of an open report (Save) show
+        /// beside those of no opened file (Upload).
+        /// </summary>
         public void FireScanCompleted()
         {
+            OpenReportFileStatus |= Alvovio.Help.OpenReportFileStatus.ReportOpen;
             FileMenu.EnableSaveMenu();
-            ScanCompleted.FireEvent(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -70,7 +72,13 @@ namespace Alvovio.Diag.Ui.Net3
             var app = new Application();
             app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/Alvovio;component/Resources/Dictionary.xaml", UriKind.Relative) });
             AppUi3.Current = new BrileRoUi3(startup);
-            startup.BeginInitialDataCollection();
+            // A saved report or the report of a relaunch is opened; otherwise a new one is collected.
+            if (startup.RunMode == RunMode.OpenSdb)
+                startup.BeginOpenSdb();
+            else if (startup.RunMode == RunMode.Relaunch)
+                startup.BeginReOpenSdb();
+            else
+                startup.BeginInitialDataCollection();
             BrileRo.Current.AfterInitApp();
 
             var window = new SymHelpAppWindow();

@@ -101,7 +101,9 @@ namespace Alvovio.Diag.Ui.Net3
 
         void UpdateIsShown()
         {
-            bool status_ok = AppUi3.Current == null || (VisibleForReportFileStatuses & AppUi3.Current.OpenReportFileStatus) != 0;
+            // None (the Tools menu's own items) ties the item to no report state.
+            bool status_ok = AppUi3.Current == null || VisibleForReportFileStatuses == OpenReportFileStatus.None
+                || (VisibleForReportFileStatuses & AppUi3.Current.OpenReportFileStatus) != 0;
             SetValue(IsShownPropertyKey, IsVisible && status_ok);
         }
     }

@@ -9,6 +9,9 @@ namespace Alvovio.Diag.Tables
     {
         INSTALLSTATE_UNKNOWN = -1, INSTALLSTATE_ADVERTISED = 1, INSTALLSTATE_ABSENT = 2,
         INSTALLSTATE_LOCAL = 3, INSTALLSTATE_SOURCE = 4, INSTALLSTATE_DEFAULT = 5,
+        INSTALLSTATE_INCOMPLETE = -5,
+        // The names the MSI helpers compare with (Partial: installation suspended or in progress).
+        Local = INSTALLSTATE_LOCAL, Partial = INSTALLSTATE_INCOMPLETE,
     }
 
     /// <summary>

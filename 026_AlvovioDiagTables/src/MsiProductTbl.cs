@@ -13,11 +13,14 @@ namespace Alvovio.Diag.Tables
         public Fields Columns { get; private set; }
 
         public static Field ProductName_LTH { get { return new Field(_tableName, Fields.ProductName_LTH); } }
+        public static Field ProductCode_LTH { get { return new Field(_tableName, Fields.ProductCode_LTH); } }
 
         public enum Fields
         {
             [FieldEnum(FieldType.String)]
             ProductName_LTH,
+            [FieldEnum(FieldType.String)]
+            ProductCode_LTH,
         }
     }
 }

@@ -50,13 +50,15 @@ namespace Alvovio.Diag.Tables
             Info = Information, Informational = Information, StInformational = Information, FyiPositive = Information,
             FyiNegative = Information, Gathered = Information, collected = Information, QResult = Information,
             Unknown = NoData, UNKNOWN = NoData, UnknownStatus = NoData, STATUS_UNKNOWN = NoData, Undefined = NoData,
-            NotSet = NoData, Not_Checked = NoData, Unchecked = NoData, Empty = NoData, NoDataTests = NoData,
+            NotSet = NoData, Not_Checked = NoData, Unchecked = NoData, NoDataTests = NoData,
             NothingFound = NoData, NotAvailable = NoData, N = NoData, NA = NoData, NotApplicable = NoData,
-            NotInstall = NoData, NotNeeded = NoData, Inactive = NoData, InProgress = NoData, Init = NoData,
-            Ready = NoData, Running = NoData,
+            NotNeeded = NoData, Inactive = NoData, InProgress = NoData, Init = NoData, Running = NoData,
             NotRunning = HasNotRun, Canceled = HasNotRun,
             Hidden = DoNotDisplay, Hide = DoNotDisplay, Suppress = DoNotDisplay, Ignore = DoNotDisplay, Ignored = DoNotDisplay,
-            None = unknown, A = All, ALL = All,
+            A = Ok, ALL = All,  // A, W, E, N: the one-letter verdicts (A is the all-right one; ALL is the header title)
+            // Not verdicts (plain lines, a not-installed product, not yet judged, nothing folded in yet):
+            // ranked after every status, so UpdateStatus never lets them replace one, and Done keeps NoData.
+            None = 0x0100, NotInstall = 0x0200, Ready = 0x0400, Empty = 0x0800,
             fail = Error, TaskIssue = Error, warn = Warning, Yellow = Warning, Inconclusive = Warning,
             info = Information, pass = Ok, Completed = Ok,
         }

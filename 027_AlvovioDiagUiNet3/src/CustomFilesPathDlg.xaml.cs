@@ -30,11 +30,9 @@ namespace Alvovio.Diag.Ui.Net3
         public CustomFilesPathDlgVM(bool isFolder, bool isNativePath)
         {
             _IsFolder = isFolder;
-            IsNativePath = isNativePath;
             AddStr = "Add_LT";
         }
 
-        public bool IsNativePath { get; private set; }
         public string Title { get { return UiNames.ThisApp; } }
         public string PromptStr { get { return _IsFolder ? "EnterFolderPath_LT" : "EnterFilePath_LT"; } }
         public string AddStr { get; set; }

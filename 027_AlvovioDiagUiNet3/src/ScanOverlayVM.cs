@@ -299,6 +299,7 @@ namespace Alvovio.Diag.Ui.Net3
             ui.AddReportPage();
             ui.AddInformationPage();
             ui.AddThreatAnalysisPage();
+            ProactiveServiceTabs.Add(ui, false);
             ui.AddSavePage();
         }
     }

@@ -106,12 +106,14 @@ namespace Alvovio.Diag.Ui.Net3
                     {
                         vm.Parent = this;
                         _Pages[vm.PageId] = vm;
+                        _PageViews[vm.PageId] = user_control;
                     }
                     user_control.DataContext = this;
                 }
             }
             
             CloseWindow = close_window_action;
+            CurrentPage = _CurrentPage;
         } //Init
 
         public  UiType  Mode
@@ -148,6 +150,7 @@ namespace Alvovio.Diag.Ui.Net3
 
         private Page _CurrentPage;
         private Dictionary<Page, ISfdcSessionViewModel> _Pages = new Dictionary<Page, ISfdcSessionViewModel>();
+        private Dictionary<Page, UIElement> _PageViews = new Dictionary<Page, UIElement>();
 
         #region View-binding properties
 
@@ -204,6 +207,9 @@ namespace Alvovio.Diag.Ui.Net3
             set
             {
                 _CurrentPage = value;
+                // The pages lie on top of each other; only the current one is shown.
+                foreach (var page in _PageViews)
+                    page.Value.Visibility = page.Key == value ? Visibility.Visible : Visibility.Collapsed;
                 OnPropertyChanged("CurrentPage");
             }
         }

@@ -35,8 +35,8 @@ namespace CaseService
         public static void Main(string[] args)
         {
             int port = IntArg(args, "--port"), httpsPort = IntArg(args, "--https-port");
-            if (port == 0) port = FreePort();
-            if (httpsPort == 0) httpsPort = FreePort();
+            if (port == 0) port = Alvovio.Stubs.HttpStandIn.FreePort();
+            if (httpsPort == 0) httpsPort = Alvovio.Stubs.HttpStandIn.FreePort();
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -58,15 +58,6 @@ namespace CaseService
         {
             int i = Array.IndexOf(args, name);
             return i >= 0 && i + 1 < args.Length ? int.Parse(args[i + 1]) : 0;
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static void Serve(HttpListener listener)

@@ -28,17 +28,8 @@ namespace Alvovio.Stubs
                 return 2;
             }
             _Root = Path.GetFullPath(args[0]);
-            int port = args.Length > 1 ? int.Parse(args[1]) : FreePort();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Console.WriteLine("READY http://127.0.0.1:" + port);
-            Console.Out.Flush();
-            while (listener.IsListening)
-            {
-                HttpListenerContext context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
-            }
+            int port = args.Length > 1 ? int.Parse(args[1]) : HttpStandIn.FreePort();
+            HttpStandIn.Serve(port, Answer);
             return 0;
         }
 
@@ -81,15 +72,6 @@ namespace Alvovio.Stubs
             catch (HttpListenerException)
             {
             }
-        }
-
-        static int FreePort()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            return port;
         }
     }
 }

@@ -27,17 +27,8 @@ namespace Alvovio.Stubs
 
         public static int Main(string[] args)
         {
-            int port = args.Length > 0 ? int.Parse(args[0]) : FreePort();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Console.WriteLine("READY http://127.0.0.1:" + port);
-            Console.Out.Flush();
-            while (listener.IsListening)
-            {
-                HttpListenerContext context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(_ => Answer(context));
-            }
+            int port = args.Length > 0 ? int.Parse(args[0]) : HttpStandIn.FreePort();
+            HttpStandIn.Serve(port, Answer);
             return 0;
         }
 
@@ -87,15 +78,6 @@ namespace Alvovio.Stubs
             context.Response.ContentLength64 = data.Length;
             context.Response.OutputStream.Write(data, 0, data.Length);
             context.Response.Close();
-        }
-
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

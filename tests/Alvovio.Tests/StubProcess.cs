@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using Alvovio.Stubs;
 
 namespace Alvovio.Tests
 {
@@ -43,16 +44,6 @@ namespace Alvovio.Tests
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             });
-        }
-
-        /// <summary>A port on 127.0.0.1 where nothing listens.</summary>
-        public static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         public void Dispose()

@@ -175,9 +175,10 @@ namespace Alvovio.Diag.Framework.Ipc
     // options specific to Win64
     internal sealed class IpcClientProcessWin64 : IpcClientProcess
     {
+        // The 64-bit native helper, beside the running executable like the Java client's IpcClient.jar.
         protected override string ClientFileName
         {
-            get { return ""; }
+            get { return Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "IpcClient64.exe"); }
         }
 
         protected override string ClientArguments

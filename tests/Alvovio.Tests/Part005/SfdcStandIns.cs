@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Alvovio.Stubs;
 
 namespace Alvovio.Tests
 {
@@ -48,13 +49,13 @@ namespace Alvovio.Tests
 
             FtpRoot = Path.Combine(Path.GetTempPath(), "sfdc-ftp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(FtpRoot);
-            FtpPort = FreePort();
+            FtpPort = HttpStandIn.FreePort();
             _Ftp = Start("/usr/bin/python3", "-m pyftpdlib -i 127.0.0.1 -p " + FtpPort + " -w -d \"" + FtpRoot + "\" -u UPLOAD_USER -P UPLOAD_PASSWORD");
             new Thread(() => { while (_Ftp.StandardError.ReadLine() != null) { } }) { IsBackground = true }.Start();
             WaitForPort(FtpPort);
-            DeadPort = FreePort();
+            DeadPort = HttpStandIn.FreePort();
 
-            int cedPort = FreePort();
+            int cedPort = HttpStandIn.FreePort();
             _Ced = new HttpListener();
             _Ced.Prefixes.Add("http://127.0.0.1:" + cedPort + "/");
             _Ced.Start();
@@ -153,15 +154,6 @@ namespace Alvovio.Tests
                 RedirectStandardError = true,
                 RedirectStandardInput = true,
             });
-        }
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         static void WaitForPort(int port)

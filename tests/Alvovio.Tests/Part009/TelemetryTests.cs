@@ -52,15 +52,6 @@ namespace Alvovio.Tests
 
         static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
 
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         [Fact]
         public void UiActionPingReachesStandInWithDeclaredFields()
         {
@@ -92,10 +83,47 @@ namespace Alvovio.Tests
             }
         }
 
+        static void ThrowAndReport(string message)
+        {
+            try { throw new InvalidOperationException(message); }
+            catch (Exception ex) { ex.ReportToAlvovio("while reading the report"); }
+        }
+
+        [Fact]
+        public void ExceptionReportIsSentAsErrorPingWithItsFields()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() =>
+                {
+                    PingSingleton.Current.Init("StDiag", "machine1");
+                    foreach (string message in new[] { "report db locked", "rapport verrouillé" })
+                        ThrowAndReport(message);
+                });
+
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/entt" && r.Form["module"] == "Exception_Caught" && r.Form["Exception"].Contains("locked"));
+                Assert.NotNull(got);
+                Assert.Equal("StDiag", got.Form["product"]);
+                Assert.Equal("InvalidOperationException", got.Form["error"]);
+                Assert.StartsWith("System.InvalidOperationException: report db locked", got.Form["Exception"]);
+                Assert.StartsWith("Exception_Caught InvalidOperationException", got.Form["Title"]);
+                Assert.DoesNotContain("\n", got.Form["Title"]);
+                Assert.Equal(typeof(TelemetryTests).FullName + "." + nameof(ThrowAndReport), got.Form["Source"]);
+                Assert.Equal("while reading the report", got.Form["Info"]);
+                Assert.Matches("^[0-9A-F]{32}$", got.Form["Md5"]);
+                Assert.EndsWith("&ping", got.Body);
+                // The same fault with another message hashes the same.
+                TelemetryRecord again = server.WaitFor(r => r.Form["module"] == "Exception_Caught" && r.Form["Exception"].Contains("verrouill"));
+                Assert.NotNull(again);
+                Assert.Equal(got.Form["Md5"], again.Form["Md5"]);
+            }
+        }
+
         [Fact]
         public void FailedPingIsQueuedAndSentAgainAfterNextSuccess()
         {
-            int port = FreePort();
+            int port = HttpStandIn.FreePort();
             using (var domain = new SettingsDomain(port))
             {
                 domain.Run(() =>

@@ -52,9 +52,13 @@ namespace Alvovio.Tests
 
             public object this[string key] { get { return _Domain.GetData(key); } }
 
+            /// <summary>
+            /// The domain is not unloaded: under Mono, a domain that loaded the program again after one that ran its
+            /// start was unloaded crashes (SIGSEGV) in the start's first registration (a lambda of the generic
+            /// TypeDictionary), and an unload that aborts the thread-pool logging can leave a message box open.
+            /// </summary>
             public void Dispose()
             {
-                AppDomain.Unload(_Domain);
                 File.Delete(_Config);
             }
         }

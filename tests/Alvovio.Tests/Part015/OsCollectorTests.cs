@@ -26,7 +26,7 @@ namespace Alvovio.Tests
 
         public OsCollectorTests()
         {
-            Program.Start(new[] { "/quite" });
+            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             _Sdb = SdbFile.Create();
             Assert.NotNull(_Sdb);
             UserSdb.Current.Sdb = _Sdb;

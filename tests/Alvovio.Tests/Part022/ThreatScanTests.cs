@@ -91,7 +91,8 @@ namespace Alvovio.Tests
 
             public void Dispose()
             {
-                AppDomain.Unload(_Domain);
+                // Not unloaded: under Mono 6.8, code a domain ran (List<T>.Find in TypeDictionary<T>,
+                // reached from Program.Start) crashes the next domain that runs it once the first is unloaded.
                 File.Delete(_Config);
             }
         }
@@ -102,8 +103,9 @@ namespace Alvovio.Tests
 
         static void StartQuietRun()
         {
-            Program.Start(new[] { "/quite", "/ts" });
-            SymHelpProperties.Current.IsSilent = true;      // as Program.CollectSilent sets it
+            CmdLine cmdline = Program.Start(new[] { "/quite", "/ts" });
+            SymHelpProperties.Current.IsSilent = true;      // as Program.CollectSilent sets it, with its start-up
+            new StartupSymHelp(cmdline).Init();
             SdbFile sdb = SdbFile.Create();
             UserSdb.Current.Sdb = sdb;
             foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })

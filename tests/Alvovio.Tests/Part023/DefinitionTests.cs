@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Path = System.IO.Path;
+using System.Text;
 using System.Xml.Serialization;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
@@ -134,6 +136,26 @@ namespace Alvovio.Tests
             Assert.Equal(2048, policy.NetworkWeeklyBandwidthLimitKb);
             Assert.Equal(2, policy.ContentThreshold.Length);
             Assert.IsAssignableFrom<Schema>(policy);
+        }
+
+        [Fact]
+        public void DecryptedPolicyIsStoredThroughTheSepConfigsClasses()
+        {
+            const string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><Policies><Group>" +
+                "<AVAutoProtect Name=\"AP\" EnableAutoProtect=\"false\" ApplyModeEnableAutoProtect=\"USER\"><ScanOptions/></AVAutoProtect>" +
+                "</Group><LowBandwidth EnableLowBandwidth=\"true\"/></Policies>";
+            using (Db db = _Sdb.OpenDb())
+            {
+                SepConfig.Create(db, "Protection.dat", Encoding.UTF8.GetBytes(xml));
+
+                var ap = SdVarClass.Lookup<AVAutoProtect>(db, new ObjectName(typeof(AVAutoProtect).FullName + ".Protection.dat"), App.Current.ExecutionDir);
+                Assert.Equal("AP", ap.Name);
+                Assert.False(ap.EnableAutoProtect);
+                Assert.Equal(AVAutoProtectApplyModeEnableAutoProtect.USER, ap.ApplyModeEnableAutoProtect);
+                Assert.NotNull(ap.ScanOptions);
+                Assert.True(SdVarClass.Lookup<LowBandwidth>(db, new ObjectName(typeof(LowBandwidth).FullName + ".Protection.dat"), App.Current.ExecutionDir).EnableLowBandwidth);
+                Assert.Throws<System.Xml.XmlException>(() => SepConfig.Create(db, "Sdi.dat", Encoding.UTF8.GetBytes("not xml")));
+            }
         }
     }
 }

@@ -202,6 +202,7 @@ namespace Alvovio.Tests
                 new SdProdVersion(product, "12.1.0", "Product 12.1", SdProdVersionTbl.VersionStatus.Unsupported).Write(db);
             }
             var reporter = new RHC_LatestVersion { SetShortName = product };
+            new Script().Reporters.Add(reporter);   // it looks up collected data through its script root
             reporter.DirectCmd(new ObjectName("Part024"), "RHC_LatestVersion" + product);
             Assert.Equal(expected, reporter.Status);
         }

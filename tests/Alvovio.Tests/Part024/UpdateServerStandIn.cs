@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
+using Alvovio.Stubs;
 
 namespace Alvovio.Tests
 {
@@ -22,7 +23,7 @@ namespace Alvovio.Tests
             _Server = new StubProcess("UpdateServer");
             Url = _Server.Url;
             Port = new Uri(Url).Port;
-            DeadPort = StubProcess.FreePort();
+            DeadPort = HttpStandIn.FreePort();
         }
 
         /// <summary>Makes the secars, SPOC and R3 pages answer healthy or failing.</summary>

@@ -155,8 +155,7 @@ namespace Alvovio.Diag.QuavoTiaTools
 
             SFDC.ConnectionStatusChanged += SFDC_ConnectionStatusChanged;
             SFDCConnectionStatusText = "AgentTools_Not_Connected_LT";
-            // AutomaticTasksManager is not in the tree and no code says what this call allows, so it is not made:
-            // AutomaticTasksManager.setCallUpdateDefinitionForLRTAllowed();
+            AutomaticTasksManager.setCallUpdateDefinitionForLRTAllowed();
         }
 
         private void SFDC_ConnectionStatusChanged(object sender, SFDCProgressEventArgs e)

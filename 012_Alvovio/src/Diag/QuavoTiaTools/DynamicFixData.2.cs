@@ -9,7 +9,7 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
-// using Alvovio.Diag.Os.ServiceInstaller; (not in the tree)
+using Alvovio.Diag.Os.ServiceInstaller;
 using static Alvovio.Diag.Os.WmiBcd;
 using Alvovio.Diag.Reporting;
 using Alvovio.Diag.Tables;
@@ -114,10 +114,8 @@ namespace Alvovio.Diag.QuavoTiaTools
 
 		public void DoFix()
 		{
-			// No service program that relaunches the tool in safe mode is in the tree (Os.ServiceInstaller's
-			// SymHelpSvc.Install(Parameters.CreateFromSymHelp(true, SymHelpProperties.Current.ExecutionDir, BootMode.Safe))),
-			// so the system can't be set up for the reboot: the code's own "service not installed" path.
-			if (true)
+			var service = new SymHelpSvc();
+			if (!service.Install(Parameters.CreateFromSymHelp(true, SymHelpProperties.Current.ExecutionDir, BootMode.Safe)))
 			{
 				LtMessageBox.Show("UnableToConfigureSystemForReboot_Service_Not_Installed_LT");
 				return;

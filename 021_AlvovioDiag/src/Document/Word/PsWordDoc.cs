@@ -240,6 +240,8 @@ namespace Alvovio.Diag.Document.Word
       // Each section type is bookmarked first and then written, in the order preface, numbered,
       // appendix.
       Finding.BeforeDisplay(SdPsDoc, _Display, Output.Word);
+      // Tables and charts whose data source runs at display time read the report now.
+      foreach (var element in SdPsDoc.Find<IBeforeDisplay>(_Display).Where(p => !(p is Finding))) element.BeforeDisplay();
       SetBookmark(TableOfContent.TypeOf.NotNumbered, settings);
       SetBookmark(TableOfContent.TypeOf.Numbered, settings);
       SetBookmark(TableOfContent.TypeOf.Appendix, settings);

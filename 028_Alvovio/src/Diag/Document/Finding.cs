@@ -48,7 +48,7 @@ namespace Alvovio.Diag.Document
             }
             set
             {
-                if ((int)SymHelpProperties.Current.CmdLine.AllStatusType == -1)
+                if (SymHelpProperties.Current.CmdLine.AllStatusType == SdRptTbl.StatusType.unknown)
                 {
                     _Status = value;
                 }

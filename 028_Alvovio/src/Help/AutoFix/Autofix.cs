@@ -52,13 +52,13 @@ namespace Alvovio.Help.AutoFix
 	public class AutofixDialog
 	{
 		/// <summary>
-		/// Loads the dialog from DalreLinUi3.exe in the execution folder and blocks until the user
-		/// closes it.
+		/// Loads the dialog from the program's own assembly, which holds the UI, and blocks until the
+		/// user closes it.
 		/// </summary>
 		public static AutofixResult Show(IAutofix2 autofix2, out string errorMesg)
 		{
 			var dlg = ObjectFactory.CreateFromFile<IAutofixDialog>(
-				System.IO.Path.Combine(BrileRoProperties.Current.ExecutionDir, "DalreLinUi3.exe"),
+				typeof(AutofixDialog).Assembly.Location,
 				"Alvovio.Diag.Ui.Net3.AutofixDialog"
 				);
 			dlg.Autofix2 = autofix2;
