@@ -7,7 +7,7 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Os;
 using Alvovio.Diag.Framework.WinApi;
-using Alvovio.Diag.Registry;
+using Alvovio.Diag.Framework.WinApi.WindowsFirewall;
 using Alvovio.Help;
 using NetFwProfileType = Alvovio.Diag.Framework.WinApi.WindowsFirewall.NetFwProfileType;
 using NetFwScope = Alvovio.Diag.Framework.WinApi.WindowsFirewall.NetFwScope;

@@ -112,5 +112,6 @@ namespace Alvovio.Help
 		askqueue = 88,
 		AUTODETECTED_MODE = 89,
 		EnableDebug = 90,
+		AgentTools = 91,
 	}
 }

@@ -52,6 +52,15 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void AgentToolsOptionIsFoundUnderTheNameTheAddInAsksFor()
+        {
+            // The agent-tools add-in (012 NAT.Load) asks for the option as a CmdLineOption value.
+            CmdLine cmdline = Program.Start(new[] { "/agenttools" });
+            Assert.True(cmdline.IsCmdLineOption(CmdLineOption.AgentTools));
+            Assert.False(Program.Start(new[] { "/forsupport" }).IsCmdLineOption(CmdLineOption.AgentTools));
+        }
+
+        [Fact]
         public void EvtFolderIsWhereReportIsSaved()
         {
             string dir = NewFolder();

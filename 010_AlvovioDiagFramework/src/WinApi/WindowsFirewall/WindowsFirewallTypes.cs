@@ -2,12 +2,14 @@ namespace Alvovio.Diag.Framework.WinApi.WindowsFirewall
 {
     using System;
 
-    /// <summary>Windows Firewall (v1) profile types (NET_FW_PROFILE_TYPE).</summary>
+    /// <summary>Windows Firewall (v1) profile types (NET_FW_PROFILE_TYPE), and the v2 public profile.</summary>
     public enum NetFwProfileType
     {
         Domain = 0,
         Standard = 1,
         Current = 2,
+        /// <summary>The public profile of the second API (its private profile is Standard).</summary>
+        Public = 4,
         All = 0x7fffffff,
     }
 

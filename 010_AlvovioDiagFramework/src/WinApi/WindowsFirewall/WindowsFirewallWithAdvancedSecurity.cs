@@ -32,6 +32,14 @@ namespace Alvovio.Diag.Framework.WinApi.WindowsFirewall
             return (V2.INetFwProducts)Activator.CreateInstance(Type.GetTypeFromCLSID(CLSID_NetFwProducts)); ;
         }
 
+        //
+        // Get concrete instance for INetFwMgr (the first Windows Firewall API), used late bound
+        //
+        public static object GetManager()
+        {
+            return Activator.CreateInstance(Type.GetTypeFromCLSID(CLSID_NetFwMgr));
+        }
+
         /// <summary>
         /// These ids are used both to decide whether an entry is broken and to recover the last
         /// entry's missing half.
