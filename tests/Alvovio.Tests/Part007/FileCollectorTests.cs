@@ -26,10 +26,7 @@ namespace Alvovio.Tests
         public FileCollectorTests()
         {
             // Init sets the SQLite factory and registers what SdbFile.Create needs.
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
             // The file layer the collectors reach through SdFactory.
             foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })
             {

@@ -83,6 +83,28 @@ namespace Alvovio.Tests
             }
         }
 
+        [Fact]
+        public void ProductStatusPingListsEachProductAdded()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain(server.Port))
+            {
+                domain.Run(() =>
+                {
+                    PingSingleton.Current.Init("StDiag", "machine1");
+                    Alvovio.Help.DC.ProductStatusPings.Current.Add(new Alvovio.Diag.Reporting.ProductStatus { ShortName = "NAV", Status = Alvovio.Diag.Database.ProductStatus.Absent });
+                    Alvovio.Help.DC.ProductStatusPings.Current.Add(new Alvovio.Diag.Reporting.ProductStatus { ShortName = "NST", Status = Alvovio.Diag.Database.ProductStatus.Installed });
+                    Alvovio.Help.DC.ProductStatusPings.Current.Send();
+                });
+
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/entt" && r.Form["module"] == "ProductStatusList");
+                Assert.NotNull(got);
+                var sent = JsonConvert.DeserializeObject<Alvovio.Diag.Reporting.ProductStatus[]>(got.Form["json"]);
+                Assert.Equal(new[] { "NAV", "NST" }, Array.ConvertAll(sent, p => p.ShortName));
+                Assert.Equal(Alvovio.Diag.Database.ProductStatus.Installed, sent[1].Status);
+            }
+        }
+
         static void ThrowAndReport(string message)
         {
             try { throw new InvalidOperationException(message); }

@@ -23,10 +23,7 @@ namespace Alvovio.Tests
 
         public MsftOsReporterTests()
         {
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
         }
 
         void WriteSystem(string model)

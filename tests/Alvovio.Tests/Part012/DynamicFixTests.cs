@@ -126,9 +126,7 @@ namespace Alvovio.Tests
             string temp = FreshTemp();
             try
             {
-                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-                SdbFile sdb = SdbFile.Create();
-                UserSdb.Current.Sdb = sdb;
+                var sdb = QuietReport.Start();
                 Set("count", DynamicFixDataLoader.GetDynamicFixData().Count());
                 Set("offered", AgentToolsMenu.getInstance.MenuItems.Any(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT"));
 

@@ -24,10 +24,7 @@ namespace Alvovio.Tests
         public ProductPluginTests()
         {
             // Init sets the SQLite factory and registers what SdbFile.Create needs.
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
             // The file layer the plug-ins reach through SdFactory (registered in the background at start).
             foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })
             {

@@ -28,10 +28,7 @@ namespace Alvovio.Tests
         public ServiceReporterTests()
         {
             // Init sets the SQLite factory and registers what SdbFile.Create needs.
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
         }
 
         void WriteService(string name, int status, ServiceTbl.ServiceStartMode mode, int exitCode)

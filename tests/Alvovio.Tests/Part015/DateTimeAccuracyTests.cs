@@ -45,9 +45,7 @@ namespace Alvovio.Tests
 
         static void RunCheck()
         {
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            SdbFile sdb = SdbFile.Create();
-            UserSdb.Current.Sdb = sdb;
+            var sdb = QuietReport.Start();
             new ScDateTimeAccuracy().DirectCmd(new ObjectName("Part015"));
             using (Db db = sdb.OpenDb())
                 AppDomain.CurrentDomain.SetData("offset", DbVar.Get<double>(db, "TimeOffBySeconds", double.NaN));

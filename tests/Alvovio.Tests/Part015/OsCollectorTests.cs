@@ -16,8 +16,9 @@ using Process = System.Diagnostics.Process;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// The system collectors of part 015 that have a managed path: processes and ping statistics
-    /// (to this machine only), into a report made from the template.
+    /// The system collectors of part 015 that have a managed path: processes, ping statistics
+    /// (to this machine only) and the WinForms system facts, into a report made from the
+    /// template.
     /// </summary>
     [Collection("App.Current")]
     public class OsCollectorTests
@@ -26,10 +27,7 @@ namespace Alvovio.Tests
 
         public OsCollectorTests()
         {
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
             foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })
             {
                 SdFactory.Register<IFileInfoCollector, FileInfoCollector>(context);
@@ -117,6 +115,31 @@ namespace Alvovio.Tests
                 Assert.Equal(1, rows.Rows.Count);
                 Assert.Contains("127.0.0.1", rows.Rows[0].ItemArray.Select(v => Convert.ToString(v)));
             }
+        }
+
+        [Fact]
+        public void SystemInformationStoresTheWinFormsFactsAndTheirSummary()
+        {
+            new ScSystemInformation(false).DirectCmd(new ObjectName("Part015"));
+
+            using (Db db = _Sdb.OpenDb())
+            {
+                Assert.Equal(Environment.MachineName, SdVar.Get<string>(db, "ComputerName", SdVarTbl.VarType.WinForm));
+                Assert.Equal(Environment.MachineName, Alvovio.Diag.Os.SystemInformation.Lookup(db, App.Current.ExecutionDir).ComputerName);
+            }
+            DataTable rows = Rows(SdVarTbl.ToString(), SdVarTbl.Name);
+            Assert.Contains(rows.Rows.Cast<DataRow>(), r => Convert.ToString(r[0]) == "CaretBlinkTime");
+        }
+
+        [Fact]
+        public void SystemInformationOnLinuxReadsOnlyTheNamedProperties()
+        {
+            new ScSystemInformation(true).DirectCmd(new ObjectName("Part015"));
+
+            using (Db db = _Sdb.OpenDb())
+                Assert.Equal(Environment.UserName, SdVar.Get<string>(db, "UserName", SdVarTbl.VarType.WinForm));
+            DataTable rows = Rows(SdVarTbl.ToString(), SdVarTbl.Name);
+            Assert.DoesNotContain(rows.Rows.Cast<DataRow>(), r => Convert.ToString(r[0]) == "CaretBlinkTime");
         }
     }
 }

@@ -28,10 +28,7 @@ namespace Alvovio.Tests
 
         public DefinitionTests()
         {
-            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
             // The file layer the collectors reach through SdFactory (the start registers it in the background).
             SdFactory.Register<IFileInfo, Alvovio.Diag.Os.FileInfo>(TranslationContext.Sdb);
             SdFactory.Register<IDirectoryInfo, Alvovio.Diag.Os.DirectoryInfo>(TranslationContext.Sdb);

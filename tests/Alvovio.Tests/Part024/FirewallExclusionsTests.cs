@@ -21,9 +21,7 @@ namespace Alvovio.Tests
         [Fact]
         public void SepFirewallFeatureIsFoundAndTheMissingFirewallIsNotCollected()
         {
-            new StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            SdbFile sdb = SdbFile.Create();
-            UserSdb.Current.Sdb = sdb;
+            var sdb = QuietReport.Start();
             using (Db db = sdb.OpenDb())
             {
                 new SdSystem { OsType = SdOs.OsType.Win10, Architecture = SdOs.OsArchitecture.Win64 }.Write(db);

@@ -28,10 +28,7 @@ namespace Alvovio.Tests
         {
             _Server = server;
             _Server.SetHealthy(true);
-            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            _Sdb = SdbFile.Create();
-            Assert.NotNull(_Sdb);
-            UserSdb.Current.Sdb = _Sdb;
+            _Sdb = QuietReport.Start();
         }
 
         const string Log =

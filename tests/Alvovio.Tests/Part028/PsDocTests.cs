@@ -80,9 +80,7 @@ namespace Alvovio.Tests
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
 
-            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            var sdb = SdbFile.Create();
-            UserSdb.Current.Sdb = sdb;
+            var sdb = QuietReport.Start();
             using (Db db = sdb.OpenDb())
             {
                 new SdKeyValue("NAV", "Defs", "Date", "2020-01-01").Write(db);
