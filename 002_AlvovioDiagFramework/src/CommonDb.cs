@@ -561,6 +561,20 @@ namespace Alvovio.Diag.Framework
         }
 
         /// <summary>
+        /// A text command on this connection with the statement's bound parameters.
+        /// </summary>
+        DbCommand CreateCommand(string sql, List<KeyValuePair<string, FieldValue>> parameters)
+        {
+            var cmd = _DbFactory.CreateCommand();
+            cmd.Connection = m_ConnDB;
+            cmd.CommandText = sql;
+            cmd.CommandType = CommandType.Text;
+            foreach (var param in parameters)
+                cmd.Parameters.Add(MakeDbParameter(param.Value));
+            return cmd;
+        }
+
+        /// <summary>
         /// Fills a table from a statement with bound parameters, as Sql builds them.
         /// </summary>
         internal DataTable SqlDataTable(string sql, List<KeyValuePair<string, FieldValue>> parameters)
@@ -569,13 +583,7 @@ namespace Alvovio.Diag.Framework
             {
                 using (var adaptor = _DbFactory.CreateDataAdaptor())
                 {
-                    adaptor.SelectCommand = _DbFactory.CreateCommand();
-                    adaptor.SelectCommand.CommandText = sql;
-                    adaptor.SelectCommand.CommandType = CommandType.Text;
-                    adaptor.SelectCommand.Connection = m_ConnDB;
-                    foreach (var param in parameters)
-                        adaptor.SelectCommand.Parameters.Add(MakeDbParameter(param.Value));
-
+                    adaptor.SelectCommand = CreateCommand(sql, parameters);
                     DataTable dt = new DataTable("dt");
                     adaptor.Fill(dt);
                     return dt;
@@ -595,15 +603,8 @@ namespace Alvovio.Diag.Framework
         {
             try
             {
-                using (var cmd = _DbFactory.CreateCommand())
-                {
-                    cmd.Connection = m_ConnDB;
-                    cmd.CommandText = sql;
-                    cmd.CommandType = CommandType.Text;
-                    foreach (var param in parameters)
-                        cmd.Parameters.Add(MakeDbParameter(param.Value));
+                using (var cmd = CreateCommand(sql, parameters))
                     return cmd.ExecuteScalar();
-                }
             }
             catch (System.Data.Common.DbException e)
             {

@@ -134,7 +134,7 @@ namespace Alvovio.Diag.Framework.Win
 				items = new List<IZipFileInfo>();
 				using (SevenZipArchive archive = SevenZipArchive.Open(_archivePath)) {
 					foreach (SevenZipArchiveEntry e in archive.Entries) {
-						items.Add(new St7zFileInfo(e));
+						items.Add(Info(e));
 					}
 				}
 			}
@@ -190,30 +190,20 @@ namespace Alvovio.Diag.Framework.Win
 		/// <summary>
 		/// IZipFileInfo of one 7z entry.
 		/// </summary>
-		private class St7zFileInfo : IZipFileInfo
+		private static IZipFileInfo Info(SevenZipArchiveEntry e)
 		{
-			public St7zFileInfo(SevenZipArchiveEntry e)
+			var attrib = (FileAttributes)(e.Attrib ?? 0);
+			return new ZipFileInfo
 			{
-				entrySize = (uint)e.CompressedSize;
-				attrib = (FileAttributes)(e.Attrib ?? 0);
-				if (e.IsDirectory)
-					attrib |= FileAttributes.Directory;
-				fileSize = (ulong)e.Size;
-				packedSize = (ulong)e.CompressedSize;
-				cTime = e.CreatedTime ?? DateTime.MinValue;
-				aTime = e.LastAccessedTime ?? DateTime.MinValue;
-				mTime = e.LastModifiedTime ?? DateTime.MinValue;
-				filename = EntryName(e);
-			}
-
-			public uint entrySize { get; set; }
-			public FileAttributes attrib { get; set; }
-			public ulong fileSize { get; set; }
-			public ulong packedSize { get; set; }
-			public DateTime cTime { get; set; }
-			public DateTime aTime { get; set; }
-			public DateTime mTime { get; set; }
-			public string filename { get; set; }
+				entrySize = (uint)e.CompressedSize,
+				attrib = e.IsDirectory ? attrib | FileAttributes.Directory : attrib,
+				fileSize = (ulong)e.Size,
+				packedSize = (ulong)e.CompressedSize,
+				cTime = e.CreatedTime ?? DateTime.MinValue,
+				aTime = e.LastAccessedTime ?? DateTime.MinValue,
+				mTime = e.LastModifiedTime ?? DateTime.MinValue,
+				filename = EntryName(e),
+			};
 		}
 	}
 }

@@ -5,10 +5,12 @@ using Ionic.Zip;
 namespace Alvovio.Help
 {
     /// <summary>
-    /// IZipFileInfo of one DotNetZip entry.
+    /// IZipFileInfo of one archive entry: of a DotNetZip entry, or filled in by another archive's reader (St7z).
     /// </summary>
     public class ZipFileInfo : IZipFileInfo
     {
+        public ZipFileInfo() { }
+
         public ZipFileInfo(ZipEntry e)
         {
             entrySize = (uint)e.CompressedSize;
