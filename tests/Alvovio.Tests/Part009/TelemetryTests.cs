@@ -24,30 +24,10 @@ namespace Alvovio.Tests
         {
         }
 
-        sealed class SettingsDomain : IDisposable
+        /// <summary>A domain whose CED and ping servers are the stand-in on port.</summary>
+        static SettingsDomain TelemetryDomain(int port)
         {
-            readonly string _Config = Path.GetTempFileName();
-            readonly AppDomain _Domain;
-
-            public SettingsDomain(int port)
-            {
-                File.WriteAllText(_Config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                    "<add key=\"CedServer\" value=\"127.0.0.1:" + port + "\"/>" +
-                    "<add key=\"TelemetryUrl\" value=\"http://127.0.0.1:" + port + "/n/p\"/>" +
-                    "</appSettings></configuration>");
-                _Domain = AppDomain.CreateDomain("Part009", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
-                _Domain.SetData("port", port);
-            }
-
-            public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
-
-            public object this[string key] { get { return _Domain.GetData(key); } }
-
-            public void Dispose()
-            {
-                AppDomain.Unload(_Domain);
-                File.Delete(_Config);
-            }
+            return new SettingsDomain("Part009", "CedServer", "127.0.0.1:" + port, "TelemetryUrl", "http://127.0.0.1:" + port + "/n/p");
         }
 
         static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
@@ -56,7 +36,7 @@ namespace Alvovio.Tests
         public void UiActionPingReachesStandInWithDeclaredFields()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() =>
                 {
@@ -87,7 +67,7 @@ namespace Alvovio.Tests
         public void ProductStatusPingListsEachProductAdded()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() =>
                 {
@@ -115,7 +95,7 @@ namespace Alvovio.Tests
         public void ExceptionReportIsSentAsErrorPingWithItsFields()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() =>
                 {
@@ -146,7 +126,7 @@ namespace Alvovio.Tests
         public void FailedPingIsQueuedAndSentAgainAfterNextSuccess()
         {
             int port = HttpStandIn.FreePort();
-            using (var domain = new SettingsDomain(port))
+            using (var domain = TelemetryDomain(port))
             {
                 domain.Run(() =>
                 {
@@ -177,7 +157,7 @@ namespace Alvovio.Tests
         public void KnowledgeRequestReturnsServersRedirectAndTimestamp()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() =>
                 {
@@ -200,7 +180,7 @@ namespace Alvovio.Tests
         public void SelsarexUiPingReachesStandIn()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() => SelsarexTelemetry.SendUiPing("HealthCheck clicked"));
 
@@ -216,7 +196,7 @@ namespace Alvovio.Tests
         public void WebResponseFetchesPageFromStandIn()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain(server.Port))
+            using (var domain = TelemetryDomain(server.Port))
             {
                 domain.Run(() => new EnttTelemetry("StDiag", "1.0", "listed", "page").sendTelemetry());
                 Assert.NotNull(server.WaitFor(r => r.Form["error"] == "listed"));

@@ -33,34 +33,11 @@ namespace Alvovio.Tests
             _Server = server;
         }
 
-        sealed class SettingsDomain : IDisposable
+        /// <summary>A domain that reads the fix list from listLocation; its pings go to a closed port.</summary>
+        static SettingsDomain FixListDomain(string listLocation)
         {
-            readonly string _Config = Path.GetTempFileName();
-            readonly AppDomain _Domain;
-
-            public SettingsDomain(string listLocation)
-            {
-                File.WriteAllText(_Config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                    "<add key=\"DynamicFixesDataFileLocation\" value=\"" + listLocation + "\"/>" +
-                    "<add key=\"CedServer\" value=\"127.0.0.1:9\"/>" +
-                    "<add key=\"TelemetryUrl\" value=\"http://127.0.0.1:9/n/p\"/>" +
-                    "</appSettings></configuration>");
-                _Domain = AppDomain.CreateDomain("Part012", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
-            }
-
-            public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
-
-            public object this[string key] { get { return _Domain.GetData(key); } }
-
-            /// <summary>
-            /// The domain is not unloaded: under Mono, a domain that loaded the program again after one that ran its
-            /// start was unloaded crashes (SIGSEGV) in the start's first registration (a lambda of the generic
-            /// TypeDictionary), and an unload that aborts the thread-pool logging can leave a message box open.
-            /// </summary>
-            public void Dispose()
-            {
-                File.Delete(_Config);
-            }
+            return new SettingsDomain("Part012", "DynamicFixesDataFileLocation", listLocation,
+                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p");
         }
 
         static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
@@ -108,7 +85,7 @@ namespace Alvovio.Tests
         public void FixListFromTheStandInIsReadAndItsFixesAreOffered()
         {
             _Server.Publish("MAT_DynamicFixes.json", FixList);
-            using (var domain = new SettingsDomain(_Server.Url))
+            using (var domain = FixListDomain(_Server.Url))
             {
                 domain.Run(ReadListAndBuildMenu);
 
@@ -152,7 +129,7 @@ namespace Alvovio.Tests
         public void ListThatCannotBeFetchedIsLoggedAndOffersNothing()
         {
             // The stand-in answers 404: its folder has no list under this name.
-            using (var domain = new SettingsDomain(_Server.Url + "missing/"))
+            using (var domain = FixListDomain(_Server.Url + "missing/"))
             {
                 domain.Run(ReadMissingList);
 

@@ -22,24 +22,12 @@ namespace Alvovio.Tests
         [Fact]
         public void ClockOffsetFromTheStandInIsStored()
         {
-            string config = Path.GetTempFileName();
             using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain("Part015", "CedServer", "127.0.0.1:" + server.Port,
+                "DateTimeAccuracyUrl", "http://127.0.0.1:" + server.Port + "/"))
             {
-                File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                    "<add key=\"CedServer\" value=\"127.0.0.1:" + server.Port + "\"/>" +
-                    "<add key=\"DateTimeAccuracyUrl\" value=\"http://127.0.0.1:" + server.Port + "/\"/>" +
-                    "</appSettings></configuration>");
-                AppDomain domain = AppDomain.CreateDomain("Part015", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-                try
-                {
-                    domain.DoCallBack(RunCheck);
-                    Assert.InRange((double)domain.GetData("offset"), -5.0, 5.0);   // both clocks are this machine's
-                }
-                finally
-                {
-                    // Not unloaded: under Mono, unloading a domain that opened the report database makes the next domain crash.
-                    File.Delete(config);
-                }
+                domain.Run(RunCheck);
+                Assert.InRange((double)domain["offset"], -5.0, 5.0);   // both clocks are this machine's
             }
         }
 

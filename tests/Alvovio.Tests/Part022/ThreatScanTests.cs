@@ -70,31 +70,10 @@ namespace Alvovio.Tests
         }
 
         /// <summary>An app domain whose settings point the servers at 127.0.0.1.</summary>
-        sealed class ScanDomain : IDisposable
+        static SettingsDomain ScanDomain(int telemetryPort, int repPort)
         {
-            readonly string _Config = Path.GetTempFileName();
-            readonly AppDomain _Domain;
-
-            public ScanDomain(int telemetryPort, int repPort)
-            {
-                File.WriteAllText(_Config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                    "<add key=\"ReputationServer\" value=\"127.0.0.1:" + repPort + "\"/>" +
-                    "<add key=\"CedServer\" value=\"127.0.0.1:" + telemetryPort + "\"/>" +
-                    "<add key=\"TelemetryUrl\" value=\"http://127.0.0.1:" + telemetryPort + "/n/p\"/>" +
-                    "</appSettings></configuration>");
-                _Domain = AppDomain.CreateDomain("Part022", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
-            }
-
-            public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
-
-            public object this[string key] { get { return _Domain.GetData(key); } set { _Domain.SetData(key, value); } }
-
-            public void Dispose()
-            {
-                // Not unloaded: under Mono 6.8, code a domain ran (List<T>.Find in TypeDictionary<T>,
-                // reached from Program.Start) crashes the next domain that runs it once the first is unloaded.
-                File.Delete(_Config);
-            }
+            return new SettingsDomain("Part022", "ReputationServer", "127.0.0.1:" + repPort,
+                "CedServer", "127.0.0.1:" + telemetryPort, "TelemetryUrl", "http://127.0.0.1:" + telemetryPort + "/n/p");
         }
 
         // ---- code that runs inside the scan domain ----
@@ -210,7 +189,7 @@ namespace Alvovio.Tests
             string data = Path.Combine(_Dir, "rep.txt");
             File.WriteAllText(data, Sha256(_Good) + " 90 2014-05-06 6 1\n");
             using (var rep = new RepServer(data))
-            using (var domain = new ScanDomain(_Telemetry.Port, rep.Port))
+            using (var domain = ScanDomain(_Telemetry.Port, rep.Port))
             {
                 domain.Run(QuietThreatScan);
 
@@ -229,7 +208,7 @@ namespace Alvovio.Tests
         [Fact]
         public void CancelScanStopsTheScanBeforeItCompletes()
         {
-            using (var domain = new ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
             {
                 domain.Run(StartAndCancel);
 
@@ -244,7 +223,7 @@ namespace Alvovio.Tests
             string data = Path.Combine(_Dir, "rep.txt");
             File.WriteAllText(data, "");
             using (var rep = new RepServer(data))
-            using (var domain = new ScanDomain(_Telemetry.Port, rep.Port))
+            using (var domain = ScanDomain(_Telemetry.Port, rep.Port))
             {
                 domain.Run(RepDbCheck);
 
@@ -256,7 +235,7 @@ namespace Alvovio.Tests
         [Fact]
         public void ReputationServiceThatDoesNotAnswerIsUnavailable()
         {
-            using (var domain = new ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
             {
                 domain.Run(RepDbCheck);
 
@@ -267,7 +246,7 @@ namespace Alvovio.Tests
         [Fact]
         public void RemovedRiskIsQuarantinedAndRestoredFromTheSavedSession()
         {
-            using (var domain = new ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
             {
                 domain["dir"] = _Dir;
                 domain["bad"] = _Bad;

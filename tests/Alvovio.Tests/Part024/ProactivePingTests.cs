@@ -27,27 +27,14 @@ namespace Alvovio.Tests
         public void ProactiveServicePingReachesTheTelemetryStandIn()
         {
             using (var server = new TelemetryServer())
+            using (var domain = new SettingsDomain("Part024Ping", "CedServer", "127.0.0.1:" + server.Port, "TelemetryUrl", server.BaseUrl + "/n/p"))
             {
-                string config = Path.GetTempFileName();
-                File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                    "<add key=\"CedServer\" value=\"127.0.0.1:" + server.Port + "\"/>" +
-                    "<add key=\"TelemetryUrl\" value=\"" + server.BaseUrl + "/n/p\"/>" +
-                    "</appSettings></configuration>");
-                AppDomain domain = AppDomain.CreateDomain("Part024Ping", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-                try
-                {
-                    domain.DoCallBack(SendPing);
-                    // The scan status is not Completed, so an error ping names ScanPO and the status.
-                    TelemetryRecord got = server.WaitFor(r => r.Path == "/n/p" && r.Query["c"] != null && r.Query["c"].Contains("ScanPO"));
-                    Assert.NotNull(got);
-                    Assert.Contains("ok", got.Query["c"]);
-                    Assert.Equal("P024PING", got.Query["d"]);
-                }
-                finally
-                {
-                    // Not unloaded: under Mono, unloading a domain that opened the report database makes the next domain crash (SIGSEGV).
-                    File.Delete(config);
-                }
+                domain.Run(SendPing);
+                // The scan status is not Completed, so an error ping names ScanPO and the status.
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/n/p" && r.Query["c"] != null && r.Query["c"].Contains("ScanPO"));
+                Assert.NotNull(got);
+                Assert.Contains("ok", got.Query["c"]);
+                Assert.Equal("P024PING", got.Query["d"]);
             }
         }
     }

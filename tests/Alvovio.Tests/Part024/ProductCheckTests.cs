@@ -118,22 +118,11 @@ namespace Alvovio.Tests
         /// <summary>Runs the cloud checks in a domain whose settings name baseUrl; returns the spoc, r3 and s3 results as numbers.</summary>
         static string CloudResults(string baseUrl)
         {
-            string config = Path.GetTempFileName();
-            File.WriteAllText(config, "<?xml version=\"1.0\"?><configuration><appSettings>" +
-                "<add key=\"SepCloudSpocUrl\" value=\"" + baseUrl + "/status\"/>" +
-                "<add key=\"SepCloudR3Url\" value=\"" + baseUrl + "/r3_epmp_i/status\"/>" +
-                "<add key=\"SepCloudS3Url\" value=\"" + baseUrl + "/bucket/\"/>" +
-                "</appSettings></configuration>");
-            AppDomain domain = AppDomain.CreateDomain("Part024", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            try
+            using (var domain = new SettingsDomain("Part024", "SepCloudSpocUrl", baseUrl + "/status",
+                "SepCloudR3Url", baseUrl + "/r3_epmp_i/status", "SepCloudS3Url", baseUrl + "/bucket/"))
             {
-                domain.DoCallBack(RunCloudChecks);
-                return (string)domain.GetData("results");
-            }
-            finally
-            {
-                // Not unloaded: under Mono, unloading a domain that opened the report database makes the next domain crash (SIGSEGV).
-                File.Delete(config);
+                domain.Run(RunCloudChecks);
+                return (string)domain["results"];
             }
         }
 

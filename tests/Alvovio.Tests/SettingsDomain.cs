@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// An app domain whose configuration file holds the given appSettings (key, value, key, value …): the program
+    /// reads its settings once a process, so a test points them at its stand-ins in a domain of its own.
+    /// The domain is not unloaded: under Mono, once a domain that ran the program's start is unloaded, the next
+    /// domain that runs it crashes (SIGSEGV in generic code of the start's first registration). The file is deleted.
+    /// </summary>
+    sealed class SettingsDomain : IDisposable
+    {
+        readonly string _Config = Path.GetTempFileName();
+        readonly AppDomain _Domain;
+
+        public SettingsDomain(string name, params string[] settings)
+        {
+            var xml = new StringBuilder("<?xml version=\"1.0\"?><configuration><appSettings>");
+            for (int i = 0; i + 1 < settings.Length; i += 2)
+                xml.Append("<add key=\"" + settings[i] + "\" value=\"" + settings[i + 1] + "\"/>");
+            File.WriteAllText(_Config, xml.Append("</appSettings></configuration>").ToString());
+            _Domain = AppDomain.CreateDomain(name, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = _Config });
+        }
+
+        public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
+
+        public object this[string key] { get { return _Domain.GetData(key); } set { _Domain.SetData(key, value); } }
+
+        public void Dispose()
+        {
+            File.Delete(_Config);
+        }
+    }
+}
