@@ -90,15 +90,8 @@ namespace Alvovio.Diag.Os
                 int hr = FilterFindFirst(FilterAggregateStandardInformation, buffer, BufferSize, out returned, out find);
                 while (hr == 0)
                 {
-                    IntPtr entry = buffer;
-                    while (true)
-                    {
+                    foreach (IntPtr entry in Entries(buffer))
                         filters.Add(ReadFilter(entry));
-                        int next = Marshal.ReadInt32(entry, 0);
-                        if (next == 0)
-                            break;
-                        entry = IntPtr.Add(entry, next);
-                    }
                     hr = FilterFindNext(find, FilterAggregateStandardInformation, buffer, BufferSize, out returned);
                 }
                 if (hr != ERROR_NO_MORE_ITEMS)
@@ -111,6 +104,22 @@ namespace Alvovio.Diag.Os
                 Marshal.FreeHGlobal(buffer);
             }
             return filters;
+        }
+
+        /// <summary>
+        /// The entries the filter manager wrote into one buffer: each starts with the offset of the next, 0 at the last.
+        /// </summary>
+        static IEnumerable<IntPtr> Entries(IntPtr buffer)
+        {
+            IntPtr entry = buffer;
+            while (true)
+            {
+                yield return entry;
+                int next = Marshal.ReadInt32(entry, 0);
+                if (next == 0)
+                    yield break;
+                entry = IntPtr.Add(entry, next);
+            }
         }
 
         static MiniFlt ReadFilter(IntPtr entry)
@@ -150,16 +159,9 @@ namespace Alvovio.Diag.Os
                 int hr = FilterInstanceFindFirst(filterName, InstanceAggregateStandardInformation, buffer, BufferSize, out returned, out find);
                 while (hr == 0)
                 {
-                    IntPtr entry = buffer;
-                    while (true)
-                    {
+                    foreach (IntPtr entry in Entries(buffer))
                         if (((uint)Marshal.ReadInt32(entry, 4) & FLTFL_ASI_IS_MINIFILTER) != 0)
                             instances.Add(ReadInstance(entry));
-                        int next = Marshal.ReadInt32(entry, 0);
-                        if (next == 0)
-                            break;
-                        entry = IntPtr.Add(entry, next);
-                    }
                     hr = FilterInstanceFindNext(find, InstanceAggregateStandardInformation, buffer, BufferSize, out returned);
                 }
                 if (hr != ERROR_NO_MORE_ITEMS)
