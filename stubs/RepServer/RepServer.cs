@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -48,20 +47,11 @@ namespace Alvovio.Stubs
                     Trusted = f[4] == "1",
                 };
             }
-            Port = port != 0 ? port : FreePort();
+            Port = port != 0 ? port : HttpStandIn.FreePort();
             _Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
             _Listener.Start();
             _Thread = new Thread(Serve) { IsBackground = true };
             _Thread.Start();
-        }
-
-        static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         void Serve()

@@ -12,7 +12,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -46,15 +45,8 @@ namespace Alvovio.Stubs
         /// <summary>Starts listening on 127.0.0.1:port; port 0 takes a free port.</summary>
         public TelemetryServer(int port = 0)
         {
-            if (port == 0)
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Port = port;
-            _Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            Port = port != 0 ? port : HttpStandIn.FreePort();
+            _Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
             _Listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
         }
