@@ -45,7 +45,7 @@ namespace Alvovio.Diag
         /// <summary>
         /// Start-up collection, then RunSilent; the report is saved as .sdbz in
         /// BrileRo.DefaultSaveFolder (the Evt folder when given). LstProds, DebugState and Help run
-        /// no scan and save nothing.
+        /// no scan and save nothing; DebugState sets the plug-ins' debug logging (StartupDebug).
         /// </summary>
         public static int CollectSilent(CmdLine cmdline)
         {
@@ -73,6 +73,12 @@ namespace Alvovio.Diag
             }
 
             BrileRo.Current.CollectDataSilent();
+
+            if (startup.RunMode == RunMode.DebugCommand)
+            {
+                // DebugState switches the debug logging of every plug-in: on with EnableDebug, else off.
+                new Alvovio.Diag.Ui.StartupDebug().Run(cmdline.GetCmdOption<string>(CmdLineOption.debuglog));
+            }
 
             if (cmdline.IsAnyCmdLineOption(CmdLineOption.LstProds, CmdLineOption.DebugState, CmdLineOption.Help))
             {

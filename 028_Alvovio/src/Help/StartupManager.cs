@@ -64,7 +64,7 @@ namespace Alvovio.Help
 				if (_cmdline.IsCmdLineOption(CmdLineOption.sepwppdebugdisable))
 					return RunMode.SepWppDebugDisableCommand;
 				if (SymHelpProperties.Current.IsSilent)
-					return RunMode.Silent;
+					return _cmdline.IsCmdLineOption(CmdLineOption.DebugState) ? RunMode.DebugCommand : RunMode.Silent;
 				if (_cmdline.OpenFilename != null)
 					return RunMode.OpenSdb;
 				return RunMode.Normal;

@@ -91,6 +91,20 @@ namespace Alvovio.Tests
             Assert.Single(Directory.GetFiles(dir, "*.sdbz"));
         }
 
+        // DebugState switches the debug logging of the plug-ins that have it (StartupDebug): on with
+        // EnableDebug, off without it; no scan runs and nothing is saved.
+        [Fact]
+        public void DebugStateSwitchesPluginDebugLogging()
+        {
+            string dir = NewFolder();
+            Assert.Equal(0, Program.CollectSilent(Program.Start(new[] { "/quite", "/DebugState", "/EnableDebug", "/debuglog", "/evt", dir })));
+            Assert.Contains("Enabled cmdline debug for product: SelsarexLogs", File.ReadAllText(DebugLog.Current.FileName));
+
+            Assert.Equal(0, Program.CollectSilent(Program.Start(new[] { "/quite", "/DebugState", "/debuglog", "/evt", dir })));
+            Assert.Contains("Disabled cmdline debug for product: SelsarexLogs", File.ReadAllText(DebugLog.Current.FileName));
+            Assert.Empty(Directory.GetFiles(dir, "*.sdbz"));
+        }
+
         // Issue 4, job 4: LstProds lists the products and runs no scan, so nothing is saved.
         [Fact]
         public void LstProdsRunsNoScan()
