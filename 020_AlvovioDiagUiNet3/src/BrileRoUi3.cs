@@ -44,7 +44,7 @@ namespace Alvovio.Diag.Ui.Net3
             {
                 Pages.Add(new HomePage());
                 if (Startup.RunMode == RunMode.Relaunch)
-                    Startup.ReOpenSdbCompleted.Subscribe((s, e) => OnRelaunched());
+                    Startup.ReOpenSdbCompleted.Subscribe((s, e) => { OnRelaunched(); Startup.RunAutofixInSafemode(); });
             }
             NavigateFirst();
         }

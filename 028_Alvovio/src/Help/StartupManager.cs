@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
+using Alvovio.Diag.Tables;
 using Alvovio.Help.Globals;
 
 namespace Alvovio.Help
@@ -89,6 +90,27 @@ namespace Alvovio.Help
 		public virtual void BeginOpenSdb()
 		{
 			_bw = SdBackgroundWorker.Do(bw => RegisterTypes.BackgroundRegister(true), (SdAction)null, ReportProgress);
+		}
+
+		/// <summary>
+		/// Relaunched in safe mode: runs the fix written before the reboot under "AutofixInSafemode"
+		/// (its id, its type and the row of its data).
+		/// </summary>
+		public void RunAutofixInSafemode()
+		{
+			if (!_cmdline.IsCmdLineOption(CmdLineOption.relaunchsafemode))
+				return;
+			IAutofixInSafemode autofix;
+			using (Db db = UserSdb.Current.OpenDb())
+			{
+				string[] fix = DbVar.Get(db, "AutofixInSafemode", string.Empty).Split('|');
+				if (fix.Length != 3)
+					return;
+				autofix = (IAutofixInSafemode)Activator.CreateInstance(Type.GetType(fix[1], true));
+				autofix.AutofixId = fix[0];
+				autofix.SetFixData(SdVarClass.Lookup(db, long.Parse(fix[2]), SymHelpProperties.Current.ExecutionDir));
+			}
+			autofix.Fix();
 		}
 
 		public event ProgressChangedEventHandler ProgressChanged;
