@@ -101,7 +101,7 @@ namespace Alvovio.Diag.Framework
             // Names the wizard pages use: aliases of the results above, and two page states
             // (no result yet, file-transfer route chosen).
             Passed = Success, NoPortalAccount = NotAPortalUser, Timeout = NoResponse, Other = Failed,
-            NotLoggedIn = BadCredentials, NotSet, MftVisible
+            NotLoggedIn = BadCredentials, NotSet = 100, MftVisible
         }
 
         /// <summary>

@@ -65,13 +65,15 @@ namespace Alvovio.Diag.Ui.Net3
         }
 
         /// <summary>
-        /// Creates the application and its main window and runs it until the window closes.
+        /// Creates the application, starts up the plug-ins and runs the main window until it closes.
         /// </summary>
         public static void Run(StartupSymHelp startup)
         {
             var app = new Application();
             app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/Alvovio;component/Resources/Dictionary.xaml", UriKind.Relative) });
             AppUi3.Current = new BrileRoUi3(startup);
+            // Plug-ins add their Tools menu items to AppUi.Current while they are initialized.
+            startup.Init();
             // A saved report or the report of a relaunch is opened; otherwise a new one is collected.
             if (startup.RunMode == RunMode.OpenSdb)
                 startup.BeginOpenSdb();
@@ -86,6 +88,11 @@ namespace Alvovio.Diag.Ui.Net3
             AppUi3.Current.CreateMenuButtons();
             AppUi3.Current.CreateWizardUi();
             app.Run(window);
+
+            // The licences shown and what was done with them (viewed, printed, reminders) in one ping.
+            var licensing = Alvovio.Diag.Framework.Singleton<LicensingPing>.Current;
+            if (!licensing.IsEmpty)
+                licensing.Send();
         }
     }
 

@@ -12,9 +12,7 @@ namespace Alvovio.Diag
         [MethodImpl(MethodImplOptions.NoInlining)]
         static partial void ShowMainWindow(CmdLine cmdline)
         {
-            StartupSymHelp startup = new StartupSymHelp(cmdline);
-            startup.Init();
-            Alvovio.Diag.Ui.Net3.BrileRoUi3.Run(startup);
+            Alvovio.Diag.Ui.Net3.BrileRoUi3.Run(new StartupSymHelp(cmdline));
         }
     }
 }

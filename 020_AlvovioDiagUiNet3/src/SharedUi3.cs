@@ -522,12 +522,17 @@ namespace Alvovio.Diag.Ui.Net3 {
         /// <summary>
         /// Page navigation runs in this order: the current page confirms leaving, then the new page
         /// confirms arrival, then the selection changes. If either page refuses, the current page
-        /// gets OnNavigationCanceled and stays selected. Nothing happens when no page is selected
-        /// or the target is already the current page. RefreshUi still runs in every case.
+        /// gets OnNavigationCanceled and stays selected. With no page selected yet (a new wizard)
+        /// the target is selected once it confirms arrival. Nothing happens when the target is
+        /// already the current page. RefreshUi still runs in every case.
         /// </summary>
         protected void NavigateTo(IWizardPage newpage, WizardButton.Type? buttonType) {
             var oldPage = SelectedPage as IWizardPage;
-            if (oldPage != null && oldPage != newpage) {
+            if (oldPage == null) {
+                if (newpage != null && newpage.ConfirmNavigateTo())
+                    SelectedPage = newpage;
+            }
+            else if (oldPage != newpage) {
                 if (oldPage.ConfirmNavigateFrom(buttonType)) {
                     // A null target means there is no visible page after the current one. This
                     // only happens after the current page agreed to leave. The wizard closes
@@ -856,11 +861,13 @@ namespace Alvovio.Diag.Ui.Net3 {
         }
 
         /// <summary>
-        /// While pages are being added, the step becomes visible as soon as any one page is
-        /// visible. After that, every IsVisible change on any page recomputes the flag across all
-        /// pages.
+        /// A page built without a step is given this one. While pages are being added, the step
+        /// becomes visible as soon as any one page is visible. After that, every IsVisible change
+        /// on any page recomputes the flag across all pages.
         /// </summary>
         protected void AddPage(IWizardPage page) {
+            if (page.Step == null)
+                page.Step = this;
             Pages.Add(page);
             IsVisible |= page.IsVisible;
             page.PropertyChanged += page_PropertyChanged;

@@ -20,6 +20,7 @@ namespace Alvovio.Diag.Ui.Net3
         {
             var window = new AutofixHost(Autofix2.Actions);
             window.ViewModel.WindowTitle = (LtString)Autofix2.Title;
+            window.Title = LtStringEx.Translate(Autofix2.Title);
             var shown = window.ShowDialog();
             Result = window.ViewModel.Result;
             ErrorMessage = Result == null ? null : Result.ErrorMessage;

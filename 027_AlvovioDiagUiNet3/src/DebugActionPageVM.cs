@@ -52,7 +52,10 @@ namespace Alvovio.Diag.Ui.Net3
 
         public object Page { get { return View; } }
 
-        public IEnumerable<IDebugActionItem> Actions { get { return _Host.DebugActions; } }
+        /// <summary>
+        /// A new list on each read, so the list shown is redrawn with the statuses of each change.
+        /// </summary>
+        public IEnumerable<IDebugActionItem> Actions { get { return _Host.DebugActions == null ? null : new List<IDebugActionItem>(_Host.DebugActions); } }
 
         public bool IsRunning
         {
@@ -116,7 +119,8 @@ namespace Alvovio.Diag.Ui.Net3
             IsRunning = true;
             _Worker = ScriptBackgroundWorker.Do<bool>(bw =>
             {
-                while (queue.Count > 0 && !bw.CancellationPending)
+                // After a cancel the remaining actions are marked cancelled, not taken.
+                while (queue.Count > 0)
                 {
                     var action = queue.Dequeue();
                     // Passed actions are not run again on Retry.

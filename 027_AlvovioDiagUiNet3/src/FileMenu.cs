@@ -72,8 +72,10 @@ namespace Alvovio.Diag.Ui.Net3
             if(Alvovio.Diag.Ui.OpenReportFile.ShowOpenDialog(out openpath))
             {
                 var open_report_file = new Alvovio.Diag.Ui.OpenReportFile();
-                // Passing false suppresses the telemetry ping for opens made from the menu.
-                open_report_file.OpenFile(openpath, false);        //don't emit ping
+                // Passing false suppresses the telemetry ping for opens made from the menu; the
+                // opened report's first page is shown.
+                if (open_report_file.OpenFile(openpath, false))        //don't emit ping
+                    AppUi3.Current.NavigateFirst();
             }
         }
     }

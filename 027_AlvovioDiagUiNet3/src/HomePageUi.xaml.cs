@@ -54,8 +54,6 @@ namespace Alvovio.Diag.Ui.Net3
                 }
             }
             Products.ItemsSource = products;
-            if (!ping.IsEmpty)
-                ping.Send();
         }
 
         private void LicenseDetails_Click(object sender, RoutedEventArgs e)

@@ -90,6 +90,7 @@ namespace Alvovio.Diag.Ui.Net3
                                                    RunWorkerCompletedEventArgs e)
         {
             bool close_window = true;
+            WasCanceled = e.Cancelled;
             if (!e.Cancelled)
             {
                 if (e.Error != null)

@@ -83,7 +83,7 @@ namespace Alvovio.Diag.Ui.Net3
             _Buttons = new ButtonItem[]
             {
                 new ButtonItem { Label = "SfdcOtherCaseNumber_LT", Command = new RelayCommand(o => Parent.CurrentPage = SfdcUploadVM.Page.CaseByNumber) },
-                new ButtonItem { Label = "SfdcCreateNewCase_LT", Command = new RelayCommand(o => Parent.CurrentPage = SfdcUploadVM.Page.Entitlements) },
+                new ButtonItem { Label = "SfdcCreateNewCase_LT", Command = new RelayCommand(o => { Parent.View.EntitlementsPage.ViewModel.LoadEntitlements(); Parent.CurrentPage = SfdcUploadVM.Page.Entitlements; }) },
                 new ButtonItem { Label = "Next_LT", Command = new RelayCommand(o => ChooseCase()) },
             };
         }

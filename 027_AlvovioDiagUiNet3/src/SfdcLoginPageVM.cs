@@ -86,7 +86,7 @@ namespace Alvovio.Diag.Ui.Net3
                 {
                     try
                     {
-                        CaseNumber = SdVar.Get<string>(sdb, "CaseNumber", SdVarTbl.VarType.String);
+                        CaseNumber = SdVar.Get<string>(sdb, "CaseNumber", SdVarTbl.VarType.File);
                     }
                     catch (Exception)
                     { }
@@ -116,9 +116,8 @@ namespace Alvovio.Diag.Ui.Net3
                 // active only while that option is checked.
                 BindingOperations.SetBinding(b, ButtonItem.DefaultProperty, new Binding("IsChecked") { Source = View.UploadToFTP });
                 BindingOperations.SetBinding(b, ButtonItem.EnabledProperty, new Binding("IsChecked") { Source = View.UploadToFTP });
-                // Visibility binds to IsAgentPickupEnabled on this object; with no such property
-                // here, the binding has no source value.
-                BindingOperations.SetBinding(b, ButtonItem.VisibleProperty, new Binding("IsAgentPickupEnabled") { Source = this });
+                // Visible while the agent pick-up route is shown.
+                BindingOperations.SetBinding(b, ButtonItem.VisibleProperty, new Binding("IsAgentPickupVisible") { Source = this });
             }
             // Created only after the bindings are set, so the array always holds the bound button.
             _Buttons = new[] { b };

@@ -29,6 +29,7 @@ namespace Alvovio.Diag.Ui.Net3
             upload.Mode = SfdcUploadVM.UiType.Window;
             upload.Init(filepath, info, already_saved, () => View.Close());
             View.Closing += (s, e) => _Result = upload.OnWindowClosing(e);
+            View.Closed += (s, e) => upload.OnWindowClosed();
         }
 
         public string Title

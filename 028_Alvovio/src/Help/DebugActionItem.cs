@@ -23,7 +23,8 @@ namespace Alvovio.Help
 		public abstract string StatusText { get; }
 
 		/// <summary>
-		/// Ok after a successful run, NoData before any run, else Error.
+		/// Ok after a successful run, Canceled when the run was cancelled, NoData before any run,
+		/// else Error.
 		/// </summary>
 		public SdRptTbl.StatusType Status
 		{
@@ -31,6 +32,8 @@ namespace Alvovio.Help
 			{
 				if (RunStatus == SdCmdTbl.Status.RanOk)
 					return SdRptTbl.StatusType.Ok;
+				if (RunStatus == SdCmdTbl.Status.RunningCanceled)
+					return SdRptTbl.StatusType.Canceled;
 				return RunStatus == SdCmdTbl.Status.HasNotRun ? SdRptTbl.StatusType.NoData : SdRptTbl.StatusType.Error;
 			}
 		}
@@ -51,7 +54,8 @@ namespace Alvovio.Help
 			RunStatus = SdCmdTbl.Status.Running;
 			if (update_status_callback != null)
 				update_status_callback();
-			RunStatus = OnTakeAction(bw);
+			// An action reached after the run was cancelled is not taken.
+			RunStatus = bw != null && bw.CancellationPending ? SdCmdTbl.Status.RunningCanceled : OnTakeAction(bw);
 			if (update_status_callback != null)
 				update_status_callback();
 			return RunStatus;

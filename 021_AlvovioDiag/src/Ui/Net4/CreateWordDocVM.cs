@@ -126,7 +126,7 @@ namespace Alvovio.Diag.Ui.Net4
                 PsWordDoc psWordDoc = new PsWordDoc(_SdPsDoc, _Display, bw);
                 psWordDoc.Create(_Filename);
                 
-                _PsWordDocResult = new PsWordDocResult();
+                _PsWordDocResult = new PsWordDocResult { File = _Filename };
                 _PsWordDocResult.Status = PsResult.StatusType.Ok;
             }
             catch (Exception ex)

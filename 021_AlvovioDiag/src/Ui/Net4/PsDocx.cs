@@ -35,6 +35,11 @@ namespace Alvovio.Diag.Ui.Net4
             SetOrdinals(document.Appendices, "", true);
             LinkSections(document);
 
+            // The company name asked for before saving (AskForCompanyName) heads the document.
+            string company = document.Company == null ? Net3.CompanyNameUI.ReadCompanyName() : null;
+            if (!string.IsNullOrEmpty(company))
+                document.Company = new Span(company, Translate.No);
+
             DocX doc = DocX.Create(filename, DocumentTypes.Document);
             if (document.Title != null)
                 doc.InsertParagraph(document.Title.TranslatedText, false, new Formatting() { Size = 20, Bold = true }).Alignment = Alignment.center;

@@ -17,6 +17,6 @@ namespace Alvovio.Diag.Document
 
 		// Other names callers use.
 		Detail = ConfigurationReview, ConfigReview = ConfigurationReview, SaveProWebExported = ConfigurationReview,
-		PreSales = ProtectionOverview, SaveProWebExported2 = ProtectionOverview, WITHOUT_QUESTION = ProtectionOverview,
+		PreSales = ProtectionOverview, SaveProWebExported2 = ConfigurationReview, WITHOUT_QUESTION = ProtectionOverview,
 	}
 }
