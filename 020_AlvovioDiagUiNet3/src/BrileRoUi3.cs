@@ -74,13 +74,19 @@ namespace Alvovio.Diag.Ui.Net3
             AppUi3.Current = new BrileRoUi3(startup);
             // Plug-ins add their Tools menu items to AppUi.Current while they are initialized.
             startup.Init();
-            // A saved report or the report of a relaunch is opened; otherwise a new one is collected.
+            // A saved report is opened before its pages are made. The report of a relaunch and a new
+            // collection start once the application runs, so that their workers complete on the UI
+            // thread (a worker completes on the synchronization context it was started in).
             if (startup.RunMode == RunMode.OpenSdb)
                 startup.BeginOpenSdb();
-            else if (startup.RunMode == RunMode.Relaunch)
-                startup.BeginReOpenSdb();
             else
-                startup.BeginInitialDataCollection();
+                app.Startup += (s, e) =>
+                {
+                    if (startup.RunMode == RunMode.Relaunch)
+                        startup.BeginReOpenSdb();
+                    else
+                        startup.BeginInitialDataCollection();
+                };
             BrileRo.Current.AfterInitApp();
 
             var window = new SymHelpAppWindow();
