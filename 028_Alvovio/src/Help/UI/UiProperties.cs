@@ -66,15 +66,22 @@ namespace Alvovio.Help.UI
 
 		/// <summary>
 		/// Runs fn on the UI thread through the registered TUiThreadInvoker; without one (no
-		/// window) fn runs at once on this thread.
+		/// window) fn runs at once on this thread. The invoker queues fn when called from another
+		/// thread; with wait the call returns only once fn has run.
 		/// </summary>
 		public bool InvokeUiThread(SdAction fn, bool wait = false)
 		{
 			TUiThreadInvoker invoker;
-			if (SdFactory.TryCreate(out invoker))
+			if (!SdFactory.TryCreate(out invoker))
+				fn();
+			else if (!wait)
 				invoker.Invoke(fn);
 			else
-				fn();
+				using (var done = new System.Threading.ManualResetEvent(false))
+				{
+					invoker.Invoke(() => { try { fn(); } finally { done.Set(); } });
+					done.WaitOne();
+				}
 			return true;
 		}
 
