@@ -116,6 +116,7 @@ namespace Alvovio.Diag.Ui.Net3.ThreatReport
 		}
 		private void CopyReportToClipboard()
 		{
+			SdClipboard.SetText(FileSourceStr);
 		}
 	}
 }
