@@ -1,6 +1,8 @@
 using System;
 using Alvovio.Diag.Framework;
+using Alvovio.Diag.Reporting;
 using Alvovio.Help;
+using Alvovio.Help.Pings;
 
 namespace Alvovio.Diag.Ui
 {
@@ -20,17 +22,22 @@ namespace Alvovio.Diag.Ui
         }
 
         /// <summary>
-        /// False, with a message, when the file is no usable report.
+        /// False, with a message naming the file and what the check found (ReportFile.Version),
+        /// when the file is no usable report. With sendPing an opened report is told by the
+        /// OpenFile ping.
         /// </summary>
         public bool OpenFile(string path, bool sendPing)
         {
             var report = new ReportFile(path, true);
             if (!report.TryOpenFile() || !report.TryCopySdbToTemp(null, true))
             {
-                SdMessageBox.Show(LtString.Format("UnableToOpenFile_LT", path) + " (" + report.VersionStr + ")", UiNames.ThisApp);
+                LtMessageBox.Show(LtString.Format("UnableToOpenFile_LT", path, report.Version), UiNames.ThisApp);
                 return false;
             }
-            return AppUi.Current.OpenReport(report.SdbFileInTemp, path);
+            bool opened = AppUi.Current.OpenReport(report.SdbFileInTemp, path);
+            if (opened && sendPing)
+                new JsonPing<UiAction>(new UiAction { Activity = UiActivityType.OpenFile, Mode = UiModeType.Ui }).Send();
+            return opened;
         }
     }
 }
