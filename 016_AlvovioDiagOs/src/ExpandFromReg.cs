@@ -26,15 +26,21 @@ namespace Alvovio.Diag.Os
 
                 foreach (var strVar in strVarList)
                 {
-                    // ExpandBy values other than the two registry views leave Value unset, which
+                    // ExpandBy values other than the registry kinds leave Value unset, which
                     // then empties the result below.
                     switch (expandBy)
                     {
                         case ExpandBy.RegExpand64:
+                        case ExpandBy.UserRegistry64:
                             strVar.Value = GetRegValue(db, strVar.Var, SystemView.x64);
                             break;
                         case ExpandBy.RegExpand32:
+                        case ExpandBy.UserRegistry:
                             strVar.Value = GetRegValue(db, strVar.Var, SystemView.x86);
+                            break;
+                        case ExpandBy.RegAll:
+                        case ExpandBy.RegFileName:
+                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.Default);
                             break;
                     }
                 }
@@ -67,7 +73,8 @@ namespace Alvovio.Diag.Os
 
             try
             {
-                var regValue = StRegValue.LookupByPath(db, keyPath, value, systemView);
+                // A value not collected yet is collected now.
+                var regValue = StRegValue.LookupByPath(db, keyPath, value, systemView) ?? StRegValue.CollectValueOf(db, keyPath, value, systemView);
                 return regValue.Value;
             }
             catch { }

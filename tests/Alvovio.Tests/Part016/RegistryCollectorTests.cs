@@ -152,5 +152,22 @@ namespace Alvovio.Tests
                 Assert.Empty(unresolved.Uids);
             }
         }
+
+        [Fact]
+        public void RegFileNameTokenIsReplacedByTheRegistryValue()
+        {
+            // ScSelsarexStandardData's files: %HKLM\...\INSTALLDIR% names the folder, read from the registry.
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(_KeyPath))
+                key.SetValue("INSTALLDIR", _Dir);
+            try
+            {
+                using (Db db = NewReportDb())
+                    Assert.Equal(_Dir + @"\*.dat", Expand.Value(db, ExpandBy.RegFileName, @"%HKLM\" + _KeyPath + @"\INSTALLDIR%\*.dat"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(_KeyPath);
+            }
+        }
     }
 }
