@@ -22,7 +22,7 @@ namespace Alvovio.Diag.Products
                 })
             {
                 // Command line options that turn the group policy script off or on.
-                CmdLineDisable = CmdLineOption.grouppolicy,
+                CmdLineDisable = CmdLineOption.nogrouppolicy,
                 CmdLineEnable = CmdLineOption.Run_Winsys
             },
             new OptionalScript(

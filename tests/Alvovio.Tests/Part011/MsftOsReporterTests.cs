@@ -1,3 +1,4 @@
+using System.Linq;
 using EventLogEntryType = System.Diagnostics.EventLogEntryType;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
@@ -7,6 +8,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
+using Alvovio.Help.ScriptEngine;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -82,6 +84,18 @@ namespace Alvovio.Tests
             var reporter = new RHC_VMSyncDriver();
             reporter.DirectCmd(new ObjectName("Part011"), "RHC_VMSyncDriver");
             Assert.Equal(expected, reporter.Status);
+        }
+
+        [Fact]
+        public void NoGroupPolicyOptionTurnsTheGroupPolicyScriptOff()
+        {
+            Program.Start(new[] { "/quite", "/nogrouppolicy" });
+            var os = new MsftOs();
+            os.Init(new ObjectName("Part011"));
+            OptionalScript groupPolicy = os.OptionalScripts.Single(s => s.Title == "GroupPolicyUi_LT");
+            bool enabled = groupPolicy.IsEnabled;
+            groupPolicy.IsEnabled = true;   // the list is shared by every MsftOs of the process
+            Assert.False(enabled);
         }
     }
 }
