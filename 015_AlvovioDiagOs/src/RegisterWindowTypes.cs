@@ -31,6 +31,7 @@ namespace Alvovio.Diag.Os
             {
                 return new Dictionary<Type, Type>()
 				{
+					{ typeof(Alvovio.Help.Startup.IStartupForOs), typeof(Alvovio.Diag.Os.Startup.StartupForWinOs) },
 					{ typeof(Alvovio.Help.DC.IMinimalOsCollectors), typeof(MinimalOsCollectors) },
 					{ typeof(Alvovio.Help.DC.OS.Files.IErrorSuppressor), typeof(Alvovio.Help.DC.OS.Files.Win.ErrorSuppressor) },
 					{ typeof(Alvovio.Help.DC.IDriveExtended), typeof(DriveExtended) },
@@ -40,7 +41,7 @@ namespace Alvovio.Diag.Os
 					{ typeof(Alvovio.Help.DC.IFileInfo), typeof(FileInfo) },
 					{ typeof(Alvovio.Help.DC.IDirectoryInfo), typeof(DirectoryInfo) },
 					{ typeof(Alvovio.Help.DC.IFileVersion), typeof(FileVersion) },
-					{ typeof(IArchive), typeof(ZipArchive) },
+					{ typeof(IArchive), typeof(Framework.Win.St7z) },
 					{ typeof(IZipFileInfo), typeof(ZipFileInfo) },
 					{ typeof(ICollectSdTempFile), typeof(CollectSdTempFile) },
 				};

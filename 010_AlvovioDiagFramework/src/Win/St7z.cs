@@ -8,15 +8,14 @@ using SharpCompress.Archives.SevenZip;
 namespace Alvovio.Diag.Framework.Win
 {
 	/// <summary>
-	/// IArchive over a .7z file, read through SharpCompress. The archive is opened for each call
-	/// and closed after it, so no file handle is held between calls. 7z archives are read-only here:
-	/// the Add* calls only set ExceptionMessage.
+	/// IArchive over a .7z file, read through SharpCompress. The archive is opened for each read
+	/// and closed after it. Files are added in zip format, the format of the reports it saves
+	/// (.sdbz), through one zip writer.
 	/// </summary>
 	public class St7z : IArchive
 	{
-		private const string ReadOnlyMessage = "7z archives are read-only";
-
 		private readonly string _archivePath;
+		private ZipArchive _zip;
 
 		public St7z(string archivePath)
 		{
@@ -27,20 +26,31 @@ namespace Alvovio.Diag.Framework.Win
 
 		public uint AddFiles(string[] file_paths, string[] file_paths_in_archive, ProgressCallbackFn fn = null, SystemView view = SystemView.Default)
 		{
-			ExceptionMessage = "AddFiles() - " + ReadOnlyMessage;
-			return 0;
+			return Add(zip => zip.AddFiles(file_paths, file_paths_in_archive, fn, view));
 		}
 
 		public uint AddDirectoryTree(string dir_path, string dir_path_in_archive, ProgressCallbackFn fn = null)
 		{
-			ExceptionMessage = "AddDirectoryTree() - " + ReadOnlyMessage;
-			return 0;
+			return Add(zip => zip.AddDirectoryTree(dir_path, dir_path_in_archive, fn));
 		}
 
 		public bool AddFile(string file_path, string file_path_in_archive, ProgressCallbackFn fn = null, SystemView view = SystemView.Default)
 		{
-			ExceptionMessage = "AddFile() - " + ReadOnlyMessage;
-			return false;
+			return Add(zip => zip.AddFile(file_path, file_path_in_archive, fn, view));
+		}
+
+		private T Add<T>(Func<ZipArchive, T> add)
+		{
+			try {
+				_zip = _zip ?? new ZipArchive(_archivePath);
+				T result = add(_zip);
+				ExceptionMessage = _zip.ExceptionMessage;
+				return result;
+			}
+			catch (Exception e) {
+				ExceptionMessage = "Add() Exception - " + e.Message;
+				return default(T);
+			}
 		}
 
 		/// <summary>
