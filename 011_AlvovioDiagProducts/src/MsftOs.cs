@@ -18,7 +18,7 @@ namespace Alvovio.Diag.Products
     /// <summary>
     /// Windows OS product; the scan writes an OS summary document and offers optional scripts.
     /// </summary>
-    public class MsftOs : ProductWrite
+    public class MsftOs : ProductWrite, IAutofixProductPlugin
     {
         /// <summary>
         /// Name is a resource identifier, not display text.
@@ -92,5 +92,13 @@ namespace Alvovio.Diag.Products
         }
 
         #endregion
+
+        /// <summary>
+        /// The fix the clock row of the OS script offers (MsftOs|RHC_SystemDateTime); null for any other id.
+        /// </summary>
+        public IAutofixHandler LookupFix(string id)
+        {
+            return id == "RHC_SystemDateTime" ? new RHC_SystemDateTime.Autofix(true) : null;
+        }
     }
 }

@@ -49,5 +49,23 @@ namespace Alvovio.Tests
             Assert.Null(report.LookupAutofix());
             Assert.False(report.CanFix);
         }
+
+        [Fact]
+        public void ClockRowOfTheOsScriptOffersItsFix()
+        {
+            SdbFile sdb = QuietReport.Start();
+            using (Db db = sdb.OpenDb())
+                DbVar.Set<double>(db, "TimeOffBySeconds", 600.0, new ObjectName("Part020"));
+            // Scan_MsftOs.xaml's clock reporter stores its fix as MsftOs|RHC_SystemDateTime.
+            var reporter = new RHC_SystemDateTime { Name = "SystemDateTime" };
+            reporter.SetForProduct("MsftOs");
+            reporter.DirectCmd(new ObjectName("Part020"), "RHC_SystemDateTime");
+            SdRpt row;
+            using (Db db = sdb.OpenDb())
+                row = SdRpt.LookupList(db).Single();
+            PelnoFenucts.Current.Plugins["MsftOs"] = new MsftOs();
+
+            Assert.IsType<RHC_SystemDateTime.Autofix>(new ReportData(row, new Dictionary<string, Dictionary<string, int>>()).LookupAutofix());
+        }
     }
 }
