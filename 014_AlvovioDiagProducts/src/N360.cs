@@ -95,9 +95,9 @@ namespace Alvovio.Diag.Products
             ProductName = CurrentProductSettings.Prod_LongName;
             ProductShortName = CurrentProductSettings.Prod_ShortName;
 
-            // Menus are added only when an application host exists, so headless runs never try to
-            // load the agent tools.
-            if (App.Current != null)
+            // Menus are added only when a window (AppUi) exists, so quiet runs never try to load
+            // the agent tools.
+            if (AppUi.Current != null)
             {
                 ToolsMenu toolsMenu = new ToolsMenu();
                 AppUi.Current.ToolsMenuItems.Add(toolsMenu);

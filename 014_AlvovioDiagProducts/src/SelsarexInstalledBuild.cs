@@ -431,8 +431,9 @@ namespace Alvovio.Diag.Products
             }
             catch (Exception e)
             {
-                using (Db db = App.Current.Sdb.OpenDb())
-                    new SdCmdLog(new ObjectName(), SdCmdLogTbl.EntryType.Error, string.Format("Could not download version file '{0}': {1}", url, e.Message)).Write(db);
+                // Through the product's Db while Load holds its transaction there; else a connection of its own.
+                using (Db db = Db == null ? App.Current.Sdb.OpenDb() : null)
+                    new SdCmdLog(new ObjectName(), SdCmdLogTbl.EntryType.Error, string.Format("Could not download version file '{0}': {1}", url, e.Message)).Write(db ?? Db);
             }
             return prodVersions;
         }

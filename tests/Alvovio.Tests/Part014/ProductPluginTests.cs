@@ -1,3 +1,4 @@
+using System;
 using Alvovio.Diag;
 using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 using Alvovio.Diag.Framework;
@@ -7,6 +8,7 @@ using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.Globals;
 using Alvovio.Help.DC;
+using Alvovio.Stubs;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -106,6 +108,37 @@ namespace Alvovio.Tests
             Assert.Equal(AutofixResult.Type.Error, handler.AutofixResult.Result);
             Assert.True(completed);
             Assert.True(handler.IsCompleted);
+        }
+
+        [Fact]
+        public void N360InitsInAQuietRun()
+        {
+            // A quiet run has an App but no window: no menus, and no exception.
+            var n360 = new N360();
+            n360.OnInit();
+            Assert.False(n360.IsInstalled);
+        }
+
+        [Fact]
+        public void ProductLoadLogsAFailedVersionsDownloadThroughItsOwnTransaction()
+        {
+            using (var domain = new SettingsDomain("Part014", "SelsarexVersionsUrl", "http://127.0.0.1:" + HttpStandIn.FreePort() + "/"))
+            {
+                domain.Run(LoadProducts);
+                // NIS and N360 log the failed download in the report, and no built-in version list stands in.
+                Assert.Equal("2 0", domain["result"]);
+            }
+        }
+
+        static void LoadProducts()
+        {
+            var startup = new StartupSymHelp(Program.Start(new[] { "/quite", "/noup" }));
+            startup.Init();
+            startup.DoInitialDataCollection();
+            using (Db db = App.Current.Sdb.OpenDb())
+                AppDomain.CurrentDomain.SetData("result",
+                    Sql.ExecuteScalar<long>(db, "SELECT COUNT(*) FROM SdCmdLogTbl WHERE Entry_LTH LIKE 'Could not download version file%'") + " " +
+                    Sql.ExecuteScalar<long>(db, "SELECT COUNT(*) FROM SdProdVersionTbl WHERE ShortName IN ('NS', 'NIS', 'NSBU', 'N360')"));
         }
     }
 }
