@@ -77,15 +77,43 @@ namespace Alvovio.Diag.Framework {
     /// <summary>
     /// Makes the two databases shipped beside the program, in dir: the report template
     /// DalreLinTables.SdDb from the table classes of Alvovio.Diag.Tables in programFile, and the
-    /// language database SdLang.SdDb, which holds LangStrTbl and no texts.
+    /// language database SdLang.SdDb, which holds LangStrTbl. Both LangStrTbl tables get the
+    /// English texts of SdLang.tsv: the program's own lookups read SdLang.SdDb, those of an
+    /// open report (and its Word document) read the report's copy.
     /// </summary>
     public static Status CreateShippedDatabases(string programFile, string dir) {
       var status = new CreateDb(programFile, Path.Combine(dir, "DalreLinTables.SdDb")) { OnlyNameSpace = "Alvovio.Diag.Tables" }.New();
       var lang = new CreateDb(programFile, Path.Combine(dir, "SdLang.SdDb"));
       lang.OpenDb();
       lang.TableCreate(new Tables.LangStrTbl());
+      InsertTexts(lang._Db);
       lang._Db.Close();
+      using(var template = new Db(Path.Combine(dir, "DalreLinTables.SdDb"), new ObjectName("CreateDb"), false)) {
+        InsertTexts(template);
+      }
       return status == Status.Ok ? lang._Status : status;
+    }
+
+    /// <summary>
+    /// One LangStrTbl row (Iso "en") per line "id&lt;TAB&gt;text" of the embedded SdLang.tsv;
+    /// lines starting with # are comments.
+    /// </summary>
+    static void InsertTexts(Db db) {
+      using(var reader = new StreamReader(typeof(CreateDb).Assembly.GetManifestResourceStream("Alvovio.Diag.Framework.SdLang.tsv"), Encoding.UTF8)) {
+        Sql.TransactionBegin(db);
+        string line;
+        while((line = reader.ReadLine()) != null) {
+          int tab = line.IndexOf('\t');
+          if(tab <= 0 || line.StartsWith("#")) { continue; }
+          using(var sql = new Sql(db, Tables.LangStrTbl.ToString())) {
+            sql.AddField(Tables.LangStrTbl.Iso, "en");
+            sql.AddField(Tables.LangStrTbl.Name, line.Substring(0, tab));
+            sql.AddField(Tables.LangStrTbl.Text, line.Substring(tab + 1));
+            sql.Insert();
+          }
+        }
+        Sql.TransactionEnd(db);
+      }
     }
 
     /// <summary>

@@ -29,22 +29,24 @@ namespace Alvovio.Tests
         }
 
         [Fact]
-        public void CreateShippedDatabases_MakesReportTemplate_AndEmptyLanguageDb()
+        public void CreateShippedDatabases_MakesReportTemplate_AndLanguageDbWithEnglishTexts()
         {
             Assert.Equal(CreateDb.Status.Ok, CreateDb.CreateShippedDatabases(typeof(SdVarTbl).Assembly.Location, _Dir));
 
-            using (var db = new Db(Path.Combine(_Dir, "DalreLinTables.SdDb"), new ObjectName("test")))
+            using (var db = new DbLang(Path.Combine(_Dir, "DalreLinTables.SdDb"), new ObjectName("test")))
             {
                 Assert.True(db.IsValidTable("SdRptTbl"));
                 Assert.True(db.IsValidTable("Blobs"));
+                // A report made from the template carries the texts too.
+                Assert.Equal("Microsoft Windows", new LtString("MsftOs_LT", "en", db).Text);
             }
             using (var lang = new DbLang(Path.Combine(_Dir, "SdLang.SdDb"), new ObjectName("test")))
             {
                 Assert.True(lang.IsValidTable("LangStrTbl"));
                 Assert.False(lang.IsValidTable("SdRptTbl"));
-                Assert.Equal(0, Sql.ExecuteScalar<int>(lang, "SELECT COUNT(*) FROM LangStrTbl"));
-                // No text: an id comes back as it is.
-                Assert.Equal("Hello_LT", new LtString("Hello_LT", "en", lang).Text);
+                Assert.Equal("Microsoft Windows", new LtString("MsftOs_LT", "en", lang).Text);
+                // An id with no text comes back as it is.
+                Assert.Equal("NoSuchText_LT", new LtString("NoSuchText_LT", "en", lang).Text);
             }
         }
 
