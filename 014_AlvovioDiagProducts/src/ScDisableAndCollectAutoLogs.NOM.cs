@@ -16,7 +16,7 @@ namespace Alvovio.Diag.Products
 	/// This command disables Windows Automatic WPP tracing.
 	/// This command also collects the current logs in the autologs directory.
 	/// </summary>
-	internal class ScDisableAndCollectAutoLogs : ScBinaryFiles
+	public class ScDisableAndCollectAutoLogs : ScBinaryFiles
 	{
 		override public Status Run()
 		{

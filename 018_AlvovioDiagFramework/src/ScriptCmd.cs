@@ -324,12 +324,13 @@ namespace Alvovio.Diag.Framework
 
         /// <summary>
         /// The command id is the source name, with the command name or script name appended when
-        /// AddNameToSource is set.
+        /// AddNameToSource is set, and with the name a direct command was given, so that commands
+        /// run under their callers' names (one product's, another's) are not duplicates.
         /// </summary>
         internal ObjectName GetCmdId()
         {
             ObjectName name = this.Source.Clone();
-            if (this.AddNameToSource)
+            if (this.AddNameToSource || (this._IsDirectCmd && !string.IsNullOrEmpty(this.Name)))
             {
                 string newName = this.Name;
                 if (string.IsNullOrEmpty(newName))

@@ -81,8 +81,9 @@ namespace Alvovio.Diag.Smr
 
         void Current_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            // Only ProgressMessage payloads are forwarded, and BackgroundWorker may be null.
-            if (e.UserState is Help.ProgressMessage) 
+            // Only ProgressMessage payloads are forwarded, to a worker that reports progress (a
+            // quiet run's does not); BackgroundWorker may be null.
+            if (e.UserState is Help.ProgressMessage && BackgroundWorker?.WorkerReportsProgress == true) 
             {
                 BackgroundWorker?.ReportProgress(e.ProgressPercentage, e.UserState);
             }
