@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Alvovio.Diag.Framework;
 using static Alvovio.Diag.Framework.Language;
 using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
-using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Ui.Net3
 {
@@ -58,30 +57,21 @@ namespace Alvovio.Diag.Ui.Net3
     }
 
     /// <summary>
-    /// The company name of the last Word document, kept in the user's settings database so the
-    /// next document is prefilled with it.
+    /// The company name of the last Word document, kept for the session (not in the report: an
+    /// opened report is read-only), so the next document is prefilled with it.
     /// </summary>
     public static class CompanyNameUI
     {
-        const string CompanyNameVar = "PsDoc.CompanyName";
+        static string _CompanyName = string.Empty;
 
         public static string ReadCompanyName()
         {
-            try
-            {
-                using (var db = Globals.UserSdb.Current.OpenDb())
-                    return DbVar.Get<string>(db, CompanyNameVar, string.Empty);
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
+            return _CompanyName;
         }
 
         public static void WriteCompanyName(string name)
         {
-            using (var db = Globals.UserSdb.Current.OpenDb())
-                DbVar.Set<string>(db, CompanyNameVar, name ?? string.Empty);
+            _CompanyName = name ?? string.Empty;
         }
     }
 

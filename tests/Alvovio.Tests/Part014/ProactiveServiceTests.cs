@@ -1,0 +1,79 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Linq;
+using Alvovio.Diag;
+using Alvovio.Diag.Database;
+using Alvovio.Diag.Document;
+using Alvovio.Diag.Framework;
+using Alvovio.Diag.Tables;
+using Alvovio.Help;
+using Xunit;
+using Table = Alvovio.Diag.Document.Table;
+
+namespace Alvovio.Tests
+{
+    /// <summary>
+    /// Issue 23, job 1: the wizard's proactive scan (ScanOverlayVM.ConfigureScan enables the
+    /// ProactiveServices category of the chosen product, then the script engine runs) stores the
+    /// endpoint product's review, whose document reads the report and is saved as Word.
+    /// </summary>
+    [Collection("App.Current")]
+    public class ProactiveServiceTests : IDisposable
+    {
+        readonly string _Dir = Path.Combine(Path.GetTempPath(), "p014_" + Guid.NewGuid().ToString("N"));
+
+        public void Dispose()
+        {
+            try { Directory.Delete(_Dir, true); } catch (Exception) { }
+        }
+
+        [Fact]
+        public void ProactiveScanStoresReviewThatReadsTheReportAndSavesAsWord()
+        {
+            // Status and error pings of the run go to a closed port on this machine.
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("CedServer");
+            config.AppSettings.Settings.Add("CedServer", "127.0.0.1:9");
+            config.AppSettings.Settings.Remove("TelemetryUrl");
+            config.AppSettings.Settings.Add("TelemetryUrl", "http://127.0.0.1:9/n/p");
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
+
+            var startup = new StartupSymHelp(Program.Start(new[] { "/noup" }));
+            startup.Init();
+            startup.DoInitialDataCollection();
+            using (Db db = App.Current.Sdb.OpenDb())
+            {
+                foreach (var category in new[] { ProdScan.CategoryType.PassiveScan, ProdScan.CategoryType.ProductState, ProdScan.CategoryType.ProactiveServices })
+                    SdProdScan.EnableProductScans(db, category, new[] { "SCS" });
+            }
+            ScriptEngine.Current.Run(new ScriptBackgroundWorker());
+
+            ProactiveService service;
+            using (Db db = App.Current.Sdb.OpenDb())
+                service = Assert.Single(ProactiveService.Lookup(db));
+            Assert.Equal("SCS", service.Product);
+            Assert.Equal("ProactiveServices_LT", service.UiStrings.NameInUiTab);
+
+            SdPsDoc doc = service.GetDoc();
+            Table products = doc.Find<Table>(Display.All).First();
+            products.BeforeDisplay();
+            Assert.Contains("SCS", products.DataTable.Rows.Cast<DataRow>().Select(r => (string)r["ShortName"]));
+
+            // The protection overview, as the service tab's Word command saves it: no appendix.
+            Directory.CreateDirectory(_Dir);
+            string file = Path.Combine(_Dir, "Review.docx");
+            new Alvovio.Diag.Document.Word.PsWordDoc(doc, Display.WITHOUT_QUESTION, null).Create(file);
+            using (var docx = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(file, false))
+            {
+                string text = docx.MainDocumentPart.Document.Body.InnerText;
+                Assert.Contains("No protection product is installed", text);
+                Assert.Contains("SEPC_LT", text);
+                Assert.DoesNotContain("Processes", text);
+                Assert.Contains("Completed_LT", Assert.Single(docx.MainDocumentPart.ChartParts).ChartSpace.InnerXml);
+            }
+        }
+    }
+}
