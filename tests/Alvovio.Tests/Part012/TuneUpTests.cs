@@ -166,6 +166,8 @@ namespace Alvovio.Tests
                 Assert.Contains(CtuHelper.GetSizeString(150), html);
                 Assert.True(File.Exists(Path.Combine(folder, "ReportStyles.css")));
                 Assert.True(File.Exists(Path.Combine(folder, "justgage.js")));
+                // The drawing library the report links: the npm package's raphael-min.js.
+                Assert.Contains("Raphaël", File.ReadAllText(Path.Combine(folder, "raphael-2.1.4.min.js")));
                 Assert.True(File.Exists(Path.Combine(folder, "icon_NCTU.png")));
             }
             finally

@@ -9,6 +9,7 @@ namespace Alvovio.Diag.QuavoTiaTools
     using static Alvovio.Diag.Framework.Language;
     using Alvovio.Diag.Framework.Xml;
     using Alvovio.Diag.Framework.Win;
+    using Alvovio.Diag.QuavoTiaTools.Ctu;
     using Alvovio.Diag.Products.Events;
     using Alvovio.Diag.Reporting;
     using Alvovio.Diag.Ui;
@@ -35,6 +36,9 @@ namespace Alvovio.Diag.QuavoTiaTools
         /// <param name="source">the ObjectName of the current object</param>
         public void Init(ObjectName source)
         {
+            // The product plug-in starts the add-in for its PC tune-up (LoadPCTuneUp): Load then
+            // shows the tune-up page beside the agent tools.
+            CtuHelper.SaveSdVar(this, "IsCtuShown", true);
             var toolsMenuNAT = new ToolsMenu();
             // The menu must be added before merging, since the merge searches the tools menu
             // items.

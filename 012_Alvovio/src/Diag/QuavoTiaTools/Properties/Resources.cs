@@ -47,11 +47,17 @@ namespace Alvovio.Diag.QuavoTiaTools.Properties
         }
 
         /// <summary>
-        /// The report still links this script; the plain gauge above needs nothing from it.
+        /// The vector drawing library the report links (raphael-min.js of the npm package raphael
+        /// 2.1.4, embedded in the program).
         /// </summary>
         internal static string raphael_2_1_4_min
         {
-            get { return "/* drawing library: not needed by the plain gauge in justgage.js */\r\n"; }
+            get
+            {
+                using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Alvovio.Diag.QuavoTiaTools.Properties.raphael-min.js"))
+                using (var reader = new System.IO.StreamReader(stream))
+                    return reader.ReadToEnd();
+            }
         }
 
         internal static Bitmap icon_NCTU
