@@ -22,7 +22,10 @@ namespace Alvovio.Diag
 
             if (!BrileRo.Current.IsUiDisplayed())
             {
-                return CollectSilent(cmdline);
+                int result = CollectSilent(cmdline);
+                // The Ipc servers shut down their client processes (IpcClient64), whose listening threads would keep the program.
+                CommonEvents.DoDuringAppShutdown();
+                return result;
             }
 
             ShowMainWindow(cmdline);

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Alvovio.Diag.Framework.NativeApi.Cmd;
 
 namespace Alvovio.Diag.Framework.NativeApi
 {
@@ -10,8 +11,16 @@ namespace Alvovio.Diag.Framework.NativeApi
     [Serializable]
     public abstract class NativeApiCmd
     {
-        private static int _LastCommandId;
+        /// <summary>
+        /// The command kinds that the native API server (IpcClient64) runs; a command's CommandId is
+        /// the place of its kind here.
+        /// </summary>
+        private static readonly Type[] _Commands = { typeof(GetOsProcess64), typeof(CollectMinidumps), typeof(GetWinFolders), typeof(OracleDbCmd) };
 
+        /// <summary>
+        /// The kind of the command, which the server runs it by; the answer comes back to its caller
+        /// by the Ipc session it was sent in, as the Java client's answers do.
+        /// </summary>
         public int CommandId { get; private set; }
 
         /// <summary>
@@ -26,9 +35,22 @@ namespace Alvovio.Diag.Framework.NativeApi
 
         protected NativeApiCmd()
         {
-            CommandId = Interlocked.Increment(ref _LastCommandId);
+            CommandId = Array.IndexOf(_Commands, GetType());
             InstanceId = Thread.CurrentThread.ManagedThreadId;
         }
+
+        /// <summary>
+        /// A command of the given kind, made in the native API server to run what it is sent.
+        /// </summary>
+        internal static NativeApiCmd Create(int commandId)
+        {
+            return (NativeApiCmd)Activator.CreateInstance(_Commands[commandId]);
+        }
+
+        /// <summary>
+        /// The command's work, done in the native API server; returns the data of its answer.
+        /// </summary>
+        internal abstract object Execute(object parameter);
 
         protected T Run<T>(NativeApiServer server, object parameter, int timeoutMs)
         {

@@ -8,7 +8,7 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
     /// server; every outcome comes back as a Result.
     /// </summary>
     [Serializable]
-    public class DbAccessCmd : NativeApiCmd
+    public abstract class DbAccessCmd : NativeApiCmd
     {
         public enum Status
         {
@@ -89,6 +89,7 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
             public Command Command { get; private set; }
             public ConnectionInfo ConnectionInfo { get; private set; }
             public string Sql { get; private set; }
+            public bool IsAssemblyInPath { get; set; }
 
             public CommandInfo(Command command, ConnectionInfo connectionInfo)
             {
@@ -104,10 +105,17 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
         }
 
         /// <summary>
+        /// True when the provider assembly is taken from a folder of %Path% rather than from the
+        /// registered providers.
+        /// </summary>
+        public bool IsAssemblyInPath { get; set; }
+
+        /// <summary>
         /// Runs the command in the native API server and hands back the result it answered.
         /// </summary>
         public void Run(NativeApiServer server, CommandInfo commandInfo, out Result result)
         {
+            commandInfo.IsAssemblyInPath = IsAssemblyInPath;
             result = Run<Result>(server, commandInfo, 30000);
         }
     }

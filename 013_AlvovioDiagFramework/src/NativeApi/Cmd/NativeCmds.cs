@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.InteropServices;
 
 namespace Alvovio.Diag.Framework.NativeApi.Cmd
 {
@@ -27,6 +31,29 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
         public void Run(List<int> processIds, out List<ProcInfo> processes, int timeoutMs)
         {
             processes = Run<List<ProcInfo>>(NativeApiServer.Current, processIds, timeoutMs);
+        }
+
+        internal override object Execute(object parameter)
+        {
+            var processes = new List<ProcInfo>();
+            foreach (var id in (List<int>)parameter)
+            {
+                try
+                {
+                    using (var process = Process.GetProcessById(id))
+                    {
+                        var info = new ProcInfo { processId = id, imagePath = process.MainModule.FileName };
+                        foreach (ProcessModule module in process.Modules)
+                            info.modules.Add(new ModuleInfo { name = module.ModuleName, path = module.FileName });
+                        processes.Add(info);
+                    }
+                }
+                catch (Exception)
+                {
+                    // A process that has ended or cannot be read is left out; its row keeps no file.
+                }
+            }
+            return processes;
         }
     }
 
@@ -59,6 +86,35 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
         {
             dumps = Run<List<ProcessId>>(NativeApiServer.Current, parameters, timeoutMs);
         }
+
+        [DllImport("dbghelp.dll", SetLastError = true)]
+        private static extern bool MiniDumpWriteDump(IntPtr hProcess, int processId, SafeHandle hFile, int dumpType, IntPtr exceptionParam, IntPtr userStreamParam, IntPtr callbackParam);
+
+        internal override object Execute(object parameter)
+        {
+            var parameters = (MinidumpParams)parameter;
+            foreach (var process in parameters.processes)
+            {
+                var file = Path.Combine(parameters.tempdir, process.name + "_" + process.id + ".dmp");
+                try
+                {
+                    using (var target = Process.GetProcessById(process.id))
+                    using (var stream = File.Create(file))
+                    {
+                        // MiniDumpNormal (0) or MiniDumpWithFullMemory (2).
+                        if (!MiniDumpWriteDump(target.Handle, process.id, stream.SafeFileHandle, process.IsProcessDumpTypeNormal ? 0 : 2, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero))
+                            throw new Win32Exception();
+                    }
+                }
+                catch
+                {
+                    File.Delete(file);
+                    throw;
+                }
+                process.name = file;
+            }
+            return parameters.processes;
+        }
     }
 
     /// <summary>
@@ -77,6 +133,21 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
         public void Run(ref List<WinFolderInfo> folders)
         {
             folders = Run<List<WinFolderInfo>>(NativeApiServer.Current, null, 30000);
+        }
+
+        /// <summary>
+        /// The folders of Environment.SpecialFolder as this 64-bit process sees them, by their names.
+        /// </summary>
+        internal override object Execute(object parameter)
+        {
+            var folders = new List<WinFolderInfo>();
+            foreach (var name in Enum.GetNames(typeof(Environment.SpecialFolder)))
+            {
+                var path = Environment.GetFolderPath((Environment.SpecialFolder)Enum.Parse(typeof(Environment.SpecialFolder), name));
+                if (path.Length > 0)
+                    folders.Add(new WinFolderInfo { Name = name, Path = path });
+            }
+            return folders;
         }
     }
 }

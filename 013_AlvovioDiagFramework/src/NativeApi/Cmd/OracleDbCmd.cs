@@ -17,12 +17,6 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
         [NonSerialized]
         private DbConnection _Connection;
 
-        /// <summary>
-        /// True when the provider assembly is taken from a folder of %Path% rather than from the
-        /// registered providers.
-        /// </summary>
-        public bool IsAssemblyInPath { get; set; }
-
         public Result LoadAssembly(ConnectionInfo connectionInfo, bool throwExceptionIfFailed)
         {
             try
@@ -38,6 +32,26 @@ namespace Alvovio.Diag.Framework.NativeApi.Cmd
                 if (throwExceptionIfFailed)
                     throw;
                 return new Result(Status.Exception, ex);
+            }
+        }
+
+        /// <summary>
+        /// A command sent by DbOracle64, run in the native API server on this caller's connection.
+        /// </summary>
+        internal override object Execute(object parameter)
+        {
+            var info = (CommandInfo)parameter;
+            IsAssemblyInPath = info.IsAssemblyInPath;
+            switch (info.Command)
+            {
+                case Command.Load:
+                    return LoadAssembly(info.ConnectionInfo, throwExceptionIfFailed: true);
+                case Command.ExecuteRows:
+                    return ExecuteRows(info.Sql);
+                case Command.ExecuteScalar:
+                    return ExecuteScalar(info.Sql);
+                default:
+                    return ExecuteNonScalar(info.Sql);
             }
         }
 
