@@ -7,6 +7,8 @@ using Alvovio.Diag;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Document;
 using Alvovio.Diag.Framework;
+using Alvovio.Diag.Products;
+using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Xunit;
@@ -44,6 +46,12 @@ namespace Alvovio.Tests
             var startup = new StartupSymHelp(Program.Start(new[] { "/noup" }));
             startup.Init();
             startup.DoInitialDataCollection();
+            // The endpoint product as its plug-in loads it when installed: its product list scans only then.
+            var sepc = new SEPC();
+            sepc.Init(new ObjectName("Part014"));
+            sepc.Status = ProductStatus.Installed;
+            sepc.Version = "14.3";
+            sepc.Load(new ObjectName("Part014"));
             using (Db db = App.Current.Sdb.OpenDb())
             {
                 foreach (var category in new[] { ProdScan.CategoryType.PassiveScan, ProdScan.CategoryType.ProductState, ProdScan.CategoryType.ProactiveServices })
@@ -69,7 +77,7 @@ namespace Alvovio.Tests
             using (var docx = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(file, false))
             {
                 string text = docx.MainDocumentPart.Document.Body.InnerText;
-                Assert.Contains("No protection product is installed", text);
+                Assert.Contains("Protection products are installed", text);
                 Assert.Contains("SEPC_LT", text);
                 Assert.DoesNotContain("Processes", text);
                 Assert.Contains("Completed_LT", Assert.Single(docx.MainDocumentPart.ChartParts).ChartSpace.InnerXml);
