@@ -4,13 +4,16 @@ using System.Collections.Generic;
 namespace Alvovio.Diag.Framework
 {
 	/// <summary>
-	/// The select of a view's Sql in a form XmlSerializer writes with the view: the select text
-	/// (values as literals) and the display hints the Sql carries.
+	/// The select of a view's Sql in a form XmlSerializer writes with the view: the select text,
+	/// its values as the parameters @p0, @p1 ... in Parameters, and the display hints the Sql
+	/// carries.
 	/// </summary>
 	[Serializable]
 	public class SqlSelectSerialize
 	{
 		public string Select;
+		/// <summary>The values of the select's parameters, in the order of their names.</summary>
+		public List<object> Parameters;
 		public List<string[]> FieldConverters;
 		public List<string> FieldsNotDisplayed;
 		public List<FieldDisplayType> FieldDisplayTypes;
@@ -21,7 +24,9 @@ namespace Alvovio.Diag.Framework
 
 		public SqlSelectSerialize(Sql sql)
 		{
-			Select = sql.ToString();
+			var parameters = new List<KeyValuePair<string, FieldValue>>();
+			Select = sql.SelectSql(parameters);
+			Parameters = parameters.ConvertAll(p => p.Value.Value);
 			FieldConverters = sql.FieldConverters;
 			FieldsNotDisplayed = sql.FieldsNotDisplayed;
 			FieldDisplayTypes = sql.FieldDisplayTypes;

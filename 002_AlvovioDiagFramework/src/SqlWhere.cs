@@ -137,7 +137,7 @@ namespace Alvovio.Diag.Framework
 				case Operator.IsNull:
 					return "IS NULL";
 				case Operator.In:
-					return string.Format("IN ({0})", ValueList(c.Value));
+					return string.Format("IN ({0})", ValueList(c.Value, parameters));
 				case Operator.InSelect:
 					var select = c.Value as SqlInst;
 					return string.Format("IN ({0})", select != null ? select.SelectSql(parameters) : Convert.ToString(c.Value));
@@ -163,17 +163,18 @@ namespace Alvovio.Diag.Framework
 		}
 
 		/// <summary>
-		/// A value list: text as given (already escaped), a collection as escaped literals.
+		/// A value list: text as given (already escaped SQL), a collection's items as parameters
+		/// (literals when parameters is null).
 		/// </summary>
-		static string ValueList(object value)
+		static string ValueList(object value, List<KeyValuePair<string, FieldValue>> parameters)
 		{
 			if (value is string) { return (string)value; }
 			var list = value as System.Collections.IEnumerable;
-			if (list == null) { return SqlBase.Literal(value); }
+			if (list == null) { return Value(value, parameters); }
 			var parts = new List<string>();
 			foreach (var item in list)
 			{
-				parts.Add(SqlBase.Literal(item));
+				parts.Add(Value(item, parameters));
 			}
 			return string.Join(",", parts.ToArray());
 		}
