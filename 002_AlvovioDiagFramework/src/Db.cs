@@ -329,8 +329,9 @@ namespace Alvovio.Diag.Framework
 			Always = Yes,
 			ALWAYS = Yes,
 			Exception = Yes,
-			BugReport = Yes,
-			Sdr = Yes
+			// Names of their own; like every value but No, they throw.
+			BugReport = 2,
+			Sdr = 3
 		}
 
 		public DbException() : base()

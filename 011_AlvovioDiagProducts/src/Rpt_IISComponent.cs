@@ -158,7 +158,10 @@ namespace Alvovio.Diag.Products
             var sdSys = DbVarClass<Os.SdSystem>.Lookup(Db, App.Current.ExecutionDir);
             // On any other platform the empty RptTestMultipleCol is returned, and Run adds it as
             // is.
-            if (sdSys.PlatformType == Framework.SdOs.OsPlatformType.Windows)
+            // Windows stands for either platform type a Windows system has, workstation or server.
+            var platform = sdSys.PlatformType;
+            if (platform == Framework.SdOs.OsPlatformType.Windows || platform == Framework.SdOs.OsPlatformType.Workstation
+                || platform == Framework.SdOs.OsPlatformType.Server)
             {
                 // Version 7.0 and later check every listed component and service. Older versions
                 // check only W3SVC.

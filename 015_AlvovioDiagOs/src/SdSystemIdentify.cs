@@ -95,7 +95,7 @@ namespace Alvovio.Diag.Os
 
             List<SdSystemIdentify> list;
             // Returns null when the key is absent or no entry has the requested platform type.
-            return _Dictionary60.TryGetValue(id, out list) ? list.Find(p => p.PlatformType == platformType) : null;
+            return _Dictionary60.TryGetValue(id, out list) ? list.Find(p => IsFor(p, platformType)) : null;
         }
 
         /// <summary>
@@ -106,7 +106,16 @@ namespace Alvovio.Diag.Os
             var id = Convert.ToInt32(idStr);
 
             List<SdSystemIdentify> list;
-            return _Dictionary100.TryGetValue(id, out list) ? list.Find(p => p.PlatformType == platformType) : null;
+            return _Dictionary100.TryGetValue(id, out list) ? list.Find(p => IsFor(p, platformType)) : null;
+        }
+
+        /// <summary>
+        /// A Temporary entry is the one a Workstation finds; the others are found by their own type.
+        /// </summary>
+        static bool IsFor(SdSystemIdentify entry, OsPlatformType platformType)
+        {
+            return entry.PlatformType == platformType
+                || (entry.PlatformType == OsPlatformType.Temporary && platformType == OsPlatformType.Workstation);
         }
     }
 }

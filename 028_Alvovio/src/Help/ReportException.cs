@@ -41,7 +41,7 @@ namespace Alvovio.Help
 			{
 				ToDb();
 			}
-			if ((_To & To.Log) == To.Log)
+			if ((_To & To.Log) == To.Log || (_To & ~To.All) != 0)
 			{
 				ToLog();
 			}
@@ -227,14 +227,19 @@ namespace Alvovio.Help
 			Log = 8,
 			All = 255,
 
-			// Other names callers use, by the destination they name.
-			Both = AlvovioAndDb, UserAndAlvovio = AlvovioAndUser, DebugLogAndDb = Log | Db,
-			App = Alvovio, Az = Alvovio, BugReportEmail = Alvovio, DARWIN = Alvovio, MethodSupport = Alvovio,
-			TechSupport = Alvovio, ServerLegacy = Alvovio, SymDiag = Alvovio, Sdr = Alvovio, ReportAndForget = Alvovio,
-			Customer = User, Dialog = User, MessageBoxStackTrace = User,
-			DBStored = Db, Database = Db, LocalDb = Db, Document = Db,
-			Console = Log, DcLog = Log, Debug = Log, Developer = Log, DeveloperLog = Log, Diag = Log,
-			Logs = Log, Newline = Log, EventLog = Log, EventLogAndFile = Log,
+			// Other names callers use for the destinations above.
+			UserAndAlvovio = AlvovioAndUser, DebugLogAndDb = Log | Db,
+			Database = Db, DBStored = Db, LocalDb = Db,
+			Debug = Log, DeveloperLog = Log, Logs = Log,
+			Dialog = User, MessageBoxStackTrace = User,
+
+			// Destinations of their own, which the program has no writer for: Report keeps them
+			// in the debug log.
+			Both = 1 << 8, App = 1 << 9, Az = 1 << 10, BugReportEmail = 1 << 11, DARWIN = 1 << 12,
+			MethodSupport = 1 << 13, TechSupport = 1 << 14, ServerLegacy = 1 << 15, SymDiag = 1 << 16,
+			Sdr = 1 << 17, ReportAndForget = 1 << 18, Customer = 1 << 19, Document = 1 << 20,
+			Console = 1 << 21, DcLog = 1 << 22, Developer = 1 << 23, Diag = 1 << 24, Newline = 1 << 25,
+			EventLog = 1 << 26, EventLogAndFile = 1 << 27,
 		}
 	}
 }

@@ -31,9 +31,10 @@ namespace Alvovio.Diag.Framework
         {
 			Workstation = 0,
 			Server = 1,
-			// Other names callers use: the non-server entries of SdSystemIdentify, and Windows.
-			Temporary = Workstation,
-			Windows = Workstation,
+			/// <summary>The non-server entries of SdSystemIdentify: the ones a Workstation finds.</summary>
+			Temporary = 2,
+			/// <summary>Either platform type of a Windows system, Workstation or Server.</summary>
+			Windows = 3,
         }
         /// <summary>
         /// Members from Win95 to WinXP64 are numbered implicitly from 1 in declaration order,

@@ -8,9 +8,10 @@ namespace Alvovio.Diag.Framework
     public class SdVersion
     {
         /// <summary>
-        /// Every version kind callers name is compared as dotted numbers.
+        /// The kind of version. The kinds after Dotted are the ones callers name; each is written
+        /// as dotted numbers, so each is parsed and compared as Dotted.
         /// </summary>
-        public enum Type { Dotted, Normal = Dotted, Application = Dotted, Full = Dotted, IIS = Dotted, LooseVersioning = Dotted, ProdVer = Dotted, Product = Dotted, Sd = Dotted, Std = Dotted, ProdVer2 = Dotted }
+        public enum Type { Dotted, Normal, Application, Full, IIS, LooseVersioning, Product, Sd, Std, ProdVer2 }
         public enum Result { Error, NotInstalled, LessThan, Equal, GreaterThan, Less = LessThan, Greater = GreaterThan }
 
         private Type _Type;
@@ -21,6 +22,21 @@ namespace Alvovio.Diag.Framework
         public static bool IsNullOrEmpty(SdVersion version) { return (version == null || version.VersionIsNullOrEmpty); }
 
         public SdVersion(Type type, string version) { _Type = type; _VersionStr = version; }
+
+        /// <summary>
+        /// The kind a version is parsed as: the kinds callers name are dotted numbers.
+        /// </summary>
+        private static Type ParsedAs(Type type)
+        {
+            switch (type)
+            {
+                case Type.Normal: case Type.Application: case Type.Full: case Type.IIS: case Type.LooseVersioning:
+                case Type.Product: case Type.Sd: case Type.Std: case Type.ProdVer2:
+                    return Type.Dotted;
+                default:
+                    return type;
+            }
+        }
 
         public static bool operator <(SdVersion v1, SdVersion v2) { return v1.CompareTo(v2) < 0; }
         public static bool operator <=(SdVersion v1, SdVersion v2) { return v1.CompareTo(v2) <= 0; }
@@ -33,7 +49,7 @@ namespace Alvovio.Diag.Framework
             // Throws when either version is null or empty, so the comparison operators throw as
             // well, and so does a null left operand.
             if (VersionIsNullOrEmpty || IsNullOrEmpty(that)) throw new ArgumentNullException();
-            if (_Type == Type.Dotted && that._Type == Type.Dotted)
+            if (ParsedAs(_Type) == Type.Dotted && ParsedAs(that._Type) == Type.Dotted)
             {
                 var v1 = SplitDottedDecimal(_VersionStr);
                 var v2 = SplitDottedDecimal(that._VersionStr);
@@ -52,7 +68,7 @@ namespace Alvovio.Diag.Framework
 
         public List<int> SplitDottedDecimal()
         {
-            if (_Type != Type.Dotted) throw new ArgumentException("SdVersion Type is not Dotted, type is: " + _Type);
+            if (ParsedAs(_Type) != Type.Dotted) throw new ArgumentException("SdVersion Type is not Dotted, type is: " + _Type);
             return SplitDottedDecimal(_VersionStr);
         }
 
@@ -67,7 +83,7 @@ namespace Alvovio.Diag.Framework
         [TESTED]
         public Result CompareTo(string version)
         {
-            switch (_Type)
+            switch (ParsedAs(_Type))
             {
                 case Type.Dotted:
                     return CompareToDottedStr(version);
@@ -165,7 +181,7 @@ namespace Alvovio.Diag.Framework
 
         public override string ToString()
         {
-            switch (_Type)
+            switch (ParsedAs(_Type))
             {
                 case Type.Dotted:
                     return _VersionStr;

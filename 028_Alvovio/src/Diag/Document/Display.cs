@@ -15,8 +15,11 @@ namespace Alvovio.Diag.Document
 		ConfigReviewAndProtectionOverview = ConfigurationReview | ProtectionOverview,
 		BreakFix                          = 4,
 
-		// Other names callers use.
-		Detail = ConfigurationReview, ConfigReview = ConfigurationReview, SaveProWebExported = ConfigurationReview,
-		PreSales = ProtectionOverview, SaveProWebExported2 = ConfigurationReview, WITHOUT_QUESTION = ProtectionOverview,
+		/// <summary>The proactive-service document shown on its page (SdPsFlowDoc).</summary>
+		PreSales                          = 8,
+
+		// Other names callers use: the detail (configuration review) document, the one the
+		// configuration review saves, and the protection overview saved without asking.
+		Detail = ConfigurationReview, SaveProWebExported2 = ConfigurationReview, WITHOUT_QUESTION = ProtectionOverview,
 	}
 }

@@ -23,9 +23,14 @@ namespace Alvovio.Diag.Framework
         ReportThreatAnalysis = 9,
         ReportSEPAnalysis = 10,
 
+		/// <summary>The threat page was closed (SMRUiScanViewModel.Close).</summary>
+		Exit = 11,
+		/// <summary>Added to a result when the scan changed the programs it found (set to be removed).</summary>
+		Modified = 16,
+
 		// Other names callers use.
-		Undefined = NoReport, Exit = NoReport,
-		OK = Report, Ok = Report, Complete = Report, ScanCompleted = Report, Modified = Report,
+		Undefined = NoReport,
+		OK = Report, Ok = Report, Complete = Report, ScanCompleted = Report,
 		Cancel = Canceled, Interrupted = Canceled,
 		Exception = SmrException, NotOkFaulted = SmrException,
 		Reboot = RebootRemove, PendingReboot = RebootRemove, NotOkRebootRequired = RebootRemove,
