@@ -21,16 +21,42 @@ namespace Alvovio.Stubs
         /// <summary>Listens on 127.0.0.1:port, prints "READY http://127.0.0.1:PORT" and answers until the process ends.</summary>
         public static void Serve(int port, Action<HttpListenerContext> answer)
         {
+            Listen(port, answer);
+            Ready(port);
+        }
+
+        /// <summary>
+        /// Listens on 127.0.0.1:port and answers on the thread pool until the listener is closed; an answer that
+        /// fails is written to stderr.
+        /// </summary>
+        public static HttpListener Listen(int port, Action<HttpListenerContext> answer)
+        {
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); }
+                    catch (Exception) { return; }
+                    ThreadPool.QueueUserWorkItem(_ =>
+                    {
+                        try { answer(context); }
+                        catch (Exception e) { Console.Error.WriteLine(e); }
+                    });
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        /// <summary>Prints "READY http://127.0.0.1:PORT" (the line the tests wait for) and waits until the process ends.</summary>
+        public static void Ready(int port)
+        {
             Console.WriteLine("READY http://127.0.0.1:" + port);
             Console.Out.Flush();
-            while (listener.IsListening)
-            {
-                HttpListenerContext context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(_ => answer(context));
-            }
+            Thread.Sleep(Timeout.Infinite);
         }
     }
 }

@@ -6,14 +6,13 @@
 // for every queried hash. Known files come from a data file, one a line:
 //   sha256 reputation first-seen(yyyy-MM-dd) prevalence trusted(0|1)
 // A hash it does not know gets reputation 0, first seen 0, prevalence 0 and no community data.
-// Run: RepServer.exe data-file [port]
+// Run: RepServer.exe data-file [port]; prints "READY http://127.0.0.1:PORT".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace Alvovio.Stubs
 {
@@ -21,10 +20,9 @@ namespace Alvovio.Stubs
     {
         class Known { public int Reputation, Prevalence; public long FirstSeen; public bool Trusted; }
 
-        readonly HttpListener _Listener = new HttpListener();
+        readonly HttpListener _Listener;
         readonly Dictionary<string, Known> _Known = new Dictionary<string, Known>(StringComparer.OrdinalIgnoreCase);
         readonly List<string> _Queried = new List<string>();
-        readonly Thread _Thread;
 
         public int Port { get; private set; }
 
@@ -48,22 +46,7 @@ namespace Alvovio.Stubs
                 };
             }
             Port = port != 0 ? port : HttpStandIn.FreePort();
-            _Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-            _Listener.Start();
-            _Thread = new Thread(Serve) { IsBackground = true };
-            _Thread.Start();
-        }
-
-        void Serve()
-        {
-            while (_Listener.IsListening)
-            {
-                HttpListenerContext ctx;
-                try { ctx = _Listener.GetContext(); }
-                catch (Exception) { return; }
-                try { Answer(ctx); }
-                catch (Exception) { }
-            }
+            _Listener = HttpStandIn.Listen(Port, Answer);
         }
 
         void Answer(HttpListenerContext ctx)
@@ -112,10 +95,7 @@ namespace Alvovio.Stubs
                 Environment.Exit(2);
             }
             using (var server = new RepServer(args[0], args.Length > 1 ? int.Parse(args[1]) : 0))
-            {
-                Console.WriteLine("listening on 127.0.0.1:" + server.Port);
-                Thread.Sleep(Timeout.Infinite);
-            }
+                HttpStandIn.Ready(server.Port);
         }
     }
 }

@@ -4,8 +4,8 @@
 //  - /entt with a "ping" field: 200. Without it (knowledge request): 302 to /kb/<error> here.
 //  - any other POST: 200, body = number of requests recorded so far.
 //  - GET: a plain-text page listing the recorded requests, one a line.
-// Run: TelemetryServer.exe [port]; point the CedServer setting at 127.0.0.1:port and the
-// TelemetryUrl setting at http://127.0.0.1:port/n/p.
+// Run: TelemetryServer.exe [port]; prints "READY http://127.0.0.1:PORT", then one line a request.
+// Point the CedServer setting at 127.0.0.1:PORT and the TelemetryUrl setting at http://127.0.0.1:PORT/n/p.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -36,7 +36,7 @@ namespace Alvovio.Stubs
 
     public class TelemetryServer : IDisposable
     {
-        private readonly HttpListener _Listener = new HttpListener();
+        private readonly HttpListener _Listener;
         private readonly object _Busy = new object();
         private readonly List<TelemetryRecord> _Records = new List<TelemetryRecord>();
 
@@ -46,9 +46,8 @@ namespace Alvovio.Stubs
         public TelemetryServer(int port = 0)
         {
             Port = port != 0 ? port : HttpStandIn.FreePort();
-            _Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-            _Listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            // One request at a time, so Dispose waits for the one being answered.
+            _Listener = HttpStandIn.Listen(Port, context => { lock (_Busy) Answer(context); });
         }
 
         public string BaseUrl { get { return "http://127.0.0.1:" + Port; } }
@@ -71,21 +70,6 @@ namespace Alvovio.Stubs
                     int left = (int)(end - DateTime.UtcNow).TotalMilliseconds;
                     if (left <= 0) return null;
                     Monitor.Wait(_Records, left);
-                }
-            }
-        }
-
-        private void Serve()
-        {
-            while (_Listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = _Listener.GetContext(); }
-                catch { return; }
-                lock (_Busy)
-                {
-                    try { Answer(context); }
-                    catch (Exception e) { Console.Error.WriteLine(e); }
                 }
             }
         }
@@ -151,10 +135,7 @@ namespace Alvovio.Stubs
         public static void Main(string[] args)
         {
             using (var server = new TelemetryServer(args.Length > 0 ? int.Parse(args[0]) : 0))
-            {
-                Console.WriteLine("Telemetry stand-in listening on " + server.BaseUrl + " (Ctrl+C to stop)");
-                Thread.Sleep(Timeout.Infinite);
-            }
+                HttpStandIn.Ready(server.Port);
         }
     }
 }
