@@ -9,13 +9,6 @@ namespace Alvovio.Diag.Framework
 	/// </summary>
 	public abstract class Table
 	{
-		/// <summary>
-		/// Table name of a table class: the class name.
-		/// </summary>
-		public static string NameOf(Type tableType)
-		{
-			return tableType.Name;
-		}
 	}
 
 	/// <summary>
