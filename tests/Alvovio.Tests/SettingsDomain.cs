@@ -26,6 +26,9 @@ namespace Alvovio.Tests
 
         public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
 
+        /// <summary>A T made in the domain; a MarshalByRefObject T is used from here through a proxy.</summary>
+        public T Create<T>() { return (T)_Domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName); }
+
         public object this[string key] { get { return _Domain.GetData(key); } set { _Domain.SetData(key, value); } }
 
         public void Dispose()

@@ -1,19 +1,24 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Alvovio.Stubs;
 
 namespace Alvovio.Tests
 {
     /// <summary>
     /// Runs the stand-in stubs/NAME under Mono (built first when its exe is missing) and takes its
-    /// address from the "READY url" line it prints; Dispose stops it.
+    /// addresses from the "READY url ..." line it prints; what it prints later is read and dropped.
+    /// Dispose stops it.
     /// </summary>
     public sealed class StubProcess : IDisposable
     {
         public string Url { get; }
+        /// <summary>Every address of the READY line (Url is the first).</summary>
+        public string[] Urls { get; }
         readonly Process _Process;
 
         public StubProcess(string name, string args = "")
@@ -35,7 +40,10 @@ namespace Alvovio.Tests
             var ready = _Process.StandardOutput.ReadLine() ?? "";
             if (!ready.StartsWith("READY"))
                 throw new InvalidOperationException(name + " did not start: " + ready + _Process.StandardError.ReadToEnd());
-            Url = ready.Split(' ')[1];
+            Urls = ready.Split(' ').Skip(1).ToArray();
+            Url = Urls[0];
+            var output = _Process.StandardOutput;
+            new Thread(() => { try { while (output.ReadLine() != null) { } } catch (Exception) { } }) { IsBackground = true }.Start();
         }
 
         static Process Start(string file, string args)

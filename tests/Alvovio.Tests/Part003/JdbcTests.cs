@@ -16,7 +16,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 11, jobs 1-4: queries through DbJdbc / JbcCmd and the Java client (IpcClient.jar) against
+    /// Queries through DbJdbc / JbcCmd and the Java client (IpcClient.jar) against
     /// the PostgreSQL server that .ci/run starts on 127.0.0.1 (database, user and password "alvtest";
     /// ALVOVIO_PG_URL, ALVOVIO_PG_USER, ALVOVIO_PG_PASSWORD override them).
     /// </summary>

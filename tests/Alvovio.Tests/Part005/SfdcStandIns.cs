@@ -13,7 +13,7 @@ namespace Alvovio.Tests
     /// <summary>
     /// Starts what the support-case jobs talk to, all on 127.0.0.1: the CaseService stand-in
     /// (sign-in, OAuth, case web service), Debian's pyftpdlib FTP server as the upload server,
-    /// and a listener that collects telemetry pings. The product runs in its own AppDomain whose
+    /// and the telemetry stand-in for the pings. The product runs in a SettingsDomain whose
     /// application settings point every address at these.
     /// </summary>
     public sealed class SfdcStandIns : IDisposable
@@ -29,23 +29,15 @@ namespace Alvovio.Tests
         /// </summary>
         public SfdcRunner DownRunner { get; }
 
-        readonly Process _CaseService, _Ftp;
-        readonly HttpListener _Ced;
-        readonly List<string> _Pings = new List<string>();
-        readonly List<AppDomain> _Domains = new List<AppDomain>();
-        readonly List<string> _Configs = new List<string>();
+        readonly StubProcess _CaseService = new StubProcess("CaseService");
+        readonly Process _Ftp;
+        readonly TelemetryServer _Ced = new TelemetryServer();
+        readonly List<SettingsDomain> _Domains = new List<SettingsDomain>();
 
         public SfdcStandIns()
         {
-            var exe = FindCaseService();
-            _CaseService = Start("mono", "\"" + exe + "\"");
-            var ready = _CaseService.StandardOutput.ReadLine() ?? "";
-            if (!ready.StartsWith("READY"))
-                throw new InvalidOperationException("CaseService did not start: " + ready + _CaseService.StandardError.ReadToEnd());
-            var parts = ready.Split(' ');
-            Http = parts[1];
-            Https = parts[2];
-            new Thread(() => { while (_CaseService.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
+            Http = _CaseService.Urls[0];
+            Https = _CaseService.Urls[1];
 
             FtpRoot = Path.Combine(Path.GetTempPath(), "sfdc-ftp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(FtpRoot);
@@ -55,38 +47,24 @@ namespace Alvovio.Tests
             WaitForPort(FtpPort);
             DeadPort = HttpStandIn.FreePort();
 
-            int cedPort = HttpStandIn.FreePort();
-            _Ced = new HttpListener();
-            _Ced.Prefixes.Add("http://127.0.0.1:" + cedPort + "/");
-            _Ced.Start();
-            new Thread(CollectPings) { IsBackground = true }.Start();
-
             Post("/admin/seed", Seed);
-            Runner = StartDomain(cedPort, FtpPort);
-            DownRunner = StartDomain(cedPort, DeadPort);
+            Runner = StartDomain(FtpPort);
+            DownRunner = StartDomain(DeadPort);
         }
 
-        SfdcRunner StartDomain(int cedPort, int ftpPort)
+        SfdcRunner StartDomain(int ftpPort)
         {
-            var config = Path.GetTempFileName();
-            _Configs.Add(config);
-            File.WriteAllText(config, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
-                Setting("SfdcAuthProxy", Http + "/AuthenticationServices/rest/identity/1.0/authenticate/saml") +
-                Setting("SfdcWebService", Http + "/services/Soap/class/WSH") +
-                Setting("SfdcOAuthRevoke", Http + "/services/oauth2/revoke") +
-                Setting("EvidenceUploadServer", "ftp://127.0.0.1:" + ftpPort) +
-                Setting("AgentPickupUploadServer", "ftp://127.0.0.1:" + ftpPort) +
-                Setting("MFTUploadServer", "ftp://127.0.0.1:" + ftpPort) +
-                Setting("CedServer", "127.0.0.1:" + cedPort) +
-                Setting("TelemetryUrl", "http://127.0.0.1:" + cedPort + "/n/p") +
-                "</appSettings></configuration>");
-            var domain = AppDomain.CreateDomain("sfdc" + _Domains.Count, null, new AppDomainSetup
-            {
-                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
-                ConfigurationFile = config
-            });
+            var domain = new SettingsDomain("sfdc" + _Domains.Count,
+                "SfdcAuthProxy", Http + "/AuthenticationServices/rest/identity/1.0/authenticate/saml",
+                "SfdcWebService", Http + "/services/Soap/class/WSH",
+                "SfdcOAuthRevoke", Http + "/services/oauth2/revoke",
+                "EvidenceUploadServer", "ftp://127.0.0.1:" + ftpPort,
+                "AgentPickupUploadServer", "ftp://127.0.0.1:" + ftpPort,
+                "MFTUploadServer", "ftp://127.0.0.1:" + ftpPort,
+                "CedServer", "127.0.0.1:" + _Ced.Port,
+                "TelemetryUrl", _Ced.BaseUrl + "/n/p");
             _Domains.Add(domain);
-            var runner = (SfdcRunner)domain.CreateInstanceAndUnwrap(typeof(SfdcRunner).Assembly.FullName, typeof(SfdcRunner).FullName);
+            var runner = domain.Create<SfdcRunner>();
             runner.Init(Https);
             return runner;
         }
@@ -119,32 +97,6 @@ namespace Alvovio.Tests
     { 'Id': 'CASE-43', 'CaseNumber': '00000043', 'AccountId': 'ACC-A', 'ContactId': 'CON-A', 'Product_ESS__c': 'PRD-EP', 'Subject': 'Old closed case', 'Status': 'Closed' } ]
 }";
 
-        static string Setting(string key, string value)
-        {
-            return "<add key=\"" + key + "\" value=\"" + value + "\" />";
-        }
-
-        /// <summary>
-        /// The stand-in's build output, built here first when it is not there yet.
-        /// </summary>
-        static string FindCaseService()
-        {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "CaseService")))
-                dir = dir.Parent;
-            if (dir == null)
-                throw new InvalidOperationException("stubs/CaseService not found");
-            var project = Path.Combine(dir.FullName, "stubs", "CaseService");
-            var exe = Path.Combine(project, "bin", "Debug", "net48", "CaseService.exe");
-            if (!File.Exists(exe))
-            {
-                var build = Start("dotnet", "build \"" + project + "\" -nologo -v:q");
-                build.StandardOutput.ReadToEnd();
-                build.WaitForExit();
-            }
-            return exe;
-        }
-
         static Process Start(string exe, string args)
         {
             return Process.Start(new ProcessStartInfo(exe, args)
@@ -173,42 +125,12 @@ namespace Alvovio.Tests
             throw new InvalidOperationException("nothing listens on port " + port);
         }
 
-        void CollectPings()
-        {
-            while (_Ced.IsListening)
-            {
-                try
-                {
-                    var ctx = _Ced.GetContext();
-                    using (var r = new StreamReader(ctx.Request.InputStream))
-                    {
-                        var text = ctx.Request.Url.Query + "&" + r.ReadToEnd();
-                        lock (_Pings) _Pings.Add(text);
-                    }
-                    ctx.Response.StatusCode = 200;
-                    ctx.Response.Close();
-                }
-                catch
-                {
-                    return;
-                }
-            }
-        }
-
         /// <summary>
         /// Waits up to ten seconds for a ping whose text holds every one of parts.
         /// </summary>
         public bool WaitForPing(params string[] parts)
         {
-            for (int i = 0; i < 100; i++)
-            {
-                lock (_Pings)
-                    foreach (var p in _Pings)
-                        if (Array.TrueForAll(parts, part => p.Contains(part)))
-                            return true;
-                Thread.Sleep(100);
-            }
-            return false;
+            return _Ced.WaitFor(r => Array.TrueForAll(parts, r.ToString().Contains)) != null;
         }
 
         public string Post(string path, string json)
@@ -229,12 +151,11 @@ namespace Alvovio.Tests
 
         public void Dispose()
         {
-            foreach (var d in _Domains)
-                try { AppDomain.Unload(d); } catch { }
-            foreach (var p in new[] { _CaseService, _Ftp })
-                try { p.Kill(); p.WaitForExit(5000); } catch { }
-            try { _Ced.Close(); } catch { }
-            try { Directory.Delete(FtpRoot, true); _Configs.ForEach(File.Delete); } catch { }
+            _Domains.ForEach(d => d.Dispose());
+            _CaseService.Dispose();
+            try { _Ftp.Kill(); _Ftp.WaitForExit(5000); } catch { }
+            _Ced.Dispose();
+            try { Directory.Delete(FtpRoot, true); } catch { }
         }
     }
 }

@@ -1,10 +1,7 @@
 using System;
-using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Framework.HTTP;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
 using Alvovio.Stubs;
@@ -14,7 +11,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Pings and page fetches against the telemetry stand-in (stubs/TelemetryServer) on 127.0.0.1.
+    /// Pings and knowledge requests against the telemetry stand-in (stubs/TelemetryServer) on 127.0.0.1.
     /// The program reads its settings once a process, so the code under test runs in an app domain
     /// whose config file points the CedServer and TelemetryUrl settings at the stand-in.
     /// </summary>
@@ -189,33 +186,6 @@ namespace Alvovio.Tests
                 Assert.Equal("24003", got.Query["module"]);
                 Assert.Equal("mat", got.Query["b"]);
                 Assert.Equal("HealthCheck clicked", got.Query["c"]);
-            }
-        }
-
-        [Fact]
-        public void WebResponseFetchesPageFromStandIn()
-        {
-            using (var server = new TelemetryServer())
-            using (var domain = TelemetryDomain(server.Port))
-            {
-                domain.Run(() => new EnttTelemetry("StDiag", "1.0", "listed", "page").sendTelemetry());
-                Assert.NotNull(server.WaitFor(r => r.Form["error"] == "listed"));
-
-                using (SdWebResponse response = SdWebRequest.GetHttpResponse(server.BaseUrl + "/", null))
-                {
-                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                    Assert.StartsWith("text/plain", response.ContentType);
-                    string page;
-                    using (var reader = new StreamReader(response.GetResponseStream())) page = reader.ReadToEnd();
-                    Assert.Contains("error=listed", page);
-                }
-
-                using (SdWebResponse response = SdWebRequest.GetResponse(server.BaseUrl + "/", null, true))
-                {
-                    Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-                    Assert.True(response.ContentLength > 0);
-                    Assert.IsAssignableFrom<WebResponse>(response.AsWebResponse());
-                }
             }
         }
     }

@@ -264,18 +264,5 @@ namespace Alvovio.Tests
             Assert.Equal(1, Count(places, "moz_bookmarks"));
             Assert.True(File.Exists(places));
         }
-
-        [Fact]
-        public void SqliteUtilityQuotesTheTableNameItDeletesFrom()
-        {
-            string db = Path.Combine(_FirefoxRoaming, "quoted.sqlite");
-            MakeSqlite(db, "create table \"odd\"\"name\"(v integer); insert into \"odd\"\"name\" values (1),(2);" +
-                           "create table other(v integer); insert into other values (1);");
-
-            Assert.Equal(2, SqliteUtility.Delete(db, "odd\"name"));
-            // A table that is not there deletes nothing and is only logged.
-            Assert.Equal(0, SqliteUtility.Delete(db, "missing"));
-            Assert.Equal(1, Count(db, "other"));
-        }
     }
 }

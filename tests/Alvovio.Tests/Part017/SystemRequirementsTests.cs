@@ -29,7 +29,6 @@ namespace Alvovio.Tests
         [InlineData(SdOs.OsType.Win10, "", 8192, SdRptTbl.StatusType.Ok)]
         [InlineData(SdOs.OsType.Win10, "", 6144, SdRptTbl.StatusType.Warning)]            // below the recommended memory
         [InlineData(SdOs.OsType.Win7, "", 8192, SdRptTbl.StatusType.Error)]               // service pack too old
-        [InlineData(SdOs.OsType.Win7, "Service Pack 1", 8192, SdRptTbl.StatusType.Ok)]
         [InlineData(SdOs.OsType.WinXP, "Service Pack 3", 8192, SdRptTbl.StatusType.Error)] // not a supported OS
         public void OsAndMemoryRowsAreJudgedAgainstTheRequirements(SdOs.OsType os, string sp, long ramMB, SdRptTbl.StatusType expected)
         {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 13, job 4: a row of the report page runs the fix its reporter offered, handed out by
+    /// A row of the report page runs the fix its reporter offered, handed out by
     /// the product plug-in the fix names.
     /// </summary>
     [Collection("App.Current")]

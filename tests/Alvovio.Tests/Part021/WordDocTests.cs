@@ -12,7 +12,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 7, job 3: a proactive-service document exported to Word (PsWordDoc) is a .docx whose
+    /// A proactive-service document exported to Word (PsWordDoc) is a .docx whose
     /// document.xml holds its text.
     /// </summary>
     [Collection("App.Current")]

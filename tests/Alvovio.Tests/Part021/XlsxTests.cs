@@ -10,7 +10,7 @@ using S = DocumentFormat.OpenXml.Spreadsheet;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 7, job 4: a DataTable written to an .xlsx workbook (Workbook/Worksheet).
+    /// A DataTable written to an .xlsx workbook (Workbook/Worksheet).
     /// </summary>
     public class XlsxTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 4, jobs 2 and 3: which product scans a quiet run enables, through BrileRo and RunSilent,
+    /// Which product scans a quiet run enables, through BrileRo and RunSilent,
     /// on a report holding two displayed products PA and PB, each with a PassiveScan and a
     /// ShowProduct scan.
     /// </summary>
@@ -59,7 +59,7 @@ namespace Alvovio.Tests
             return list;
         }
 
-        // Job 2: the named products only; a name that is no product is dropped.
+        // The named products only; a name that is no product is dropped.
         [Fact]
         public void ScanProdsNarrowsToNamedProducts()
         {
@@ -67,7 +67,7 @@ namespace Alvovio.Tests
             Assert.Equal(new[] { "PA" }, Enabled(ProdScan.CategoryType.PassiveScan));
         }
 
-        // Job 2: when no named product exists, every displayed product is scanned.
+        // When no named product exists, every displayed product is scanned.
         [Fact]
         public void ScanProdsWithOnlyUnknownNamesScansAllProducts()
         {
@@ -75,7 +75,7 @@ namespace Alvovio.Tests
             Assert.Equal(Products, Enabled(ProdScan.CategoryType.PassiveScan));
         }
 
-        // Job 3: a category option enables its category, and the default PassiveScan is not run.
+        // A category option enables its category, and the default PassiveScan is not run.
         [Fact]
         public void HealthCheckEnablesShowProductScans()
         {

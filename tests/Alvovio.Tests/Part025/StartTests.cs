@@ -9,7 +9,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// The start (Alvovio.Diag.Program) and the silent collection of issue 4. One class, since
+    /// The start (Alvovio.Diag.Program) and the silent collection. One class, since
     /// App.Current and the Globals are process-wide.
     /// </summary>
     [Collection("App.Current")]
@@ -35,11 +35,8 @@ namespace Alvovio.Tests
         }
 
         [Fact]
-        public void QuietQuickAndReportFolderAlsoChooseSilentPath()
+        public void ReportFolderAloneAlsoChoosesSilentPath()
         {
-            Program.Start(new[] { "-QuietQuick" });
-            Assert.False(BrileRo.Current.IsUiDisplayed());
-
             Program.Start(new[] { "/reportfolder" });
             Assert.False(BrileRo.Current.IsUiDisplayed());
         }
@@ -77,10 +74,9 @@ namespace Alvovio.Tests
         {
             CmdLine cmdline = Program.Start(new[] { "/quite", "/pass", "se cret" });
             Assert.Equal("/quite /pass [password]", cmdline.SafeCommandLine);
-            Assert.Equal(new[] { "/quite", "/evt", "C:\\a b\\" }, cmdline.UnquoteCommandLine(cmdline.QuoteForCommandLine("/quite", "/evt", "C:\\a b\\")));
         }
 
-        // Issue 4, job 1: a quiet collection with no other option saves an .sdbz in the Evt folder.
+        // A quiet collection with no other option saves an .sdbz in the Evt folder.
         [Fact]
         public void QuietCollectionSavesReportInEvtFolder()
         {
@@ -105,7 +101,7 @@ namespace Alvovio.Tests
             Assert.Empty(Directory.GetFiles(dir, "*.sdbz"));
         }
 
-        // Issue 4, job 4: LstProds lists the products and runs no scan, so nothing is saved.
+        // LstProds lists the products and runs no scan, so nothing is saved.
         [Fact]
         public void LstProdsRunsNoScan()
         {

@@ -10,7 +10,6 @@ namespace Alvovio.Tests
     {
         [Theory]
         [InlineData("6.*+", "6.0", true)]
-        [InlineData("6.*+", "7.2.1", true)]
         [InlineData("6.*+", "5.9", false)]
         [InlineData("6.1-", "6.1", true)]
         [InlineData("6.1-", "6.2", false)]

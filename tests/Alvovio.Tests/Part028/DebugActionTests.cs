@@ -6,7 +6,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 13, job 4: the actions the autofix host runs. An action reached after the run was
+    /// The actions the autofix host runs. An action reached after the run was
     /// cancelled is not taken and reports Canceled, which the host reads as a cancelled fix.
     /// </summary>
     public class DebugActionTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 7, job 1: SQL-driven findings run over a report database the test fills.
+    /// SQL-driven findings run over a report database the test fills.
     /// </summary>
     [Collection("App.Current")]
     public class FindingTests : IDisposable

@@ -18,7 +18,7 @@ using Table = Alvovio.Diag.Document.Table;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 7, job 2: a proactive-service report (PsReport2) loads its document (SdPsDoc) from an
+    /// A proactive-service report (PsReport2) loads its document (SdPsDoc) from an
     /// assembly resource, stores it in the report database, and the service's document read back
     /// holds text, tables from data sources, a chart, a finding and the table of contents.
     /// </summary>
@@ -135,7 +135,7 @@ namespace Alvovio.Tests
         }
 
         /// <summary>
-        /// Issue 7, job 3 for that document: saved as Word the way the service tab's command does
+        /// That document saved as Word the way the service tab's command does
         /// (CreateWordDocVM), the query table and the chart filled from the report database.
         /// </summary>
         [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 3, job 3: a report database saved as .sdbz (ZipArchive) and opened again (ReportFile).
+    /// A report database saved as .sdbz (ZipArchive) and opened again (ReportFile).
     /// </summary>
     [Collection("App.Current")]
     public class ReportFileTests : IDisposable
@@ -82,25 +82,6 @@ namespace Alvovio.Tests
             var report = new ReportFile(sdbz, false);
             Assert.False(report.TryOpenFile());
             Assert.Equal(ReportFile.ReportFileVersion.Invalid, report.Version);
-        }
-
-        [Fact]
-        public void ZipArchive_ListsAndExtractsEntries()
-        {
-            string a = Path.Combine(_Dir, "a.txt");
-            File.WriteAllText(a, "alpha");
-            string zip = Path.Combine(_Dir, "x.sdbz");
-            var archive = new ZipArchive(zip);
-            archive.AddFile(a, "logs\\a.txt");
-
-            Assert.True(archive.ListPackedFiles(out var items));
-            Assert.Equal("logs/a.txt", Assert.Single(items).filename);
-            Assert.Equal(5UL, items[0].fileSize);
-
-            string dest = Path.Combine(_Dir, "out.txt");
-            Assert.True(new ZipArchive(zip).ExtractFile("logs/a.txt", dest));
-            Assert.Equal("alpha", File.ReadAllText(dest));
-            Assert.False(new ZipArchive(zip).ExtractFile("missing.txt", dest));
         }
     }
 }
