@@ -14,7 +14,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 23, jobs 3 and 4, with /agenttools. The agent-tools page (AgentToolsVM, a WPF page)
+    /// With /agenttools: the agent-tools page (AgentToolsVM, a WPF page)
     /// shows AgentToolsMenu's items (lstMenuItems) and runs a tool through OnMenuItemRunCommand,
     /// which calls the menu's RunAction; the N360 plug-in's start of the add-in (LoadPCTuneUp,
     /// NAT.Init) leaves the variable that NAT.Load reads to add the tune-up page. Each case runs in

@@ -14,7 +14,7 @@ using Process = System.Diagnostics.Process;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 22: the 64-bit native helper IpcClient64.exe that IpcServerWin64 starts beside the exe. The test host
+    /// The 64-bit native helper IpcClient64.exe that IpcServerWin64 starts beside the exe. The test host
     /// is not the program, so a quiet run of the built Alvovio.exe is started where its build put the helper.
     /// </summary>
     [Collection("App.Current")]

@@ -18,7 +18,7 @@ using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 20: the shipped scan scripts and product lists. A quiet "/forsupport /ts" run of the
+    /// The shipped scan scripts and product lists. A quiet "/forsupport /ts" run of the
     /// program on a machine registry (Mono's, in a folder of its own) that holds an installed NIS;
     /// the options' scans of the NIS product list; the clock reporter of the OS script; two
     /// products' definition collectors.

@@ -11,7 +11,7 @@ using Xunit;
 namespace Alvovio.Tests
 {
     /// <summary>
-    /// Issue 23, job 2: on a report opened from a file (read-only, as AppUi.OpenReport reads it),
+    /// On a report opened from a file (read-only, as AppUi.OpenReport reads it),
     /// the company-name dialog's OK keeps the name, and the Word document saved next is headed
     /// with it.
     /// </summary>
