@@ -14,7 +14,8 @@
  *    files are NotSuspicious. The definitions' date is the file's time, their sequence the
  *    number of definitions.
  *  - Remove: programs whose Action is Remediate or Quarantine are moved into the quarantine
- *    folder (SMRSTANDIN_QUARANTINE, default $TMPDIR/smr-quarantine); SaveUndoInfo writes them to
+ *    folder (SMRSTANDIN_QUARANTINE, default $TMPDIR/smr-quarantine); SaveUndoInfo writes those
+ *    removed and those whose Action is Save (to be removed next) with their quarantine place to
  *    an undo file, DeserializePrograms reads them back and RestorePrograms moves back those whose
  *    Action is not NoChange.
  *  - Reputation: BeginQuery(host[:port]) / SubmitQuery post the queried hashes to the reputation
@@ -659,22 +660,35 @@ static int move_file(const char *from, const char *to)
 	return unlink(from);
 }
 
+static char *quarantine_dir(void)
+{
+	const char *q = getenv("SMRSTANDIN_QUARANTINE");
+	char *qdir;
+	if (q) return strdup(q);
+	return asprintf(&qdir, "%s/smr-quarantine", getenv("TMPDIR") ? getenv("TMPDIR") : "/tmp") < 0 ? NULL : qdir;
+}
+
+/* Where Remove moves program i of the list it is handed; SaveUndoInfo records the same place. */
+static char *quarantine_path(const char *qdir, int i, const char *path)
+{
+	const char *base = strrchr(path, '/');
+	char *dest;
+	return asprintf(&dest, "%s/%ld_%d_%s", qdir, (long)getpid(), i, base ? base + 1 : path) < 0 ? NULL : dest;
+}
+
 static HRESULT engine_remove(iface *self, void *programs)
 {
 	engine_obj *e = engine_of(self);
 	if (!is_ours(programs)) return E_INVALIDARG;
 	coll_obj *c = (coll_obj *)((iface *)programs)->owner;
-	const char *q = getenv("SMRSTANDIN_QUARANTINE");
-	char *qdir;
-	if (q) qdir = strdup(q);
-	else if (asprintf(&qdir, "%s/smr-quarantine", getenv("TMPDIR") ? getenv("TMPDIR") : "/tmp") < 0) return E_FAIL;
+	char *qdir = quarantine_dir();
+	if (!qdir) return E_FAIL;
 	for (int i = 0; i < c->n; i++) {
 		prog_obj *p = c->items[i].type == T_IFACE ? program_of(c->items[i].p) : NULL;
 		if (!p || (p->action != 1 && p->action != 2)) continue;	/* Remediate, Quarantine */
 		report(e, ST_RemovingItem, "Removing item", p->path, 0);
-		const char *base = strrchr(p->path, '/');
 		char *dest;
-		if (mkdirs(qdir) != 0 || asprintf(&dest, "%s/%ld_%d_%s", qdir, (long)getpid(), i, base ? base + 1 : p->path) < 0) {
+		if (mkdirs(qdir) != 0 || !(dest = quarantine_path(qdir, i, p->path))) {
 			report(e, ST_CantRemoveItem, "Item can't be removed", p->path, errno);
 			continue;
 		}
@@ -713,22 +727,27 @@ static HRESULT engine_restore(iface *self, void *programs)
 	return S_OK;
 }
 
-/* Undo file: a header line, then one removed program a line, fields tab-separated. */
+/* Undo file: a header line, then one program a line, fields tab-separated: those already removed,
+   and those whose Action is Save (saved before Remove is handed the same list) with the place
+   Remove will move them to. */
 static HRESULT engine_save_undo(iface *self, void *programs, const wchar16 *file)
 {
 	(void)self;
 	if (!is_ours(programs) || !file) return E_INVALIDARG;
-	char *name = utf8_from_u16(file);
-	FILE *f = fopen(name, "w");
+	char *name = utf8_from_u16(file), *qdir = quarantine_dir();
+	FILE *f = qdir ? fopen(name, "w") : NULL;
 	free(name);
-	if (!f) return E_FAIL;
+	if (!f) { free(qdir); return E_FAIL; }
 	fprintf(f, "SMRUNDO 1\n");
 	coll_obj *c = (coll_obj *)((iface *)programs)->owner;
 	for (int i = 0; i < c->n; i++) {
 		prog_obj *p = c->items[i].type == T_IFACE ? program_of(c->items[i].p) : NULL;
-		if (!p || !p->quarantine) continue;
-		fprintf(f, "%d\t%d\t%d\t%d\t%d\t%s\t%s\n", p->type, p->disposition, p->reason, p->recommended, p->vid, p->path, p->quarantine);
+		if (!p || (!p->quarantine && p->action != 3)) continue;	/* Save */
+		char *place = p->quarantine ? strdup(p->quarantine) : quarantine_path(qdir, i, p->path);
+		fprintf(f, "%d\t%d\t%d\t%d\t%d\t%s\t%s\n", p->type, p->disposition, p->reason, p->recommended, p->vid, p->path, place ? place : "");
+		free(place);
 	}
+	free(qdir);
 	return fclose(f) == 0 ? S_OK : E_FAIL;
 }
 

@@ -163,13 +163,16 @@ namespace Alvovio.Tests
             ThreatScanSettings.Current.ConfigureFromCmdLine();
             Assert.Equal(FinalResultType.ScanCompleted, WaitForScan(ThreatScan.Current.StartScan));
 
-            // Remove the risks the engine recommends removing, as the threat page does.
+            // Save the risks the engine recommends removing to the session's undo file, then remove
+            // them, as the threat page does (ThreatListRemoveHandler: Action Save, then Remediate).
             SmrProgramList found = ((SmrScanBase)ThreatScan.Current).SmrProgramList;
             foreach (SmrProgram program in found)
-                program.Action = program.RecommendedAction == RecommendedAction.Remediate ? SmrAction.Remediate : SmrAction.NoChange;
-            WaitForScan(ThreatScan.Current.Remove);
+                program.Action = program.RecommendedAction == RecommendedAction.Remediate ? SmrAction.Save : SmrAction.NoChange;
             string undo = Path.Combine((string)AppDomain.CurrentDomain.GetData("dir"), "undo.smr");
             ThreatScan.Current.Smr.SaveUndoInfo(found, undo);
+            foreach (SmrProgram program in found)
+                program.Action = program.Action == SmrAction.Save ? SmrAction.Remediate : SmrAction.NoChange;
+            WaitForScan(ThreatScan.Current.Remove);
             Set("afterRemove", File.Exists((string)AppDomain.CurrentDomain.GetData("bad")));
 
             // Restore them from the saved session, as the previous-sessions page does.
