@@ -419,6 +419,7 @@ namespace Alvovio.Diag.Ui.Net3
 
         void SendPing(SfdcResultType result)
         {
+            new Alvovio.Help.Pings.JsonPing<SfdcResult>(new SfdcResult { Result = result, SfdcProduct = Case?.Product, SfdcProductVer = Case?.ProductVer }).Send();
         }
 
         internal void CreateCase(Alvovio.Diag.Framework.Sfdc.CaseCreate case_to_create, string company, string product,
