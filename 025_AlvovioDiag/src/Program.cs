@@ -18,6 +18,7 @@ namespace Alvovio.Diag
         [STAThread]
         public static int Main(string[] args)
         {
+            AppDomain.CurrentDomain.UnhandledException += Alvovio.Help.Startup.UnhandledExceptionHandler.Handle;
             CmdLine cmdline = Start(args);
 
             if (!BrileRo.Current.IsUiDisplayed())

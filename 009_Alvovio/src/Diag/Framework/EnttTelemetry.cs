@@ -443,11 +443,15 @@ namespace Alvovio.Diag.Framework
             private string post_data;
             private int attempts;
 
+            // Pings handed to a thread and not yet answered or failed (WaitForPostedPings).
+            internal static int Pending;
+
             public EnttTelemetryThread(string parameters, bool use_https, int prior_attempts = 0)
             {
                 post_data = parameters;
                 this.use_https = use_https;
                 attempts = prior_attempts;
+                Interlocked.Increment(ref Pending);
             }
 
             // NOTE: the thread calling sendCEDRequest completes a request then returns, but net_Framework doesn't actually
@@ -472,7 +476,17 @@ namespace Alvovio.Diag.Framework
 
                 // Counts this send as one more attempt, and a failure is queued with that count.
                 EnttTelemetry.OnPingAttempt(post_data, use_https, response, (attempts + 1));
+                Interlocked.Decrement(ref Pending);
             }
+        }
+
+        /// <summary>
+        /// Waits up to timeout_ms for the pings posted on their own threads; a process that ends
+        /// at once (Environment.Exit) drops those still waiting for send_mutex.
+        /// </summary>
+        public static bool WaitForPostedPings(int timeout_ms)
+        {
+            return SpinWait.SpinUntil(() => Volatile.Read(ref EnttTelemetryThread.Pending) == 0, timeout_ms);
         }
 
         /// <summary>

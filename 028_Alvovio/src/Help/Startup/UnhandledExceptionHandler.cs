@@ -36,9 +36,13 @@ namespace Alvovio.Help.Startup
             }
             finally
             {
-                // In finally so the process still exits when reporting itself fails.
+                // In finally so the process still exits when reporting itself fails; the report
+                // is posted on its own thread, so it is given time to go out first.
                 if (e.IsTerminating)
+                {
+                    EnttTelemetry.WaitForPostedPings(10000);
                     Environment.Exit(1);
+                }
             }
         }
     }
