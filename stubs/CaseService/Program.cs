@@ -4,9 +4,11 @@
 //  - the OAuth server: /services/oauth2/token (HTTPS, as OAuth requires) turns that JWT into an
 //    access token, /services/oauth2/revoke drops one;
 //  - the case web service (SOAP Request(businessUnit, className, methodName, arguments)), see
-//    WshStandIn.cs.
+//    WshStandIn.cs;
+//  - the agent tools' session check, GET /services/session/validate?sessionId=&technicianId=:
+//    the case number of the case its "sessions" row names, as {"ID":...}.
 // Everything is held in memory. POST /admin/seed adds accounts, contacts, users, products,
-// versions, entitlements and cases (JSON arrays by those names); GET /admin/state shows the store.
+// versions, entitlements, cases and sessions (JSON arrays by those names); GET /admin/state shows the store.
 // Usage: mono CaseService.exe [--port N] [--https-port N]   (0 or missing: a free port)
 // Prints "READY http://127.0.0.1:N https://127.0.0.1:M" once listening, then serves until killed.
 using System;
@@ -71,6 +73,7 @@ namespace CaseService
                     {
                         string body;
                         using (var r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+                        if (ctx.Request.HttpMethod == "GET") body = ctx.Request.Url.Query.TrimStart('?');    // a GET's fields
                         var answer = Handle(ctx.Request.HttpMethod, ctx.Request.Url.AbsolutePath, ctx.Request.ContentType, body);
                         var bytes = Encoding.UTF8.GetBytes(answer.Body);
                         ctx.Response.StatusCode = answer.Status;
@@ -191,6 +194,8 @@ namespace CaseService
             }
             if (path == "/services/Soap/class/WSH")
                 return WshStandIn.Soap(body);
+            if (path == "/services/session/validate")
+                return ValidateSession(HttpUtility.ParseQueryString(body));
             if (path == "/admin/seed")
             {
                 Store.Seed(JObject.Parse(body));
@@ -199,6 +204,21 @@ namespace CaseService
             if (path == "/admin/state")
                 lock (Store.Lock) return new Answer { Body = Store.State().ToString() };
             return new Answer { Status = 404, Body = "{\"code\":\"NOT_FOUND\"}" };
+        }
+
+        /// <summary>
+        /// The agent tools' session check: the case a remote-support session was opened for (a
+        /// "sessions" row: SessionId, TechnicianId, CaseId) as {"ID": its case number}; 404 for a
+        /// session or case it does not hold.
+        /// </summary>
+        static Answer ValidateSession(System.Collections.Specialized.NameValueCollection query)
+        {
+            lock (Store.Lock)
+            {
+                var session = Store.Rows("sessions").FirstOrDefault(s => (string)s["SessionId"] == query["sessionId"] && (string)s["TechnicianId"] == query["technicianId"]);
+                var kase = session == null ? null : Store.ById("cases", (string)session["CaseId"]);
+                return kase == null ? Json(404, new { code = "NOT_FOUND" }) : Json(200, new { ID = (string)kase["CaseNumber"] });
+            }
         }
 
         /// <summary>

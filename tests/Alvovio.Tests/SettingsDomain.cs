@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace Alvovio.Tests
@@ -25,6 +26,18 @@ namespace Alvovio.Tests
         }
 
         public void Run(CrossAppDomainDelegate body) { _Domain.DoCallBack(body); }
+
+        /// <summary>
+        /// The shipped setting (Alvovio.exe.config, from App.config), which must point at the stand-in on its README
+        /// port, moved to the port where the test started that stand-in.
+        /// </summary>
+        public static string Shipped(string key, int readmePort, int port)
+        {
+            string value = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Alvovio.exe.config"))
+                .Descendants("add").Single(a => (string)a.Attribute("key") == key).Attribute("value").Value;
+            Xunit.Assert.Contains("127.0.0.1:" + readmePort, value);
+            return value.Replace("127.0.0.1:" + readmePort, "127.0.0.1:" + port);
+        }
 
         public object this[string key] { get { return _Domain.GetData(key); } set { _Domain.SetData(key, value); } }
 

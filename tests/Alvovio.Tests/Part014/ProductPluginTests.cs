@@ -67,6 +67,36 @@ namespace Alvovio.Tests
             Assert.False(nis.HasDebugLogging);
         }
 
+        static void LoadNis()
+        {
+            SdbFile sdb = QuietReport.Start();
+            foreach (var context in new[] { TranslationContext.Sdb, TranslationContext.CacheDb })
+            {
+                SdFactory.Register<IFileInfoCollector, Alvovio.Diag.Os.FileInfoCollector>(context);
+                SdFactory.Register<IFileInfo, Alvovio.Diag.Os.FileInfo>(context);
+            }
+            var nis = new NIS();
+            nis.Init(new ObjectName("Part014"));
+            nis.Load(new ObjectName("Part014"));
+            using (Db db = sdb.OpenDb())
+                System.AppDomain.CurrentDomain.SetData("versions", SdProdVersion.Lookup(db, "NIS").ConvertAll(v => v.VersionString).ToArray());
+        }
+
+        // The shipped SelsarexVersionsUrl names the folder of the versions files on the downloads stand-in.
+        [Fact]
+        public void NisLoadWritesTheVersionsListedOnTheDownloadsServer()
+        {
+            using (var server = new DynamicFixServerStandIn())
+            using (var domain = new SettingsDomain("Part014", "SelsarexVersionsUrl", SettingsDomain.Shipped("SelsarexVersionsUrl", 18706, new System.Uri(server.Url).Port),
+                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p"))
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(server.Folder, "versions"));
+                server.Publish("versions/NS_Versions.txt", "NS 22.99.1.1\nNIS 22.99.1.2\n");
+                domain.Run(LoadNis);
+                Assert.Equal(new[] { "22.99.1.2" }, (string[])domain["versions"]);
+            }
+        }
+
         [Theory]
         [InlineData(30.0, SdRptTbl.StatusType.Done)]      // half a minute: within the 2 minutes allowed
         [InlineData(180.0, SdRptTbl.StatusType.Warning)]  // 3 minutes off

@@ -14,7 +14,7 @@ namespace Alvovio.Tests
     /// <summary>
     /// The clock check of part 015 against the telemetry stand-in on 127.0.0.1, which answers both
     /// the telemetry request and the web page compared with it. The program reads its settings once a
-    /// process, so the collector runs in an app domain whose config points CedServer and
+    /// process, so the collector runs in an app domain whose config points CedServer and the shipped
     /// DateTimeAccuracyUrl at the stand-in.
     /// </summary>
     public class DateTimeAccuracyTests
@@ -24,7 +24,7 @@ namespace Alvovio.Tests
         {
             using (var server = new TelemetryServer())
             using (var domain = new SettingsDomain("Part015", "CedServer", "127.0.0.1:" + server.Port,
-                "DateTimeAccuracyUrl", "http://127.0.0.1:" + server.Port + "/"))
+                "DateTimeAccuracyUrl", SettingsDomain.Shipped("DateTimeAccuracyUrl", 18701, server.Port)))
             {
                 domain.Run(RunCheck);
                 Assert.InRange((double)domain["offset"], -5.0, 5.0);   // both clocks are this machine's

@@ -16,7 +16,7 @@ namespace Alvovio.Tests
     /// Part 024: the LiveUpdate log parser on a log the test writes, and the management-server and
     /// cloud checks against stubs/UpdateServer on 127.0.0.1, including a server that does not
     /// answer. The cloud addresses are settings, so those checks run in an app domain whose config
-    /// file points SepCloudSpocUrl, SepCloudR3Url and SepCloudS3Url at the stand-in.
+    /// file points the shipped SepCloudSpocUrl, SepCloudR3Url and SepCloudS3Url at the stand-in.
     /// </summary>
     [Collection("App.Current")]
     public class ProductCheckTests : IClassFixture<UpdateServerStandIn>
@@ -115,11 +115,11 @@ namespace Alvovio.Tests
             Assert.Equal(EPClientSecarsTestTbl.ResultType.failed, test.Tests.Single().Result);
         }
 
-        /// <summary>Runs the cloud checks in a domain whose settings name baseUrl; returns the spoc, r3 and s3 results as numbers.</summary>
-        static string CloudResults(string baseUrl)
+        /// <summary>Runs the cloud checks in a domain whose shipped settings name port; returns the spoc, r3 and s3 results as numbers.</summary>
+        static string CloudResults(int port)
         {
-            using (var domain = new SettingsDomain("Part024", "SepCloudSpocUrl", baseUrl + "/status",
-                "SepCloudR3Url", baseUrl + "/r3_epmp_i/status", "SepCloudS3Url", baseUrl + "/bucket/"))
+            using (var domain = new SettingsDomain("Part024", "SepCloudSpocUrl", SettingsDomain.Shipped("SepCloudSpocUrl", 18705, port),
+                "SepCloudR3Url", SettingsDomain.Shipped("SepCloudR3Url", 18705, port), "SepCloudS3Url", SettingsDomain.Shipped("SepCloudS3Url", 18705, port)))
             {
                 domain.Run(RunCloudChecks);
                 return (string)domain["results"];
@@ -153,7 +153,7 @@ namespace Alvovio.Tests
         [Fact]
         public void CloudChecksPassWhenTheStandInIsHealthy()
         {
-            Assert.Equal(Expect(Ok, Ok, Ok), CloudResults(_Server.Url));
+            Assert.Equal(Expect(Ok, Ok, Ok), CloudResults(_Server.Port));
         }
 
         [Fact]
@@ -161,13 +161,13 @@ namespace Alvovio.Tests
         {
             _Server.SetHealthy(false);
             // SPOC answers 503 and R3 reports degraded health; the bucket still answers 403 (reachable).
-            Assert.Equal(Expect(Failed, Failed, Ok), CloudResults(_Server.Url));
+            Assert.Equal(Expect(Failed, Failed, Ok), CloudResults(_Server.Port));
         }
 
         [Fact]
         public void CloudChecksFailWhenTheServerDoesNotAnswer()
         {
-            Assert.Equal(Expect(Failed, Failed, Failed), CloudResults("http://127.0.0.1:" + _Server.DeadPort));
+            Assert.Equal(Expect(Failed, Failed, Failed), CloudResults(_Server.DeadPort));
         }
 
         static void AddProduct(Db db, string shortName, string version)
