@@ -7,10 +7,10 @@ using Alvovio.Diag;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Document;
 using Alvovio.Diag.Framework;
-using Alvovio.Diag.Products;
 using ProductStatus = Alvovio.Diag.Database.ProductStatus;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
+using Alvovio.Help.Globals;
 using Xunit;
 using Table = Alvovio.Diag.Document.Table;
 
@@ -28,6 +28,8 @@ namespace Alvovio.Tests
 
         public void Dispose()
         {
+            // Later starts in this process register plug-ins of their own, not the installed one.
+            SdFactory.Register(new PelnoFenucts());
             try { Directory.Delete(_Dir, true); } catch (Exception) { }
         }
 
@@ -44,14 +46,15 @@ namespace Alvovio.Tests
             ConfigurationManager.RefreshSection("appSettings");
 
             var startup = new StartupSymHelp(Program.Start(new[] { "/noup" }));
+            // The plug-ins of this start alone, as a new process has them.
+            SdFactory.Register(new PelnoFenucts());
             startup.Init();
-            startup.DoInitialDataCollection();
-            // The endpoint product as its plug-in loads it when installed: its product list scans only then.
-            var sepc = new SEPC();
-            sepc.Init(new ObjectName("Part014"));
+            // The endpoint product's plug-in as its detection finds it installed (the registry holds
+            // no install here): the plug-in load then writes its product list's scans.
+            var sepc = (ProductWrite)App.Current.ProductPlugins["SCS"];
             sepc.Status = ProductStatus.Installed;
-            sepc.Version = "14.3";
-            sepc.Load(new ObjectName("Part014"));
+            sepc.Version = "22.16.2.22";
+            startup.DoInitialDataCollection();
             using (Db db = App.Current.Sdb.OpenDb())
             {
                 foreach (var category in new[] { ProdScan.CategoryType.PassiveScan, ProdScan.CategoryType.ProductState, ProdScan.CategoryType.ProactiveServices })
@@ -77,7 +80,8 @@ namespace Alvovio.Tests
             using (var docx = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(file, false))
             {
                 string text = docx.MainDocumentPart.Document.Body.InnerText;
-                Assert.Contains("Protection products are installed", text);
+                Assert.Contains("Collectors that ended in an error", text);
+                Assert.DoesNotContain("No protection product is installed", text);
                 Assert.Contains("SEPC_LT", text);
                 Assert.DoesNotContain("Processes", text);
                 Assert.Contains("Completed_LT", Assert.Single(docx.MainDocumentPart.ChartParts).ChartSpace.InnerXml);
