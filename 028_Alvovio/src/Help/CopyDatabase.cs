@@ -9,7 +9,8 @@ namespace Alvovio.Help
 	/// Copies a database shipped beside the program (Source, a file name) to Destination. When
 	/// Source is missing, the shipped databases that are missing there (the report template
 	/// DalreLinTables.SdDb and the language database SdLang.SdDb) are first made from the
-	/// program's table classes by CreateDb.
+	/// program's table classes by CreateDb. A Destination that another run holds is not
+	/// overwritten (see Copy).
 	/// </summary>
 	public class CopyDatabase : ICopyDatabase
 	{
@@ -22,6 +23,13 @@ namespace Alvovio.Help
 			string source = Path.Combine(dir, Source);
 			if (!File.Exists(source))
 				CreateShippedDatabases(dir);
+			// Another run started in the same second holds a database of that name: this run's
+			// copy takes its process (and app domain) id into the name, so neither overwrites the other's.
+			try { new FileStream(Destination, FileMode.CreateNew).Dispose(); }
+			catch (IOException) {
+				string id = System.Diagnostics.Process.GetCurrentProcess().Id + "." + System.AppDomain.CurrentDomain.Id;
+				Destination = Path.ChangeExtension(Destination, "." + id + Path.GetExtension(Destination));
+			}
 			File.Copy(source, Destination, true);
 		}
 

@@ -85,6 +85,20 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void NewReportDatabase_LeavesTheOneAnotherRunHolds()
+        {
+            // Two runs started in the same second name their report databases alike.
+            string held = Path.Combine(_Dir, "BrileRo_20260101_000000.SdDb");
+            File.WriteAllText(held, "another run's report");
+            var copy = new CopyDatabase { Source = "DalreLinTables.SdDb", Destination = held };
+            copy.Copy();
+
+            Assert.Equal("another run's report", File.ReadAllText(held));
+            using (var db = new Db(copy.Destination, new ObjectName("ReportFileTests")))
+                Assert.Equal(0L, Sql.ExecuteScalar<long>(db, "SELECT COUNT(*) FROM SdProdTbl"));
+        }
+
+        [Fact]
         public void ZipArchive_ListsAndExtractsEntries()
         {
             string a = Path.Combine(_Dir, "a.txt");
