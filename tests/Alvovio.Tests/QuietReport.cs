@@ -1,3 +1,4 @@
+using System.Configuration;
 using Alvovio.Diag;
 using Alvovio.Help;
 using Alvovio.Help.DC;
@@ -19,6 +20,21 @@ namespace Alvovio.Tests
             Assert.NotNull(sdb);
             UserSdb.Current.Sdb = sdb;
             return sdb;
+        }
+
+        /// <summary>
+        /// Status and error pings of the run go to a closed port on this machine (the test host's
+        /// configuration file).
+        /// </summary>
+        public static void PingsToClosedPort()
+        {
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove("CedServer");
+            config.AppSettings.Settings.Add("CedServer", "127.0.0.1:9");
+            config.AppSettings.Settings.Remove("TelemetryUrl");
+            config.AppSettings.Settings.Add("TelemetryUrl", "http://127.0.0.1:9/n/p");
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
         }
     }
 }

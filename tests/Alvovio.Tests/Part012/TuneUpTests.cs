@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
@@ -33,13 +32,7 @@ namespace Alvovio.Tests
 
         public TuneUpTests()
         {
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove("CedServer");
-            config.AppSettings.Settings.Add("CedServer", "127.0.0.1:9");
-            config.AppSettings.Settings.Remove("TelemetryUrl");
-            config.AppSettings.Settings.Add("TelemetryUrl", "http://127.0.0.1:9/n/p");
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+            QuietReport.PingsToClosedPort();
 
             new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
             SdMessageBox.IsDisplayedByConsole = true;

@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -71,14 +70,7 @@ namespace Alvovio.Tests
 
         static SdbFile NewReport()
         {
-            // Status and error pings of the run go to a closed port on this machine.
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove("CedServer");
-            config.AppSettings.Settings.Add("CedServer", "127.0.0.1:9");
-            config.AppSettings.Settings.Remove("TelemetryUrl");
-            config.AppSettings.Settings.Add("TelemetryUrl", "http://127.0.0.1:9/n/p");
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
+            QuietReport.PingsToClosedPort();
 
             var sdb = QuietReport.Start();
             using (Db db = sdb.OpenDb())
