@@ -50,6 +50,15 @@ namespace Alvovio.Diag.Products
         }
 
         /// <summary>
+        /// Its product list holds the proactive review (SEPC.xml's ProactiveServices scan), so the
+        /// data-collection wizard asks for the proactive report type when it is checked.
+        /// </summary>
+        public override ProductDataCollectionType DataCollectionDefault
+        {
+            get { return ProductDataCollectionType.Proactive; }
+        }
+
+        /// <summary>
         /// Builds a new model and reads the system on every get.
         /// </summary>
         public override DebugModel CurrentDebugSettings

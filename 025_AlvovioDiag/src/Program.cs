@@ -21,16 +21,14 @@ namespace Alvovio.Diag
             AppDomain.CurrentDomain.UnhandledException += Alvovio.Help.Startup.UnhandledExceptionHandler.Handle;
             CmdLine cmdline = Start(args);
 
+            int result = 0;
             if (!BrileRo.Current.IsUiDisplayed())
-            {
-                int result = CollectSilent(cmdline);
-                // The Ipc servers shut down their client processes (IpcClient64), whose listening threads would keep the program.
-                CommonEvents.DoDuringAppShutdown();
-                return result;
-            }
-
-            ShowMainWindow(cmdline);
-            return 0;
+                result = CollectSilent(cmdline);
+            else
+                ShowMainWindow(cmdline);
+            // The Ipc servers shut down their client processes (IpcClient64), whose listening threads would keep the program.
+            CommonEvents.DoDuringAppShutdown();
+            return result;
         }
 
         /// <summary>

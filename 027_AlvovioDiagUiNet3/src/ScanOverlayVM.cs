@@ -59,6 +59,8 @@ namespace Alvovio.Diag.Ui.Net3
                 default:
                     Steps.Add(_SelectProductStep = new SelectProductStep(this));
                     Steps.Add(_SelectDataStep = new SelectDataStep(this));
+                    // The products page detected the data type before the data step existed.
+                    DataCollectionType = _DataCollectionType;
                     Steps.Add(new AdditionalOptionsStep(this));
                     AddDatabaseCredentialsSteps();
                     Steps.Add(new CaseNumberStep(this));
