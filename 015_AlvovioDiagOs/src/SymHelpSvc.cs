@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Microsoft.Win32;
@@ -39,15 +38,10 @@ namespace Alvovio.Diag.Os.ServiceInstaller
             try
             {
                 string exe = Path.Combine(parameters.ExecutionDir, Path.GetFileName(Assembly.GetEntryAssembly().Location));
-                var info = new ProcessStartInfo(Path.Combine(Environment.SystemDirectory, "sc.exe"),
-                    string.Format("create {0} binPath= \"{1}\" start= {2}", ServiceName, exe, parameters.AutoStart ? "auto" : "demand"))
+                using (var sc = Framework.WinApi.Process.LaunchChildProcess(Path.Combine(Environment.SystemDirectory, "sc.exe"),
+                    string.Format("create {0} binPath= \"{1}\" start= {2}", ServiceName, exe, parameters.AutoStart ? "auto" : "demand"),
+                    Framework.WinApi.Process.LaunchFlags.NoWindow | Framework.WinApi.Process.LaunchFlags.WaitForChildProcessToTerminate))
                 {
-                    UseShellExecute = false,
-                    CreateNoWindow = true
-                };
-                using (var sc = Process.Start(info))
-                {
-                    sc.WaitForExit();
                     if (sc.ExitCode != 0)
                         return false;
                 }

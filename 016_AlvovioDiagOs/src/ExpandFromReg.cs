@@ -24,25 +24,13 @@ namespace Alvovio.Diag.Os
                 // search for %% variables
                 List<SdString.StrVar> strVarList = SdString.StrVarList(strValue, delimStart, delimEnd);
 
+                SystemView? view = RegistryView(expandBy);
                 foreach (var strVar in strVarList)
                 {
                     // ExpandBy values other than the registry kinds leave Value unset, which
                     // then empties the result below.
-                    switch (expandBy)
-                    {
-                        case ExpandBy.RegExpand64:
-                        case ExpandBy.UserRegistry64:
-                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.x64);
-                            break;
-                        case ExpandBy.RegExpand32:
-                        case ExpandBy.UserRegistry:
-                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.x86);
-                            break;
-                        case ExpandBy.RegAll:
-                        case ExpandBy.RegFileName:
-                            strVar.Value = GetRegValue(db, strVar.Var, SystemView.Default);
-                            break;
-                    }
+                    if (view != null)
+                        strVar.Value = GetRegValue(db, strVar.Var, view.Value);
                 }
 
                 // Concatenate the var values back together
@@ -62,6 +50,28 @@ namespace Alvovio.Diag.Os
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The registry view a registry kind of ExpandBy reads; null for the kinds that are not
+        /// registry kinds.
+        /// </summary>
+        public static SystemView? RegistryView(ExpandBy expandBy)
+        {
+            switch (expandBy)
+            {
+                case ExpandBy.RegExpand64:
+                case ExpandBy.UserRegistry64:
+                    return SystemView.x64;
+                case ExpandBy.RegExpand32:
+                case ExpandBy.UserRegistry:
+                    return SystemView.x86;
+                case ExpandBy.RegAll:
+                case ExpandBy.RegFileName:
+                    return SystemView.Default;
+                default:
+                    return null;
+            }
         }
 
         static string GetRegValue(Db db, string reg, SystemView systemView)

@@ -96,9 +96,7 @@ namespace Alvovio.Diag.Ui.Net3
             app.Run(window);
 
             // The licences shown and what was done with them (viewed, printed, reminders) in one ping.
-            var licensing = Alvovio.Diag.Framework.Singleton<LicensingPing>.Current;
-            if (!licensing.IsEmpty)
-                licensing.Send();
+            Alvovio.Diag.Framework.Singleton<LicensingPing>.Current.Send();
         }
     }
 

@@ -20,8 +20,7 @@ namespace Alvovio.Diag.Tables
         {
             if (string.IsNullOrEmpty(value) || expandBy == ExpandBy.NoExpansion)
                 return value;
-            if (expandBy == ExpandBy.NativeRegValue || expandBy == ExpandBy.Wow64RegValue || expandBy == ExpandBy.RegAll
-                || expandBy == ExpandBy.UserRegistry || expandBy == ExpandBy.UserRegistry64 || expandBy == ExpandBy.RegFileName)
+            if (Os.ExpandFromReg.RegistryView(expandBy) != null)
                 return Os.ExpandFromReg.Value(db, expandBy, value);
 
             var result = value;

@@ -60,7 +60,7 @@ namespace Alvovio.Diag.Ui.Net3
                     Steps.Add(_SelectProductStep = new SelectProductStep(this));
                     Steps.Add(_SelectDataStep = new SelectDataStep(this));
                     // The products page detected the data type before the data step existed.
-                    DataCollectionType = _DataCollectionType;
+                    AddReportTypeStep();
                     Steps.Add(new AdditionalOptionsStep(this));
                     AddDatabaseCredentialsSteps();
                     Steps.Add(new CaseNumberStep(this));
@@ -124,14 +124,22 @@ namespace Alvovio.Diag.Ui.Net3
             set
             {
                 _DataCollectionType = value;
-                if ((value == ProductDataCollectionType.Proactive180 || value == ProductDataCollectionType.ProactiveFull)
-                    && _SelectPsReportTypeStep == null && _SelectDataStep != null)
-                {
-                    _SelectPsReportTypeStep = new SelectPsReportTypeStep(this);
-                    Steps.Insert(Steps.IndexOf(_SelectDataStep) + 1, _SelectPsReportTypeStep);
-                }
+                AddReportTypeStep();
                 OnPropertyChanged("DataCollectionType");
                 RefreshUi();
+            }
+        }
+
+        /// <summary>
+        /// Proactive data, once the data step exists, adds the report-type step after it (once).
+        /// </summary>
+        private void AddReportTypeStep()
+        {
+            if ((_DataCollectionType == ProductDataCollectionType.Proactive180 || _DataCollectionType == ProductDataCollectionType.ProactiveFull)
+                && _SelectPsReportTypeStep == null && _SelectDataStep != null)
+            {
+                _SelectPsReportTypeStep = new SelectPsReportTypeStep(this);
+                Steps.Insert(Steps.IndexOf(_SelectDataStep) + 1, _SelectPsReportTypeStep);
             }
         }
 

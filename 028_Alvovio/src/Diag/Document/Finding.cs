@@ -48,7 +48,7 @@ namespace Alvovio.Diag.Document
             }
             set
             {
-                if (SymHelpProperties.Current.CmdLine.AllStatusType == SdRptTbl.StatusType.unknown)
+                if (SymHelpProperties.Current.CmdLine.AllStatusType == Framework.ScGlobal.CmdLineParser.AllStatusTypeDefault)
                 {
                     _Status = value;
                 }

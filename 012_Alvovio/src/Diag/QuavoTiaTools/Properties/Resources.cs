@@ -52,12 +52,7 @@ namespace Alvovio.Diag.QuavoTiaTools.Properties
         /// </summary>
         internal static string raphael_2_1_4_min
         {
-            get
-            {
-                using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Alvovio.Diag.QuavoTiaTools.Properties.raphael-min.js"))
-                using (var reader = new System.IO.StreamReader(stream))
-                    return reader.ReadToEnd();
-            }
+            get { return Framework.SdResource.GetString(Assembly.GetExecutingAssembly(), "Alvovio.Diag.QuavoTiaTools.Properties.raphael-min.js"); }
         }
 
         internal static Bitmap icon_NCTU
