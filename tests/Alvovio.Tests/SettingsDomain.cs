@@ -42,7 +42,22 @@ namespace Alvovio.Tests
             return value.Replace("127.0.0.1:" + readmePort, "127.0.0.1:" + port);
         }
 
+        /// <summary>A port of this machine where no server listens (discard): pings sent there fail at once.</summary>
+        public const int ClosedPort = 9;
+
+        /// <summary>
+        /// The settings (key, value …) and the pair that sends the program's status and error pings to 127.0.0.1:port
+        /// (CedServer, TelemetryUrl).
+        /// </summary>
+        public static string[] PingsTo(int port, params string[] settings)
+        {
+            return settings.Concat(new[] { "CedServer", "127.0.0.1:" + port, "TelemetryUrl", "http://127.0.0.1:" + port + "/n/p" }).ToArray();
+        }
+
         public object this[string key] { get { return _Domain.GetData(key); } set { _Domain.SetData(key, value); } }
+
+        /// <summary>Code that runs in the domain leaves a value for the test to read (this[key]).</summary>
+        public static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
 
         public void Dispose()
         {

@@ -54,15 +54,13 @@ namespace Alvovio.Tests
 
         SfdcRunner StartDomain(int ftpPort)
         {
-            var domain = new SettingsDomain("sfdc" + _Domains.Count,
+            var domain = new SettingsDomain("sfdc" + _Domains.Count, SettingsDomain.PingsTo(_Ced.Port,
                 "SfdcAuthProxy", Http + "/AuthenticationServices/rest/identity/1.0/authenticate/saml",
                 "SfdcWebService", Http + "/services/Soap/class/WSH",
                 "SfdcOAuthRevoke", Http + "/services/oauth2/revoke",
                 "EvidenceUploadServer", "ftp://127.0.0.1:" + ftpPort,
                 "AgentPickupUploadServer", "ftp://127.0.0.1:" + ftpPort,
-                "MFTUploadServer", "ftp://127.0.0.1:" + ftpPort,
-                "CedServer", "127.0.0.1:" + _Ced.Port,
-                "TelemetryUrl", _Ced.BaseUrl + "/n/p");
+                "MFTUploadServer", "ftp://127.0.0.1:" + ftpPort));
             _Domains.Add(domain);
             var runner = domain.Create<SfdcRunner>();
             runner.Init(Https);

@@ -24,10 +24,8 @@ namespace Alvovio.Tests
         /// <summary>A domain whose CED and ping servers are the stand-in on port.</summary>
         static SettingsDomain TelemetryDomain(int port)
         {
-            return new SettingsDomain("Part009", "CedServer", "127.0.0.1:" + port, "TelemetryUrl", "http://127.0.0.1:" + port + "/n/p");
+            return new SettingsDomain("Part009", SettingsDomain.PingsTo(port));
         }
-
-        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
 
         [Fact]
         public void UiActionPingReachesStandInWithDeclaredFields()
@@ -42,7 +40,7 @@ namespace Alvovio.Tests
                     var ping = new UiActionPing { Module = "UiAction", Error = "json" };
                     ping.ParameterList.Add(new Parameter("json", JsonConvert.SerializeObject(record)));
                     ping.Send();
-                    Set("session", PingSingleton.Current.SessionId);
+                    SettingsDomain.Set("session", PingSingleton.Current.SessionId);
                 });
 
                 TelemetryRecord got = server.WaitFor(r => r.Path == "/entt" && r.Form["module"] == "UiAction");
@@ -128,9 +126,9 @@ namespace Alvovio.Tests
                 domain.Run(() =>
                 {
                     var failed = new EnttTelemetry("StDiag", "1.0", "first", "queued");
-                    Set("sent", failed.sendTelemetry(false, 3000));
-                    Set("queued", EnttTelemetry.HasFailedPings);
-                    Set("errors", failed.GetPingErrors());
+                    SettingsDomain.Set("sent", failed.sendTelemetry(false, 3000));
+                    SettingsDomain.Set("queued", EnttTelemetry.HasFailedPings);
+                    SettingsDomain.Set("errors", failed.GetPingErrors());
                 });
                 Assert.False((bool)domain["sent"]);
                 Assert.True((bool)domain["queued"]);
@@ -138,13 +136,13 @@ namespace Alvovio.Tests
 
                 using (var server = new TelemetryServer(port))
                 {
-                    domain.Run(() => Set("sent", new EnttTelemetry("StDiag", "1.0", "second", "queued").sendTelemetry()));
+                    domain.Run(() => SettingsDomain.Set("sent", new EnttTelemetry("StDiag", "1.0", "second", "queued").sendTelemetry()));
                     Assert.True((bool)domain["sent"]);
 
                     Assert.NotNull(server.WaitFor(r => r.Form["error"] == "second"));
                     // The success posts the queued ping again.
                     Assert.NotNull(server.WaitFor(r => r.Form["error"] == "first"));
-                    domain.Run(() => Set("queued", EnttTelemetry.HasFailedPings));
+                    domain.Run(() => SettingsDomain.Set("queued", EnttTelemetry.HasFailedPings));
                     Assert.False((bool)domain["queued"]);
                 }
             }
@@ -160,10 +158,10 @@ namespace Alvovio.Tests
                 {
                     var entt = new EnttTelemetry("StDiag", "1.0", "guid.3", "kbclick");
                     string redirect;
-                    Set("ok", entt.getKnowledgeURL(out redirect));
-                    Set("redirect", redirect);
-                    Set("timestamp", entt.GetResponseTimestampUTC());
-                    Set("url", entt.getTelemetryURL());
+                    SettingsDomain.Set("ok", entt.getKnowledgeURL(out redirect));
+                    SettingsDomain.Set("redirect", redirect);
+                    SettingsDomain.Set("timestamp", entt.GetResponseTimestampUTC());
+                    SettingsDomain.Set("url", entt.getTelemetryURL());
                 });
 
                 Assert.True((bool)domain["ok"]);

@@ -1,14 +1,10 @@
-using System;
 using System.Linq;
-using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 
 using Alvovio.Diag.QuavoTiaTools;
 using Alvovio.Diag.Tables;
 using Alvovio.Diag.Ui;
-using Alvovio.Help;
 using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -24,29 +20,18 @@ namespace Alvovio.Tests
     {
         static SettingsDomain Domain()
         {
-            return new SettingsDomain("Part012Tools", "DynamicFixesDataFileLocation", "http://127.0.0.1:9/",
-                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p");
-        }
-
-        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
-
-        static SdbFile Start(params string[] args)
-        {
-            new StartupSymHelp(Program.Start(args)).Init();
-            SdbFile sdb = SdbFile.Create();
-            UserSdb.Current.Sdb = sdb;
-            return sdb;
+            return DynamicFixTests.FixListDomain("http://127.0.0.1:" + SettingsDomain.ClosedPort + "/");
         }
 
         static void ListAndRunSfc()
         {
-            SdbFile sdb = Start("/quite", "/agenttools", "/AllTools");
+            SdbFile sdb = QuietReport.Start("/quite", "/agenttools", "/AllTools");
             AgentToolsMenu menu = AgentToolsMenu.getInstance;
-            Set("groups", menu.MenuItems.Select(i => i.LTID).ToArray());
-            Set("misc", menu.MenuItems.Single(i => i.LTID == "ToolMenuMisc_LT").SubMenuItems.Select(i => i.LTID).ToArray());
+            SettingsDomain.Set("groups", menu.MenuItems.Select(i => i.LTID).ToArray());
+            SettingsDomain.Set("misc", menu.MenuItems.Single(i => i.LTID == "ToolMenuMisc_LT").SubMenuItems.Select(i => i.LTID).ToArray());
             menu.RunAction("SFC_LT");
             using (Db db = sdb.OpenDb())
-                Set("errors", Sql.ExecuteScalar<int>(db, "SELECT COUNT(*) FROM SdCmdLogTbl WHERE Entry_LTH = 'Error performing SFC'"));
+                SettingsDomain.Set("errors", Sql.ExecuteScalar<int>(db, "SELECT COUNT(*) FROM SdCmdLogTbl WHERE Entry_LTH = 'Error performing SFC'"));
         }
 
         [Fact]
@@ -63,19 +48,13 @@ namespace Alvovio.Tests
             }
         }
 
-        /// <summary>The main window's part that the plug-ins use (tools menu), without WPF.</summary>
-        class HostUi : AppUi
-        {
-            public override void Navigate(string button_name, string subcommand = null) { }
-        }
-
         static void StartN360()
         {
-            SdbFile sdb = Start("/quite", "/agenttools");
-            AppUi.Current = new HostUi();
+            SdbFile sdb = QuietReport.Start("/quite", "/agenttools");
+            AppUi.Current = new NoWindowUi();
             new Alvovio.Diag.Products.N360().OnInit();
             using (Db db = sdb.OpenDb())
-                Set("shown", SdVar.Get<bool>(db, "IsCtuShown", SdVarTbl.VarType.Ssvt_User, false));
+                SettingsDomain.Set("shown", SdVar.Get<bool>(db, "IsCtuShown", SdVarTbl.VarType.Ssvt_User, false));
         }
 
         [Fact]

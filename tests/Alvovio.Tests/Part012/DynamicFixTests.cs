@@ -2,13 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.QuavoTiaTools;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
-using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -34,20 +31,17 @@ namespace Alvovio.Tests
         }
 
         /// <summary>A domain that reads the fix list from listLocation; its pings go to a closed port.</summary>
-        static SettingsDomain FixListDomain(string listLocation)
+        internal static SettingsDomain FixListDomain(string listLocation)
         {
-            return new SettingsDomain("Part012", "DynamicFixesDataFileLocation", listLocation,
-                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p");
+            return new SettingsDomain("Part012", SettingsDomain.PingsTo(SettingsDomain.ClosedPort, "DynamicFixesDataFileLocation", listLocation));
         }
-
-        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
 
         /// <summary>A fresh user temp folder (%TEMP%), so no list downloaded earlier is read again.</summary>
         static string FreshTemp()
         {
             string temp = Path.Combine(Path.GetTempPath(), "Part012Temp" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(temp);
-            Set("savedTemp", Environment.GetEnvironmentVariable("TEMP"));
+            SettingsDomain.Set("savedTemp", Environment.GetEnvironmentVariable("TEMP"));
             Environment.SetEnvironmentVariable("TEMP", temp);
             return temp;
         }
@@ -64,16 +58,15 @@ namespace Alvovio.Tests
             try
             {
                 // Every agent tool, the fixes of the list too, is agent-only: listed with /AllTools.
-                new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite", "/AllTools" })).Init();
-                UserSdb.Current.Sdb = SdbFile.Create();
+                QuietReport.Start("/quite", "/AllTools");
                 var fixes = DynamicFixDataLoader.GetDynamicFixData().ToList();
-                Set("count", fixes.Count);
-                Set("executable", fixes[0].ExecutableName);
-                Set("reboot", fixes[0].IsRebootRequired);
-                Set("minimumOs", fixes[2].MinimumOsMajorVersion);
+                SettingsDomain.Set("count", fixes.Count);
+                SettingsDomain.Set("executable", fixes[0].ExecutableName);
+                SettingsDomain.Set("reboot", fixes[0].IsRebootRequired);
+                SettingsDomain.Set("minimumOs", fixes[2].MinimumOsMajorVersion);
 
                 CustomMenuItem group = AgentToolsMenu.getInstance.MenuItems.FirstOrDefault(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT");
-                Set("offered", group == null ? new string[0] : group.SubMenuItems.Select(i => i.LTID).ToArray());
+                SettingsDomain.Set("offered", group == null ? new string[0] : group.SubMenuItems.Select(i => i.LTID).ToArray());
             }
             finally
             {
@@ -104,8 +97,8 @@ namespace Alvovio.Tests
             try
             {
                 var sdb = QuietReport.Start();
-                Set("count", DynamicFixDataLoader.GetDynamicFixData().Count());
-                Set("offered", AgentToolsMenu.getInstance.MenuItems.Any(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT"));
+                SettingsDomain.Set("count", DynamicFixDataLoader.GetDynamicFixData().Count());
+                SettingsDomain.Set("offered", AgentToolsMenu.getInstance.MenuItems.Any(i => i != null && i.LTID == "ToolMenuDynamicFixes_LT"));
 
                 // The failures are logged to the report from the thread pool.
                 int errors = 0;
@@ -117,7 +110,7 @@ namespace Alvovio.Tests
                         errors = SdCmdLog.LookupList(db, new SqlWhere().And(SdCmdLogTbl.EntryTypeI, SqlWhere.Operator.Equal, (int)SdCmdLogTbl.EntryType.Error)).Count;
                     }
                 }
-                Set("errors", errors);
+                SettingsDomain.Set("errors", errors);
             }
             finally
             {

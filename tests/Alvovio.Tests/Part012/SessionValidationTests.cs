@@ -24,8 +24,8 @@ namespace Alvovio.Tests
         public void SessionIsLinkedToTheCaseItWasOpenedFor()
         {
             using (var server = new StubProcess("CaseService"))
-            using (var domain = new SettingsDomain("Part012", "SessionValidationUrl", SettingsDomain.Shipped("SessionValidationUrl", 18702, new Uri(server.Url).Port),
-                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p"))
+            using (var domain = new SettingsDomain("Part012", SettingsDomain.PingsTo(SettingsDomain.ClosedPort,
+                "SessionValidationUrl", SettingsDomain.Shipped("SessionValidationUrl", 18702, new Uri(server.Url).Port))))
             {
                 using (var client = new WebClient())
                     client.UploadString(server.Url + "/admin/seed", "{ 'cases': [ { 'Id': 'CASE-7', 'CaseNumber': '00000007' } ]," +

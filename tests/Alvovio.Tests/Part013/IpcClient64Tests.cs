@@ -1,13 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui;
-using Alvovio.Help;
-using Alvovio.Help.Globals;
 using Xunit;
 using Process = System.Diagnostics.Process;
 
@@ -41,11 +36,7 @@ namespace Alvovio.Tests
                     run.Kill();
                 Assert.True(exited);
 
-                Program.Start(new[] { "/quite" });
-                Db.DbFactory = DbFactory.Init(SymHelpProperties.Current.ExecutionDir, OsProperties.Current.CodePlatform);
-                var report = new ReportFile(Directory.GetFiles(evt, "*.sdbz").Single(), false);
-                Assert.True(report.TryOpenFile() && report.TryCopySdbToTemp(null, false));
-                using (var db = new Db(report.SdbFileInTemp, new ObjectName("IpcClient64Tests")))
+                using (var db = new Db(QuietReport.OpenSaved(evt), new ObjectName("IpcClient64Tests")))
                 {
                     // WinFolders: the folders the helper read.
                     Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),

@@ -89,8 +89,8 @@ namespace Alvovio.Tests
         public void NisLoadWritesTheVersionsListedOnTheDownloadsServer()
         {
             using (var server = new DynamicFixServerStandIn())
-            using (var domain = new SettingsDomain("Part014", "SelsarexVersionsUrl", SettingsDomain.Shipped("SelsarexVersionsUrl", 18706, new System.Uri(server.Url).Port),
-                "CedServer", "127.0.0.1:9", "TelemetryUrl", "http://127.0.0.1:9/n/p"))
+            using (var domain = new SettingsDomain("Part014", SettingsDomain.PingsTo(SettingsDomain.ClosedPort,
+                "SelsarexVersionsUrl", SettingsDomain.Shipped("SelsarexVersionsUrl", 18706, new System.Uri(server.Url).Port))))
             {
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(server.Folder, "versions"));
                 server.Publish("versions/NS_Versions.txt", "NS 22.99.1.1\nNIS 22.99.1.2\n");

@@ -23,7 +23,7 @@ namespace Alvovio.Tests
         public void OsInfoPingNamesThePlatformTypeOfAWorkstation()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain("Part015OsInfo", "CedServer", "127.0.0.1:" + server.Port, "TelemetryUrl", server.BaseUrl + "/n/p"))
+            using (var domain = new SettingsDomain("Part015OsInfo", SettingsDomain.PingsTo(server.Port)))
             {
                 domain.Run(LoadStartupPlugin);
                 TelemetryRecord got = server.WaitFor(r => r.Form["module"] == "OS_Info");

@@ -7,10 +7,8 @@ using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Products;
 using Alvovio.Diag.Tables;
-using Alvovio.Diag.Ui;
 using Alvovio.Help;
 using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Xunit;
 using Process = System.Diagnostics.Process;
 using ProductStatus = Alvovio.Diag.Database.ProductStatus;
@@ -60,8 +58,7 @@ namespace Alvovio.Tests
             NIS.CurrentProductSettings = new NISProductSettings { IsInstalled = true };
             try
             {
-                new StartupSymHelp(Program.Start(new[] { "/quite", "/noup", option })).Init();
-                UserSdb.Current.Sdb = SdbFile.Create();
+                QuietReport.Start("/quite", "/noup", option);
                 SdFactory.Register<IFileInfoCollector, Alvovio.Diag.Os.FileInfoCollector>(TranslationContext.CacheDb);
                 var nis = new NIS();
                 nis.Init(new ObjectName("Part018"));
@@ -167,11 +164,7 @@ namespace Alvovio.Tests
                     run.WaitForExit();
                 }
 
-                Program.Start(new[] { "/quite" });
-                Db.DbFactory = DbFactory.Init(SymHelpProperties.Current.ExecutionDir, OsProperties.Current.CodePlatform);
-                var report = new ReportFile(Directory.GetFiles(evt, "*.sdbz").Single(), false);
-                Assert.True(report.TryOpenFile() && report.TryCopySdbToTemp(null, false));
-                _Db = report.SdbFileInTemp;
+                _Db = QuietReport.OpenSaved(evt);
             }
 
             static void Key(string registry, string key, params string[] values)

@@ -7,7 +7,6 @@ using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -29,12 +28,8 @@ namespace Alvovio.Tests
         {
             QuietReport.PingsToClosedPort();
 
-            // Init sets the SQLite factory and registers what SdbFile.Create needs.
-            new StartupSymHelp(Program.Start(new string[0])).Init();
-            var sdb = SdbFile.Create();
-            Assert.NotNull(sdb);
-            UserSdb.Current.Sdb = sdb;
-            return sdb;
+            // Init sets the SQLite factory and registers what SdbFile.Create needs; no command-line option.
+            return QuietReport.Start(new string[0]);
         }
 
         /// <summary>Queues a script file as a product scan does, waiting to run.</summary>

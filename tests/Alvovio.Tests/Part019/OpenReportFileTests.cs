@@ -19,17 +19,10 @@ namespace Alvovio.Tests
     /// </summary>
     public class OpenReportFileTests
     {
-        class Ui : AppUi
-        {
-            public override void Navigate(string button_name, string subcommand = null) { }
-        }
-
-        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
-
         static void Open()
         {
             SdbFile collected = QuietReport.Start();
-            AppUi.Current = new Ui();
+            AppUi.Current = new NoWindowUi();
             SdMessageBox.IsDisplayedByConsole = true;
             string dir = (string)AppDomain.CurrentDomain.GetData("dir");
             string saved = Path.Combine(dir, "P019Saved.sdb");
@@ -39,10 +32,10 @@ namespace Alvovio.Tests
 
             var console = new StringWriter();
             Console.SetOut(console);
-            Set("bad", new OpenReportFile().OpenFile(Path.Combine(dir, "P019Missing.sdb"), true));
-            Set("message", console.ToString());
-            Set("opened", new OpenReportFile().OpenFile(saved, true));
-            Set("original", App.Current.Sdb.FileNameOriginal);
+            SettingsDomain.Set("bad", new OpenReportFile().OpenFile(Path.Combine(dir, "P019Missing.sdb"), true));
+            SettingsDomain.Set("message", console.ToString());
+            SettingsDomain.Set("opened", new OpenReportFile().OpenFile(saved, true));
+            SettingsDomain.Set("original", App.Current.Sdb.FileNameOriginal);
         }
 
         [Fact]
@@ -50,7 +43,7 @@ namespace Alvovio.Tests
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "p019_" + Guid.NewGuid().ToString("N"))).FullName;
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain("Part019", "CedServer", "127.0.0.1:" + server.Port, "TelemetryUrl", server.BaseUrl + "/n/p"))
+            using (var domain = new SettingsDomain("Part019", SettingsDomain.PingsTo(server.Port)))
             try
             {
                 domain["dir"] = dir;

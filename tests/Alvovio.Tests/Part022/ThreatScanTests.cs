@@ -60,25 +60,13 @@ namespace Alvovio.Tests
                 return BitConverter.ToString(sha.ComputeHash(File.ReadAllBytes(path))).Replace("-", "").ToLowerInvariant();
         }
 
-        static int ClosedPort()
-        {
-            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         /// <summary>An app domain whose settings point the servers at 127.0.0.1.</summary>
         static SettingsDomain ScanDomain(int telemetryPort, int repPort)
         {
-            return new SettingsDomain("Part022", "ReputationServer", "127.0.0.1:" + repPort,
-                "CedServer", "127.0.0.1:" + telemetryPort, "TelemetryUrl", "http://127.0.0.1:" + telemetryPort + "/n/p");
+            return new SettingsDomain("Part022", SettingsDomain.PingsTo(telemetryPort, "ReputationServer", "127.0.0.1:" + repPort));
         }
 
         // ---- code that runs inside the scan domain ----
-
-        static void Set(string key, object value) { AppDomain.CurrentDomain.SetData(key, value); }
 
         static void StartQuietRun()
         {
@@ -131,11 +119,11 @@ namespace Alvovio.Tests
         {
             StartQuietRun();
             new ScThreatScan().DirectCmd(new ObjectName("Part022"));
-            Set("lpfiles", Column(SmrLpFileTbl.ToString(), SmrLpFileTbl.FileName_LTH).ToArray());
-            Set("risk", Column(SmrFileTbl.ToString(), SmrFileTbl.SmrDisposition, SmrFileTbl.Name, "dropper.exe").ToArray());
-            Set("ok", Column(SmrFileTbl.ToString(), SmrFileTbl.SmrDisposition, SmrFileTbl.Name, "helper.exe").ToArray());
-            Set("reps", Column(SmrRepTbl.ToString(), SmrRepTbl.RepI).ToArray());
-            Set("completed", ThreatScanSettings.Current.ScanLPCompleted);
+            SettingsDomain.Set("lpfiles", Column(SmrLpFileTbl.ToString(), SmrLpFileTbl.FileName_LTH).ToArray());
+            SettingsDomain.Set("risk", Column(SmrFileTbl.ToString(), SmrFileTbl.SmrDisposition, SmrFileTbl.Name, "dropper.exe").ToArray());
+            SettingsDomain.Set("ok", Column(SmrFileTbl.ToString(), SmrFileTbl.SmrDisposition, SmrFileTbl.Name, "helper.exe").ToArray());
+            SettingsDomain.Set("reps", Column(SmrRepTbl.ToString(), SmrRepTbl.RepI).ToArray());
+            SettingsDomain.Set("completed", ThreatScanSettings.Current.ScanLPCompleted);
         }
 
         static void StartAndCancel()
@@ -147,14 +135,14 @@ namespace Alvovio.Tests
                 ThreatScan.Current.StartScan();
                 ThreatScan.Current.CancelScan();
             });
-            Set("result", result.ToString());
-            Set("completed", ThreatScanSettings.Current.ScanLPCompleted);
+            SettingsDomain.Set("result", result.ToString());
+            SettingsDomain.Set("completed", ThreatScanSettings.Current.ScanLPCompleted);
         }
 
         static void RepDbCheck()
         {
             StartQuietRun();
-            Set("available", SmrScanBase.UpdateIsRepDbAvailable2());
+            SettingsDomain.Set("available", SmrScanBase.UpdateIsRepDbAvailable2());
         }
 
         static void RemoveAndRestore()
@@ -173,15 +161,15 @@ namespace Alvovio.Tests
             foreach (SmrProgram program in found)
                 program.Action = program.Action == SmrAction.Save ? SmrAction.Remediate : SmrAction.NoChange;
             WaitForScan(ThreatScan.Current.Remove);
-            Set("afterRemove", File.Exists((string)AppDomain.CurrentDomain.GetData("bad")));
+            SettingsDomain.Set("afterRemove", File.Exists((string)AppDomain.CurrentDomain.GetData("bad")));
 
             // Restore them from the saved session, as the previous-sessions page does.
             SmrProgramList saved = ThreatScan.Current.Smr.DeserializePrograms(undo);
             foreach (SmrProgram program in saved)
                 program.Action = SmrAction.Quarantine;
             ThreatScan.Current.Smr.RestorePrograms(saved);
-            Set("saved", saved.Select(p => p.Target).ToArray());
-            Set("afterRestore", File.Exists((string)AppDomain.CurrentDomain.GetData("bad")));
+            SettingsDomain.Set("saved", saved.Select(p => p.Target).ToArray());
+            SettingsDomain.Set("afterRestore", File.Exists((string)AppDomain.CurrentDomain.GetData("bad")));
         }
 
         // ---- tests ----
@@ -211,7 +199,7 @@ namespace Alvovio.Tests
         [Fact]
         public void CancelScanStopsTheScanBeforeItCompletes()
         {
-            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, HttpStandIn.FreePort()))
             {
                 domain.Run(StartAndCancel);
 
@@ -238,7 +226,7 @@ namespace Alvovio.Tests
         [Fact]
         public void ReputationServiceThatDoesNotAnswerIsUnavailable()
         {
-            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, HttpStandIn.FreePort()))
             {
                 domain.Run(RepDbCheck);
 
@@ -249,7 +237,7 @@ namespace Alvovio.Tests
         [Fact]
         public void RemovedRiskIsQuarantinedAndRestoredFromTheSavedSession()
         {
-            using (var domain = ScanDomain(_Telemetry.Port, ClosedPort()))
+            using (var domain = ScanDomain(_Telemetry.Port, HttpStandIn.FreePort()))
             {
                 domain["dir"] = _Dir;
                 domain["bad"] = _Bad;

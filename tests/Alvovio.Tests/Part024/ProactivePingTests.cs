@@ -1,10 +1,7 @@
 using System;
 using System.IO;
-using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Products;
-using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Alvovio.Stubs;
 using Xunit;
 
@@ -18,8 +15,7 @@ namespace Alvovio.Tests
     {
         static void SendPing()
         {
-            new Alvovio.Help.StartupSymHelp(Program.Start(new[] { "/quite" })).Init();
-            UserSdb.Current.Sdb = SdbFile.Create();
+            QuietReport.Start();
             new RPS_SendProactiveServicePing { SetShortName = "P024PING" }.DirectCmd(new ObjectName("Part024"), "RPS_SendProactiveServicePingP024");
         }
 
@@ -27,7 +23,7 @@ namespace Alvovio.Tests
         public void ProactiveServicePingReachesTheTelemetryStandIn()
         {
             using (var server = new TelemetryServer())
-            using (var domain = new SettingsDomain("Part024Ping", "CedServer", "127.0.0.1:" + server.Port, "TelemetryUrl", server.BaseUrl + "/n/p"))
+            using (var domain = new SettingsDomain("Part024Ping", SettingsDomain.PingsTo(server.Port)))
             {
                 domain.Run(SendPing);
                 // The scan status is not Completed, so an error ping names ScanPO and the status.

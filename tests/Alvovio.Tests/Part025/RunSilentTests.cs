@@ -4,9 +4,6 @@ using Alvovio.Diag;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using Alvovio.Help;
-using Alvovio.Help.DC;
-using Alvovio.Help.Globals;
 using Xunit;
 
 namespace Alvovio.Tests
@@ -23,9 +20,7 @@ namespace Alvovio.Tests
 
         static void Run(params string[] args)
         {
-            CmdLine cmdline = Program.Start(args);
-            new StartupSymHelp(cmdline).Init();
-            UserSdb.Current.Sdb = SdbFile.Create();
+            QuietReport.Start(args);
             using (Db db = App.Current.Sdb.OpenDb())
             {
                 foreach (string name in Products)
