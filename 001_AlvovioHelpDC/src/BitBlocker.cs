@@ -47,11 +47,11 @@ namespace Alvovio.Help.DC
                 var wmiObject = new ManagementClass(scope + ":" + queryString);
                 foreach (var result in wmiObject.GetInstances())
                 {
-                    var driveLetter = result["DriveLetter"].ToString();
-                    // Unboxes the value straight to int, so a null or non-int ProtectionStatus
+                    var driveLetter = Convert.ToString(result["DriveLetter"]);
+                    // Unboxes the value as uint, so a null or non-uint ProtectionStatus
                     // throws and falls to the general catch. Drives already added stay in the
                     // list.
-                    var protectionStatus = (int)result["ProtectionStatus"];
+                    var protectionStatus = (int)(uint)result["ProtectionStatus"];
                     _drives.Add(new BitLockerDrive( driveLetter, protectionStatus));
                 }
                 Status = OverallStatus.Completed;
