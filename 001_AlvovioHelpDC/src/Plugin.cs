@@ -84,7 +84,7 @@ namespace Alvovio.Help.DC
 
             foreach (Type t in types)
             {
-                if (typeof(T).IsAssignableFrom(t))
+                if (typeof(T).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
                 {
                     var result = (T)Activator.CreateInstance(t);
                     // The init method is looked up by name and must take exactly one parameter,
