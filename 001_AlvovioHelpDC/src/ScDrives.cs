@@ -98,11 +98,10 @@ namespace Alvovio.Help.DC
                         fsDrive.TotalFreeSpaceStr = "0";
                         fsDrive.TotalSizeI = 0;
                         fsDrive.TotalSizeStr = "0";
-                        // On this path the extenders are created without TryCreate, so a missing
-                        // implementation throws.
-                        SdFactory.Create<IDriveExtended>().Set(fsDrive);
-                        SdFactory.Create<IFSExtended>().Set(fsDrive);
-                        SdFactory.Create<IFSGeometry>().Set(fsDrive);
+                        // The optional extenders are skipped when the factory cannot create them.
+                        Set<IDriveExtended>(fsDrive);
+                        Set<IFSExtended>(fsDrive);
+                        Set<IFSGeometry>(fsDrive);
                     }
                 }
 
