@@ -346,9 +346,14 @@ namespace Alvovio.Diag.Framework {
                   }
                 }
               }
+            } else if(utf8_expectation != 0) {
+              utf8 = false;
             }
           }
         }
+      }
+      if(utf8_expectation != 0) {
+        utf8 = false;
       }
       bool sparse = false;
       // Zeros crowded on one parity, more than ten times the other, suggest UTF-16 rather than

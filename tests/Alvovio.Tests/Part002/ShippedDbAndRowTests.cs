@@ -51,6 +51,15 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void Blob_AccentedAnsiText_IsNotTakenForUtf8()
+        {
+            // "café au lait" in code page 1252: the é byte is followed by a space, not a continuation.
+            byte[] ansi = { 0x63, 0x61, 0x66, 0xE9, 0x20, 0x61, 0x75, 0x20, 0x6C, 0x61, 0x69, 0x74 };
+
+            Assert.NotEqual(Blob.EncodingType.UTF8, Blob.DetectEncoding(ansi));
+        }
+
+        [Fact]
         public void SdRpt_LookupBySource_AndDeleteRemovesItsRows()
         {
             CreateDb.CreateShippedDatabases(typeof(SdVarTbl).Assembly.Location, _Dir);
