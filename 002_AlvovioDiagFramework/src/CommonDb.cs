@@ -124,14 +124,16 @@ namespace Alvovio.Diag.Framework
                     }
                 }
                 // The connection string is rebuilt on every call, so changed properties or a
-                // different read_only flag apply when Open is called again.
+                // different read_only flag apply when Open is called again on a closed connection.
                 string connectionString = _DbFactory.ConnectionString(DataSource,
                                             DbName, UserName, Password, read_only);
-                m_ConnDB.ConnectionString = connectionString;
                 // Open on a connection that is already open would throw, so an open connection is
                 // left as it is.
                 if (m_ConnDB.State != ConnectionState.Open)
+                {
+                    m_ConnDB.ConnectionString = connectionString;
                     m_ConnDB.Open();
+                }
             }
             catch (System.Data.Common.DbException ex)
             {
@@ -152,15 +154,20 @@ namespace Alvovio.Diag.Framework
         /// </summary>
         public virtual void OpenMSSQLWithConnectString(string dbConnectString)
         {
+            bool sameProvider = this._DbFactory is SqlServerFactory;
+            if (!sameProvider)
+                Close();
             this.Source = new ObjectName();
             this._DbFactory = new SqlServerFactory();
             try
             {
                 if (this.m_ConnDB == null)
                     m_ConnDB = _DbFactory.CreateConnection();
-                m_ConnDB.ConnectionString = dbConnectString;
                 if (m_ConnDB.State != ConnectionState.Open)
+                {
+                    m_ConnDB.ConnectionString = dbConnectString;
                     m_ConnDB.Open();
+                }
                 // The password is removed before logging so that credentials never reach the debug
                 // log.
                 DebugLog.Current.Write("Db.OpenbyConnectString", DebugLog.EntryType.Status, string.Format("ConnectionString: {0}, Database opened.", WithoutPassword(m_ConnDB.ConnectionString)));
