@@ -55,7 +55,7 @@ namespace Alvovio.Diag.Framework {
 
     /// <summary>
     /// Tables, views and seed data all go into one transaction; ANALYZE then refreshes query
-    /// statistics. Failures there are ignored and the status stays Ok.
+    /// statistics. A failed commit gives Error; a failed ANALYZE is ignored.
     /// </summary>
     public Status New() {
       OpenDb();
@@ -66,6 +66,8 @@ namespace Alvovio.Diag.Framework {
       }
       try {
         Sql.TransactionEnd(_Db);
+      } catch(DbException) { _Status = Status.Error; }
+      try {
         if(_Db != null) { Sql.ExecuteNonScalar(_Db, "ANALYZE"); }
       } catch(DbException) { }
       if(_Db != null) {
@@ -159,6 +161,7 @@ namespace Alvovio.Diag.Framework {
           }
         }
       } catch(Exception) {
+        _Status = Status.Error;
       }
     }
 
@@ -460,7 +463,7 @@ namespace Alvovio.Diag.Framework {
       }
       _Fields.AppendFormat("{0} {1}", fieldName, field.GetFieldTypeStr());
       if(field.FieldNull != FieldNull.Null) {
-        _Fields.AppendFormat(" {0}", field.GetFieldTypeStr());
+        _Fields.Append(" NOT NULL");
       }
       // Conflicts on the primary key are ignored, so duplicate inserts are silently dropped.
       if(field.Index == FieldIndex.Primary) {
