@@ -222,9 +222,10 @@ namespace Alvovio.Diag.Framework
         }
 
         public LtStringProd(string id, string isoLang, DbLang dbLang)
-            : base(id, isoLang, dbLang)
+            : base(id)
         {
             Init();
+            this.SetTranslation(isoLang, dbLang);
         }
 
         void Init()
