@@ -90,8 +90,8 @@ namespace Alvovio.Help.Database
             DbAccessCmd.Result result = OnExecuteScalar(sql);
             ThrowIfError(result);
 
-            // Throws NullReferenceException if the scalar came back as null in Data.
-            return result.Data.ToString();
+            // Returns null if the scalar came back as null in Data.
+            return result.Data == null ? null : result.Data.ToString();
         }
 
         public void ExecuteNonScalar(string sql) 
