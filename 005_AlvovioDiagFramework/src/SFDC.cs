@@ -193,9 +193,9 @@ namespace Alvovio.Diag.Framework
             return DoAndRetryOnSessionTimeout(DoGetCases);
         }
         /// <summary>
-        /// Returns null both when the lookup finds nothing and when it throws, so callers cannot
-        /// tell the two apart. Because every exception, including SecurityException, is caught
-        /// here, the timeout retry in GetCases never fires for this path.
+        /// Returns null both when the lookup finds nothing and when it throws any other error, so
+        /// callers cannot tell the two apart. SecurityException is rethrown, so the timeout retry
+        /// in GetCases can run.
         /// </summary>
         private IEnumerable<SfdcCase> DoGetCases()
         {
@@ -217,6 +217,10 @@ namespace Alvovio.Diag.Framework
                     svc.Ping(result.Count);
                     return result;
                 }
+            }
+            catch (SecurityException)
+            {
+                throw;
             }
             catch (Exception e)
             {
@@ -394,8 +398,8 @@ namespace Alvovio.Diag.Framework
             return DoAndRetryOnSessionTimeout(() => DoGetAllEntitlements(bw));
         }
         /// <summary>
-        /// Swallows every exception and returns an empty array, so a session timeout here is not
-        /// retried. The cloud entitlement is appended after the ping, so the pinged count leaves it
+        /// Swallows exceptions other than SecurityException and cancellation and returns an empty
+        /// array. The cloud entitlement is appended after the ping, so the pinged count leaves it
         /// out. When the account has no regular entitlements it can still be the only result.
         /// </summary>
         private IEnumerable<EntitlementWithProducts> DoGetAllEntitlements(BackgroundWorker bw)
@@ -439,6 +443,14 @@ namespace Alvovio.Diag.Framework
                 if (cloudOnlyEntitlement != null)
                     return new EntitlementWithProducts[] { cloudOnlyEntitlement };
                 return new EntitlementWithProducts[0];
+            }
+            catch (SecurityException)
+            {
+                throw;
+            }
+            catch (OperationCanceledException)
+            {
+                throw;
             }
             catch (Exception e)
             {
