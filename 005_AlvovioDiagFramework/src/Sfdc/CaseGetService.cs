@@ -40,7 +40,7 @@ namespace Alvovio.Diag.Framework.Sfdc
             // Without symAcctId the lookup falls back to email with an empty id. Otherwise email
             // is not sent.
             string args = string.IsNullOrEmpty(symAcctId) //send email if symAcctId is empty
-                    ? JsonConvert.SerializeObject(new { id = "", email, mcaseStatus = ToStatus(caseStatus) })
+                    ? JsonConvert.SerializeObject(new { id = "", email, caseStatus = ToStatus(caseStatus) })
                     : JsonConvert.SerializeObject(new { symAcctId, caseStatus = ToStatus(caseStatus) });
 
             return TryRequest("getCaseBySymAccountUID_OR_ContactEmail", args, out _Cases);
