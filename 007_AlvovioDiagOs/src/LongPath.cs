@@ -508,15 +508,17 @@ namespace Alvovio.Diag.Os
 				if (_windir == null)
 				{
 					_InitWindir();
-
+				}
+				if (!_sysnative_checked)
+				{
 					FsData sysnative_info;
-					// This probe runs only on the first call that initialises _windir. If another
-					// method initialised _windir first, it is skipped and _sysnative_valid stays
-					// false.
+					// This probe runs only on the first call to this method, whichever method
+					// initialised _windir.
 					if (!GetFileInfo(_windir + "\\sysnative", out sysnative_info))
 					{
 						_sysnative_valid = true;
 					}
+					_sysnative_checked = true;
 				}
 
 				// 11 is the length of "\sysnative\"; the comparison ignores case for this segment
@@ -1287,6 +1289,8 @@ namespace Alvovio.Diag.Os
 		private static string _syswow64 = null;
 		// Whether or not %windir%\sysnative exists.  Computed on demand by ResolveSysnative.
 		private static bool _sysnative_valid = false;
+		// Whether the %windir%\sysnative probe has run.
+		private static bool _sysnative_checked = false;
 		// We need to add a lock to this table or multithreading will be unhappy.
 		private static object _lock = new object();
 	}
