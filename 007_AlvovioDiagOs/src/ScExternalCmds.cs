@@ -68,8 +68,8 @@ namespace Alvovio.Diag.Os
                 return SdCmdTbl.Status.RanError;
             }
 
-            // A null entry is logged and skipped. A command that throws is reported and skipped,
-            // and the earlier status stays in place.
+            // A null entry is logged and skipped. A command that throws is reported and skipped;
+            // an earlier status stays in place, else the status becomes RanError.
             foreach (ScExternalCmd sc_ext_cmd in Commands)
             {
                 if (sc_ext_cmd == null)
@@ -93,6 +93,10 @@ namespace Alvovio.Diag.Os
                 catch (Exception e)
                 {
                     e.ReportTo(ReportException.To.SymDiag);
+                    if (_CmdStatus == SdCmdTbl.Status.Unknown)
+                    {
+                        _CmdStatus = SdCmdTbl.Status.RanError;
+                    }
                 }
             }
 
