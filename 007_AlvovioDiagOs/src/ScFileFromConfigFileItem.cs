@@ -215,7 +215,7 @@ namespace Alvovio.Diag.Os
 					{
 						// The line is lower-cased before matching, so ParseString must be lower
 						// case to match.
-						if (line.ToLower().Contains(inParseString))
+						if (line.ToLower().StartsWith(inParseString, StringComparison.Ordinal))
 						{
 							// Removes ParseString's length from the start of the line, so the key
 							// is expected at column zero; for "logpath=c\:\\x" with key "logpath="

@@ -174,6 +174,21 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void FileNamedInAConfigFileIsCollected_AfterACommentedEntry()
+        {
+            string log = Path.Combine(_Dir, "service.log");
+            File.WriteAllText(log, "log text");
+            string config = Path.Combine(_Dir, "service.conf");
+            File.WriteAllText(config, "# LogPath=old.log\nLogPath=" + log + "\n");
+
+            var collector = new ScFileFromConfigFile();
+            collector.ScFileFromConfigFileItems.Add(new ScFileFromConfigFileItem { Name = "ServiceLog", ConfigFile = config, ParseString = "logpath=", DirInArchive = "Logs" });
+            collector.DirectCmd(new ObjectName("Part007"));
+
+            Assert.Equal("Logs/service.log", PathInArchive("service.log"));
+        }
+
+        [Fact]
         public void LicenceFileIsParsedIntoOneRowPerKey()
         {
             string file = Path.Combine(_Dir, "product.lic");
