@@ -23,6 +23,11 @@ namespace Alvovio.Diag.Os
         private Collector ScriptCmd = null;
 
         /// <summary>
+        /// Set by GetPathFromSID when the TEMP value was found and added to Path.
+        /// </summary>
+        private bool _TempPathFound = false;
+
+        /// <summary>
         /// Main Run method
         /// </summary>
         /// <param name="collector"></param>
@@ -40,9 +45,11 @@ namespace Alvovio.Diag.Os
                 string sid = GetSIDFromUserAccount(userAccount);   // call GetSIDFromUserAccount(userAccount);
                 if (!string.IsNullOrEmpty(sid))
                 {
-                    // GetPathFromSID sets Path and returns nothing; on a registry failure Path
-                    // keeps its earlier value, yet collection still goes ahead.
+                    // GetPathFromSID sets Path and returns nothing; unless the TEMP value was
+                    // found, collection is skipped.
                     GetPathFromSID(sid);                          // -> call GetPathFromSID method to find the temp directory path
+                    if (!_TempPathFound)
+                        return;
                     CollectFiles = true;
                     Collect = CollectType.SinglePath;
                     base.CollectItem(collector, scriptCmd, outRelativePathMap);    
@@ -146,6 +153,7 @@ namespace Alvovio.Diag.Os
         {
             string keyPath = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList\" + theSID;   
                     
+            _TempPathFound = false;
             RegistryCollector regCollector = new RegistryCollector(ScriptCmd);
             long regValueId = 0;
             try
@@ -192,6 +200,7 @@ namespace Alvovio.Diag.Os
                     // path relative to the profile folder. Other variables stay unexpanded, and a
                     // rooted TEMP value would be concatenated as is.
                     Path += tempPath.Replace("%USERPROFILE%", "");
+                    _TempPathFound = true;
                 }
             }
         }
