@@ -44,7 +44,7 @@ namespace Alvovio.Diag.Framework
 			ParagraphRegKey reg_key = new ParagraphRegKey(db, Key, View);
 			Blocks.Add(reg_key);
 
-			return reg_key.RegKey;
+			return StRegKey.LookupByPath(db, Key, View);
 		}
 
 		protected virtual void AddRegValues(StRegKey regKey)

@@ -102,7 +102,7 @@ namespace Alvovio.Diag.Framework
 			ParagraphRegKey reg_key = new ParagraphRegKey(db, key, View);
 			Blocks.Add(reg_key);
 
-			return reg_key.RegKey;
+			return StRegKey.LookupByPath(db, key, View);
 		}
 
 		protected virtual void AddRegValues(StRegKey regKey)
