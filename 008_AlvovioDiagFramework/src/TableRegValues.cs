@@ -57,8 +57,8 @@ namespace Alvovio.Diag.Framework
 
 			using (Db db = App.Current.Sdb.OpenDb())
 			{
-				// This path always uses the native view and ignores View.
-				_RegKey = StRegKey.LookupByPath(db, new RegPath(Key), SystemView.Native);
+				// This path looks up Key in the view given by View.
+				_RegKey = StRegKey.LookupByPath(db, new RegPath(Key), View);
 				AddTable();
 			}
 
