@@ -36,10 +36,12 @@ namespace Alvovio.Diag.Framework
 
 			using (Db db = App.Current.Sdb.OpenDb())
 			{
-				// For Data and SdVar the path is not expanded and FileExpanded stays null, so the
-				// lookup runs with a null path.
+				// For Data and SdVar the path is not expanded and FileExpanded takes the path as
+				// given.
 				if (ExpandBy != ExpandBy.Data && ExpandBy != ExpandBy.SdVar)
 					FileExpanded = Expand.Value(db, ExpandBy, File);
+				else
+					FileExpanded = File;
 
 				using (DbLang dblang = App.Current.OpenDbLang())
 				{
