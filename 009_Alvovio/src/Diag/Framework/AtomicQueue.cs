@@ -79,9 +79,9 @@ namespace Alvovio.Diag.Framework
             // Swapping the tail first orders concurrent producers. The old tail is linked to the
             // new node only afterwards, so for a short time the chain can be broken.
             oldTail = Interlocked.Exchange(ref _Tail, newNode);
+            // Sets the head only when the queue was empty, meaning the tail was null.
             if (oldTail != null) oldTail.Next = newNode;
-            // Sets the head only when the queue was empty, meaning the head was null.
-            Interlocked.CompareExchange(ref _Head, newNode, null);
+            else Interlocked.Exchange(ref _Head, newNode);
             // Only the transition from zero to one signals the event. The event is manual reset
             // and is never reset here.
             if (Interlocked.Increment(ref _Count) == 1)
@@ -123,7 +123,16 @@ namespace Alvovio.Diag.Framework
             if (_Head != null)
             {
                 // Advances the head to the next node. If the queue becomes empty it is null.
-                AtomicQueueNode<T> oldHead = Interlocked.Exchange(ref _Head, _Head.Next);
+                AtomicQueueNode<T> oldHead = _Head;
+                AtomicQueueNode<T> next = oldHead.Next;
+                if (next == null && Interlocked.CompareExchange(ref _Tail, null, oldHead) == oldHead)
+                    Interlocked.CompareExchange(ref _Head, null, oldHead);
+                else
+                {
+                    // A producer has taken the tail; wait for it to link the next node.
+                    while ((next = oldHead.Next) == null) Thread.MemoryBarrier();
+                    Interlocked.Exchange(ref _Head, next);
+                }
                 oldHead.Next = null;
                 value = oldHead.Value;
 
