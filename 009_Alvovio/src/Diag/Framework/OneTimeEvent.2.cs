@@ -121,11 +121,20 @@ namespace Alvovio.Diag.Framework
 		{
 			var evt = new ManualResetEvent(false); // thread-safety provided for by the subscribe infrastructure
 
-			Subscribe((object s, T e) => { evt.Set(); });
+			bool closed = false;
+			OneTimeEventHandler fn = (object s, T e) => { lock (evt) { if (!closed) evt.Set(); } };
+			Subscribe(fn);
 
-			// On timeout the handler stays subscribed, so a later Fire still sets this event. The
+			// After the wait the handler is removed and the wait handle released. The
 			// timeout follows WaitOne: 0 only tests, and -1 waits forever.
-			return evt.WaitOne(ms_timeout);
+			bool result = evt.WaitOne(ms_timeout);
+			Unsubscribe(fn);
+			lock (evt)
+			{
+				closed = true;
+				evt.Dispose();
+			}
+			return result;
 		}
 	}
 }
