@@ -99,9 +99,9 @@ namespace Alvovio.Diag.Framework
 				return false;
 			}
 
-			// This runs before the '*' case, so a '*' left over once the segment is used up fails.
-			// "log*" does not match "log".
-			if (path_index >= path.Length)
+			// A '*' left over once the segment is used up can still match zero characters.
+			// "log*" matches "log".
+			if (path_index >= path.Length && filter[filter_index] != '*')
 				return false;
 
 			if (filter[filter_index] == '*')
