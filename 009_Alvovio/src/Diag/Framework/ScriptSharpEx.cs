@@ -162,7 +162,7 @@ namespace Alvovio.Diag.Framework
                 {
                     if (it != typeof(IScriptSharpRun))
                     {
-                        throw new InvalidOperationException();
+                        continue;
                     }
 
                     //get class with a public contructor and then call it
