@@ -176,9 +176,18 @@ namespace Alvovio.Diag.Framework
         {
             try
             {
-                return (T)Convert(typeof(T), value);
+                object result = Convert(typeof(T), value);
+                if (result == null)
+                {
+                    return defaultValue;
+                }
+                return (T)result;
             }
             catch (InvalidCastException)
+            {
+                return defaultValue;
+            }
+            catch (FormatException)
             {
                 return defaultValue;
             }
