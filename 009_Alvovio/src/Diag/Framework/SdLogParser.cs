@@ -137,8 +137,9 @@ namespace Alvovio.Diag.Framework
         #endregion
 
         /// <summary>
-        /// Does nothing unless a file name is set and at least one field has been added. Any
-        /// failure to open or read leaves the table as it was when the failure hit.
+        /// Does nothing unless a file name is set and at least one field has been added. A failure
+        /// to open leaves no table; a failure while reading leaves the table as it was when the
+        /// failure hit.
         /// </summary>
         private void ParseLog()
         {
@@ -151,6 +152,7 @@ namespace Alvovio.Diag.Framework
 
             try
             {
+                this._db = null;
                 // FileShare.ReadWrite lets a log that another process still has open for writing
                 // be read.
                 file = new StreamReader(new FileStream(this.LogFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
@@ -229,6 +231,7 @@ namespace Alvovio.Diag.Framework
             StreamReader file = null;
             try
             {
+                this._db = null;
                 file = new StreamReader(new FileStream(this.LogFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 this._db = new DataTable(this.TableName);
                 foreach (SdLogField field in DbFields)
