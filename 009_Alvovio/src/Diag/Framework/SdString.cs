@@ -115,11 +115,9 @@ namespace Alvovio.Diag.Framework
                 return BreakIntoTwoLines(str, backward);
             if (backward < 0)
                 return BreakIntoTwoLines(str, forward);
-            // This compares signed differences, not distances. Because forward >= center >=
-            // backward, the left side is <= 0 and the right side is >= 0, so the break goes
-            // forward only when both ties are broken that way. In practice the backward break
-            // point usually wins.
-            if ((center - forward) < (backward - center))
+            // This compares distances from the middle. The break goes forward only when the
+            // forward candidate is strictly nearer; on a tie the backward break point wins.
+            if ((forward - center) < (center - backward))
                 return BreakIntoTwoLines(str, forward);
 
             return BreakIntoTwoLines(str, backward);
