@@ -15,22 +15,32 @@ namespace Alvovio.Diag.Framework
         {
             get
             {
-                // The null check happens outside the lock, so two threads can both try to
-                // construct. The loser's constructor throws, that throw is caught, and the loser
-                // still gets the winner's instance.
-                if (_Instance == null)
+                // The null check and the whole construction happen under the lock, so other
+                // threads wait until the instance is fully constructed. If construction fails,
+                // the partially built instance is not kept.
+                lock (_Mutex)
                 {
-                    try
+                    if (_Instance == null)
                     {
-                        _Instance = new T();
+                        bool constructed = false;
+                        try
+                        {
+                            _Instance = new T();
+                            constructed = true;
+                        }
+                        catch (InvalidOperationException)
+                        {
+                            // some child class raising an exception - to make sure the class does not accept instance from outside.
+                        }
+                        finally
+                        {
+                            if (!constructed)
+                                _Instance = null;
+                        }
                     }
-                    catch (InvalidOperationException)
-                    {
-                        // some child class raising an exception - to make sure the class does not accept instance from outside.
-                    }
-                }
 
-                return _Instance;
+                    return _Instance;
+                }
             }
         }
 
