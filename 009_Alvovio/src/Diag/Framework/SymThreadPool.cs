@@ -83,7 +83,15 @@ namespace Alvovio.Diag.Framework
                 // the thread from taking more work.
                 try { fn(this); }
                 catch { }
-                fn = _GetNextWorkFn();
+                lock (_queue)
+                {
+                    fn = _GetNextWorkFn();
+                    if (fn == null)
+                    {
+                        var self = Thread.CurrentThread.ManagedThreadId;
+                        _threads.RemoveAll(t => t.ManagedThreadId == self);
+                    }
+                }
             }
             while ((fn != null) && !IsCanceled);
             lock (_queue)
