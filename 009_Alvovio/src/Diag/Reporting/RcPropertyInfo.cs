@@ -22,11 +22,11 @@ namespace Alvovio.Diag.Reporting
         }
         public object GetValue(object obj)
         {
-            // A null intermediate value is passed on to the child getter, which then throws.
+            // A null intermediate value yields null for the whole chain.
             object val = _PropertyInfo.GetValue(obj, null);
             if (Child != null)
             {
-                return Child.GetValue(val);
+                return val == null ? null : Child.GetValue(val);
             }
             return val;
         }
