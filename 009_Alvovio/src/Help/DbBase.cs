@@ -49,11 +49,12 @@ namespace Alvovio.Help
                 if (DbConnection == null)
                     DbConnection = IDbFactory.CreateConnection();
                 // DbName is passed as the factory's first argument, DataSource. The connection
-                // string is also replaced before every open check, including when the connection
-                // is already open.
-                DbConnection.ConnectionString = IDbFactory.ConnectionString(null, DbName, null, null, read_only); 
+                // string is replaced only when the connection is not already open.
                 if (DbConnection.State != System.Data.ConnectionState.Open)
+                {
+                    DbConnection.ConnectionString = IDbFactory.ConnectionString(null, DbName, null, null, read_only); 
                     DbConnection.Open();
+                }
                 // Open is called only when the connection is not already open, which makes
                 // repeated calls to Open allowed.
                 Diag.Framework.DebugLog.Current.Write("Db.Open", Diag.Framework.DebugLog.EntryType.Info, string.Format("Source: {0}, Database opened.", DbName));

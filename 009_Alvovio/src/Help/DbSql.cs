@@ -43,11 +43,12 @@ namespace Alvovio.Help
         }
 
         string connectionString = IDbFactory.ConnectionString( DataSource, DbName, UserName, Password, read_only );
-        DbConnection.ConnectionString = connectionString;
 
-        // Open is skipped when the connection is already open, so a repeated call does not throw.
+        // The connection string is set and Open called only when the connection is not already
+        // open, so a repeated call does not throw.
         if( DbConnection.State != ConnectionState.Open )
         {
+          DbConnection.ConnectionString = connectionString;
           DbConnection.Open();
         }
 
