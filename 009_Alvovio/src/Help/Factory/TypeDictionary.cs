@@ -130,9 +130,9 @@ namespace Alvovio.Help.Factory
                     {
                         typeInfos.RemoveAll(p => p.Name == name);
                     }
-                    else if (typeInfos.Count == 1)
+                    else
                     {
-                        typeInfos.Clear();
+                        typeInfos.RemoveAll(p => string.IsNullOrEmpty(p.Name));
                     }
                 }
             }
