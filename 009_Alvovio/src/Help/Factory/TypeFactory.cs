@@ -22,8 +22,7 @@ namespace Alvovio.Help.Factory
     public class TypeFactory : TypeDictionary<TypeInfo>
     {
         /// <summary>
-        /// Static cache shared by all instances; the value is found on the runtime type of the
-        /// first instance that reads it.
+        /// Static cache shared by all instances; the value is found on TypeFactory itself.
         /// </summary>
         private static MethodInfo _MiRegister;
 
@@ -173,12 +172,12 @@ namespace Alvovio.Help.Factory
         }
 
         /// <summary>
-        /// Searches the runtime type, so a derived class with its own ForRegisterByList may be
-        /// chosen instead of this one.
+        /// Searches TypeFactory itself, so a derived class with its own ForRegisterByList is
+        /// never chosen instead of this one.
         /// </summary>
         private MethodInfo FindRegisterMiInfo()
         {
-            MethodInfo[] mis = GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
+            MethodInfo[] mis = typeof(TypeFactory).GetMethods(BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (MethodInfo mi in mis)
             {
                 if (mi.Name == "ForRegisterByList")
