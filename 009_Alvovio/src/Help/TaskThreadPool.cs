@@ -157,6 +157,14 @@ namespace Alvovio.Help
         {
           lock( _WaitingForTasks )
           {
+            lock( _QueueLock )
+            {
+              if( _Queue.Count > 0 )
+              {
+                continue;
+              }
+            }
+
             // Waits without a timeout; the thread only wakes again on a pulse from Enqueue.
             Monitor.Wait( _WaitingForTasks );
           }
