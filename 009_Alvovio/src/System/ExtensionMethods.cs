@@ -482,8 +482,12 @@ namespace System
         public static string ToDelimitedList(this System.Collections.Generic.IList<string> strs, string delimiter)
         {
             var sb = new System.Text.StringBuilder();
-            foreach (var s in strs)
-                System.Text.ExtensionMethods.AppendDelimited(sb, s, delimiter);
+            for (var i = 0; i < strs.Count; i++)
+            {
+                if (i > 0)
+                    sb.Append(delimiter);
+                sb.Append(strs[i]);
+            }
             return sb.ToString();
         }
     }

@@ -69,9 +69,13 @@ namespace Alvovio.Diag.Framework
 		static public string ToCSV(IEnumerable row, bool quote_all_fields = false)
         {
 			StringBuilder sb = new StringBuilder(1024);
+			bool first = true;
 			foreach (var o in row)
 			{
-				sb.AppendDelimited(EncodeCell(o, quote_all_fields), ",");
+				// The comma goes before every cell but the first, even after an empty first cell.
+				if (!first) sb.Append(',');
+				sb.Append(EncodeCell(o, quote_all_fields));
+				first = false;
 			}
 			return sb.ToString();
         }
@@ -86,9 +90,13 @@ namespace Alvovio.Diag.Framework
 		static public string ToCSV(IEnumerable<string> row, bool quote_all_fields = false)
 		{
 			StringBuilder sb = new StringBuilder(1024);
+			bool first = true;
 			foreach (var o in row)
 			{
-				sb.AppendDelimited(EncodeCell(o, quote_all_fields), ",");
+				// The comma goes before every cell but the first, even after an empty first cell.
+				if (!first) sb.Append(',');
+				sb.Append(EncodeCell(o, quote_all_fields));
+				first = false;
 			}
 			return sb.ToString();
 		}
