@@ -1197,7 +1197,7 @@ namespace Alvovio.Diag.Framework.Win.SMR
 				// reaches progress_callback. UserCallback is read when each event arrives, so a
 				// callback assigned after this point is still called. If UserCallback is already
 				// set, the entry is replaced further down.
-				config.Set ((int) Key.ProgressCallbacks, Invoke.CreateProgressCallback (new SMRPROGRESS_CALLBACK(progress_callback)));
+				config.Set ((int) Key.ProgressCallbacks, Invoke.CreateProgressCallback (callback = new SMRPROGRESS_CALLBACK(progress_callback)));
 
 				// An empty exclusion list is not sent at all.
 				if (ExcludedPaths.Count > 0)
@@ -1285,6 +1285,9 @@ namespace Alvovio.Diag.Framework.Win.SMR
 
 				if(TargetOS != null)
 					config.Set((int)Key.TargetOS, TargetOS);
+
+				if (CloudRepairServer != null)
+					config.Set ((int) Key.CloudRepairServer, CloudRepairServer);
 
 				if (UserCallback != null)
 				{
