@@ -84,7 +84,7 @@ namespace Alvovio.Diag.Framework.WinApi
         public  static bool GetMessageCount(string QueueName, out int MessageCount, bool bFriendlyName)
         {
             MessageCount = 0;
-            if (0 == _Internal.GetQueuedMessageCount(WindowsIdentity.GetCurrent().Name, QueueName, out MessageCount, bFriendlyName))
+            if (0 == _Internal.GetQueuedMessageCount(Environment.MachineName, QueueName, out MessageCount, bFriendlyName))
                 return true;
             return false;
         }
