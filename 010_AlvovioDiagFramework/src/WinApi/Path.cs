@@ -8,8 +8,22 @@ namespace Alvovio.Diag.Framework.WinApi
 	public static class Path
 
 		{
-			[DllImport("Shlwapi.dll", SetLastError=true, CharSet=CharSet.Auto)]
-			public static extern string PathGetArgs([In] string path);
+			[DllImport("Shlwapi.dll", EntryPoint="PathGetArgs", SetLastError=true, CharSet=CharSet.Auto)]
+			private static extern IntPtr PathGetArgsPtr(IntPtr path);
+
+			public static string PathGetArgs([In] string path)
+			{
+				IntPtr buf = Marshal.StringToHGlobalAuto(path);
+				try
+				{
+					IntPtr args = PathGetArgsPtr(buf);
+					return args == IntPtr.Zero ? null : Marshal.PtrToStringAuto(args);
+				}
+				finally
+				{
+					Marshal.FreeHGlobal(buf);
+				}
+			}
 
 			[DllImport("Shlwapi.dll", SetLastError=true, CharSet=CharSet.Auto)]
 			public static extern void PathRemoveArgs([In] [Out] StringBuilder path);
