@@ -183,6 +183,7 @@ namespace Alvovio.Diag.Framework.WinApi
             }
             if (n_bytes == 0)
             {
+                _current_offset += ignore_null ? 1 : 0;
                 return "";
             }
             byte[] bytes = ReadArray<byte>(n_bytes);
@@ -243,6 +244,7 @@ namespace Alvovio.Diag.Framework.WinApi
 
             if (n_bytes == 0)
             {
+                _current_offset += ignore_null ? 2 : 0;
                 return "";
             }
 
@@ -296,15 +298,18 @@ namespace Alvovio.Diag.Framework.WinApi
             {
                 // Char, UInt16 and the unsigned types below are read through their signed
                 // counterparts.
-                result = (S)(object)Marshal.ReadInt16(_data, _current_offset);
+                Int16 v16 = Marshal.ReadInt16(_data, _current_offset);
+                result = tt == typeof(Char) ? (S)(object)unchecked((Char)v16) : tt == typeof(UInt16) ? (S)(object)unchecked((UInt16)v16) : (S)(object)v16;
             }
             else if (tt == typeof(Int32) || tt == typeof(UInt32))
             {
-                result = (S)(object)Marshal.ReadInt32(_data, _current_offset);
+                Int32 v32 = Marshal.ReadInt32(_data, _current_offset);
+                result = tt == typeof(UInt32) ? (S)(object)unchecked((UInt32)v32) : (S)(object)v32;
             }
             else if (tt == typeof(Int64) || tt == typeof(UInt64))
             {
-                result = (S)(object)Marshal.ReadInt64(_data, _current_offset);
+                Int64 v64 = Marshal.ReadInt64(_data, _current_offset);
+                result = tt == typeof(UInt64) ? (S)(object)unchecked((UInt64)v64) : (S)(object)v64;
             }
             else
             {
@@ -332,15 +337,15 @@ namespace Alvovio.Diag.Framework.WinApi
             }
             else if (tt == typeof(Char) || tt == typeof(Int16) || tt == typeof(UInt16))
             {
-                Marshal.WriteInt16(_data, _current_offset, (Int16)(object)value);
+                Marshal.WriteInt16(_data, _current_offset, tt == typeof(Char) ? unchecked((Int16)(Char)(object)value) : tt == typeof(UInt16) ? unchecked((Int16)(UInt16)(object)value) : (Int16)(object)value);
             }
             else if (tt == typeof(Int32) || tt == typeof(UInt32))
             {
-                Marshal.WriteInt32(_data, _current_offset, (Int32)(object)value);
+                Marshal.WriteInt32(_data, _current_offset, tt == typeof(UInt32) ? unchecked((Int32)(UInt32)(object)value) : (Int32)(object)value);
             }
             else if (tt == typeof(Int64) || tt == typeof(UInt64))
             {
-                Marshal.WriteInt64(_data, _current_offset, (Int64)(object)value);
+                Marshal.WriteInt64(_data, _current_offset, tt == typeof(UInt64) ? unchecked((Int64)(UInt64)(object)value) : (Int64)(object)value);
             }
             else
             {
