@@ -15,6 +15,7 @@ namespace Alvovio.Diag.Smr
         ManualResetEvent _doneEvent = new ManualResetEvent(false);
 
         F.FinalResultType finalResultType;
+        Exception scanException;
  
 
         public override bool IsOptional
@@ -46,6 +47,8 @@ namespace Alvovio.Diag.Smr
                         if (_doneEvent.WaitOne(2000))
                             scanComplete = true;
                     }
+                    if (scanException != null)
+                        throw new Exception("Threat scan failed", scanException);
                     // A quiet run has no window to show the results page in.
                     if (!Help.Globals.SymHelpProperties.Current.IsSilent)
                         Help.UI.UiProperties.Current.InvokeUiThread(AddPage, true);
@@ -94,6 +97,7 @@ namespace Alvovio.Diag.Smr
             // Unsubscribes on first completion so a later ScanComplete cannot touch this instance.
             ThreatScan.Current.ScanComplete -= Current_ScanComplete;
             finalResultType = type;
+            scanException = ex;
             _doneEvent.Set();
         }
 
