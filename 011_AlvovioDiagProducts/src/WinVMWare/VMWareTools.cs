@@ -79,9 +79,16 @@ namespace Alvovio.Diag.Products.WinVMWare
         /// </summary>
         private void LogException(Exception ex, string strSource)
         {
-            using (F.Db db = F.App.Current.Sdb.OpenDb())
+            try
             {
-                ex.ReportToDb(db, strSource);
+                using (F.Db db = F.App.Current.Sdb.OpenDb())
+                {
+                    ex.ReportToDb(db, strSource);
+                }
+            }
+            catch (Exception)
+            {
+                // Logging is best effort; the checks must not throw.
             }
         }
     }
