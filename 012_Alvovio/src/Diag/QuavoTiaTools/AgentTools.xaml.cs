@@ -92,11 +92,17 @@ namespace Alvovio.Diag.QuavoTiaTools
                     // Deferred so the new entry is laid out before its position is measured.
                     SdFactory.Return<IUiProperties>().InvokeUiThread((SdAction)delegate
                     {
-                        // With a null target the point is relative to the window root, so the
-                        // scroll offset is the entry's top in window coordinates.
-                        Point p = cp.TranslatePoint(new Point(0, 0), null);
+                        ContentPresenter target = cp ?? WorkPerformedItemsControl.ItemContainerGenerator.ContainerFromIndex(lastindex) as ContentPresenter;
+                        if (target == null)
+                        {
+                            return;
+                        }
 
-                        this.WorkPerformedScrollViewer.ScrollToVerticalOffset(p.Y);
+                        // The point is relative to the scroll viewer, so adding the current offset
+                        // gives the entry's top in scroll content coordinates.
+                        Point p = target.TranslatePoint(new Point(0, 0), this.WorkPerformedScrollViewer);
+
+                        this.WorkPerformedScrollViewer.ScrollToVerticalOffset(this.WorkPerformedScrollViewer.VerticalOffset + p.Y);
                     }, false);
                 }
             }
