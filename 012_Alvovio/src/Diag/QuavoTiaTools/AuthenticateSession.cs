@@ -120,7 +120,14 @@ namespace Alvovio.Diag.QuavoTiaTools
                         // Saving runs on the thread pool so the worker can stop straight away. A
                         // failure while saving is not reported to the loop.
                         System.Threading.ThreadPool.QueueUserWorkItem((o) => { 
-                            SaveLMISessionInfo(sessionid, technicianid); }
+                            try
+                            {
+                                SaveLMISessionInfo(sessionid, technicianid);
+                            }
+                            catch (Exception ex)
+                            {
+                                LoggingHelper.LogNATEntry(ex.Message, SdCmdLogTbl.EntryType.Error);
+                            } }
                         );
                         
                         isProcessRequired = false;
