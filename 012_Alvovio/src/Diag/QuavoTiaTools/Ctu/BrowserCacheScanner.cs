@@ -53,16 +53,27 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
 
         public IEnumerable<CtuCleanupItem> Scan()
         {
-            // Throws if Browser is null. Each file is measured as it is yielded, so one that
-            // vanished mid-scan stops the whole enumeration.
+            // Throws if Browser is null. Each file is measured as it is yielded, and one that
+            // vanished mid-scan is skipped.
             foreach (string file in Browser.GetCacheFiles())
+            {
+                long size;
+                try
+                {
+                    size = new FileInfo(file).Length;
+                }
+                catch (FileNotFoundException)
+                {
+                    continue;
+                }
                 yield return new CtuCleanupFileItem
                 {
                     Location = Location,
                     Selection = Selection,
                     Path = file,
-                    Size = new FileInfo(file).Length
+                    Size = size
                 };
+            }
         }
     }
 
