@@ -13,6 +13,7 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
 
     using IWshRuntimeLibrary;
     using System.Collections.Generic;
+    using File = System.IO.File;
     using LtStringExtensions = Alvovio.Diag.QuavoTiaTools.LtStringExtensions;
     using Process = System.Diagnostics.Process;
 
@@ -96,7 +97,7 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
                 case "zh":
                     return "zh-CN";
                 case "zht":
-                    return "zht-CN";
+                    return "zh-TW";
                 case "ru":
                     return "ru-RU";
                 case "sv":
