@@ -208,6 +208,21 @@ namespace Alvovio.Tests
             Assert.Equal(new[] { "a.tmp", "c.tmp" }, found);
         }
 
+        [Fact]
+        public void FileMatchingTwoMasksIsKeptOnceAndItsFolderIsNotTakenWhole()
+        {
+            WriteFile(Path.Combine(_Temp, "a.tmp"), 3);
+            WriteFile(Path.Combine(_Temp, "sub", "b.log"), 3);
+            var scanner = (FileScanner)CleanupItemScanner.CreateScanner(CleanupItemScanner.TempFiles);
+            scanner.FileMasks = new List<string> { "*.tmp", "a.*" };
+            scanner.IsDirectoryScanEnabled = true;
+
+            var found = scanner.Scan().Select(i => Path.GetFileName(i.Path)).ToArray();
+
+            Assert.Equal(new[] { "a.tmp" }, found);
+            Assert.Empty(scanner.Directories);
+        }
+
         static void MakeSqlite(string path, string sql)
         {
             using (var connection = new SQLiteConnection("Data Source=" + path))

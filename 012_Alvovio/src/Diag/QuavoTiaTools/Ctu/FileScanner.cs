@@ -87,11 +87,12 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
                 {
                     // Get the full file list for this folder
                     var fileList = new List<CtuCleanupFileItem>();
+                    var seenFiles = new HashSet<string>();
 
                     try
                     {
-                        // Files matching two masks are added twice, which inflates the count used
-                        // by AddDirectory.
+                        // Files matching several masks are added once, so the count used by
+                        // AddDirectory stays exact.
                         foreach (string mask in FileMasks)
                         {
                             var files = DirectoryWrapper.GetFiles(folder, mask, SearchOption.TopDirectoryOnly);
@@ -108,7 +109,8 @@ namespace Alvovio.Diag.QuavoTiaTools.Ctu
                                 if (IsFolderExcluded(folder) && !IsFileIncluded(file))
                                     continue;
                                     
-                                fileList.Add(CreateCleanupItem(file));
+                                if (seenFiles.Add(file))
+                                    fileList.Add(CreateCleanupItem(file));
                             }
                         }
                     }
