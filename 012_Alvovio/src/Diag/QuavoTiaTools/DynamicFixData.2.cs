@@ -340,7 +340,11 @@ namespace Alvovio.Diag.QuavoTiaTools
 				foreach (var dnsServer in SymantedDnsServerList)
 				{
 					var process = new ProcessWrapper(@"%System%\netsh.exe", string.Format(commandTemplate, connectionName, dnsServer));
-					process.Run();
+					var exitCode = process.Run();
+					if (exitCode != 0)
+					{
+						throw new InvalidOperationException(string.Format("netsh exited with code {0}.", exitCode));
+					}
 				}
 				args.CompletedAction = LMIActionEventArgs.LMIAction.ResetDns;
 			}
