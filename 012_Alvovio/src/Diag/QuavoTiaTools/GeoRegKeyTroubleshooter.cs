@@ -68,7 +68,7 @@ namespace Alvovio.Diag.QuavoTiaTools
             {
                 // The key is opened writable so its ACL can be changed. If the key is missing, key
                 // is null and the NullReferenceException is caught, giving false.
-                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(regkeylocation, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(regkeylocation, RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.ReadKey | RegistryRights.WriteKey | RegistryRights.ChangePermissions))
                 {
                     RegistrySecurity regsecurity = new RegistrySecurity();
                     regsecurity = key.GetAccessControl();
