@@ -54,7 +54,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                         {
                             firewallProduct.LastModified = "LA_NA_LT";
                         }
-                        firewallProduct.IsEnabled = IsEnabled(productObj["productState"].ToString());
+                        firewallProduct.IsEnabled = IsVistax64()? "LA_NA_LT" : IsEnabled(productObj["productState"].ToString());
                         firewallProducts.Add(firewallProduct);
                     }            
                 }
@@ -99,8 +99,8 @@ namespace Alvovio.Diag.QuavoTiaTools
                         {
                             antiVirusProduct.LastModified = "LA_NA_LT";
                         }                        
-                        antiVirusProduct.IsEnabled = IsEnabled(productObj["productState"].ToString());
-                        antiVirusProduct.IsUpdated = IsUptoDate(productObj["productState"].ToString());
+                        antiVirusProduct.IsEnabled = IsVistax64()? "LA_NA_LT" : IsEnabled(productObj["productState"].ToString());
+                        antiVirusProduct.IsUpdated = IsVistax64()? ((productObj["productUptoDate"].ToString() == "True")? "LA_Yes_LT" : "LA_No_LT") : IsUptoDate(productObj["productState"].ToString());
                         antiVirusProducts.Add(antiVirusProduct);
                     }
                 }
