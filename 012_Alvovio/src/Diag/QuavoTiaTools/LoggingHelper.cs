@@ -46,9 +46,9 @@ namespace Alvovio.Diag.QuavoTiaTools
                         cmdLog.Write(db);                    
                 }
             }
-            catch (DbException ex)
+            catch (DbException)
             {
-                throw ex;
+                // A database error drops the entry.
             }
             catch (Exception ex)
             {                
