@@ -133,11 +133,11 @@ namespace Alvovio.Diag.QuavoTiaTools
         }
 
         /// <summary>
-        /// Needs a minor version above 0: 6.1 gives true, 6.0 gives false.
+        /// Needs version 6.1 or later: 6.1 and 10.0 give true, 6.0 gives false.
         /// </summary>
         private bool IsWindows7OrGreater()
         {
-            return ((Environment.OSVersion.Version.Major >= 6) && (Environment.OSVersion.Version.Minor >0));
+            return ((Environment.OSVersion.Version.Major > 6) || ((Environment.OSVersion.Version.Major == 6) && (Environment.OSVersion.Version.Minor >0)));
         }
 
         private string GetTempFilePath(string fileName)
