@@ -154,9 +154,11 @@ namespace Alvovio.Diag.QuavoTiaTools
                 CancelTask();
             }
 
-            // This assumes the worker has started; if the view unloads before ExecuteTask runs,
-            // _worker is still null.
-            _worker.Dispose();
+            // If the view unloads before ExecuteTask runs, _worker is still null.
+            if (_worker != null)
+            {
+                _worker.Dispose();
+            }
 
             // Unsubscribed so that a second unload does not cancel or dispose again.
             Unloaded -= TaskVM_Unloaded;
