@@ -16,6 +16,9 @@ namespace Alvovio.Diag.QuavoTiaTools
     {
         #region public functions
 
+        // Serialises id lookup and saving so concurrent saves do not take the same id.
+        private static readonly object taskIdLock = new object();
+
         public WorkPerformedDataManager()
         {
             //Subscribe to work performed events for data persistance
@@ -31,6 +34,7 @@ namespace Alvovio.Diag.QuavoTiaTools
             // must not change it meanwhile.
             ThreadPool.QueueUserWorkItem((System.Object state) =>
             {
+                lock (taskIdLock)
                 using (Db db = Globals.UserSdb.Current.OpenDb())
                 {
                     foreach (AgentTask t in tasks)
@@ -64,7 +68,7 @@ namespace Alvovio.Diag.QuavoTiaTools
             using (Sql sql = CreateTaskQuery())
             {
                 sql.Where.And(AgentTaskTbl.IsUploaded, SqlWhere.Operator.Equal, false);
-                return LoadTasks(sql);
+                return new List<AgentTask>(LoadTasks(sql));
             }
         }
 
@@ -153,8 +157,6 @@ namespace Alvovio.Diag.QuavoTiaTools
         {
             ThreadPool.QueueUserWorkItem((System.Object state) =>
             {
-                long nextId = GetNextId();
-
                 //Process outputs
                 StringBuilder outputText = new StringBuilder();
                 // Every output ends with a newline, and no outputs give an empty string.
@@ -166,7 +168,6 @@ namespace Alvovio.Diag.QuavoTiaTools
                 //Initialize AgentTask object
                 AgentTask task = new AgentTask
                 {
-                    TaskId = nextId,
                     Name = e.Title.ToString(),
                     Output = outputText.ToString(),
                     CreatedOn = DateTime.UtcNow,
@@ -188,8 +189,10 @@ namespace Alvovio.Diag.QuavoTiaTools
                 }
 
                 //Save task to data file
+                lock (taskIdLock)
                 using (Db db = Globals.UserSdb.Current.OpenDb())
                 {
+                    task.TaskId = GetNextId();
                     task.Save(db);
                 }
             }, null);            
