@@ -164,7 +164,11 @@ namespace Alvovio
                             // if there are parameters, drop them
                             // NOTE! This does NOT imply that subsequent segments are not part of the path, for paths with spaces but no quote on both ends
                             path = path.Split(new string[] { " /", " -", "\" " }, System.StringSplitOptions.RemoveEmptyEntries)[0].Trim(new char[] { '"' });
-                            fileDescription = this.GetFileDescription(AgentScripts.ExpandProgramPath(path));
+                            string description = this.GetFileDescription(AgentScripts.ExpandProgramPath(path));
+                            if (!string.IsNullOrEmpty(description))
+                            {
+                                fileDescription = description;
+                            }
                         }
                     }
                     catch (Exception ex)
@@ -196,9 +200,13 @@ namespace Alvovio
                     }
                     Type folderType = folder.GetType();
                     object folderFile = folderType.InvokeMember("ParseName", System.Reflection.BindingFlags.InvokeMethod, null, folder, new object[] { Path.GetFileName(path) });
+                    if (null == folderFile)
+                    {
+                        return null;
+                    }
                     object result = folderType.InvokeMember("GetDetailsOf", System.Reflection.BindingFlags.InvokeMethod, null, folder, new object[] { folderFile, DetailedFileDescriptionPropertyId });
 
-                    // If the result is not a string, the caller gets null, not the default name.
+                    // If the result is not a string, null is returned and the caller uses the default name.
                     return result as string;
                 }
 
