@@ -69,8 +69,8 @@ namespace Alvovio
                         return false;
                     }
 
-                    // One or two matching processes are accepted. The XP/Vista branch below reads
-                    // index 1, so a single process there throws ArgumentOutOfRangeException.
+                    // One or two matching processes are accepted. With a single process the
+                    // XP/Vista branch below uses that one process id for both entries.
                     if (selsarexProcesses.Count > 2)
                     {
                         SubmitResults("WinDbg_Error_MultipleSelsarexProcesses_LT", Diag.Reporting.AutofixResult.Type.Failure);
@@ -96,7 +96,7 @@ namespace Alvovio
                     }
 
                     string message = IsVista ?
-                        LtString.Format("WinDbg_Install_Message_VistaXP_LT", selsarexProcesses[0], selsarexProcesses[1]) :
+                        LtString.Format("WinDbg_Install_Message_VistaXP_LT", selsarexProcesses[0], selsarexProcesses[selsarexProcesses.Count - 1]) :
                         "WinDbg_Install_Message_LT";
 
                     // The message box returns the token of the button that was pressed, so
@@ -120,8 +120,10 @@ namespace Alvovio
                         // Build our command string to run
                         string arguments = "windbg.exe -p {0}";
                         StringBuilder commandString = new StringBuilder();
-                        commandString.AppendLine(string.Format(arguments, selsarexProcesses[0]));
-                        commandString.AppendLine(string.Format(arguments, selsarexProcesses[1]));
+                        foreach (int processId in selsarexProcesses)
+                        {
+                            commandString.AppendLine(string.Format(arguments, processId));
+                        }
 
                         // place the commands in the clipboard
                         Clipboard.SetDataObject(commandString.ToString(), true);
