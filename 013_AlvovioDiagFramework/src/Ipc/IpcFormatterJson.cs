@@ -55,7 +55,7 @@ namespace Alvovio.Diag.Framework.Ipc
             GetStreamingDeserializer(stream);
             var data = _Json.Deserialize(_JsonReader);
             DebugLog.Current.Write(DebugLog.EntryType.Debug, "Deserialized data object for session " +
-                ipcPacket.SessionId);
+                (ipcPacket == null ? (object)null : ipcPacket.SessionId));
             // Round-tripping through a string lets the null-packet path deserialize into T, and
             // lets the packet path keep Data as plain JSON text.
             var dataSerialized = JsonConvert.SerializeObject(data);
@@ -81,7 +81,7 @@ namespace Alvovio.Diag.Framework.Ipc
         internal override void Serialize(Stream stream, object graph)
         {
             var content = JsonConvert.SerializeObject(graph);
-            var bytes = System.Text.Encoding.ASCII.GetBytes(content);
+            var bytes = System.Text.Encoding.UTF8.GetBytes(content);
             stream.Write(bytes, 0, bytes.Length);
         }
 
@@ -375,16 +375,30 @@ namespace Alvovio.Diag.Framework.Ipc
                 if (_Str.Length > 0)
                 {
                     neighbor = _Str[_Str.Length-1];
+                    var slashes = 0;
+                    while (slashes < _Str.Length && _Str[_Str.Length - 1 - slashes] == '\\')
+                    {
+                        slashes++;
+                    }
+                    if (neighbor == '\\' && slashes % 2 == 0)
+                    {
+                        neighbor = '\0';
+                    }
                 }
                 foreach(var c in part)
                 {
                     if (_IsUnterminatedString)
                     {
-                        // A quote preceded by a backslash does not end the string, so braces
+                        // A quote preceded by an escaping backslash does not end the string, so braces
                         // inside string values are not counted.
                         if (c == '"' && neighbor != '\\')
                         {
                             _IsUnterminatedString = false;
+                        }
+                        else if (c == '\\' && neighbor == '\\')
+                        {
+                            neighbor = '\0';
+                            continue;
                         }
                     }
                     else
