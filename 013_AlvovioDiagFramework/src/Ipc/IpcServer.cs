@@ -238,8 +238,8 @@ namespace Alvovio.Diag.Framework.Ipc
             switch(result.Cmd)
             {
                 case IpcPacket.CmdType.Exception:
-                    // Here Data is expected to be the exception's JSON text.
-                    throw new JavaException(JsonConvert.DeserializeObject<IpcClientJavaException>(result.Data.ToString()));
+                    // Data is the exception read from the stream, or its JSON text.
+                    throw new JavaException(result.Data as IpcClientJavaException ?? JsonConvert.DeserializeObject<IpcClientJavaException>(result.Data.ToString()));
 
                 case IpcPacket.CmdType.Timeout:
                     var ex = new TimeoutException(".Net timed out");
@@ -293,6 +293,7 @@ namespace Alvovio.Diag.Framework.Ipc
             catch (Exception e)
             {
                 DebugLog.Current.Write(DebugLog.EntryType.Debug, "Processed " + row_count + " rows before exception: " + e.ToString());
+                throw;
             }
             StreamExpectNext(reader, JsonToken.EndObject);
         }
@@ -479,6 +480,11 @@ namespace Alvovio.Diag.Framework.Ipc
                             catch (Exception e)
                             {
                                 DebugLog.Current.Write(DebugLog.EntryType.Error, "Exception caught out of ResponseDataHandler: " + e.ToString());
+                                // The session gets the error, and the listener stops since the stream position is unknown.
+                                ipcPacket.Cmd = IpcPacket.CmdType.Exception;
+                                ipcPacket.Data = new IpcClientJavaException { Message = e.Message, Exception = e.ToString() };
+                                HandleIpcPacketsFromClient(ipcPacket);
+                                throw;
                             }
                             // After the handler consumed the rows, the packet is returned as the
                             // real command with empty data to complete the session.
