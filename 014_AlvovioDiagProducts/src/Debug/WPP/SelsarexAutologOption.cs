@@ -141,7 +141,7 @@ namespace Alvovio.Diag.Products.Debug.WPP
 
     /// <summary>
     /// Combo box with three choices. Off and Full are stored in a registry value. WppOnly lives
-    /// only in this object and starts an in-session WPP logger with no registry change.
+    /// only in this object and starts an in-session WPP logger with the registry value disabled.
     /// </summary>
     public abstract class AutologOptionModel : RegValueComboBox
     {
@@ -205,6 +205,7 @@ namespace Alvovio.Diag.Products.Debug.WPP
                         _enable_wpp_now = false;
                         // The flag is cleared so that a later drop back to disabled does not leave
                         // WppOnly behind.
+                        SetDefaultEnabledValue();
                         Value = 1;
                         break;
                     default:
@@ -247,7 +248,7 @@ namespace Alvovio.Diag.Products.Debug.WPP
 
         public override void Commit()
         {
-            // WppOnly writes nothing, since its registry value was already set to disabled and its
+            // WppOnly writes the disabled registry value set by the Action setter, and its
             // effect comes from the debug actions.
             switch (Action)
             {
@@ -255,7 +256,7 @@ namespace Alvovio.Diag.Products.Debug.WPP
                     base.Commit();
                     break;
                 case AutoLogType.WppOnly:
-                    // Do nothing
+                    base.Commit();
                     break;
                 case AutoLogType.Full:
                     base.Commit();
@@ -598,8 +599,8 @@ namespace Alvovio.Diag.Products.Debug.WPP
 
         public override void Commit()
         {
-            // Called only from AutologOptionModel.Commit for Disabled or Full. In WppOnly, neither
-            // Start nor the session values are written.
+            // Called only from AutologOptionModel.Commit for Disabled or Full. In WppOnly, Start
+            // and the session values are written with their disabled values.
             base.Commit();
             _Guid.Commit();
             _Status.Commit();
