@@ -47,9 +47,9 @@ namespace Alvovio.Diag.Products.Debug.WPP
             this.ToolTip = "EpClientDebugAutoLogTraceLevel_LT"; // Only used in the gui so should be fine to have a hard coded LT string here, just maintaining the current string key
             this.Title = "TraceLevel_LT";
             DisplayValues = _DisplayValues;
-            // Setting index 0 sets Value to Information, which replaces the Verbose start value
+            // Setting the index from the current value keeps the start value
             // chosen in the field initializer.
-            this.SelectedIndex = 0;
+            this.SelectedIndex = (int)this.TraceLevelValue - 4;
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace Alvovio.Diag.Products.Debug.WPP
             }
             set
             {
-                this.Value = value;
+                this.Value = (value is string) ? Enum.Parse(typeof(TraceLevel), (string)value) : value;
             }
         }
 
@@ -179,12 +179,12 @@ namespace Alvovio.Diag.Products.Debug.WPP
         }
 
         /// <summary>
-        /// very little we can do here, so the initial value is used
+        /// Read the stored trace level setting as our current value
         /// </summary>
         public override void ReadFromSystem()
         {
-            // Never reads the registry; it always resets the value to Information.
-            this.Value = this.InitialDisabledValue;
+            // Restores the stored level, the same way the field initializer does.
+            this.Value = (Globals.SymHelpProperties.Current.DebugLoggingTraceLevel == Globals.SymHelpProperties.WppLoggingTraceLevel.Verbose) ? TraceLevel.Verbose : TraceLevel.Information;
         }
 
         /// <summary>
