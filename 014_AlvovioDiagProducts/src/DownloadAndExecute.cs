@@ -126,7 +126,7 @@ namespace Alvovio.Diag.Products
                 {
                     LtMessageBox.Show(LtString.Format("AutofixUnableToDeleteTool_LT", _DestFile), null);
                     Status = WebDownload.Status.Failed;
-                    OnCompleted();
+                    WorkPerformedEventPublisher.SendEvent(this, new WorkPerformedEventArgs(ProcessTitle, (LtString)"AgentTool_User_Error_LT", AutofixResult.Type.Failure));
                     return false;
                 }
             }
