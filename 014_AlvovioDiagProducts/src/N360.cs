@@ -360,12 +360,12 @@ namespace Alvovio.Diag.Products
         {
             using (Sql<PupTbl> sql = new Sql<PupTbl>(db))
             {
-                // The KB link field is read back by RetrievePupFromDb and the list readers but is
-                // never added to the insert here, so a saved record comes back with whatever the
-                // table holds for that column.
+                // The KB link field is read back by RetrievePupFromDb and the list readers, so it
+                // is added to the insert with the other columns.
                 sql.AddField(PupTbl.UUID_LTH, this.m_sUUID);
                 sql.AddField(PupTbl.ProductName_LTH, this.m_sProductName);
                 sql.AddField(PupTbl.DisplayVersion_LTH, this.m_sDisplayVersion);
+                sql.AddField(PupTbl.Kblink_LTH, this.m_sKbLink);
                 sql.AddField(PupTbl.InstallDate_LTH, this.m_sInstallDate);
                 sql.AddField(PupTbl.InstallLocation_LTH, this.m_sInstallLocation);
                 sql.AddField(PupTbl.InstallSource_LTH, this.m_sInstallSource);

@@ -141,6 +141,21 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void SavedUnwantedProgramKeepsItsKbLink()
+        {
+            using (Db db = _Sdb.OpenDb())
+            {
+                new PupData(new PupItem { uuid = "p014-pup", name = "Pup", version = "1.0", publisher = "Pub", kbLink = "http://127.0.0.1/kb1" }).Save(db);
+                using (var sql = new Sql<PupTbl>(db))
+                {
+                    sql.Where = sql.Where.And<string>(PupTbl.UUID_LTH, SqlWhere.Operator.Equal, "p014-pup");
+                    sql.AddFields(PupTbl.Kblink_LTH);
+                    Assert.Equal("http://127.0.0.1/kb1", Convert.ToString(sql.ExecuteRows().Rows[0][0]));
+                }
+            }
+        }
+
+        [Fact]
         public void N360InitsInAQuietRun()
         {
             // A quiet run has an App but no window: no menus, and no exception.
