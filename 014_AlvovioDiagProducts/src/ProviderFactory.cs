@@ -35,7 +35,7 @@ namespace Alvovio.Diag.Products
             {
                 // The built-in list is the default, so providers are still returned when the
                 // download fails.
-                providerList = NS_ProviderList; // get Selsarex Providers from cached / HardCoded as default  
+                providerList = new List<Provider>(NS_ProviderList); // get Selsarex Providers from cached / HardCoded as default  
             }
             else
             {
