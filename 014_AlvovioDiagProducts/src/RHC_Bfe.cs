@@ -339,9 +339,9 @@ namespace Alvovio.Diag.Products
             row.Cells.Add(new StatusCell(runStatus));
             row.Cells.Add(new TextCell(runMsg));
 
-            // The running result is applied only if no earlier row already changed the overall
-            // status.
-            if (RptServiceStatus == SdRptTbl.StatusType.Ok)
+            // The running result is applied if no earlier row already changed the overall
+            // status, or if it is an Error.
+            if (RptServiceStatus == SdRptTbl.StatusType.Ok || runStatus == SdRptTbl.StatusType.Error)
             {
                 RptServiceStatus = runStatus;
             }
@@ -367,14 +367,16 @@ namespace Alvovio.Diag.Products
             {
                 modeMsg = LtString.Format("RptServices_StartMode_ERR_LT", mode.ToString(),
                                           svc.AcceptableStartModes.ToString());
-                RptServiceStatus = modeStatus;
+                if (RptServiceStatus != SdRptTbl.StatusType.Error)
+                    RptServiceStatus = modeStatus;
             }
 
             row.Cells.Add(new StatusCell(modeStatus));
             row.Cells.Add(new TextCell(modeMsg));
 
-            // Any start-mode result other than Ok overwrites the overall status, including NoData.
-            if (modeStatus != SdRptTbl.StatusType.Ok)
+            // Any start-mode result other than Ok overwrites the overall status, including NoData,
+            // unless the overall status is already Error.
+            if (modeStatus != SdRptTbl.StatusType.Ok && RptServiceStatus != SdRptTbl.StatusType.Error)
             {
                 RptServiceStatus = modeStatus;
             }
