@@ -206,7 +206,7 @@ namespace Alvovio.Diag.Products {
                                                                     };
                                                        var driverStats = GetDriverStats(tests);
 
-                                                       if (driverStats.NotPresent == 0 && driverStats.Total == driverStats.Stopped && driverStats.Total == driverStats.ExitCodeIs1077) {
+                                                       if (driverStats.Total > 0 && driverStats.NotPresent == 0 && driverStats.Total == driverStats.Stopped && driverStats.Total == driverStats.ExitCodeIs1077) {
                                                          result.Result = "UpdateFailure_ChkDrivers_AllStoppedAndExit1077_LT";
                                                          result.Status = SdRptTbl.StatusType.Error;
                                                        }
