@@ -16,16 +16,16 @@ namespace Alvovio.Diag.Products {
       get {
         switch (Status) {
           case SdRptTbl.StatusType.Error:
-            return LtString.Format("SysReq_TitleError_LT", N360.CurrentProductSettings.Prod_LongName);
+            return LtString.Format("SysReq_TitleError_LT", N360.CurrentProductSettings?.Prod_LongName ?? "Selsarex 360");
           case SdRptTbl.StatusType.Warning:
-            return LtString.Format("SysReq_TitleWarn_LT", N360.CurrentProductSettings.Prod_LongName);
+            return LtString.Format("SysReq_TitleWarn_LT", N360.CurrentProductSettings?.Prod_LongName ?? "Selsarex 360");
           case SdRptTbl.StatusType.Ok:
-            return LtString.Format("SysReq_TitleOk_LT", N360.CurrentProductSettings.Prod_LongName);
+            return LtString.Format("SysReq_TitleOk_LT", N360.CurrentProductSettings?.Prod_LongName ?? "Selsarex 360");
         }
         return base.Title;
       }
     }
-    public override string Overview              { get { return LtString.Format("SysReq_Overview_LT", N360.CurrentProductSettings.Prod_LongName); } }
+    public override string Overview              { get { return LtString.Format("SysReq_Overview_LT", N360.CurrentProductSettings?.Prod_LongName ?? "Selsarex 360"); } }
 
     private List<SupportedOsType>         _SupportedOs =
       new List<SupportedOsType>
