@@ -78,8 +78,8 @@ namespace Alvovio.Diag.Products
                 }
             }
             IsProgressedDisplayed = true;
-            // The worker starts before the window exists, so progress callbacks can arrive while
-            // _CustomMessageProgressBox is still null.
+            // The worker starts before the window exists, so progress callbacks that arrive while
+            // _CustomMessageProgressBox is still null are skipped.
             _BackgroundWorker = SdBackgroundWorker.Do(Downloader, OnCompleted, ProgressChanged);
             DisplayMesg();
         }
@@ -100,7 +100,7 @@ namespace Alvovio.Diag.Products
         {
 
             // Updates are marshalled to the UI thread because they arrive from the worker.
-            SdFactory.Return<Help.Globals.IUiProperties>().InvokeUiThread(() => _CustomMessageProgressBox.ProgressChanged(webDownloadProgress.Percent, 100), false);
+            SdFactory.Return<Help.Globals.IUiProperties>().InvokeUiThread(() => { if (_CustomMessageProgressBox != null) { _CustomMessageProgressBox.ProgressChanged(webDownloadProgress.Percent, 100); } }, false);
         }
 
         void DisplayMesg()
@@ -119,7 +119,7 @@ namespace Alvovio.Diag.Products
 
         void ProgressChanged(ProgressChangedEventArgs e)
         {
-            SdFactory.Return<Help.Globals.IUiProperties>().InvokeUiThread(() => _CustomMessageProgressBox.ProgressChanged(e.ProgressPercentage), false);
+            SdFactory.Return<Help.Globals.IUiProperties>().InvokeUiThread(() => { if (_CustomMessageProgressBox != null) { _CustomMessageProgressBox.ProgressChanged(e.ProgressPercentage); } }, false);
         }
 
         internal void Close()
