@@ -118,7 +118,7 @@ namespace Alvovio.Diag.Products
 
             // Both help links are written even when the product is not installed or collection
             // failed.
-            new Tables.SymHelpLink(Tables.SymHelpLink.Key.TAU, "SEPC_LT", "SPEC.0", (int)this.Brand).Write(Db);
+            new Tables.SymHelpLink(Tables.SymHelpLink.Key.TAU, "SEPC_LT", "SEPC.0", (int)this.Brand).Write(Db);
             new Tables.SymHelpLink(Tables.SymHelpLink.Key.TAU_Help, "SEPC_LT", "SEPC.0", (int)this.Brand).Write(Db);
         }
 
