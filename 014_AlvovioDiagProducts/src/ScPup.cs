@@ -173,23 +173,27 @@ namespace Alvovio.Diag.Products
         {
             var loadKnownPupsEv = new ManualResetEvent(false);
             var loadUninstallKeysEv = new ManualResetEvent(false);
+            Exception loadError = null;
 
             // Load known pups on separate thread
             ThreadPool.QueueUserWorkItem(delegate(Object handle)
             {
-                LoadKnownPups();
-                (handle as ManualResetEvent).Set();
+                try { LoadKnownPups(); }
+                catch (Exception e) { loadError = e; }
+                finally { (handle as ManualResetEvent).Set(); }
             }, loadKnownPupsEv);
 
             // Load the uninstall keys from the registry on seprate thread
             ThreadPool.QueueUserWorkItem(delegate(Object handle)
             {
-                LoadUninstallKeys();
-                (handle as ManualResetEvent).Set();
+                try { LoadUninstallKeys(); }
+                catch (Exception e) { loadError = e; }
+                finally { (handle as ManualResetEvent).Set(); }
             }, loadUninstallKeysEv);
 
             WaitHandle[] waitHandles = new ManualResetEvent[] { loadKnownPupsEv, loadUninstallKeysEv };
             WaitHandle.WaitAll(waitHandles);
+            if (loadError != null) throw loadError;
         }
 
         /// <summary>
