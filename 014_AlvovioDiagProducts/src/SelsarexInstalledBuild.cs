@@ -315,12 +315,19 @@ namespace Alvovio.Diag.Products
                                 }
                             }
                             //Update bundle name
-                            using (var key = RegKey.Open(String.Format(@"HKLM\Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}", ProdShortName), SystemView.Shared))
+                            try
                             {
-                                // An empty DisplayName keeps the existing long name.
-                                string bundleName = key.GetStringValue("DisplayName","");
-                                if(!string.IsNullOrEmpty(bundleName))
-                                    CurrentProductSettings.Prod_LongName = bundleName;
+                                using (var key = RegKey.Open(String.Format(@"HKLM\Software\Microsoft\Windows\CurrentVersion\Uninstall\{0}", ProdShortName), SystemView.Shared))
+                                {
+                                    // An empty DisplayName keeps the existing long name.
+                                    string bundleName = key.GetStringValue("DisplayName","");
+                                    if(!string.IsNullOrEmpty(bundleName))
+                                        CurrentProductSettings.Prod_LongName = bundleName;
+                                }
+                            }
+                            catch
+                            {
+                                // Registry does not exist; the existing long name is kept.
                             }
                         }
                     }
@@ -507,10 +514,17 @@ namespace Alvovio.Diag.Products
             if (!IsInitialized)
             {
                 string version = string.Empty;
-                using (RegKey key = RegKey.Open(SelsarexSilo, SystemView.Native))
+                try
                 {
-                    if (key != null)
-                        version = CommonMethods.ReadRegString(key, "PRODUCTVERSION");
+                    using (RegKey key = RegKey.Open(SelsarexSilo, SystemView.Native))
+                    {
+                        if (key != null)
+                            version = CommonMethods.ReadRegString(key, "PRODUCTVERSION");
+                    }
+                }
+                catch
+                {
+                    // Registry does not exist; not a single layout product.
                 }
                 if (!String.IsNullOrEmpty(version))
                     IsNGC = SdVersion.IsResultGreaterThanOrEqual(new SdVersion(SdVersion.Type.LooseVersioning, version).CompareTo("22.12"));
