@@ -41,6 +41,8 @@ namespace Alvovio.Diag.Os
 
         int _routeCount;
 
+        int _pendingPings;
+
         public Mtr(string host)
         {
             Host = host;
@@ -139,7 +141,7 @@ namespace Alvovio.Diag.Os
                         {
                             // A skipped reply may be the last one. It must then release the wait
                             // itself, because it starts no follow-up pings.
-                            if (_routeCount == MaxTtl)
+                            if (_routeCount == MaxTtl && _pendingPings == 0)
                             {
                                 state.Event.Set();
                             }
@@ -153,6 +155,7 @@ namespace Alvovio.Diag.Os
                 }
 
                 _mtrIpAddresses.Add(ip);
+                _pendingPings++;
             }
 
             // The follow-up pings run in the background. Their completion re-checks the count, so
@@ -162,7 +165,8 @@ namespace Alvovio.Diag.Os
                                   {
                                       lock (_lock)
                                       {
-                                          if (_routeCount == MaxTtl)
+                                          _pendingPings--;
+                                          if (_routeCount == MaxTtl && _pendingPings == 0)
                                           {
                                               state.Event.Set();
                                           }
