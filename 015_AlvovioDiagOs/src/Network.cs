@@ -50,12 +50,12 @@ namespace Alvovio.Diag.Os
         public int Sent { get { return _stats.Count == 0 ? 0 : _stats.Select(stat => stat.Sent).Sum(); } }
         public int Received { get { return _stats.Count == 0 ? 0 : _stats.Select(stat => stat.Recived).Sum(); } }
         /// <summary>
-        /// Min, max and average include the 0 recorded for failed or unanswered pings, so losses
-        /// pull the minimum and average down.
+        /// Min and average count only received pings, so the 0 recorded for failed or unanswered
+        /// pings does not pull them down.
         /// </summary>
         public long MaxRoundtripTime { get { return _stats.Count == 0 ? 0 : _stats.Select(stat => stat.RoundtripTime).Max(); } }
-        public long MinRoundtripTime { get { return _stats.Count == 0 ? 0 : _stats.Select(stat => stat.RoundtripTime).Min(); } }
-        public double AvgRoundtripTime { get { return _stats.Count == 0 ? 0 : _stats.Select(stat => stat.RoundtripTime).Average(); } }
+        public long MinRoundtripTime { get { return Received == 0 ? 0 : _stats.Where(stat => stat.Recived > 0).Select(stat => stat.RoundtripTime).Min(); } }
+        public double AvgRoundtripTime { get { return Received == 0 ? 0 : _stats.Where(stat => stat.Recived > 0).Select(stat => stat.RoundtripTime).Average(); } }
 
         /// <summary>
         /// Hops that neither replied nor expired are left without samples, so they report 100
@@ -115,9 +115,9 @@ namespace Alvovio.Diag.Os
                     if (reply == null)
                         continue;
 
-                    // Received equals the full buffer size whatever the reply status, so
-                    // non-success replies still count as received here.
-                    _stats.Add(new MtrPingStat(reply.Status, reply.RoundtripTime, BufferSize, BufferSize));
+                    // Received equals the full buffer size only for a successful reply, so
+                    // non-success replies count as lost here.
+                    _stats.Add(new MtrPingStat(reply.Status, reply.RoundtripTime, BufferSize, reply.Status == IPStatus.Success ? BufferSize : 0));
                 }
                 catch
                 {
@@ -252,10 +252,11 @@ namespace Alvovio.Diag.Os
                         }
                         catch (Exception exception)
                         {
-                            // Any send error aborts the whole search and stores nothing, leaving
-                            // the transaction open.
+                            // Any send error aborts the whole search and stores nothing, then
+                            // ends the transaction.
                             Result = 0;
                             exception.ReportTo(ReportException.To.ServerLegacy | ReportException.To.User, Db, exception.Message + " : " + exception.StackTrace);
+                            Db.TransactionEnd();
                             return Tables.SdCmdTbl.Status.Failed;
                         }
 
@@ -357,8 +358,8 @@ namespace Alvovio.Diag.Os
 
         private void CollectDCOMProperties()
         {
-            // One row object is reused for every WMI instance, so a property missing on one
-            // instance keeps the value from the instance before it.
+            // A fresh row object is made for every WMI instance, so a property missing on one
+            // instance stays unset.
             var row = new DCOM();
             ResetProgress(ProgressModeType.Unknown, "GetDCOMSettings_LT");
             try
@@ -374,6 +375,7 @@ namespace Alvovio.Diag.Os
                         {
                  
                             CheckForCancel();
+                            row = new DCOM();
                             if (queryObj["AppID"] != null)
                             {
                                 row.AppID = queryObj["AppID"].ToString();
@@ -474,8 +476,8 @@ namespace Alvovio.Diag.Os
             {
                 using (var key = Win.RegKey.Open(string.Format(@"HKEY_LOCAL_MACHINE\SOFTWARE\Classes\AppID\{0}", appId)))
                 {
-                    // A missing key returns from the whole loop, so later AppIDs are not examined.
-                    if (key == null) return;
+                    // A missing key skips only that AppID; later AppIDs are still examined.
+                    if (key == null) continue;
 
                     var data = ReadPermission(key, "launchpermission");
                     if (data != null)
@@ -626,6 +628,7 @@ namespace Alvovio.Diag.Os
         {
             // Open handle to the service control manager.
            IntPtr scmHandle = IntPtr.Zero;
+           IntPtr serviceHandle = IntPtr.Zero;
             try
             {
                 // Any failure here or below yields Unknown rather than an exception.
@@ -636,7 +639,7 @@ namespace Alvovio.Diag.Os
                 }
 
                 // Open handle to the service.
-                IntPtr serviceHandle = OpenService(scmHandle, serviceName, Service_AccessRights.SERVICE_ALL_ACCESS);
+                serviceHandle = OpenService(scmHandle, serviceName, Service_AccessRights.SERVICE_ALL_ACCESS);
                 if (serviceHandle == IntPtr.Zero)
                 {
                     return Tables.ServiceTbl.LaunchProtectedType.Unknown;
@@ -646,8 +649,7 @@ namespace Alvovio.Diag.Os
                 QueryServiceConfig2(serviceHandle, Service_InfoLevel.SERVICE_CONFIG_LAUNCH_PROTECTED, new IntPtr(0), 0, out bytesNeeded);
 
                 IntPtr buffer = IntPtr.Zero;
-                // If a call fails, the exception path returns Unknown, and handles opened above
-                // are never closed.
+                // If a call fails, the exception path returns Unknown.
                 buffer = Marshal.AllocHGlobal((int)bytesNeeded);
                 QueryServiceConfig2(serviceHandle, Service_InfoLevel.SERVICE_CONFIG_LAUNCH_PROTECTED, buffer, bytesNeeded, out bytesNeeded);
 
@@ -659,6 +661,13 @@ namespace Alvovio.Diag.Os
             catch
             {
                 return Tables.ServiceTbl.LaunchProtectedType.Unknown;
+            }
+            finally
+            {
+                if (serviceHandle != IntPtr.Zero)
+                    CloseServiceHandle(serviceHandle);
+                if (scmHandle != IntPtr.Zero)
+                    CloseServiceHandle(scmHandle);
             }
          }
 
@@ -723,6 +732,10 @@ namespace Alvovio.Diag.Os
             [DllImport("advapi32.dll", SetLastError = true)]
             private static extern bool QueryServiceConfig2(IntPtr hService, Service_InfoLevel dwInfoLevel, IntPtr lpBuffer,
                                                             uint cbBufSize, out uint pcbBytesNeeded);
+
+            [DllImport("advapi32.dll", SetLastError = true)]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            private static extern bool CloseServiceHandle(IntPtr hSCObject);
 
             [StructLayout(LayoutKind.Sequential)]
             public struct _SERVICE_LAUNCH_PROTECTED_INFO

@@ -118,6 +118,16 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void PathMtuAbovePingPayloadLimitIsStoredAsFailed()
+        {
+            // A ping carries at most 65500 bytes, so the first probe fails before anything is sent.
+            new ScPathMTUDiscovery { TargetName = "Part015", MaxPacketByteSize = 70000 }.DirectCmd(new ObjectName("Part015"));
+
+            DataTable rows = Rows(SdCmdTbl.ToString(), SdCmdTbl.RunStatusI);
+            Assert.Contains(rows.Rows.Cast<DataRow>(), r => Convert.ToInt32(r[0]) == (int)SdCmdTbl.Status.Failed);
+        }
+
+        [Fact]
         public void SystemInformationStoresTheWinFormsFactsAndTheirSummary()
         {
             new ScSystemInformation(false).DirectCmd(new ObjectName("Part015"));
