@@ -130,8 +130,8 @@ namespace Alvovio.Diag.Os
         }
 
         /// <summary>
-        /// Exceptions are handled here and never reach the outer Collect, so it reports Done even
-        /// then. Only _CmdStatus records the exception.
+        /// Exceptions are reported here and rethrown to the outer Collect, which rolls back and
+        /// reports Failed. _CmdStatus also records the exception.
         /// </summary>
         void Collect()
         {
@@ -187,11 +187,13 @@ namespace Alvovio.Diag.Os
             catch (System.Reflection.TargetInvocationException ex)
             {
                 ex.ReportTo(ReportException.To.EventLog);
+                throw;
             }
             catch (Exception ex)
             {
                 ex.ReportTo(ReportException.To.MethodSupport);
                 _CmdStatus = SdCmdTbl.Status.Exception;
+                throw;
             }
         }
     }
