@@ -117,7 +117,7 @@ namespace Alvovio.Diag.Os
         /// GUID of a trace provider.
         /// </summary>
 
-        public string guid { get; private set; }
+        public string guid { get; set; }
 
         /// <summary>
         /// Returns the Providers GUID as a new Guid instance
@@ -131,7 +131,7 @@ namespace Alvovio.Diag.Os
         }
 
         /// <summary>
-        /// The guid stays null here because its setter is private.
+        /// The guid stays null here until the script sets it.
         /// </summary>
         public ProviderSI()
         {
