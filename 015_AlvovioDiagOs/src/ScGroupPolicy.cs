@@ -139,13 +139,13 @@ namespace Alvovio.Diag.Os
         }
 
         /// <summary>
-        /// The format is chosen only by an ".html" extension, in any case. Every other extension,
-        /// including Xml output, is stored as Text.
+        /// The format is Html when the output option is Html or the file has an ".html" extension,
+        /// in any case. Everything else, including Xml output, is stored as Text.
         /// </summary>
         private SdCmdTbl.Status Collect()
         {
             FormatType _FileFormatType = FormatType.Text;
-            if (OutputFile.ToLowerInvariant().EndsWith(".html"))
+            if (_outputType == OutputOption.Html || OutputFile.ToLowerInvariant().EndsWith(".html"))
                 _FileFormatType = FormatType.Html;
 
             FileInfoCollector _FileInfoCollector = new FileInfoCollector(Db);
