@@ -119,9 +119,9 @@ namespace Alvovio.Diag.Os
 					// Mapping result ----> Device Name
 					foreach ( Device pdx in devicelist )
 					{
-						// The comparison ignores case, and Find returns only the first driver file
-						// mapped to a device, so that file is taken as the device's inf file.
-						DeviceDetails dd = Details.Find( d => d.PnPSignedDriver.ToUpper() == pdx.PnpDeviceId.ToUpper() );
+						// The comparison ignores case, and Find returns the first driver file
+						// mapped to a device that ends in .inf, which is taken as the device's inf file.
+						DeviceDetails dd = Details.Find( d => d.PnPSignedDriver.ToUpper() == pdx.PnpDeviceId.ToUpper() && d.CIMDataFile.Replace( "\"", string.Empty ).EndsWith( ".inf", StringComparison.OrdinalIgnoreCase ) );
 						if ( dd != null )
 						{
 							IncrementProgress();
@@ -144,8 +144,8 @@ namespace Alvovio.Diag.Os
 							// Keeps the file name before '='; an entry without '=' makes Substring
 							// throw, which ends the whole collection and returns only what was
 							// gathered before it.
-							string driverfile1 = driverfile.Substring( 0, driverfile.IndexOf( '=' ) );
-							if ( Path.GetExtension( driverfile1 ) == ".sys" )
+							string driverfile1 = driverfile.Substring( 0, driverfile.IndexOf( '=' ) ).Trim();
+							if ( string.Equals( Path.GetExtension( driverfile1 ), ".sys", StringComparison.OrdinalIgnoreCase ) )
 							{
 								// Files ending in .sys are placed under the system Drivers folder
 								// and all others directly in the system directory.
