@@ -93,7 +93,15 @@ namespace Alvovio.Diag.Os
             // All counter rows and the grid view are written inside one transaction.
             Sql.TransactionBegin(Db);
 
-            CollectAndPopulatePerfCounters();
+            try
+            {
+                CollectAndPopulatePerfCounters();
+            }
+            catch (OperationCanceledException)
+            {
+                Sql.TransactionRollBack(Db);
+                throw;
+            }
             AddView();
            
             Sql.TransactionEnd(Db);
@@ -139,9 +147,11 @@ namespace Alvovio.Diag.Os
                                         IncrementProgress();
                                     }
                                 }
+                                catch (OperationCanceledException) { throw; }
                                 catch { }
                             }
                         }
+                        catch (OperationCanceledException) { throw; }
                         catch { }
                     }
                 }
