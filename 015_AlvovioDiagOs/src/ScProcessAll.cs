@@ -158,7 +158,7 @@ namespace Alvovio.Diag.Os
                         WriteProcess(process);
                     }
 
-                    if (this._PidDataList.Count > 0)
+                    if (this._PidDataList.Count > 0 || dumps.processes.Count > 0)
                     {
                         RunNativeApiServer();
                     }
@@ -552,8 +552,8 @@ namespace Alvovio.Diag.Os
                 if (App.Current.Architecture == SdOs.OsArchitecture.X64)
                 {
                     sql.AddField(ProcessTbl.Bit_LTH, 64);
-                    // These ids go to GetOsProcess64. A non-empty list is what makes Run call
-                    // RunNativeApiServer.
+                    // These ids go to GetOsProcess64. A non-empty list is one thing that makes Run
+                    // call RunNativeApiServer.
                     this._PidDataList.Add(GetProcessInt(ProcessInt.Id, process));
                     return 64;
                 }
@@ -734,13 +734,14 @@ namespace Alvovio.Diag.Os
             }
             catch { }
 
-            List<NativeApi.Cmd.GetOsProcess64.ProcInfo> prcs64;
+            List<NativeApi.Cmd.GetOsProcess64.ProcInfo> prcs64 = new List<NativeApi.Cmd.GetOsProcess64.ProcInfo>();
             try
             {
                 var getProc64 = new Diag.Framework.NativeApi.Cmd.GetOsProcess64();
                 // The call waits up to 30000 ms, which is 30 s. Only processes whose ids were
                 // queued by GetProcessFile are queried.
-                getProc64.Run(this._PidDataList, out prcs64, 30000);
+                if (this._PidDataList.Count > 0)
+                    getProc64.Run(this._PidDataList, out prcs64, 30000);
 
                 // Reset progress bar
                 ResetProgress(ProgressModeType.Determinate, "Get64Process_LT", prcs64.Count, 1);
@@ -806,7 +807,8 @@ namespace Alvovio.Diag.Os
                 catch { }
 
                 // Dumps are collected only when TEMP is set and at least one process was queued,
-                // whether 32- or 64-bit. This step is reached only when some 64-bit ids existed.
+                // whether 32- or 64-bit. This step is reached when some 64-bit ids existed or a
+                // dump was queued.
                 if (!string.IsNullOrEmpty(dumps.tempdir) && dumps.processes.Count > 0)
                 {
                     try
