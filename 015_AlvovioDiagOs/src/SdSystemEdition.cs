@@ -140,9 +140,8 @@ namespace Alvovio.Diag.Os
         }
 
         /// <summary>
-        /// A server product type with a nonzero minor version matches no inner branch and falls
-        /// through to the empty string. Every other product type, domain controller included, takes
-        /// the last branch.
+        /// A server product type with a nonzero minor version takes the last branch, as does every
+        /// other product type, domain controller included.
         /// </summary>
         string OsProductEdition5(OperatingSystem osInfo, ScSdSystem.OSVERSIONINFOEX osVersionInfo)
         {
@@ -158,7 +157,7 @@ namespace Alvovio.Diag.Os
                     return "Professional";
                 }
             }
-            else if (osVersionInfo.wProductType == VER_NT_SERVER)
+            else if (osVersionInfo.wProductType == VER_NT_SERVER && osInfo.Version.Minor == 0)
             {
                 _IsServer = true;
                 if (osInfo.Version.Minor == 0)
