@@ -117,7 +117,7 @@ namespace Alvovio.Diag.Os
                     try { service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromMilliseconds(250)); }
                     catch (System.ServiceProcess.TimeoutException) { }
 
-                    if (bw != null) bw.ReportProgress(PercentFromQuarterSecond(Position));
+                    if (bw != null && bw.WorkerReportsProgress) bw.ReportProgress(PercentFromQuarterSecond(Position));
                     Position++;
                 }
                 return (true);
