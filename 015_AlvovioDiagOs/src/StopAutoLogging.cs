@@ -87,7 +87,7 @@ namespace Alvovio.Diag.Os
                 exCmd.ExePath = @"%windir%\system32";
                 // -ets acts on the running trace session directly rather than on a saved collector
                 // set.
-                exCmd.ExeOptions = " -ets stop DalreLin-NIS";
+                exCmd.ExeOptions = " -ets stop " + SessionName;
                 exCmd.ExpandBy = ExpandBy.Environment;
                 exCmd.RunUnrestricted = true;
 
