@@ -50,7 +50,7 @@ namespace Alvovio.Diag.Os
         /// Deletes trace files, oldest first, until their total size is at most totalSizeCapInBytes.
         /// The newest file is kept, because the running session writes to it.
         /// </summary>
-        public void CheckLogFolderSizeAndDeleteFiles(uint totalSizeCapInBytes)
+        public void CheckLogFolderSizeAndDeleteFiles(long totalSizeCapInBytes)
         {
             List<System.IO.FileInfo> files = TraceFiles();
             long total = files.Sum(f => f.Length);

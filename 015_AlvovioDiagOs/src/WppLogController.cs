@@ -67,9 +67,9 @@ namespace Alvovio.Diag.Os
                     {
                         while (true)
                         {
-                            // This product is computed in uint, so it fits only when
-                            // TotalDriveSpaceMB is below 4096.
-                            uint totalFileSizeCapInByte = settings.TotalDriveSpaceMB * 1024 * 1024;
+                            // This product is computed in long, so large TotalDriveSpaceMB values
+                            // do not wrap.
+                            long totalFileSizeCapInByte = (long)settings.TotalDriveSpaceMB * 1024 * 1024;
                             processDriveInfo.CheckLogFolderSizeAndDeleteFiles(totalFileSizeCapInByte);
 
                             //Do this every 15 minutes
