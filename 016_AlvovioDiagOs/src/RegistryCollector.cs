@@ -124,7 +124,7 @@ namespace Alvovio.Diag.Os
 			}
 			if (collectType == ScRegKey.CollectType.KeyValues || collectType == ScRegKey.CollectType.SubKeys)
 			{
-				this.CollectValues(regPath, num, view, null);
+				this.CollectValues(regPath, num, SystemView.CurrentView, null);
 			}
 			// The subkeys flag is set only when every child enumeration ran. The recursion also
 			// sets it on each child that succeeds.
@@ -261,7 +261,7 @@ namespace Alvovio.Diag.Os
 						try {
 							using (regKey2 = RegKey.Open(key2, SystemView.CurrentView))
 							{
-								RegValue value = regKey2.GetValue(value_name);
+								RegValue value = (regKey2 != null) ? regKey2.GetValue(value_name) : null;
 								if (value != null)
 								{
 									long item = this.CollectValueInfo(num, value);
@@ -269,7 +269,7 @@ namespace Alvovio.Diag.Os
 								}
 								else
 								{
-									long item2 = this.CollectValueError(num, value_name, WinError.ERROR_FILE_NOT_FOUND);
+									long item2 = this.CollectValueError(num, value_name, (regKey2 != null) ? WinError.ERROR_FILE_NOT_FOUND : WinError.ERROR_PATH_NOT_FOUND);
 									value_uids.Add(item2);
 								}
 							}
