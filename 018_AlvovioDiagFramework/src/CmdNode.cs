@@ -22,7 +22,7 @@ namespace Alvovio.Diag.Framework
             Init();
         }
 
-        public CmdNode(INode parent) : base(parent) { }
+        public CmdNode(INode parent) : base(parent) { Init(); }
         #endregion
 
         #region private methods
