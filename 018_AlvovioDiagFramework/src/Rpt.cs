@@ -28,6 +28,8 @@ namespace Alvovio.Diag.Framework
 			_PsReporter		= reporter as PsReporter;
 
 			Sql.TransactionBegin(_Db);
+			try
+			{
 			// Reporters that can be updated have their previous stored report removed first, so a
 			// rerun replaces rather than duplicates it.
 			if (_ReporterBase.CanBeUpdated)
@@ -56,6 +58,13 @@ namespace Alvovio.Diag.Framework
 				}
 			}
 			Sql.TransactionEnd(_Db);
+			}
+			catch
+			{
+				// A failed write is rolled back, so no half-written report is kept.
+				Sql.TransactionRollBack(_Db);
+				throw;
+			}
 		}
 
 		private long WriteRptInfo()
@@ -164,6 +173,10 @@ namespace Alvovio.Diag.Framework
 
 		private void DeleteIfPresent()
 		{
+			if (_Reporter == null)
+			{
+				return;
+			}
 			var sdRpt = SdRpt.Lookup(_Db, _Reporter.Source);
 			if (sdRpt != null)
 			{
