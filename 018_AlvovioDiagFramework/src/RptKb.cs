@@ -121,7 +121,7 @@ namespace Alvovio.Diag.Framework
 		public RptKb(string title, ObjectName source, int reportSubGuid, string purpose, string url, bool isUrlDynamic) 
             : this(title, source, reportSubGuid, purpose, url)
 		{
-            SdMessageBox.Show("Checking if isUrlDynamic");
+            System.Diagnostics.Debug.WriteLine("Checking if isUrlDynamic");
 
 			if (!isUrlDynamic)   
 				return;			// there is no dynamic url
@@ -129,10 +129,10 @@ namespace Alvovio.Diag.Framework
 			Url = url;
 			IsCedUrl = false;
 
-            SdMessageBox.Show("Source: " + source.ToString());
+            System.Diagnostics.Debug.WriteLine("Source: " + source.ToString());
 			string[] pArr = CreateKbId(source).Split('.');
 			ProductShortName = pArr[0];
-            SdMessageBox.Show("ProductShortName: " + ProductShortName);
+            System.Diagnostics.Debug.WriteLine("ProductShortName: " + ProductShortName);
 		}
 
 		public RptKb(string title, ObjectName source, int reportSubGuid, string purpose, string url, string productShortName)
