@@ -97,7 +97,7 @@ namespace Alvovio.Diag.Framework
                     // Loading can return null when the resource stream is missing; the failure is
                     // already logged by the loader.
                     script = LoadScript<Script>(SdProdScriptFile.ResourceFile, SdProdScriptFile.ResourceName, scanGuid, SdProdScriptFile.ResourceName);
-                    if (script != null && script.Reporters.Count > 0)
+                    if (script != null && _reportSequence != null && script.Reporters.Count > 0)
                         foreach (var reporter in script.Reporters)
                             _reportSequence.SequenceList.Add(new Alvovio.Diag.Reports.Products(this.SdProdScriptFile.ForProduct, reporter.ReportSequenceId, reporter.GetType().FullName));
 
