@@ -367,7 +367,7 @@ namespace Alvovio.Diag.Framework
             statusRow.Cells.Add(new StatusCell(testResult.Status));
             // A result with knowledge-base entries shows its text as a link cell; otherwise it
             // uses a plain text cell.
-            if (testResult is TestResultEx && (testResult as TestResultEx).Kbs.Count > 0)
+            if (testResult is TestResultEx && (testResult as TestResultEx).Kbs != null && (testResult as TestResultEx).Kbs.Count > 0)
             {
                 statusRow.Cells.Add(CreateTextUrl(testResult as TestResultEx));
             }
