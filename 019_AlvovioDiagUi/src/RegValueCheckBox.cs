@@ -41,7 +41,7 @@ namespace Alvovio.Diag.Ui
 				// exists.
 				object uncheckedValue = _UncheckedValue ?? InterpretIfMissingValue;
 				return (uncheckedValue == null)
-					? DisplayValue == null
+					? DisplayValue != null
 					: !uncheckedValue.Equals( (object)DisplayValue );
 			} 
 			set 
