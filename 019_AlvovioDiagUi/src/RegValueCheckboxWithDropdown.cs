@@ -81,7 +81,9 @@ namespace Alvovio.Diag.Ui
 			// gives index 2.
 			selected_index = DisplayValue == null
 				? 0
-				: ExtensionMethods.Constrain( (int)DisplayDwordValue, 0, DisplayValues.Count - 1 );
+				: DisplayValues == null
+					? (int)DisplayDwordValue
+					: ExtensionMethods.Constrain( (int)DisplayDwordValue, 0, DisplayValues.Count - 1 );
 		}
 
 		public RegValueCheckboxWithDropdown( RegValueCheckboxWithDropdown that )
