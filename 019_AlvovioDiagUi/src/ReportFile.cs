@@ -125,7 +125,7 @@ namespace Alvovio.Diag.Ui
 
                 _ReportFileArchive = new ReportFileArchive(this, archive);
                 Version = _ReportFileArchive.Version;
-            } else if (Filename.EndsWith(".sddb", StringComparison.OrdinalIgnoreCase) || Filename.EndsWith(".sdb")) {
+            } else if (Filename.EndsWith(".sddb", StringComparison.OrdinalIgnoreCase) || Filename.EndsWith(".sdb", StringComparison.OrdinalIgnoreCase)) {
                 Version = GetDbVersion();
             } else {
                 Version = ReportFileVersion.Invalid;
