@@ -320,6 +320,7 @@ namespace Alvovio.Diag.Ui {
             // Size 12 with 15 characters writes 11 characters plus 1 space.
             if (smrCol.Text.Length > (smrCol.Size - 1)) {
                 str.Append(smrCol.Text, 0, (smrCol.Size - 1));
+                str.Append(" ");
             } else {
                 str.Append(smrCol.Text);
             }
