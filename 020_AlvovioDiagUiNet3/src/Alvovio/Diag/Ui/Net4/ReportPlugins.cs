@@ -185,7 +185,7 @@ namespace Alvovio.Diag.Ui.Net4
 			if (ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).HasFile)
 			{
 				// After reloading, CreateSettings still runs and replaces the plugin list with a
-				// fresh one from the report folders, so every plugin found is re-enabled.
+				// fresh one from the report folders, keeping each known plugin's enabled state.
 				Reload();
 				HasChanged = false;
 				// Check reports have not been added which are missing from user settings
@@ -202,6 +202,7 @@ namespace Alvovio.Diag.Ui.Net4
 		/// </summary>
 		private void CreateSettings()
 		{
+			var previousPlugins = ReportPlugins;
 			ReportPlugins = new List<ReportPlugin>();
 
 			// Shipped reports are copied into the user folder first, so the scan below sees them.
@@ -210,6 +211,18 @@ namespace Alvovio.Diag.Ui.Net4
 
 			SdFile.CopyFolderAll(Path.Combine(App.Current.ExecutionDir, FolderCustom), Path.Combine(UserDataFolder, FolderCustom));
 			CreatePlugins(Path.Combine(UserDataFolder, FolderCustom), ReportPlugin.LocationType.Custom);
+
+			if (previousPlugins != null)
+			{
+				foreach (var plugin in ReportPlugins)
+				{
+					var previous = previousPlugins.Find(p => p != null && p.File == plugin.File && p.Location == plugin.Location);
+					if (previous != null)
+					{
+						plugin.IsEnabled = previous.IsEnabled;
+					}
+				}
+			}
 
 			Save();
 			// Cleared after Save because assigning ReportPlugins above set the flag.
