@@ -354,8 +354,8 @@ namespace Alvovio.Diag.Ui.Net3
 
         public void OnRelaunched()
         {
-            // The || short-circuits: once one page is added, the remaining Add calls are skipped.
-            if (AddReportPage() || AddInformationPage() || AddThreatAnalysisPage())
+            // The | does not short-circuit: every Add call runs, whichever pages are added.
+            if (AddReportPage() | AddInformationPage() | AddThreatAnalysisPage())
             {
                 AddSavePage();
             }
