@@ -23,9 +23,9 @@ namespace Alvovio.Diag.Ui.Net3.HomeWidgets
 
             // note that the ScanLPCompleted bit was set at the end of the scan by Spl::RptConfPageProc before the SMR code
             // was invoked
-            if (!ThreatScanSettings.Current.ScanLPCompleted)
+            if (ThreatScanSettings.Current.ScanLPCompleted)
             {
-                // Lines are added only while ScanLPCompleted is false. Once it is set, the widget
+                // Lines are added only once ScanLPCompleted is set. Until then, the widget
                 // stays empty after Clear.
                 LpaStatus status = new LpaStatus();
 
