@@ -30,7 +30,7 @@ namespace Alvovio.Diag.Ui.Net3 {
 			public FlowDocument Report { get; set; }
 		}
 
-		private SingleSelectionCollection<SummaryReport>
+		private static SingleSelectionCollection<SummaryReport>
 			_SummaryReports = new SingleSelectionCollection<SummaryReport>();
 		public InformationPage() {
 			Name = "Information_LT";
