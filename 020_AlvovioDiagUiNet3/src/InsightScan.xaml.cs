@@ -60,6 +60,11 @@ namespace Alvovio.Diag.Ui.Net3
 			_Bw.DoWork -= RepSubmit;
 			View.Submitting.Visibility = Visibility.Collapsed;
 			View.DisplayResults.Visibility = Visibility.Visible;
+			if (e.Error != null)
+			{
+				MessageBox.Show(View, e.Error.Message);
+				return;
+			}
 
 			// Runs on the UI thread after the worker ends, so the FlowDocument is created on the
 			// thread that displays it.
