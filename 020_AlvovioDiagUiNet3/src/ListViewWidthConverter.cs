@@ -30,7 +30,7 @@ namespace Alvovio.Diag.Ui.Net3
 			{
 				// attempt to extract double from string (without the % sign at the end)
 				string param = parameter.ToString();
-				double percentage = Double.Parse(param.Substring(0, param.Length - 1));
+				double percentage = Double.Parse(param.Substring(0, param.Length - 1), System.Globalization.CultureInfo.InvariantCulture);
 				return list.ActualWidth * percentage;
 			}
 
