@@ -74,9 +74,9 @@ namespace Alvovio.Diag.Ui.Net3
             var subordinal = 1;
             foreach (var subsection in section.Subsections)
             {
-                // Subsection ordinals build on the parent's, e.g. 2.1 and 2.1.3; a preface section
-                // gives ".1" because its ordinal is null.
-                AddSection(subsection, ordinal + "." + subordinal, level + 1);
+                // Subsection ordinals build on the parent's, e.g. 2.1 and 2.1.3; a preface section's
+                // subsections stay unnumbered like the preface itself.
+                AddSection(subsection, ordinal == null ? null : ordinal + "." + subordinal, level + 1);
                 ++subordinal;
             }
         }
@@ -104,6 +104,15 @@ namespace Alvovio.Diag.Ui.Net3
                 default:
                     paragraph.Margin = new Thickness(0, 10, 0, 2);
                     break;
+            }
+            if (ordinal != null)
+            {
+                // An appendix ordinal holds a text id ("Appendix_LT A."), so it is a RunLt styled
+                // like the title.
+                foreach (var run in PsFormatter.FormatRuns(new Inline[] { new RunLt(ordinal + " ") }, style))
+                {
+                    paragraph.Inlines.Add(run);
+                }
             }
             foreach (var run in PsFormatter.SpanToRuns(title, style))
             {
