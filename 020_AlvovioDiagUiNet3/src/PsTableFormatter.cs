@@ -92,10 +92,14 @@ namespace Alvovio.Diag.Ui.Net3
                 }
             }
 
-            // Without a data source the column count can be zero here, which gives the header cell
-            // a span of -1.
+            // Without a data source the column count can be zero here, so at least two columns
+            // are ensured to keep the header cell span at least 1.
             if (!SpanBase.IsNullOrEmpty(table.Header))
             {
+                while (flow_table.Columns.Count < 2)
+                {
+                    flow_table.Columns.Add(new TableColumn());
+                }
                 // The table header goes above the column header row, spanning the same width as
                 // the no-data row.
                 rows.Insert(0, CreateRow(CreateHeaderCell(table.Header, parent_style, flow_table.Columns.Count - 1)));
