@@ -24,12 +24,12 @@ namespace Alvovio.Diag.Ui.Net3
         }
 
         /// <summary>
-        /// The default list instance is created once and shared by every control that never sets
-        /// MAINSECTIONS, so adding to the default of one control shows up in all of them.
+        /// Each control gets its own list in the constructor, so adding to the list of one
+        /// control does not show up in any other.
         /// </summary>
         public static readonly DependencyProperty MAINSECTIONSProperty =
              DependencyProperty.Register("MAINSECTIONS", typeof(List<MainSection>), typeof(SdKeyValuesTree),
-             new PropertyMetadata(new List<MainSection>()));
+             new PropertyMetadata(null));
         #endregion
 
         #region MainSectionHeaderBGColor
@@ -56,6 +56,7 @@ namespace Alvovio.Diag.Ui.Net3
 
         public SdKeyValuesTree()
         {
+            SetValue(MAINSECTIONSProperty, new List<MainSection>());
             InitializeComponent();
             // Only LayoutRoot gets this control as its data context, so the control's own
             // DataContext stays free for whatever the host sets.
