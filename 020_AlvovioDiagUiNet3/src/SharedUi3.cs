@@ -94,6 +94,11 @@ namespace Alvovio.Diag.Ui.Net3 {
             _Bw.ProgressChanged -= _Bw_ProgressChanged;
             _Bw.RunWorkerCompleted -= AnalyzisDone;
 
+            if (e.Error != null) {
+                LtMessageBox.Show(e.Error.Message, MessageBoxButtons.OK);
+                return;
+            }
+
             Close(this);
         }
 
@@ -268,7 +273,14 @@ namespace Alvovio.Diag.Ui.Net3 {
             using (var db = sdbFile.OpenDb()) {
                 var report = _Model.FindReportForDb(db);
                 if (report == null)
-                    ops.Add(new MergeOp(_Model) { Replacement = new ReportToMerge { File = file } });
+                    ops.Add(new MergeOp(_Model) {
+                        Replacement = new ReportToMerge {
+                            ReportFile = reportFile,
+                            File = file,
+                            SdbFile = sdbFile,
+                            IsCurrentSdbz = false
+                        }
+                    });
                 else if (report.SdbFile != null)
                     ops.Add(new MergeOp(_Model) {
                         Target = report,
