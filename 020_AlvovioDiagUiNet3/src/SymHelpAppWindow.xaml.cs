@@ -95,7 +95,10 @@ namespace Alvovio.Diag.Ui.Net3
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			//make sure our starting rectangle is inside the working area of a monitor
-			System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int)this.Left, (int)this.Top, (int)this.ActualWidth, (int)this.ActualHeight);
+			Matrix toDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
+			Point devTopLeft = toDevice.Transform(new Point(this.Left, this.Top));
+			Point devBottomRight = toDevice.Transform(new Point(this.Left + this.ActualWidth, this.Top + this.ActualHeight));
+			System.Drawing.Rectangle rect = System.Drawing.Rectangle.FromLTRB((int)devTopLeft.X, (int)devTopLeft.Y, (int)devBottomRight.X, (int)devBottomRight.Y);
 			Alvovio.Diag.Framework.DebugLog.Current.Write(Alvovio.Diag.Framework.DebugLog.EntryType.Launch, "Starting window dimensions: " + rect.ToString());
 
 			// Picks the monitor that holds the largest part of the window's rectangle.
