@@ -206,10 +206,10 @@ namespace Alvovio.Diag.Ui.Net3
             ProxyAddress = proxy.Address;
             // Zero or a negative port shows as an empty box rather than "0".
             ProxyPort = proxy.Port <= 0 ? "" : proxy.Port.ToString();
-            OnPropertyChanged("Address");
-            OnPropertyChanged("Port");
+            OnPropertyChanged(nameof(ProxyAddress));
+            OnPropertyChanged(nameof(ProxyPort));
             AutoconfigUrl = proxy.AutoconfigUrl;
-            OnPropertyChanged("Url");
+            OnPropertyChanged(nameof(AutoconfigUrl));
             // ProxyType is set last, so the properties that depend on it are refreshed after the
             // auto-config flag already holds its new value.
             UseAutoConfigScript = proxy.UseAutoconfigUrl;
