@@ -82,7 +82,7 @@ namespace Alvovio.Diag.Ui.Net3
             var isAvailable = SmrScanBase.UpdateIsRepDbAvailable2(sender as BackgroundWorker);
 
             // A cancelled check reports NotAvailable, not its partial result.
-            if (_bw.CancellationPending)
+            if (((BackgroundWorker)sender).CancellationPending)
                 isAvailable = false;
 
             // Update, show status
@@ -98,7 +98,7 @@ namespace Alvovio.Diag.Ui.Net3
         /// </summary>
         private void RepDbCheckComplete(object sender, RunWorkerCompletedEventArgs e)
         {
-            lock (_mutex) _bw = null;
+            lock (_mutex) if (_bw == sender) _bw = null;
             OnPropertyChanged(nameof(RepDbStatus));
         }
     }
