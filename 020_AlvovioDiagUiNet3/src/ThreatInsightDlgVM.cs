@@ -296,7 +296,7 @@ namespace Alvovio.Diag.Ui.Net3
             // DoGetReputation sets a result only when every item that needs a reputation has one;
             // a null result, including one left by an exception in the worker, is shown as
             // offline.
-            _IsOnline = (e.Result != null);
+            _IsOnline = (e.Error == null && e.Result != null);
             if (IsRepComplete)
             {
                 UpdateIsoText();
