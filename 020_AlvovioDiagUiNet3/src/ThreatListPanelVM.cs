@@ -451,7 +451,7 @@ namespace Alvovio.Diag.Ui.Net3
             // succeeded. Otherwise the user is told to restart.
             if (rebootFlag)
             {
-                if (AppUi.Current.EnableReboot(AppUi.RebootType.Normal, false))
+                if (AppUi.Current != null && AppUi.Current.EnableReboot(AppUi.RebootType.Normal, false))
                     AppUi.Current.Shutdown();
                 else
                     LtMessageBox.Show(LtString.Format("ThreatFailedReboot_LT", "Alvovio Diagnostic Tool"));
