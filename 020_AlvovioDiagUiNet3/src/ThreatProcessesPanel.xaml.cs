@@ -239,14 +239,14 @@ namespace Alvovio.Diag.Ui.Net3
                   // Second Case: we've reached an FileId in reps that is higher than in the module. Stop and assign the rep to the file.
                   else
                   {
-                     // The rep found here may have a FileId higher than the module's, so it is not
-                     // guaranteed to belong to this file.
+                     // The rep found here may have a FileId higher than the module's; it is used
+                     // below only when its FileId is the module's.
                      break;
                   }
                }
 
-               // This should set the object or null if I've reached the end of the rep list
-               var o_Rep = ( i_RepList < reps.Count ) ? reps[ i_RepList ] : null;
+               // This should set the object or null if no rep in the list has this file's FileId
+               var o_Rep = ( i_RepList < reps.Count && reps[ i_RepList ].FileId == o_Msu.FileId ) ? reps[ i_RepList ] : null;
 
                // Instantiate a set of Module items with this contents.
                // This will associate the Modules to the file that they contain.
