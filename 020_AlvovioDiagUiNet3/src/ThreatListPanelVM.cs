@@ -744,6 +744,7 @@ namespace Alvovio.Diag.Ui.Net3
                     {
                         switch (item.Status)
                         {
+                            case (SmrLpFileTbl.StatusType.GoodUnSigned):
                             case (SmrLpFileTbl.StatusType.Good): ++good_count; break;
                             // Warning and Investigate share one counter, so the Investigate total
                             // covers both statuses. Any other status is listed but not counted.

@@ -215,11 +215,11 @@ namespace Alvovio.Diag.Ui.Net3.ThreatReport
                 {
                     switch (risk.Item.Status)
                     {
-                        case SmrStatusType.Good: goodcount++; break;
-                        // GoodUnSigned is counted under Investigate, not Good, so the Good count
-                        // only covers the Good status; statuses not listed here are not counted
+                        // GoodUnSigned is counted under Good, as the Good checkbox covers both
+                        // good statuses; statuses not listed here are not counted
                         // anywhere.
-                        case SmrStatusType.GoodUnSigned:
+                        case SmrStatusType.Good:
+                        case SmrStatusType.GoodUnSigned: goodcount++; break;
                         case SmrStatusType.Caution: investigatecount++; break;
                         case SmrStatusType.Bad: badcount++; break;
                     }
