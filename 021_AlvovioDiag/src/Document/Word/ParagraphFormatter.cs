@@ -13,11 +13,13 @@ namespace Alvovio.Diag.Document.Word
                 para.KeepLinesTogether(true);
                 para.KeepWithNext(true);
             }
-            if (wordDocSettings.Paragraph != null)
+            if (wordDocSettings.InCell && wordDocSettings.Paragraph != null)
             {
-                // New paragraphs are chained after the current one, and the new paragraph becomes
-                // the target for later inline text.
-                wordDocSettings.Paragraph.InsertParagraphAfterSelf(para);
+                // In a table cell new paragraphs are chained after the current one (the body one
+                // is dropped); in the body they stay at its end, after any table or heading.
+                var appended = para;
+                para = wordDocSettings.Paragraph.InsertParagraphAfterSelf(para);
+                appended.Remove(false);
             }
             wordDocSettings.Paragraph = para;
         }

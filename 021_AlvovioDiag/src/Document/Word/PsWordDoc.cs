@@ -361,6 +361,7 @@ namespace Alvovio.Diag.Document.Word
   internal class WordDocSettings : Settings
   {
     internal Paragraph Paragraph { get; set; }
+    internal bool InCell { get; set; }
     internal int? StartNumber { get; set; }
     internal DocX DocX { get; private set; }
 
@@ -376,6 +377,7 @@ namespace Alvovio.Diag.Document.Word
       : base(wordDocSettings)
     {
       this.Paragraph = wordDocSettings.Paragraph;
+      this.InCell = wordDocSettings.InCell;
       this.DocX = wordDocSettings.DocX;
     }
   }

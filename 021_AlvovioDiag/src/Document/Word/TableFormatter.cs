@@ -125,6 +125,7 @@ namespace Alvovio.Diag.Document.Word
           WordDocSettings cellSettings = new WordDocSettings(wordDocSettings);
           Paragraph paragraph = wordRow.Cells[column].Paragraphs[0];
           cellSettings.Paragraph = paragraph;
+          cellSettings.InCell = true;
           element.AddToDocx(cellSettings);
           wordRow.Cells[column].VerticalAlignment = VerticalAlignment.Top;
         }
