@@ -54,10 +54,15 @@ namespace Alvovio.Diag.Document.Word
   internal class TableOfContentFormatter : Formatter<Alvovio.Diag.Document.TableOfContent>
   {
     /// <summary>
-    /// The appendix letter is static, so it carries over between documents built in the same
-    /// process.
+    /// The appendix letter is static; it restarts at 'A' when appendices are added to a different
+    /// document.
     /// </summary>
     private static char _Appendix = 'A';
+
+    /// <summary>
+    /// The document that the current appendix letter belongs to.
+    /// </summary>
+    private static readonly WeakReference _AppendixDocX = new WeakReference(null);
 
     /// <summary>
     /// Child entries are laid out one TOC level deeper than their parent.
@@ -102,6 +107,11 @@ namespace Alvovio.Diag.Document.Word
 
     private void AddAppendix(Alvovio.Diag.Document.TableOfContent tocElement, WordDocSettings wordDocSettings)
     {
+      if (!object.ReferenceEquals(_AppendixDocX.Target, wordDocSettings.DocX))
+      {
+        _AppendixDocX.Target = wordDocSettings.DocX;
+        _Appendix = 'A';
+      }
       string titleText = string.Format("Appendix {0}  {1}", _Appendix, tocElement.Title.GetTranslated());
       this.AddTocTitle(wordDocSettings, titleText, tocElement.SuppressPageBreak);
       // Moves to the next letter, so the second appendix is labelled "Appendix B".
