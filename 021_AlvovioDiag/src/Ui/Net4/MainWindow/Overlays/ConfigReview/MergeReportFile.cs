@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
@@ -27,7 +28,9 @@ namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 			var reportFile = GetReportFile(file);
 			if (reportFile == null) return;
 
-			using (var sdb = new SdbFile())
+			var sdb = new SdbFile();
+			var kept = false;
+			try
 			{
 				sdb.ReadAsSecondary(reportFile.SdbFileInTemp, file);
 				foreach (DataRow row in _ProactiveService.MergeReportsFrom.Rows)
@@ -39,12 +42,17 @@ namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 						if (target != null)
 						{
 							ops.Add(new SelectReportFiles.MergeOp() { Target = target, Replacement = new SelectReportsVm.MergeSdbFile() { SdbFile = sdb } });
+							kept = true;
 							// Stops at the first matching row so one file replaces at most one
 							// target.
 							return;
 						}
 					}
 				}
+			}
+			finally
+			{
+				if (!kept) ((IDisposable)sdb).Dispose();
 			}
 
 			ops.Add(new SelectReportFiles.MergeOp() { File = file, ProactiveService = _ProactiveService });
@@ -55,12 +63,18 @@ namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 			var reportFile = GetReportFile(file);
 			if (reportFile == null) return null;
 
-			using (var sdb = new SdbFile())
+			var sdb = new SdbFile();
+			try
 			{
 				sdb.ReadAsSecondary(reportFile.SdbFileInTemp, file);
-				// The returned object holds an SdbFile that the using block disposes on return.
-				return new SelectReportsVm.MergeSdbFile() { SdbFile = sdb };
 			}
+			catch
+			{
+				((IDisposable)sdb).Dispose();
+				throw;
+			}
+			// The returned object holds the open SdbFile.
+			return new SelectReportsVm.MergeSdbFile() { SdbFile = sdb };
 		}
 
 		/// <summary>
