@@ -65,7 +65,7 @@ namespace Alvovio.Diag.Ui.Net4
 						++num_rows;
 						// If there are columns, then there will be additional number of columns
 						// because of the header, if only one column was specified.
-						if (num_cols < 0)
+						if (num_cols < 1)
 							num_cols = 1;
 					}
 					// A table with no columns or no rows is never added, and nothing follows the
