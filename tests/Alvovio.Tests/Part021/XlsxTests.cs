@@ -61,6 +61,36 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void Save_DecimalCommaCulture_WritesNumbersWithAPoint()
+        {
+            var dt = new DataTable();
+            dt.Columns.Add("Ratio", typeof(double));
+            dt.Rows.Add(1.5);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (var book = new Workbook())
+                {
+                    book.Sheets.Add(new Worksheet(book, "Data", dt));
+                    book.Save(_File);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            using (var xlsx = SpreadsheetDocument.Open(_File, false))
+            {
+                var sheet = xlsx.WorkbookPart.Workbook.Sheets.Elements<S.Sheet>().Single();
+                var cell = ((WorksheetPart)xlsx.WorkbookPart.GetPartById(sheet.Id)).Worksheet.Descendants<S.Cell>()
+                    .Single(c => c.CellReference.Value == "A2");
+                Assert.Equal("1.5", cell.CellValue.Text);
+            }
+        }
+
+        [Fact]
         public void Save_SheetNamesDifferingOnlyInCase_AreNumbered()
         {
             using (var book = new Workbook())

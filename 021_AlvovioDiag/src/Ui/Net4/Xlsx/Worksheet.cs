@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -373,7 +374,7 @@ namespace Alvovio.Diag.Ui.Net4.Xlsx
 				// goes to the shared strings table as text.
 				if (value is int || value is uint || value is long || value is ulong || value is float || value is double)
 				{
-					Text = value.ToString();
+					Text = Convert.ToString(value, CultureInfo.InvariantCulture);
 					Add(new Value(Text));
 				}
 				else
