@@ -97,7 +97,8 @@ namespace Alvovio.Diag.Smr
             _RecycleDirList = new Dictionary<string, int>();
 
             Dir = DirFound;
-            // The first pass only finds folders; File stays unset so no counting happens yet.
+            File = null;
+            // The first pass only finds folders; File is cleared so no counting happens yet.
             Enumerate(path, false);
 
             // replace directory-found OnFound method with file-found
