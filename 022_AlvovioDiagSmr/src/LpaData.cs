@@ -138,9 +138,9 @@ namespace Alvovio.Diag.Smr
 
 				foreach (var kvp in _Services) {
 					long uid;
-					// ServiceMap is keyed by lower-cased names from WriteProgram, so a service
-					// added with mixed case misses the lookup and is written with uid 0.
-					if (ServiceMap.TryGetValue (kvp.Key, out uid)) {
+					// ServiceMap is keyed by lower-cased names from WriteProgram, so the lookup
+					// lower-cases the key name as well.
+					if (ServiceMap.TryGetValue (kvp.Key.ToLower (), out uid)) {
 						new SmrLpService (uid, kvp.Key, kvp.Value).Write (db);
 					} else {
 						// A service with no matching program file is still recorded, with file uid
