@@ -473,7 +473,7 @@ namespace Alvovio.Diag.Smr
             }
             else
             {
-                ex = e.Result as Exception;
+                ex = e.Error ?? (e.Result as Exception);
                 SaveSmrMessageList();
             }
 
@@ -491,7 +491,7 @@ namespace Alvovio.Diag.Smr
                 type = FinalResultType.Interrupted;
                 new PingStop(ScanType, _ScanGuid, PingStop.StatusType.Canceled, duration.TotalSeconds);
             }
-            else if (e.Result != null)
+            else if (ex != null)
             {
                 type = FinalResultType.NotOkFaulted;
                 new PingStop(ScanType, _ScanGuid, PingStop.StatusType.Error, duration.TotalSeconds);
