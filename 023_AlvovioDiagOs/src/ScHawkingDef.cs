@@ -42,6 +42,8 @@ namespace Alvovio.Diag.Os
             // Everything the definition object writes below lands in this one transaction, which
             // is ended even when no definitions are installed.
             Db.TransactionBegin();
+            try
+            {
 
             var fileInfoCollector = new FileInfoCollector(Db);
             _FileCollect = new FileInfoCollector(Db);
@@ -59,7 +61,11 @@ namespace Alvovio.Diag.Os
                 _HawkingDef.CollectCurrentDefs(ScriptProgress);
             }
 
-            Db.TransactionEnd();
+            }
+            finally
+            {
+                Db.TransactionEnd();
+            }
             // Only an Incomplete status is promoted, so a status set to something else earlier is
             // kept.
             if (_CmdStatus == SdCmdTbl.Status.Incomplete) { _CmdStatus = SdCmdTbl.Status.Complete; }
