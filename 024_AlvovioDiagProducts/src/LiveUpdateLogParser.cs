@@ -99,13 +99,13 @@ namespace Alvovio.Diag.Products
             switch ((SessionEvents)_SessionEventsMap.IndexOf(fields[1].Trim()))
             {
                 case SessionEvents.SESSION_START:
-                    // fields[2] is read even though only two fields are guaranteed by the check
+                    // fields[2] may be absent, as only two fields are guaranteed by the check
                     // above.
-                    ProcessSessionStart(datestr, fields[2]);
+                    ProcessSessionStart(datestr, fields.Length > 2 ? fields[2] : string.Empty);
                     break;
 
                 case SessionEvents.SESSION_END:
-                    ProcessSessionEnd(datestr, fields[2]);
+                    ProcessSessionEnd(datestr, fields.Length > 2 ? fields[2] : string.Empty);
                     break;
 
                 default:
@@ -127,10 +127,10 @@ namespace Alvovio.Diag.Products
                 Sql.ExecuteNonScalar(_db, sql);
                 foreach (string Sidx in General)
                 {
-                    // Runs the same statement again, and returns after the first entry of General.
-                    Sql.ExecuteNonScalar(_db, sql);
-                    return true;
+                    // Runs each index statement from General.
+                    Sql.ExecuteNonScalar(_db, Sidx);
                 }
+                return true;
             }
             catch (Exception)
             {

@@ -69,6 +69,31 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void SessionStartWithoutMessageStillBecomesARow()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "p024-" + Guid.NewGuid().ToString("N"));
+            string log = Path.Combine(dir, @"Alvovio\LiveUpdate\log.liveupdate");
+            Directory.CreateDirectory(Path.GetDirectoryName(log));
+            File.WriteAllText(log,
+                "3/4/2026, 08:00:00 GMT -> EVENT - SESSION START EVENT\r\n" +
+                "3/4/2026, 08:01:00 GMT -> EVENT - SESSION END SUCCESSFUL EVENT - The session ended with a return code of 0, Success. 1 updates available, 1 were installed, 0 failed to install.\r\n");
+            using (Db db = _Sdb.OpenDb())
+                new OsVar { Name = "CommonApplicationData", Value = dir }.Write(db);
+
+            new ScLiveUpdateParser().DirectCmd(new ObjectName("Part024"));
+
+            using (Db db = _Sdb.OpenDb())
+            using (var sql = new Sql(db, LiveupdateLogTbl.ToString()))
+            {
+                sql.AddFields(LiveupdateLogTbl.StartTime_LTH, LiveupdateLogTbl.ErrorCode_LTH);
+                DataRow[] rows = sql.ExecuteRows().Rows.Cast<DataRow>().ToArray();
+                Assert.Single(rows);
+                Assert.StartsWith("3/4/2026", Convert.ToString(rows[0][0]));
+                Assert.Equal("0", Convert.ToString(rows[0][1]));
+            }
+        }
+
+        [Fact]
         public void NoLiveUpdateLogWritesNoRows()
         {
             using (Db db = _Sdb.OpenDb())
