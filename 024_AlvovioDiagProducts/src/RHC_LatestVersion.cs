@@ -331,10 +331,14 @@ namespace Alvovio.Diag.Products
                 FullName = installed_product.Name;
 
                 // Version status is worked out only for an installed product; otherwise
-                // VersionStatus keeps its default of Current and ReportStatus its default value.
+                // VersionStatus is NotInstalled and ReportStatus keeps its default value.
                 if (IsInstalled)
                 {
                     CheckProductVersion();
+                }
+                else
+                {
+                    VersionStatus = RHC_LatestVersion.VersionStatus.NotInstalled;
                 }
 
                 // Runs even when the product is not installed, so the latest releases are always
