@@ -198,9 +198,8 @@ namespace Alvovio.Diag.Products {
 				// A product counts as using the current defs only when the registry directory
 				// exists, matches the usage directory, and that directory is the current one. Any
 				// registry/usage mismatch or missing registry entry counts as not current.
-				if(defProd.RegDefDir != null && defProd.UsageDefDir.UID == defProd.RegDefDir.UID) {
-					// UsageDefDir is dereferenced without a null test here, unlike in
-					// ChkUsageRegistryMatch.
+				if(defProd.RegDefDir != null && defProd.UsageDefDir != null && defProd.UsageDefDir.UID == defProd.RegDefDir.UID) {
+					// UsageDefDir is known to be present here.
 					if(defProd.UsageDefDir.UID == curDef.Dir.UID)
 						usingCur.Add(defProd);
 					else
@@ -265,14 +264,15 @@ namespace Alvovio.Diag.Products {
 					notUsingCurDefText = test_cols.RegDefDir.Name;
 					// When registry and usage agree but are not current, the row shows just the
 					// registry directory name. When they disagree, the row shows both names.
-					if(test_cols.RegDefDir.UID != test_cols.UsageDefDir.UID) {
+					if(test_cols.RegDefDir.UID != test_cols.UsageDefDir?.UID) {
+						string usageName = test_cols.UsageDefDir?.Name ?? "RptDefs_NotFound_LT";
 
 						notUsingCurDefText = BuildLT("RegUsageMismatch", test_cols.RegDefDir.Name,
-						                             test_cols.UsageDefDir.Name);
+						                             usageName);
 
 						sb.AppendDelimited(LtString.Format("RptDefs_RegUsage_LT", test_cols.Product,
 						                                   test_cols.RegDefDir.Name,
-						                                   test_cols.UsageDefDir.Name), ", ");
+						                                   usageName), ", ");
 					} else {
 						sb.AppendDelimited(LtString.Format("RptDefs_RegUsage2_LT", test_cols.Product,
 						                     test_cols.RegDefDir.Name), ", ");
