@@ -251,6 +251,19 @@ namespace Alvovio.Diag.Products
             }
         }
 
+        /// <summary>
+        /// The NET_FW_PROFILE_TYPE2 bits of a second-API profile value: a single profile is named
+        /// (Domain is 0), a set of profiles keeps its bits.
+        /// </summary>
+        private static int ProfileBits(NetFwProfileType type)
+        {
+            if (type == NetFwProfileType.Domain)
+                return (int)NetFwProfileType2.Domain;
+            if (type == NetFwProfileType.Standard)
+                return (int)NetFwProfileType2.Private;
+            return (int)type;
+        }
+
         private void ServiceException()
         {
             // Uses the same API choice as FirewallProfile, so the profile and exception results
@@ -533,8 +546,7 @@ namespace Alvovio.Diag.Products
                         {
                             bool isActive = false;
                             // A rule counts as active when it applies to all profiles. Otherwise
-                            // every current profile must equal the rule's single profile value, so
-                            // combined profile flags count as inactive.
+                            // every current profile must be one of the rule's profile bits.
                             if (rule.Profiles == NetFwProfileType.All)
                             {
                                 isActive = true;
@@ -545,7 +557,7 @@ namespace Alvovio.Diag.Products
                                 isActive = true;
                                 foreach (Fw2Profile p in currentProfiles)
                                 {
-                                    if (rule.Profiles != p.ProfileType)
+                                    if ((ProfileBits(rule.Profiles) & ProfileBits(p.ProfileType)) == 0)
                                     {
                                         isActive = false;
                                     }
