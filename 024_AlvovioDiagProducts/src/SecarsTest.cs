@@ -24,12 +24,25 @@ namespace Alvovio.Diag.Products
 
         public List<ManagerTest> ManagerTests;
 
-        //configure ServicePointManager to bypass the check for SSL certificate
-        private RemoteCertificateValidationCallback mIgnoreCertificates = delegate { return true; };
+        //configure ServicePointManager to bypass the check for SSL certificate on the test requests
+        private RemoteCertificateValidationCallback mIgnoreCertificates;
+        private List<Uri> TestUris = new List<Uri>();
+
+        private bool IgnoreCertificatesForTests(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        {
+            if (sslPolicyErrors == SslPolicyErrors.None)
+                return true;
+            var webRequest = sender as HttpWebRequest;
+            if (webRequest == null)
+                return false;
+            lock (TestUris)
+                return TestUris.Contains(webRequest.RequestUri);
+        }
 
         public SecarsTest(Db db, Derivation derivation)
         {
             dB = db;
+            mIgnoreCertificates = IgnoreCertificatesForTests;
             Managers = EPClientManager.LookupForSecarsTest(db, derivation);
 
             Managers.Sort((a, b) => { return StringComparer.InvariantCultureIgnoreCase.Compare(a.ResolvedIP, b.ResolvedIP); });
@@ -173,6 +186,8 @@ namespace Alvovio.Diag.Products
             ResultType result = ResultType.failed;
 
             string request = protocol + theIP + ":" + port + "/secars/secars.dll?hello,secars";
+            lock (TestUris)
+                TestUris.Add(new Uri(request));
             var function = WebRequestandResponse(request);
 
             if (function.Trim().Equals("<body><h1>OK.</h1>"))
