@@ -94,7 +94,7 @@ namespace Alvovio.Diag.Tables
         /// </summary>
         public static SdSecurityAdvisoryTbl.SeverityType HasSecurityAdvisory(Db db, string version, string shortName)
         {
-            ICollection<SdSecurityAdvisory> matches = Lookup(db, shortName);
+            ICollection<SdSecurityAdvisory> matches = Lookup(db, shortName, true);
             if (matches == null) { return SdSecurityAdvisoryTbl.SeverityType.Ok; }
             SdSecurityAdvisoryTbl.SeverityType ret = SdSecurityAdvisoryTbl.SeverityType.Ok;
             foreach (var sec in matches)
