@@ -61,8 +61,8 @@ namespace Alvovio.Diag.Tables
             {
 				var returnVal = Get<string>(db, Name, VarType);
 
-				// The update matches on Name alone, so it rewrites every row with this name,
-				// whatever their type.
+				// The update matches on Name and type, so it rewrites only the row with this
+				// name and type.
 				Update(db,
 					new List<Field>()
 					{
@@ -72,7 +72,8 @@ namespace Alvovio.Diag.Tables
 						SdVarTbl.VarTypeStr
 					},
 					new SqlWhere().And<string>(SdVarTbl.Name,
-											SqlWhere.Operator.EQUALS, Name));
+											SqlWhere.Operator.EQUALS, Name)
+						.And(SdVarTbl.VarTypeI, SqlWhere.Operator.EQUALS, (int) VarType));
             }
             catch (FieldNotFound)
             {
