@@ -156,14 +156,14 @@ namespace Alvovio.Diag.Tables
         }
 
         /// <summary>
-        /// The caller's isJson flag overrides the stored IsJson column, so a row must be read with
-        /// the same format it was written in. The code does not check for a missing row before use.
+        /// The stored IsJson column is kept; the caller's isJson flag can only add JSON, not
+        /// remove it. The code does not check for a missing row before use.
         /// </summary>
         static object Lookup(Db db, SqlWhere sqlWhere, string exeDir, bool isJson)
         {
             SdVarClass varClass = TableRow<SdVarClass, SdVarClassTbl>.Lookup(db, sqlWhere);
-            // The stored flag is replaced by the caller's argument before deserializing.
-            varClass.IsJson = isJson;
+            // The stored flag is combined with the caller's argument before deserializing.
+            varClass.IsJson = varClass.IsJson || isJson;
             return varClass.GetObject(exeDir);
         }
 
