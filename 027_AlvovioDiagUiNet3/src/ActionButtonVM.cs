@@ -122,9 +122,11 @@ namespace Alvovio.Diag.Ui.Net3
                 this.BwOpenContextMenu.DoWork += new DoWorkEventHandler(this._Bw_DoWork);
                 this.BwOpenContextMenu.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this._Bw_RunWorkerCompleted);
             }
-            // Calling this again while the 100 ms wait is still running throws, because the same
-            // BackgroundWorker is still busy.
-            this.BwOpenContextMenu.RunWorkerAsync();
+            // A call made while the 100 ms wait is still running is served by the pending open.
+            if (!this.BwOpenContextMenu.IsBusy)
+            {
+                this.BwOpenContextMenu.RunWorkerAsync();
+            }
         }
 
         /// <summary>
