@@ -52,7 +52,8 @@ namespace Alvovio.Diag.Ui.Net3
         public void EnableProactiveServicesScan(bool enable, string product)
         {
             // Turns the Health category scan on or off for the product that the credential names.
-            ScanDialog.SetScanEnableStatus(enable, product, CategoryType.Health);
+            if (ScanDialog != null)
+                ScanDialog.SetScanEnableStatus(enable, product, CategoryType.Health);
         }
 
         public bool IsVisible { get { return _DbCredModel.IsVisible; } }
