@@ -121,6 +121,7 @@ namespace Alvovio.Diag.Ui.Net3
             IsSaved = false;
             CustInfoList = new ObservableCollection<CustInfo>();
             CreateCustInfoList();
+            SetDestFolderAndFile();
             // The handler is never removed, so the shared UiProperties instance keeps this view
             // model reachable after the form closes.
             UiProperties.Current.PropertyChanged += UiBrandChanged;
