@@ -82,6 +82,7 @@ namespace Alvovio.Diag.Ui.Net3
             catch (System.Exception ex)
             {
                 LtMessageBox.Show(LtString.Format("SaveException_LT", ex.Message));
+                throw;
             }
         }
 
