@@ -105,7 +105,8 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                     }
                 }
             }
-            View.ShowSaveDebugConfig = SaveDebugConfigEnabled;
+            if (ProductOptions.Count > 0)
+                View.ShowSaveDebugConfig = SaveDebugConfigEnabled;
         }
 
         /// <summary>
