@@ -130,13 +130,13 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 return true;
             }
 
-            // While actions are running nothing is recorded here, so a cancel pressed mid-run is
-            // ignored; when idle, MoveNext makes the page run its actions again with IsCanceling
-            // set, and DoCancel runs once they finish.
+            // While actions are running the request is only recorded and the page moves on once
+            // they finish; when idle, MoveNext does it now. The disable page then runs its actions
+            // with IsCanceling set, and DoCancel runs once they finish.
+            _Step.IsCanceling = true;
+            _Step.IsExiting = exit_requested;
             if (!IsRunning)
             {
-                _Step.IsCanceling = true;
-                _Step.IsExiting = exit_requested;
                 ScanDialog.MoveNext();
             }
 
@@ -359,11 +359,10 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                             IsRunning = false;
                             return;
                         }
-                        else if (_Step.IsCanceling)
+                        else if (_Step.IsCanceling && !_IsEnabling)
                         {
-                            // A cancel requested while running is deferred until here, because
-                            // ConfirmCancel returns false and only records the request while
-                            // actions are in progress.
+                            // A cancel recorded by the enable page moves on below, so the disable
+                            // page restores the settings before DoCancel runs here.
                             DoCancel(_Step.IsExiting);
                         }
                         else
@@ -654,7 +653,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
         void ConfigureAndSaveScanSettings()
         {
             ScanDialog.ConfigureScan(null);   // So the reboot after debug config will know what to load
-            SaveCurrentDebugSettingsAsPrevious(SelectedDebugProducts);
+            SaveDebugSettingsToDb(SelectedDebugProducts);
         }
         //--------------------------------------------------------------------------
         void SendDebugRebootPing()
