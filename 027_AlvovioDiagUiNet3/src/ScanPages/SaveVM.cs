@@ -197,7 +197,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
 					// Check if public desktop can be found
 					// If found use save to Public desktop instead of Default
-					SaveDirectory = GetPublicDesktopPath() ?? SaveDirectory;
+					SaveDirectory = (SaveDirectory == _DefaultSaveDirectory ? GetPublicDesktopPath() : null) ?? SaveDirectory;
 					// The file name is CBU_, then the case number, then the report name, e.g.
 					// "CBU_0000_Report.sdbz" when no case number is stored.
 					savingVM.DestFile = Path.Combine(SaveDirectory, string.Format("CBU_{0}_{1}"
@@ -399,10 +399,10 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 			}
 			SaveDirectory = _DefaultSaveDirectory = SymHelp.DefaultSaveFolder;
 			LoadCustomerInfo();
-			if (AutoSupport.IsAutoSupportEnabled() == AutoSupport.Status.Disabled)
+			if (_Buttons.Length > 1 && AutoSupport.IsAutoSupportEnabled() == AutoSupport.Status.Disabled)
 			{
-				// Index 1 exists only when the two-button set was built; with one button this line
-				// throws.
+				// Index 1 exists only when the two-button set was built; with one button this is
+				// skipped.
 				_Buttons[1].Label = "SaveSend_LT";
 			}
 		}
