@@ -190,8 +190,8 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 }
             }
 
-            // Delegates to ConfirmNavigateTo, not ConfirmNavigateFrom.
-            return base.ConfirmNavigateTo();
+            // Delegates to the base ConfirmNavigateFrom with the same button type.
+            return base.ConfirmNavigateFrom(buttonType);
         }
 
         private void OnDebuggableProduct(object sender, System.EventArgs e)
