@@ -302,6 +302,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
                 CheckMatchingProducts(_InstalledProducts, cmdlineproducts);
                 CheckMatchingProducts(_OtherProducts, cmdlineproducts);
+                CheckMatchingProducts(_CloudProducts, cmdlineproducts);
             }
 
             if (!ProductsAreChecked)
