@@ -270,12 +270,16 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 settings.ScanProgramFiles = ScanInstalledPrograms ? ThreatScanSettings.State.Selected : ThreatScanSettings.State.NotSelected;
             }
 
-            // Settings are only written when the option is on and the list is non-empty;
-            // unchecking it or clearing the list does not turn off a previously saved custom-files
-            // scan.
+            // The custom-files scan is only enabled when the option is on and the list is non-empty;
+            // otherwise it is turned off and the current list is stored as it is.
             if (ScanCustomFiles && CustomItems.Count > 0)
             {
                 settings.ScanCustomFiles = true;
+                settings.CustomFiles = new List<ThreatScanSettings.CustomItem>(CustomItems);
+            }
+            else
+            {
+                settings.ScanCustomFiles = false;
                 settings.CustomFiles = new List<ThreatScanSettings.CustomItem>(CustomItems);
             }
         }
