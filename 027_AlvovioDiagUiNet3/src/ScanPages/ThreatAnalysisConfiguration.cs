@@ -395,6 +395,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                         {
                             View.IsEnabled = false;
                             IsRepDbFailedAfterReboot = false;
+                            ThreatScanSettings.Current.UseRootkitResults = false;
                             _RepDbTest.BeginRepDbTest();
                         }
                     }
@@ -410,6 +411,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                     {
                         View.IsEnabled = false;
                         IsRepDbFailedAfterReboot = false;
+                        ThreatScanSettings.Current.UseRootkitResults = false;
                         _RepDbTest.BeginRepDbTest();
                     }
                 );
