@@ -272,13 +272,15 @@ namespace Alvovio.Diag.Ui.Net3 {
                 ProductError = null;
                 _SelectedProduct = value;
                 if (value >= 0) {
-                    // The lookup reads SelectedProduct when it runs, not the value captured here.
-                    // A later selection change alters which product is queried.
-                    SdBackgroundWorker.Do<IEnumerable<ProductVersion>>(bw => Parent.SfdcSession.GetVersionsForProduct(_ProductList[SelectedProduct].Product, bw),
+                    // The lookup queries the product captured here, so a later selection change
+                    // does not alter which product is queried.
+                    var product = _ProductList[value].Product;
+                    SdBackgroundWorker.Do<IEnumerable<ProductVersion>>(bw => Parent.SfdcSession.GetVersionsForProduct(product, bw),
                         e => {
-                            // Results are applied only if the lookup was not cancelled;
-                            // HasVersionChoice is raised either way.
-                            if (!e.Cancelled) {
+                            // Results are applied only if the lookup was not cancelled and its
+                            // product is still selected; HasVersionChoice is raised either way.
+                            if (!e.Cancelled && _SelectedProduct >= 0 && _SelectedProduct < _ProductList.Count
+                                && _ProductList[_SelectedProduct].Product == product) {
                                 SelectedVersion = -1;
                                 VersionList.Clear();
                                 foreach (var ver in (IEnumerable<ProductVersion>) e.Result)
