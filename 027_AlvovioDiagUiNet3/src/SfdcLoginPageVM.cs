@@ -636,8 +636,7 @@ namespace Alvovio.Diag.Ui.Net3
         }
 
         /// <summary>
-        /// A cancelled or failed call leaves _MftCases as it was, so it can still hold a list from
-        /// an earlier run.
+        /// A cancelled or failed call clears _MftCases, so no list from an earlier run is kept.
         /// </summary>
         private void ProcessLoginResultMft(RunWorkerCompletedEventArgs e)
         {
@@ -645,6 +644,10 @@ namespace Alvovio.Diag.Ui.Net3
             if (!e.Cancelled && e.Error == null)
             {
                 _MftCases = e.Result as List<CaseNumberInfo>;
+            }
+            else
+            {
+                _MftCases = null;
             }
 
             if (IsMftSelected)
