@@ -433,13 +433,15 @@ namespace Alvovio.Diag.Ui.Net3
             IsSev1 = case_to_create.Severity__c == "Severity 1";
             Parent.View.ConfirmUploadPage.ViewModel.IsCreate = true;
             UpdateIsoText();
+            bool case_created = false;
             StartBackgroundWorker(bw =>
             {
                 // The upload only runs once the case exists. IsCaseCreated is set before the
                 // upload, so OnCompleted can tell "created but upload failed" apart from "create
                 // failed".
-                if (CreateCase(case_to_create, bw, company, product, version))
+                if (case_created || CreateCase(case_to_create, bw, company, product, version))
                 {
+                    case_created = true;
                     IsCaseCreated = true;
                     SaveUploadAttach(bw);
                 }
