@@ -173,15 +173,16 @@ namespace Alvovio.Diag.Ui.Net3
                     }
                 }
             }
-            // With one item it is executed and the menu still opens afterwards. This check comes
+            // With one executable item it is executed and the menu is not opened. This check comes
             // before the empty check.
             if (menu.Items.Count == 1)
             {
                 // only one thing on the menu - just do it. 
                 var item = menu.Items[0] as MenuItem;
-                if (item != null && item.Command != null && item.Command.CanExecute(null))
+                if (item != null && item.Command != null && item.Command.CanExecute(item.CommandParameter))
                 {
-                    item.Command.Execute(null);
+                    item.Command.Execute(item.CommandParameter);
+                    return;
                 }
             }
             if (menu.Items.Count == 0)
