@@ -78,7 +78,7 @@ namespace Alvovio.Diag.Document
             int index = 0;
             foreach (var o in row)
             {
-                dtRow[index++] = o.ToString().Equals(Null) ? null : o;
+                dtRow[index++] = o.ToString().Equals(Null) ? DBNull.Value : o;
             }
         }
 
