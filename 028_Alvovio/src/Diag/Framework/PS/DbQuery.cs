@@ -328,7 +328,7 @@ namespace Alvovio.Diag.Framework.PS
 			{
 				using (var sql = new Sql(db))
 				{
-					sql.SelectStr = SubViewQuery;
+					sql.SelectStr = SubViewSql;
 					foreach (DataRow row in sql.ExecuteRows(0).Rows)
 						list.Add(row[0].ToString());
 				}
