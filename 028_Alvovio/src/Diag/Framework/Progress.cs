@@ -249,8 +249,8 @@ namespace Alvovio.Diag.Framework
                 ClearAll();
 
                 Mode = mode;
-                // A null total is stored as 0, so Total is never null after a Reset.
-                Total = total ?? 0;
+                // A null total stays null, meaning the total is unknown.
+                Total = total;
             }
 
             OnProgressUpdated();
@@ -264,7 +264,7 @@ namespace Alvovio.Diag.Framework
 
                 Mode = mode;
                 Operation = operation;
-                Total = total ?? 0;
+                Total = total;
 
                 // Set after ClearAll and Operation so the first report after this Reset refreshes
                 // every part of the display.
