@@ -443,10 +443,10 @@ namespace Alvovio.Diag.Framework.PsDoc
         private object[][] ItemsToMerge(FixedDataSource ds)
         {
             List<object> list = new List<object>();
-            foreach (var addRow in ds.FixedRows)
+            foreach (var addRow in ds.FixedRows ?? new object[0][])
             {
                 bool duplicate = false;
-                foreach (var row in FixedRows)
+                foreach (var row in FixedRows ?? new object[0][])
                 {
                     if (AreEqual(addRow, row))
                     {
