@@ -48,8 +48,8 @@ namespace Alvovio.Diag.Framework
             {
                 _Tasks = value;
                 // Names already set, for example from deserialization, are kept; a null value
-                // would throw here.
-                if( !_TaskFullClassName.IsNullOrEmpty())
+                // sets no names.
+                if( _Tasks == null || !_TaskFullClassName.IsNullOrEmpty())
                     return;
 
                 var t = _Tasks.GetType();
@@ -209,6 +209,8 @@ namespace Alvovio.Diag.Framework
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
+                if (reader.Value == null)
+                    return null;
                 var data = JsonConvert.DeserializeObject(reader.Value.ToString(), typeof(string[])) as string[];
                 if (data != null)
                     return new PsIdentifySdb { IdData = data[0], _TaskFullClassName = data[1], _TaskAssembly = data[2] };
