@@ -28,22 +28,30 @@ namespace Alvovio.Help
             string currentStep = "Step0";
             try
             {
-                // The WOW6432Node view is tried first and the native view only when it is missing;
-                // the two are never merged.
-                var internetKey = (Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Clients\StartMenuInternet") ??
-                                    Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Clients\StartMenuInternet"));
+                // The WOW6432Node view is read first and then the native view; a subkey name
+                // already read from the first view is not added again.
+                var internetKeys = new[]
+                {
+                    Registry.LocalMachine.OpenSubKey(@"SOFTWARE\WOW6432Node\Clients\StartMenuInternet"),
+                    Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Clients\StartMenuInternet")
+                }.Where(key => key != null).ToList();
                 // When neither key exists InstalledBrowsers stays null, so ContainsBrowser throws
                 // inside its try and returns false.
-                if (null == internetKey)
+                if (internetKeys.Count == 0)
                 {
                     return;
                 }
                 currentStep = "Step1";
-                var subkeys = internetKey.GetSubKeyNames();
+                var seenSubkeys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 InstalledBrowsers = new List<Browser>();
                 currentStep = "Step2";
-                foreach (var subkey in subkeys)
+                foreach (var internetKey in internetKeys)
+                foreach (var subkey in internetKey.GetSubKeyNames())
                 {
+                    if (!seenSubkeys.Add(subkey))
+                    {
+                        continue;
+                    }
                     // Entries containing this name are skipped and never listed as browsers.
                     if (subkey.Contains("VMWAREHOSTOPEN", StringComparison.OrdinalIgnoreCase))
                     {
