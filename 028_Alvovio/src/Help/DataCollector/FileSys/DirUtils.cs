@@ -157,7 +157,7 @@ namespace Alvovio.Help.DataCollector.FileSys
                     return string.Empty;
                 }
 
-                string name = GetFilename(bare_path);
+                string name = bare_path.Substring(bare_path.LastIndexOf('\\') + 1);
 
                 // The parent is whatever comes before the last component. For "C:\a\b", the name
                 // "b" leaves 5 characters, "C:\a\". Dropping the separator gives "C:\a".
@@ -181,17 +181,13 @@ namespace Alvovio.Help.DataCollector.FileSys
             else if ((OsProperties.Current.CodePlatform == PlatformId.Unix) ||
                      (UserSdb.Current.Sdb.Settings.PlatformId == PlatformId.Unix))
             {
-                // Two levels up are taken here, parent.Parent and not parent, so the result
-                // differs from the Windows branch for the same depth.
+                // One level up is taken here, the same depth as the Windows branch.
                 DirectoryInfo parent = Directory.GetParent(bare_path);
 
                 if (parent != null)
                 {
                     // always allow linux as it never has a volume root
-                    if (parent.Parent != null)
-                    {
-                        dir = parent.Parent.FullName;
-                    }
+                    dir = parent.FullName;
                 }
             }
 
