@@ -158,28 +158,16 @@ namespace Alvovio.Tests
             Assert.Equal(0, Files("c.txt").Rows.Count);
         }
 
-        [Fact]
-        public void FileNamedInAConfigFileIsCollected()
+        // A commented entry with the same key before the real one must not stop the search.
+        [Theory]
+        [InlineData("# settings")]
+        [InlineData("# LogPath=old.log")]
+        public void FileNamedInAConfigFileIsCollected(string firstLine)
         {
             string log = Path.Combine(_Dir, "service.log");
             File.WriteAllText(log, "log text");
             string config = Path.Combine(_Dir, "service.conf");
-            File.WriteAllText(config, "# settings\nLogPath=" + log + "\n");
-
-            var collector = new ScFileFromConfigFile();
-            collector.ScFileFromConfigFileItems.Add(new ScFileFromConfigFileItem { Name = "ServiceLog", ConfigFile = config, ParseString = "logpath=", DirInArchive = "Logs" });
-            collector.DirectCmd(new ObjectName("Part007"));
-
-            Assert.Equal("Logs/service.log", PathInArchive("service.log"));
-        }
-
-        [Fact]
-        public void FileNamedInAConfigFileIsCollected_AfterACommentedEntry()
-        {
-            string log = Path.Combine(_Dir, "service.log");
-            File.WriteAllText(log, "log text");
-            string config = Path.Combine(_Dir, "service.conf");
-            File.WriteAllText(config, "# LogPath=old.log\nLogPath=" + log + "\n");
+            File.WriteAllText(config, firstLine + "\nLogPath=" + log + "\n");
 
             var collector = new ScFileFromConfigFile();
             collector.ScFileFromConfigFileItems.Add(new ScFileFromConfigFileItem { Name = "ServiceLog", ConfigFile = config, ParseString = "logpath=", DirInArchive = "Logs" });
