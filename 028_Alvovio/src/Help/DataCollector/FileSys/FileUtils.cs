@@ -241,9 +241,9 @@ namespace Alvovio.Help.DataCollector.FileSys
                 foreach (DataRow row in select.ExecuteRows().Rows)
                 {
                     IFileInfo file = SdFactory.CreateArgs<IFileInfo>(TranslationContext.Sdb, db, row, null);
-                    // The archive path follows the file block; on Mac and Unix this index falls
-                    // inside the Linux columns, since they precede PathIn7z.
-                    string fileName = row[fileColumns.Length].ToString();
+                    // The archive path follows the file block; on Mac and Unix the Linux columns
+                    // precede PathIn7z, so the index skips them too.
+                    string fileName = row[!IsLinuxFileSystem ? fileColumns.Length : (fileColumns.Length + linuxFileColumns.Length)].ToString();
                     mappedFiles.Add(new KeyValuePair<IFileInfo, string>(file, fileName));
                 }
                 return mappedFiles;
@@ -272,16 +272,17 @@ namespace Alvovio.Help.DataCollector.FileSys
                 }
                 var files = new List<IFileInfo>();
                 select.AddFields(fileColumns);
-                // Directory columns start right after fileColumns, which is the offset passed
-                // below; on Mac and Unix the Linux file columns come after the directory block
-                // instead.
-                select.AddFields(dirColumns);
                 if (IsLinuxFileSystem)
                     select.AddFields(linuxFileColumns);
+                // Directory columns start right after the file block, Linux file columns included
+                // on Mac and Unix, which is the offset passed below.
+                select.AddFields(dirColumns);
+                if (IsLinuxFileSystem)
+                    select.AddFields(dirColumnsLinux);
 
                 foreach (DataRow row in select.ExecuteRows().Rows)
                 {
-                    var dir = SdFactory.CreateArgs<IDirectoryInfo>(TranslationContext.Sdb, db, row, null, fileColumns.Length);
+                    var dir = SdFactory.CreateArgs<IDirectoryInfo>(TranslationContext.Sdb, db, row, null, !IsLinuxFileSystem ? fileColumns.Length : (fileColumns.Length + linuxFileColumns.Length));
                     var file = SdFactory.CreateArgs<IFileInfo>(TranslationContext.Sdb, db, row, dir);
                     files.Add(file);
                 }
