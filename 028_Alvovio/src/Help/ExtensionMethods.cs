@@ -123,14 +123,14 @@ namespace Alvovio.Help
 		}
 
 		/// <summary>
-		/// Only CaughtException and UncaughtException send anything; any other ping_type only shows
+		/// Only ExceptionCaught and UncaughtException send anything; any other ping_type only shows
 		/// the user, and nothing at all when showUser is false.
 		/// </summary>
 		public static void ReportToAlvovio(this Exception ex, string message, string handler_name, ExceptionReportType ping_type, bool showUser = true)
 		{
 			switch (ping_type)
 			{
-				case ExceptionReportType.CaughtException:
+				case ExceptionReportType.ExceptionCaught:
 					new ExceptionCaught(ObjectName.ParentMethod, ex).Send();
 					break;
 				case ExceptionReportType.UncaughtException:
