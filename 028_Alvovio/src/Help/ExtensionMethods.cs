@@ -241,7 +241,14 @@ namespace Alvovio.Help
 
 			if (SdMessageBox.Show(displayMesg, UiNames.AppNameWithVersion, buttons) == DialogResult.Yes)
 			{
-				SdClipboard.SetData(DataFormats.StringFormat, UiNames.AppNameWithVersion + Environment.NewLine + fullExMesg);
+				try
+				{
+					SdClipboard.SetData(DataFormats.StringFormat, UiNames.AppNameWithVersion + Environment.NewLine + fullExMesg);
+				}
+				catch (Exception)
+				{
+					SdMessageBox.Show(errorMesg, UiNames.AppNameWithVersion, MessageBoxButtons.OK);
+				}
 			}
 		}
 

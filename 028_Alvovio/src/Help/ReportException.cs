@@ -205,7 +205,14 @@ namespace Alvovio.Help
 			if (SdMessageBox.Show(displayMesg, (string)null, MessageBoxButtons.YesNo) == DialogResult.Yes)
 			{
 				// The clipboard gets the full exception text, not the shortened display copy.
-				SdClipboard.SetData(DataFormats.StringFormat, _Ex.ToString());
+				try
+				{
+					SdClipboard.SetData(DataFormats.StringFormat, _Ex.ToString());
+				}
+				catch (Exception)
+				{
+					SdMessageBox.Show(errorMesg, (string)null, MessageBoxButtons.OK);
+				}
 			}
 		}
 
