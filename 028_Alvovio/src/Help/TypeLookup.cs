@@ -14,7 +14,7 @@ namespace Alvovio.Help
 	public abstract class TypeLookup<TU> where TU:Attribute
 	{
 		private object _TypeListLock = new object();
-		private Dictionary<Type,Type> _TypeList = null;
+		private volatile Dictionary<Type,Type> _TypeList = null;
 
 		protected abstract List<string> TargetAssemblies {get;}
 		protected abstract List<string> SourceAssemblies {get;}
@@ -71,7 +71,7 @@ namespace Alvovio.Help
 				if (_TypeList != null)
 					return;
 
-				_TypeList = new Dictionary<Type, Type>();
+				Dictionary<Type, Type> typeList = new Dictionary<Type, Type>();
 
 				List<Type> types = GetTypes();
                 foreach (Assembly chkinAssembly in GetCheckinAssemblies())
@@ -86,12 +86,13 @@ namespace Alvovio.Help
                         if (checkinType != null)
                         {
                             removeTypes.Add(sourceType);
-						    _TypeList.Add(sourceType, checkinType);
+						    typeList.Add(sourceType, checkinType);
 					    }
                     }
                     foreach (Type removeMe in removeTypes)
                         types.Remove(removeMe);
 				}
+				_TypeList = typeList;
 			}
 		}
 
