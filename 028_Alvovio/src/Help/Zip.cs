@@ -79,7 +79,7 @@ namespace Alvovio.Help
         {
             foreach (string file in Directory.GetFiles(dir_path))
             {
-                AddFile2(file, dir_path_in_archive);
+                AddFile2(file, dir_path_in_archive + "\\" + Path.GetFileName(file));
             }
             foreach (string dir in Directory.GetDirectories(dir_path))
             {
