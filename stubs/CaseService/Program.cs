@@ -1,4 +1,4 @@
-// Stand-in for the support-case servers that 005's SfdcSession, OAuth and WshService call:
+// Stand-in for the support-case servers that SfdcSession, OAuth and WshService call:
 //  - the authentication proxy (user/password sign-in, and the SSO page's sign-in), which answers
 //    with the signed-in user and a JWT;
 //  - the OAuth server: /services/oauth2/token (HTTPS, as OAuth requires) turns that JWT into an

@@ -1,5 +1,5 @@
 // Stand-in for the CRM case web service (WSH.Request(businessUnit, className, methodName, json)
-// over SOAP) that 005's WshService subclasses call. Each class/method that they call is answered
+// over SOAP) that the WshService subclasses call. Each class/method that they call is answered
 // from the records in Store. Results go back the way the service sends them: the JSON text
 // ("[ {...}, {...} ]" for lists, "{...}" for one record, "\"Success\"" for a write) as one JSON
 // string; failures such as an unknown session, no cases for a user or no entitlement come back as SOAP

@@ -1,4 +1,4 @@
-// Stand-in for the downloads server of 012's agent tools; it is not the real service. It listens on
+// Stand-in for the downloads server of the agent tools; it is not the real service. It listens on
 // 127.0.0.1 (HttpListener) and serves the files of a folder, as the downloads server does:
 //  - GET /<path> : the file <folder>/<path> (application/octet-stream, .json as application/json),
 //    404 when there is none. The dynamic-fix list is /MAT_DynamicFixes.json (setting

@@ -1,13 +1,13 @@
 #!/bin/sh
 # Stand-in for the native scan engine SMRDll.dll: builds libSmrEngine.so from smr_standin.c.
-# The interface and class ids are read from the wrapper (010 Win/SMR/sm_base.cs), so the
+# The interface and class ids are read from the wrapper (Diag/Framework/Win/SMR/sm_base.cs), so the
 # stand-in answers the ids the wrapper asks for.
 # Usage: build.sh [output-dir]   (default: this folder)
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 out=${1:-$here}
 mkdir -p "$out"
-base="$here/../../010_AlvovioDiagFramework/src/Win/SMR/sm_base.cs"
+base="$here/../../Diag/Framework/Win/SMR/sm_base.cs"
 awk '
   /static class IID/   { sect = "IID" }
   /static class OBJID/ { sect = "OBJID" }

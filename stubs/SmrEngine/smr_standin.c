@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native scan engine SMRDll.dll (the engine the wrapper in
- * 010_AlvovioDiagFramework/src/Win/SMR loads). It is not the real engine. It exports
+ * Diag/Framework/Win/SMR loads). It is not the real engine. It exports
  * SmrCreateObject and hands out reference-counted objects whose function tables follow the
  * wrapper's V* tables (sm_vtbl.cs, Smr.cs VEngine, SmrReputationQuery.cs VReputationQuery).
  *

@@ -1,4 +1,4 @@
-// Stand-in for the servers that 024's management-server and cloud checks reach; it is not the real
+// Stand-in for the servers that the management-server and cloud checks reach; it is not the real
 // service. It listens on 127.0.0.1 (HttpListener) and answers:
 //  - GET /secars/secars.dll?hello,secars : the management server's hello page, "<body><h1>OK.</h1>"
 //    (SecarsTest judges exactly that text).
