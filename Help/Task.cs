@@ -3,32 +3,47 @@ using System;
 namespace Alvovio.Help
 {
   /// <summary>
-  /// Queued task carrying four arguments; each arity extends the one below so the base class stores
-  /// the earlier arguments.
+  /// Unit of work for TaskThreadPool; a null TaskGroup means the task is not grouped and cannot be
+  /// cancelled.
   /// </summary>
-  public class Task<T1, T2, T3, T4> : Task<T1, T2, T3>
+  public class Task
   {
-    readonly Action<T1, T2, T3, T4> _Action;
-    protected T4 T4Arg;
+    readonly Action _Action;
 
-    /// <summary>
-    /// Stores the arguments only; the action is set by the public constructor.
-    /// </summary>
-    protected Task( TaskGroup taskGroup, T1 t1Arg, T2 t2Arg, T3 t3Arg, T4 t4Arg )
-      : base( taskGroup, t1Arg, t2Arg, t3Arg )
+    public TaskGroup TaskGroup
+    { get; private set; }
+
+    protected Task( TaskGroup taskGroup )
     {
-      T4Arg = t4Arg;
+      TaskGroup = taskGroup;
     }
 
-    public Task( TaskGroup taskGroup, Action<T1, T2, T3, T4> action, T1 t1, T2 t2, T3 t3, T4 t4 )
-      : this( taskGroup, t1, t2, t3, t4 )
+    public Task( TaskGroup taskGroup, Action action )
+      : this( taskGroup )
     {
       _Action = action;
     }
 
-    override protected void OnDoTask()
+    public Task( Action action )
+      : this( null, action )
     {
-      _Action( T1Arg, T2Arg, T3Arg, T4Arg );
+    }
+
+    /// <summary>
+    /// Cancellation is checked only just before the task starts; a task that is already running is
+    /// not stopped.
+    /// </summary>
+    public void DoTask()
+    {
+      if( null == TaskGroup || false == TaskGroup.IsCanceled )
+      {
+        OnDoTask();
+      }
+    }
+
+    virtual protected void OnDoTask()
+    {
+      _Action();
     }
   }
 }

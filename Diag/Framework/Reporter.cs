@@ -1,179 +1,310 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
-using Alvovio.Diag.Database;
-using static Alvovio.Diag.Database.ProdScan;
-using Alvovio.Diag.Tables;
-using Alvovio.Help;
-using Alvovio.Help.AutoFix;
-using Globals = Alvovio.Help.Globals;
+using System.Xml.Serialization;
 
+using Alvovio.ITools;
+using Alvovio.Help;
+using Alvovio.Diag.Tables;
 
 namespace Alvovio.Diag.Framework
 {
-    public abstract class ReporterWithPs<T,U> :Reporter where T : Reporter where U : PsReporter<T>
+    /// <summary>
+    /// A report command: its status picks a title, and unless it is hidden or run as a test section
+    /// the report row is written when it finishes.
+    /// </summary>
+    public abstract class Reporter : ReporterBase
     {
-        T _Reporter;
-        U _PsReporter;
-
-        public T Reporter
-        {
-            get { return _Reporter; }
-            // Setting either property re-links them, so the two can be assigned in any order.
-            set { _Reporter = value; Associate(); }
-        }
-
-        public U PsReporter
-        {
-            get { return _PsReporter; }
-            set { _PsReporter = value; Associate(); }
-        }
-        void Associate()
-        {
-            if (PsReporter != null)
-            {
-                PsReporter.AssociatedReporter = Reporter;
-            }
-        }
-    
-        public override CategoryType Category
-        {
-            get {
-                if (Reporter != null)
-                   return Reporter.Category;
-                 return CategoryType.None; }
-        }
-
-        /// <summary>
-        /// The wrapped reporters are run with this reporter's parent instead of this reporter, so
-        /// ancestor lookups skip the wrapper. The plain reporter always runs before the Ps
-        /// reporter.
-        /// </summary>
-        public override SdCmdTbl.Status Run()
-        {
-            Status = SdRptTbl.StatusType.Running;
-           
-            if (Reporter != null)
-            {
-                Reporter.SetParent(GetParent());
-                Reporter.DirectCmd(new ObjectName(), this);
-            }
-
-            if (PsReporter != null)
-            {
-                PsReporter.SetParent(GetParent());
-                PsReporter.DirectCmd(new ObjectName(), this);
-            }
-           
-            return SdCmdTbl.Status.Ok;
-        }
-
-        public override string Overview { get { return ""; } }
-        public override string Problem { get { return ""; } }
-
-        public override List<RptKb>     RptKbList { get { return new List<RptKb>(); } }
-    }
-
-    public static class AutofixUtils
-    {
-        public static bool IsAutofixFeatureEnabled
+        //
+        // Must Override Members
+        //
+        public abstract string Overview { get; }
+        public abstract string Problem { get; }
+        public abstract List<RptKb> RptKbList { get; }
+        
+         //
+        // Optional Override Members
+        //
+        public virtual string FullReportPageName
         {
             get
             {
-                using (Db db = App.Current.Sdb.OpenDb())
+                return null;
+            }
+        }
+
+        public virtual string TitleForReporting
+        {
+            get
+            {
+                return "Has not been set.";
+            }
+        }
+
+        //
+        // Override Members
+        //
+        public override string Title
+        {
+            get
+            {
+                return TitleForStatus;
+            }
+        }
+
+        //
+        // Properties
+        //
+        
+        protected string TitleForStatus
+        {
+            // An exact status match wins; otherwise the last Unknown entry is used, or null when
+            // neither exists.
+            get
+            {
+                string unknownTitle = null;
+                foreach (RptTitle rptTitle in _RptTitleList)
                 {
-                    // Autofix stays enabled when the database variable is absent.
-                    if (!DbVar.Get<bool>(db, "EnableAutofix", true))
-                        return false;
+                    if (rptTitle.Status == Status)
+                    {
+                        return rptTitle.Title;
+                    }
+                    if (rptTitle.Status == SdRptTbl.StatusType.Unknown)
+                    {
+                        unknownTitle = rptTitle.Title;
+                    }
                 }
-                return true;
+                return unknownTitle;
             }
         }
 
-        /// <summary>
-        /// This also applies the command-line status override to the reporter as a side effect.
-        /// Helpful, Ok and Running statuses are never fixable.
-        /// </summary>
-        internal static bool CanFix(IReporterWithAutofix reporter)
-        {
-            if (ScGlobal.CmdLine.AllStatusType != ScGlobal.CmdLineParser.AllStatusTypeDefault)
-            {
-                reporter.Status = ScGlobal.CmdLine.AllStatusType;
-            }
-            if (reporter.Status == SdRptTbl.StatusType.Helpful || reporter.Status == SdRptTbl.StatusType.Ok || reporter.Status == SdRptTbl.StatusType.Running)
-                return false;
-            return true;
-        }
-    }
-
-    public abstract class ReporterWithAutofix : Reporter, IReporterWithAutofix
-    {
-        protected internal abstract bool CanFixNow { get; }
-        public abstract string AutofixId { get; }
-
-        public virtual bool CanFix { get { return AutofixUtils.CanFix(this) && CanFixNow; } }
-        public virtual string AutofixDll { get { return null; } }
-    }
-
-    public abstract class ParameterizedReporterWithAutofix : ParameterizedReporter, IReporterWithAutofix
-    {
-        protected internal abstract bool CanFixNow { get; }
-        public abstract string AutofixId { get; }
-
-        public bool CanFix { get { return AutofixUtils.CanFix(this) && CanFixNow; } }
-        public virtual string AutofixDll { get { return null; } }
-    }
-
-    public abstract class ReporterWithAutofix2 : Reporter, IReporterWithAutofix, IReporterWithAutofixActions
-    {
-        public abstract string AutofixId { get; }
-        public abstract string AutofixDll { get; }
-
-        protected virtual bool CanFixNow { get { return AutofixUtils.IsAutofixFeatureEnabled; } }
-        /// <summary>
-        /// This checks only the feature switch; it does not call AutofixUtils.CanFix or CanFixNow.
-        /// </summary>
-        public bool CanFix { get { return AutofixUtils.IsAutofixFeatureEnabled; } }
-        public virtual ICollection<IDebugActionItem> AutofixActions { get { return null; } }
-    }
-
-    public abstract class ReporterWithAutofix2<T> : ReporterWithAutofix2 where T : Autofix2
-    {
-        public sealed override string AutofixId { get { return typeof(T).FullName; } }
-        public sealed override string AutofixDll { get { return typeof(T).Assembly.ManifestModule.Name; } }
-
-        protected virtual bool IsReporterRegisterable
+        public List<RptTitle> RptTitleList
         {
             get
             {
-                Type baseType = typeof(T).BaseType;
-                // Registration happens only for Problem or Warning results, and only when the fix
-                // type has no base type or a generic base type.
-                return (Status == SdRptTbl.StatusType.Problem || Status == SdRptTbl.StatusType.Warning) && (baseType == null || baseType.IsGenericType);
+                return _RptTitleList;
             }
         }
 
         protected override void Done(SdCmdTbl.Status status, DateTime? actual_time)
         {
-            // Registration happens before base.Done runs.
-            if (IsReporterRegisterable)
-                SdFactory.Register(this);
+            // No-data results get the NoDataTests status; Ready or Ok become Done, and any other
+            // status is kept.
+            if (status == SdCmdTbl.Status.NoDataEmsg)
+            {
+                Status = SdRptTbl.StatusType.NoDataTests;
+            }
+            else if (Status == SdRptTbl.StatusType.Ready || Status == SdRptTbl.StatusType.Ok)
+            {
+                Status = SdRptTbl.StatusType.Done;
+            }
+            if (Status == SdRptTbl.StatusType.Hide)
+            {
+                // write out the log to indicate the report status
+                Log(new CmdLogEntry(new ObjectName(), SdCmdLogTbl.EntryType.HidingReport, DecoratedSource.ToString()));
+            }
+            else if (!_IsRptTextSection)
+            {
+                new Rpt().Write(Db, this);
+            }
             base.Done(status, actual_time);
         }
 
-        protected override object OnExecuteDeleteFromDb()
+        protected void RunAdditionalReports()
         {
-            // The factory instance is cleared before the database rows are deleted.
-            SdFactory.ClearInstance(this);
-            return base.OnExecuteDeleteFromDb();
+            // Duplicate checks are turned off so sub-reports always run, and each one's status is
+            // merged into this report's status.
+            foreach (Reporter reporter in GetScriptRoot().RptTestSectionReporters)
+            {
+                reporter.CheckForDuplicateCmd = false;
+                RptTestSection rptTestSection = reporter.RunAsRptTestSection();
+                UpdateStatus(rptTestSection.Status);
+                AddTest(rptTestSection);
+            }
+        }
+
+        internal List<RptTest> RptTestList = new List<RptTest>();
+
+        internal TestResults RptTestResults = new TestResults();
+
+        private bool _IsRptTextSection;
+        private List<RptTitle> _RptTitleList = new List<RptTitle>();
+
+        protected Reporter()
+        {
+        }
+
+        private RptTestSection RunAsRptTestSection()
+        {
+            // The flag must be set before running so that Done leaves out this report's own row.
+            _IsRptTextSection = true;
+            base.OnExecute();
+            return new RptTestSection(this);
+        }
+
+        private void UpdateStatus(SdRptTbl.StatusType newStatus)
+        {
+            Status = SdRptTbl.UpdateStatus(Status, newStatus);
+        }
+
+        private void UpdateStatus()
+        {
+            if (Status == SdRptTbl.StatusType.Ready)
+            {
+                Status = SdRptTbl.StatusType.Done;
+            }
+        }
+
+        public void AddTest(RptTest rptTest)
+        {
+            RptTestList.Add(rptTest);
+            UpdateStatus(rptTest.Status);
+        }
+
+        public void AddTest(TestResult testResults)
+        {
+            RptTestResults.Add(testResults);
+            UpdateStatus(testResults.Status);
+        }
+
+        protected RptKb NewKb(string title, int reportSubGuid, string purpose, string destUrl)
+        {
+            return new RptKb(title, new ObjectName(this, ShortName), reportSubGuid, purpose, destUrl);
+        }
+
+        /// <summary>
+        /// Sealed: subclasses set up through InitReport. When the script root reports an automatic
+        /// data-collection error, every affected item gets a no-data test and the report ends as
+        /// NoDataEmsg.
+        /// </summary>
+        protected sealed override SdCmdTbl.Status Init()
+        {
+            InitReport();
+
+            try
+            {
+                ScriptRoot root = GetScriptRoot();
+                if (root.IsDcAutoError)
+                {
+                    List<string> list = new List<string>();
+                    foreach (KeyValuePair<string, ScriptItem> pair in GetScriptRoot().GetScriptItemList())
+                    {
+                        if (pair.Value.IsDcAutoError)
+                        {
+                            list.Add(pair.Value.Name);
+                            pair.Value.AddNoDataTest(this);
+                        }
+                    }
+                    CreateKbUrls();
+                    return SdCmdTbl.Status.NoDataEmsg;
+                }
+            }
+            catch (NodeNotFoundException)    // pinged
+            {
+            }
+
+            return SdCmdTbl.Status.Done;
+        }
+
+        public virtual void InitReport()
+        {
+        }
+
+        protected void CreateKbUrls()
+        {
+            string cedKbId = CreateKbId();
+
+            foreach (RptKb rptKb in RptKbList)
+            {
+                if (rptKb != null)
+                {
+                    rptKb.Url = CED.UrlForCedKb(cedKbId, rptKb.ReportSubGuid);
+                }
+            }
+        }
+
+        private string CreateKbId()
+        {
+            string script = string.Empty;
+            // Split always returns at least one element, so the last segment is used: "A.B.Scan"
+            // gives ShortName + ".Scan".
+            string[] parts = RptSource.Split('.');
+            if (parts.Length == 0)
+            {
+                script = parts[0];
+            }
+            else
+            {
+                script = parts[parts.Length - 1];
+            }
+
+            return ShortName + "." + script;
+        }
+
+
+        public override SdCmdTbl.Status OnDeleteFromDb()
+        {
+            SdRpt rpt = SdRpt.Lookup(Db, Source);
+            if (rpt != null)
+            {
+                SdRpt.Delete(Db, rpt);
+            }
+
+            return base.OnDeleteFromDb();
+        }
+
+        /// <summary>
+        /// A stored display state takes priority over the show argument; a stored value other than
+        /// Hidden or Display changes nothing.
+        /// </summary>
+        public void Show(bool show, string reportName)
+        {
+            string displayType = DbVar.Get<string>(Db, ShortName + "." + reportName + ".DisplayState");
+            if (! string.IsNullOrEmpty(displayType))
+            {
+                if (displayType.Equals(SdRptTbl.StatusType.Hidden.ToString()))
+                {
+                    Status = SdRptTbl.StatusType.Hidden;
+                    return;
+                }
+                if (displayType.Equals("Display"))
+                {
+                    UpdateStatus();
+                    return;
+                }
+            }
+            else if (!show)
+            {
+                Status = SdRptTbl.StatusType.Hidden;
+            }
         }
     }
 
-    public abstract class ReporterWin : Reporter
+
+    public abstract class ReporterEx : Reporter
     {
-        protected ReporterWin()
+        private List<RptKb> _kblist = new List<RptKb>();
+        public override List<RptKb> RptKbList
         {
-            OS = Globals.PlatformId.Windows;
+            get
+            {
+                return this._kblist;
+            }
+        }
+
+        protected void AddKb(string title, int reportSubGuid, string purpose, string destUrl)
+        {
+            _kblist.Add(NewKb(title, reportSubGuid, purpose, destUrl));
+        }
+
+        protected string BuildLT(string sub_id, params object[] parameters)
+        {
+            // Builds a text id of the form ReportName_subId_LT, for example "Disk_Title_LT".
+            return LtString.Format(ReportName + "_" + sub_id + "_LT", parameters);
+        }
+
+        protected abstract string ReportName
+        {
+            get;
         }
     }
 }

@@ -1,122 +1,84 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Media;
+using System.IO;
+using System.Text;
 using Microsoft.Win32;
-using static Alvovio.Diag.Framework.Language;
-using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Tables;
-using static Alvovio.Diag.Ui.ViewModel;
 using Alvovio.Help;
+using Alvovio.Help.Globals;
+using LocalizeAttribute = Alvovio.Diag.Framework.Language.LocalizeAttribute;
 
 namespace Alvovio.Diag.Ui.Net3
 {
+    /// <summary>
+    /// The licence details of one scanned product, as the report holds them (LicenseTbl): one
+    /// entry per applicable licence, and its expiry dates saved as calendar reminders.
+    /// </summary>
     [Localize]
-    class SlfLicenseInfo
+    class LicenseDetailsPanelVM : UserControlViewModel<LicenseDetailsPanel>
     {
-        public string LicenseName { get; set; }
-        public string SerialNumber { get; set; }
+        public LicenseDetailsPanelVM(string product_short_name)
+        {
+            ProductShortName = product_short_name;
+            ProductDisplayName = AppUi3.GetProductDisplayName(product_short_name);
+            Licenses = new List<SlfLicenseInfo>();
+
+            IProductPlugin plugin;
+            var licensed = PelnoFenucts.Current != null && PelnoFenucts.Current.Plugins.TryGetValue(product_short_name, out plugin)
+                ? plugin as ILicensedProduct : null;
+            if (licensed == null)
+                return;
+            List<License> all;
+            using (Db db = App.Current.Sdb.OpenDb())
+            {
+                all = License.LookupList(db);
+            }
+            foreach (var lic in licensed.GetApplicableLicenses(all))
+            {
+                Licenses.Add(new SlfLicenseInfo
+                {
+                    LicenseName = lic.LicenseName ?? lic.Name,
+                    SerialNumber = lic.SerialNumber,
+                    Quantities = lic.Count.HasValue ? new List<LtString> { new LtString(lic.Count.Value.ToString()) } : null,
+                    StartDate = lic.StartDate,
+                    ExpDate = lic.IsPerpetual ? (DateTime?)null : lic.EndDate,
+                });
+            }
+            Singleton<LicensingPing>.Current.LogAction(ProductShortName, LicensingPing.ActionType.Viewed);
+        }
+
+        public string ProductShortName { get; private set; }
+
+        public string ProductDisplayName { get; private set; }
 
         [Localize]
-        public List<LtString> Quantities { get; set; }
-        /// <summary>
-        /// Null Quantities gives an empty string. Otherwise there is one quantity per line, joined
-        /// with CRLF.
-        /// </summary>
-        public string QuantityStr
-        {
-            get { return (Quantities ?? new List<LtString>()).ConvertAll(ltstr => ltstr.Text).ToDelimitedList("\r\n"); }
-        }
+        public List<SlfLicenseInfo> Licenses { get; private set; }
 
-        public DateTime? StartDate { get; set; }
-        public string StartDateStr
-        {
-            get { return FormatDate(StartDate); }
-        }
         /// <summary>
-        /// A start date in the future is a warning; a missing or past start date is Unknown.
+        /// Saves an iCalendar file with a reminder on each licence's expiry date.
         /// </summary>
-        public SdRptTbl.StatusType StartDateStatus 
+        public void SaveCalendarRemindersAs()
         {
-            get
+            var dlg = new SaveFileDialog { Filter = "iCalendar (*.ics)|*.ics", FileName = ProductShortName + ".ics" };
+            if (dlg.ShowDialog() != true)
+                return;
+            var ics = new StringBuilder();
+            ics.Append("BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//").Append(UiNames.ThisApp).Append("//EN\r\n");
+            foreach (var lic in Licenses)
             {
-                if (StartDate.HasValue)
-                {
-                    if (StartDate.Value > DateTime.Now)
-                    {
-                        return SdRptTbl.StatusType.Warning;
-                    }
-                }
-                return SdRptTbl.StatusType.Unknown;
+                if (!lic.ExpDate.HasValue)
+                    continue;
+                ics.Append("BEGIN:VEVENT\r\n");
+                ics.Append("UID:").Append(ProductShortName).Append('-').Append(lic.SerialNumber).Append("\r\n");
+                ics.Append("DTSTAMP:").Append(DateTime.UtcNow.ToString("yyyyMMdd'T'HHmmss'Z'")).Append("\r\n");
+                ics.Append("DTSTART;VALUE=DATE:").Append(lic.ExpDate.Value.ToString("yyyyMMdd")).Append("\r\n");
+                ics.Append("SUMMARY:").Append(ProductDisplayName).Append(": ").Append(lic.LicenseName).Append("\r\n");
+                ics.Append("END:VEVENT\r\n");
             }
-        }
-
-        public DateTime? ExpDate { get; set; }
-        public string ExpDateStr
-        {
-            get { return FormatDate(ExpDate); }
-        }
-        /// <summary>
-        /// DateTime.MinValue means no date. For example, expiry 10 days ahead is a Warning, expiry
-        /// yesterday (-1) is an Error, and 30 days or more is Unknown. Days are truncated toward
-        /// zero, so part of a day left still counts as 0.
-        /// </summary>
-        public SdRptTbl.StatusType ExpDateStatus 
-        {
-            get
-            {
-                if (ExpDate.HasValue)
-                {
-                    if (ExpDate.Value != DateTime.MinValue)
-                    {
-                        int days = (int)(ExpDate.Value - DateTime.Today).TotalDays;
-                        if (days < 0)
-                        {
-                            return SdRptTbl.StatusType.Error;
-                        }
-                        else if (days < 30)
-                        {
-                            return SdRptTbl.StatusType.Warning;
-                        }
-                    }
-                }
-                return SdRptTbl.StatusType.Unknown;
-            }
-        }
-
-        /// <summary>
-        /// Null and MinValue both show as empty. The time part is dropped and the date is shown in
-        /// the current culture's short format.
-        /// </summary>
-        string FormatDate(DateTime? d)
-        {
-            if (!d.HasValue || d.Value == DateTime.MinValue)
-            {
-                return "";
-            }
-            DateTime dt = d.Value;
-            dt = dt.Date;
-            return dt.ToShortDateString();
-        }
-
-    }
-
-
-    [Localize]
-    class LicenseSummaryItem
-    {
-        public Brush TopBrush { get; set; }
-        public Brush BottomBrush { get; set; }
-        public LtString TopText { get; set; }
-        public LtString BottomText { get; set; }
-
-        /// <summary>
-        /// Both texts default to black until a caller sets a status colour.
-        /// </summary>
-        public LicenseSummaryItem()
-        {
-            TopBrush = Brushes.Black;
-            BottomBrush = Brushes.Black;
+            ics.Append("END:VCALENDAR\r\n");
+            File.WriteAllText(dlg.FileName, ics.ToString());
+            Singleton<LicensingPing>.Current.LogAction(ProductShortName, LicensingPing.ActionType.AddedReminder);
         }
     }
 }
