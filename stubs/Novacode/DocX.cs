@@ -333,7 +333,7 @@ namespace Novacode
                 sect.Append(new W.FooterReference { Type = W.HeaderFooterValues.Default, Id = Main.GetIdOfPart(Footers.odd.Part) });
                 sect.Append(new W.FooterReference { Type = W.HeaderFooterValues.First, Id = Main.GetIdOfPart(Footers.first.Part) });
             }
-            sect.Append(new W.PageSize { Width = (UInt32Value)(uint)(PageWidth * TwipsPerPixel), Height = (UInt32Value)(uint)(PageHeight * TwipsPerPixel), Orient = orient });
+            sect.Append(new W.PageSize { Width = (uint)(PageWidth * TwipsPerPixel), Height = (uint)(PageHeight * TwipsPerPixel), Orient = orient });
             sect.Append(new W.PageMargin { Top = 1440, Bottom = 1440, Left = 1440U, Right = 1440U, Header = 720U, Footer = 720U, Gutter = 0U });
             if (DifferentFirstPage)
                 sect.Append(new W.TitlePage());
