@@ -704,7 +704,7 @@ namespace Alvovio.Diag.Os
 
         public CollectionResult CollectWholeFile(long uid, FileExaminerFn filter = null)
         {
-            return CollectWholeFile(uid, (string)null, filter);
+            return CollectWholeFile(uid, null, filter);
         }
 
         /// <summary>
