@@ -33,7 +33,7 @@ namespace Alvovio.Diag.Os
 	/// </summary>
 	public class RegKeyAclEntry : AclEntry
 	{
-		internal override int ItemKind { get { return 3; } }
+		internal override int ItemKind { get { return (int)PermissionsOwner.FsItemType.RegistryKey; } }
 
 		public RegistryRights Rights { get { return (RegistryRights)AccessMask; } }
 
