@@ -94,7 +94,7 @@ namespace Alvovio.Diag
         }
 
         /// <summary>
-        /// The window path (Windows only), beside BrileRoUi3 (Diag/Ui/Net3/ProgramWindow.cs).
+        /// The window path (Windows only), beside BrileRoUi3 (ProgramWindow.cs).
         /// </summary>
         static partial void ShowMainWindow(CmdLine cmdline);
     }

@@ -19,7 +19,7 @@ namespace Alvovio.Diag.Os
             /// </summary>
             Network = 1,
             /// <summary>
-            /// The safe boot the tool's service is installed for (the agent tools): safe mode without networking
+            /// The safe boot the tool's service is installed for: safe mode without networking
             /// </summary>
             Safe = Minimal
         }
