@@ -471,7 +471,7 @@ namespace Alvovio.Diag.Smr
                 FileInfoCollector fileInfoCollector = new FileInfoCollector(db);
                 db.TransactionBegin();
 
-                List<Diag.Tables.Process> processlist = Diag.Tables.Process.LookupList(db) as List<Diag.Tables.Process>;
+                List<Diag.Tables.Process> processlist = Diag.Tables.Process.LookupList(db);
 
                 if (_Progress != null)
                 {
@@ -483,7 +483,7 @@ namespace Alvovio.Diag.Smr
                     CollectFileHashes(fileInfoCollector, db, process.FileId, ProgramType.Process);
                 }
 
-                List<Diag.Tables.ProcessModule> processModuleList = Diag.Tables.ProcessModule.LookupList(db) as List<Diag.Tables.ProcessModule>;
+                List<Diag.Tables.ProcessModule> processModuleList = Diag.Tables.ProcessModule.LookupList(db);
 
                 if (_Progress != null)
                 {
