@@ -77,8 +77,8 @@ namespace Alvovio.Diag.Framework
 				// file before the info is stored.
 				if (ScGlobal.CmdLine.IsCmdLineOption(Help.CmdLineOption.logkbs))
 				{
-					var dlogfilename = ScGlobal.CmdLine.GetCmdOption<string>(Help.CmdLineOption.logkbs);
-					rptInfo.LogKbs(dlogfilename);
+					var logkbsFile = ScGlobal.CmdLine.GetCmdOption<string>(Help.CmdLineOption.logkbs);
+					rptInfo.LogKbs(logkbsFile);
 				}
 
 				return new SdVarClass("ScriptEngine.dll", rptInfo,
