@@ -87,9 +87,6 @@ namespace Alvovio.Diag.Tables
         }
 
         /// <summary>
-        /// The value is stored as its text.
-        /// </summary>
-        /// <summary>
         /// The value of the first variable of this name, whatever product stored it, as T;
         /// default(T) when there is none.
         /// </summary>
@@ -109,6 +106,9 @@ namespace Alvovio.Diag.Tables
             return row == null ? string.Empty : SdProd.GetVersion(db, row.ShortName);
         }
 
+        /// <summary>
+        /// The value is stored as its text.
+        /// </summary>
         public SdProdVar(string shortName, string name, SdProdVarTbl.ValueType valueType, object value)
         {
             ShortName = shortName;
