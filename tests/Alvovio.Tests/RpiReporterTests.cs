@@ -23,7 +23,7 @@ namespace Alvovio.Tests
 
         public RpiReporterTests()
         {
-            var sdb = QuietReport.Start();
+            QuietReport.Start();
         }
 
         static SdRptTbl.StatusType RunCheck(string product)

@@ -153,7 +153,7 @@ namespace Alvovio.Tests
 
             // Save the risks the engine recommends removing to the session's undo file, then remove
             // them, as the threat page does (ThreatListRemoveHandler: Action Save, then Remediate).
-            SmrProgramList found = ((SmrScanBase)ThreatScan.Current).SmrProgramList;
+            SmrProgramList found = ThreatScan.Current.SmrProgramList;
             foreach (SmrProgram program in found)
                 program.Action = program.RecommendedAction == RecommendedAction.Remediate ? SmrAction.Save : SmrAction.NoChange;
             string undo = Path.Combine((string)AppDomain.CurrentDomain.GetData("dir"), "undo.smr");
