@@ -637,7 +637,7 @@ namespace Alvovio.Diag.Framework
                             {
                                 // ItemArray indexes follow the AddFields order: TypeI, StateI,
                                 // Value.
-                                switch ((Type)SdConvert.ChangeType<Type>((dt.Rows[0].ItemArray[0].ToString()) ))
+                                switch (SdConvert.ChangeType<Type>((dt.Rows[0].ItemArray[0].ToString())))
                                 {
                                     case Type.State:
                                         return SdConvert.ChangeType<T>(dt.Rows[0].ItemArray[1].ToString());                                        

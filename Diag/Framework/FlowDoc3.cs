@@ -159,7 +159,7 @@ namespace Alvovio.Diag.Framework
             SqlWhere where = new SqlWhere();
             where.And(SdFlowDocTbl.FlowDoc, SqlWhere.Operator.NULL, string.Empty);
 
-            List<FlowDoc> src = TableRow<FlowDoc, SdFlowDocTbl>.LookupList(db, where) as List<FlowDoc>;
+            List<FlowDoc> src = TableRow<FlowDoc, SdFlowDocTbl>.LookupList(db, where);
             foreach (FlowDoc flowDoc in src)
             {
                 FlowDoc3 flowDoc3 = CreateClass(flowDoc.CreateClass);

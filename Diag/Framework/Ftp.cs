@@ -29,7 +29,7 @@ namespace Alvovio.Diag.Framework
 			{
 				try
 				{
-					using (SdWebRequest request = (SdWebRequest)Alvovio.Help.SdWebRequest.Create(Uri))
+					using (SdWebRequest request = Alvovio.Help.SdWebRequest.Create(Uri))
 					{
 						FtpWebRequest ftpRequest = request == null ? null : request.GetFtpWebRequest();
 						if (ftpRequest != null)

@@ -97,7 +97,7 @@ namespace Alvovio.Diag.Framework
             SqlWhere where = new SqlWhere();
             where.And(NicTbl.Id_LTH, SqlWhere.Operator.GE, 24);
 
-            return TableRow<Nic, NicTbl>.LookupList(Db, where) as List<Nic>;
+            return TableRow<Nic, NicTbl>.LookupList(Db, where);
         }
 
         private void NicName(Nic nic)
@@ -176,7 +176,7 @@ namespace Alvovio.Diag.Framework
             where.And(NicIpTbl.IdFK_LTH, SqlWhere.Operator.EQ, nicId);
 
             int i = 0;
-            foreach (NicIp dns in TableRow<NicIp, NicIpTbl>.LookupList(Db, where) as List<NicIp>)
+            foreach (NicIp dns in TableRow<NicIp, NicIpTbl>.LookupList(Db, where))
             {
                 // Only the first server row carries the label; later servers show an empty label
                 // so they read as one list.

@@ -292,7 +292,7 @@ namespace Alvovio.Diag.Framework
             {
                 try
                 {
-                    ((ScriptRoot)(statement.GetScriptRoot())).GetScriptItemList().Add(this.Name, this);
+                    statement.GetScriptRoot().GetScriptItemList().Add(this.Name, this);
                 }
                 catch (ArgumentException e)
                 {

@@ -550,10 +550,10 @@ namespace Alvovio.Diag.QuavoTiaTools
 			SendProgressStatus(new ProgressEventArgs(ProgressEventArgs.Progress.eCheckingConnection));
 			var objectName = new ObjectName();
 			new ScNics().DirectCmd(objectName, null);
-			var iProutes = TableRow<IPRoute, IPRouteTbl>.LookupList(Db) as List<IPRoute>;
-			var nics = TableRow<Nic, NicTbl>.LookupList(Db) as List<Nic>;
-			var nicips = TableRow<NicIp, NicIpTbl>.LookupList(Db) as List<NicIp>;
-			var nicipaddresses = TableRow<NicIpAddress, NicIpAddressTbl>.LookupList(Db) as List<NicIpAddress>;
+			var iProutes = TableRow<IPRoute, IPRouteTbl>.LookupList(Db);
+			var nics = TableRow<Nic, NicTbl>.LookupList(Db);
+			var nicips = TableRow<NicIp, NicIpTbl>.LookupList(Db);
+			var nicipaddresses = TableRow<NicIpAddress, NicIpAddressTbl>.LookupList(Db);
 
 			foreach (var nic in nics)
 			{

@@ -98,7 +98,7 @@ namespace Alvovio.Diag.QuavoTiaTools
                         _authSession.StartSessionAuthentication();
                         // Check if there is any pending reboot -> 
                         // validate Selsarex cleanup if NAT triggered the reboot
-                        if ((AppUi3.Current as AppUi).RebootState == AppUi.RebootType.SelsarexCleanup)
+                        if (AppUi3.Current.RebootState == AppUi.RebootType.SelsarexCleanup)
                         {
                             SelsarexCleanupValidator.BeginValidate();
                         }
@@ -121,7 +121,7 @@ namespace Alvovio.Diag.QuavoTiaTools
             ICustomMenuItems targetedProduct = null;
 
             // find the target menu item from the tools menu
-            IEnumerator<ICustomMenuItems> menuItemsEnum = ((AppUi)AppUi3.Current).ToolsMenuItems.GetEnumerator();
+            IEnumerator<ICustomMenuItems> menuItemsEnum = AppUi3.Current.ToolsMenuItems.GetEnumerator();
             // The search stops at the first matching item, so only the first product and menu with
             // these ids is used.
             while (targetMenuItem == null && menuItemsEnum.MoveNext())

@@ -94,7 +94,7 @@ namespace Alvovio.Diag.Smr
                 // The dialog is built and shown on the UI thread because it is a Windows Forms
                 // window.
                 _TCustomMessageProgressBox = SdFactory.Create<TCustomMessageProgressBox>(default(TranslationContext));
-                _Cancel = ((TCustomMessageBox)_TCustomMessageProgressBox).Show("CreateSmrWpp_LT", UiNames.ThisApp, new string[] { "Cancel_LT" });
+                _Cancel = _TCustomMessageProgressBox.Show("CreateSmrWpp_LT", UiNames.ThisApp, new string[] { "Cancel_LT" });
             }, false);
         }
         
@@ -130,7 +130,7 @@ namespace Alvovio.Diag.Smr
         internal void Close()
         {
             // Unlike the other UI calls, this passes true as the last argument.
-            SdFactory.Return<Globals.IUiProperties>().InvokeUiThread(() => ((TCustomMessageBox)_TCustomMessageProgressBox).CloseWindow(), true);
+            SdFactory.Return<Globals.IUiProperties>().InvokeUiThread(() => _TCustomMessageProgressBox.CloseWindow(), true);
         }
     }
 }

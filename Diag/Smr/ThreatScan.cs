@@ -720,7 +720,7 @@ namespace Alvovio.Diag.Smr
 				// format.
 				sqlscope.And(FsDriveTbl.FormatI, SqlWhere.Operator.NotEquals, (int)FsDrive.DriveFormat.CdFs);
 
-				List<FsDrive> d			= TableRow<FsDrive, FsDriveTbl>.LookupList(db, sqlscope) as List<FsDrive>;
+				List<FsDrive> d			= TableRow<FsDrive, FsDriveTbl>.LookupList(db, sqlscope);
 
 				ResetProgress(Alvovio.Help.ProgressModeType.Determinable, "CollectingDriveAuotrun_LT", d.Count);
 				CheckForCancel();

@@ -26,7 +26,7 @@ namespace Alvovio.Diag.Ui {
         }
 
         public override long FileId {
-            get { return (long)this._SmrFile.FileId; }
+            get { return _SmrFile.FileId; }
         }
 
         public override string FilePath {
@@ -109,7 +109,7 @@ namespace Alvovio.Diag.Ui {
         protected override IEnumerable<SmrSideEffect> GetSideEffects() {
             using (Db db = App.Current.Sdb.OpenDb()) {
                 try {
-                    return SmrSideEffect.LookupList(db, (long)this._SmrFile.RowId);
+                    return SmrSideEffect.LookupList(db, _SmrFile.RowId);
                 } catch (NullReferenceException) {
                     return new SmrSideEffect[0];
                 }

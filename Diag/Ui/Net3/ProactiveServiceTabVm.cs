@@ -68,7 +68,7 @@ namespace Alvovio.Diag.Ui.Net3
 				var overlay = ObjectFactory.CreateFromFile<WizardOverlayVM>(
 					typeof(AppUi3).Assembly.Location,
 					"Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview.ConfigReviewWizard",
-					this) as WizardOverlayVM;
+					this);
 
 				// A null overlay means the wizard type could not be created from the assembly, and
 				// the button then stays hidden.

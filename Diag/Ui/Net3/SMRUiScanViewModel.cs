@@ -123,7 +123,7 @@ namespace Alvovio.Diag.Ui.Net3
 			// Duplicate SPE data is cleared before the list is rebuilt from DisplayList, so each
 			// rebuild starts without repeated entries.
 			SmrScanBase.ClearDuplicateSPEDataOnDisplay();
-			this.DefStatus = SpeStatus.DefStatusTypeSingleWord(((SmrScanBase)SMRHomePageButton.SmrScan).Smr.DefStatus);
+			this.DefStatus = SpeStatus.DefStatusTypeSingleWord(SMRHomePageButton.SmrScan.Smr.DefStatus);
 
 			// Clear the items and rebuild the list
 			SmrItemList = new ObservableCollection<SmrItem>(SMRHomePageButton.DisplayList);
@@ -166,12 +166,12 @@ namespace Alvovio.Diag.Ui.Net3
 					// If GetDefinitions or formatting its date throws, the builder stays empty and
 					// the NoScanDefs text is shown in its place. The finally block disposes the
 					// definitions object whether or not the read succeeded.
-					reputationDefs = ((SmrScanBase)SMRHomePageButton.SmrScan).Smr.GetDefinitions("");
+					reputationDefs = SMRHomePageButton.SmrScan.Smr.GetDefinitions("");
 					DateTime tmpDateTime = reputationDefs.BuildDate;
 					ltString = new LtStringEx("ScanDefs_LT", new object[] { reputationDefs.BuildDate.ToShortDateString(), reputationDefs.SequenceNumber.ToString() });
 
 					ltString.SetTranslation(iso, dbLang, DbLang.Ignore.None);
-					builder.AppendLine(((LtString)ltString).Text);
+					builder.AppendLine(ltString.Text);
 					builder.AppendLine("");
 				}
 				catch (Exception)
@@ -190,9 +190,9 @@ namespace Alvovio.Diag.Ui.Net3
 					ltString = new LtStringEx("NoScanDefs_LT");
 
 					ltString.SetTranslation(iso, dbLang, DbLang.Ignore.None);
-					builder.AppendLine(((LtString)ltString).Text);
+					builder.AppendLine(ltString.Text);
 				}
-				switch (((SmrScanBase)SMRHomePageButton.SmrScan).Smr.DefStatus)
+				switch (SMRHomePageButton.SmrScan.Smr.DefStatus)
 				{
 				  
 					case Alvovio.Diag.Framework.Win.SMR.Smr.DefStatusType.BaseDefs:
@@ -211,17 +211,17 @@ namespace Alvovio.Diag.Ui.Net3
 				
 				ltString.SetTranslation(iso, dbLang, DbLang.Ignore.None);
 
-				builder.AppendLine( ((LtString) ltString).Text );
+				builder.AppendLine( ltString.Text );
 				builder.AppendLine("");
 				ltString = new LtStringEx("NotProdDefs_LT"); // not production definitions
 				ltString.SetTranslation(iso, dbLang, DbLang.Ignore.None);
 
-				builder.AppendLine( ((LtString) ltString).Text );
+				builder.AppendLine( ltString.Text );
 
 				ltString = new LtStringEx("SyvenorSpeDefs_LT");
 				ltString.SetTranslation(iso, dbLang, DbLang.Ignore.None);
 
-				SdMessageBox.Show(builder.ToString(), ((LtString) ltString).Text);
+				SdMessageBox.Show(builder.ToString(), ltString.Text);
 			}
 		}
 
@@ -363,7 +363,7 @@ namespace Alvovio.Diag.Ui.Net3
 
 
 				// remove items
-				((SmrScanBase)SMRHomePageButton.SmrScan).Smr.RemovePrograms(((SmrScanBase)SMRHomePageButton.SmrScan).SmrProgramList);
+				SMRHomePageButton.SmrScan.Smr.RemovePrograms(SMRHomePageButton.SmrScan.SmrProgramList);
 
 				// items need to be removed during the next reboot, so setup schedule reboot.
 				AppUi.Current.EnableReboot(AppUi.RebootType.RebootRemove, false);
@@ -388,7 +388,7 @@ namespace Alvovio.Diag.Ui.Net3
 			}
 
 			// save the programs
-			((SmrScanBase)SMRHomePageButton.SmrScan).Smr.SaveUndoInfo(((SmrScanBase)SMRHomePageButton.SmrScan).SmrProgramList, GetHistoryFile(cnt));
+			SMRHomePageButton.SmrScan.Smr.SaveUndoInfo(SMRHomePageButton.SmrScan.SmrProgramList, GetHistoryFile(cnt));
 		}
 
 		/// <summary>

@@ -70,7 +70,7 @@ namespace Alvovio.Diag.Ui.Net3
             // The attach VM takes precedence whenever it is not null.
             get 
             {
-                IScanPage vm = AttachVM as IScanPage;
+                IScanPage vm = AttachVM;
                 return vm ?? SaveVM;
             }
         }

@@ -382,8 +382,8 @@ namespace Alvovio.Diag.Ui.Net3 {
             // The following Hack makes the  Product list look consistently solid grey. 
             // Strangely, unless you perfom this hack, sometimes it looks black (esp, first
             // time you encounter case that has multiple products assossicated with it).
-            ((ComboBox) View.Products).IsDropDownOpen = true;
-            ((ComboBox) View.Products).IsDropDownOpen = false;
+            View.Products.IsDropDownOpen = true;
+            View.Products.IsDropDownOpen = false;
 
             // The Has*Choice properties have no DependsOn sources, so they must be raised by hand
             // after the lists change.

@@ -539,7 +539,7 @@ namespace Alvovio.Diag.Ui.Net3 {
         /// already the current page. RefreshUi still runs in every case.
         /// </summary>
         protected void NavigateTo(IWizardPage newpage, WizardButton.Type? buttonType) {
-            var oldPage = SelectedPage as IWizardPage;
+            var oldPage = SelectedPage;
             if (oldPage == null) {
                 if (newpage != null && newpage.ConfirmNavigateTo())
                     SelectedPage = newpage;
@@ -659,7 +659,7 @@ namespace Alvovio.Diag.Ui.Net3 {
         /// </summary>
         public override bool ConfirmExit() {
             // If the wizard page has its own exit processing, use that.
-            var oldPage = SelectedPage as IWizardPage;
+            var oldPage = SelectedPage;
             return oldPage == null || oldPage.ConfirmExit();
         }
 

@@ -31,7 +31,7 @@ namespace Alvovio.Diag.Ui.Net3
 		/// Defaults to open; every change goes through IsOpenChanged, so the visibility keys and
 		/// events stay in step with IsOpen.
 		/// </summary>
-		public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(Sidebar), new PropertyMetadata((bool)true, new PropertyChangedCallback(IsOpenChanged)));
+		public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register("IsOpen", typeof(bool), typeof(Sidebar), new PropertyMetadata(true, new PropertyChangedCallback(IsOpenChanged)));
 
 		public bool IsOpen
 		{
@@ -40,10 +40,10 @@ namespace Alvovio.Diag.Ui.Net3
 		}
 
 		// Using a DependencyProperty as the backing store for ContentVisibility.  This enables animation, styling, binding, etc...
-		internal static readonly DependencyPropertyKey ContentVisibilityPropertyKey = DependencyProperty.RegisterReadOnly("ContentVisibility", typeof(Visibility), typeof(Sidebar), new PropertyMetadata((Visibility)Visibility.Visible));
+		internal static readonly DependencyPropertyKey ContentVisibilityPropertyKey = DependencyProperty.RegisterReadOnly("ContentVisibility", typeof(Visibility), typeof(Sidebar), new PropertyMetadata(Visibility.Visible));
 
 		// Using a DependencyProperty as the backing store for NoContentVisibility.  This enables animation, styling, binding, etc...
-		internal static readonly DependencyPropertyKey NoContentVisibilityPropertyKey = DependencyProperty.RegisterReadOnly("NoContentVisibility", typeof(Visibility), typeof(Sidebar), new PropertyMetadata((Visibility)Visibility.Collapsed));
+		internal static readonly DependencyPropertyKey NoContentVisibilityPropertyKey = DependencyProperty.RegisterReadOnly("NoContentVisibility", typeof(Visibility), typeof(Sidebar), new PropertyMetadata(Visibility.Collapsed));
 
 		/// <summary>
 		/// The two visibilities are always opposites: open shows the content and collapses the

@@ -51,7 +51,7 @@ namespace Alvovio.Diag.Ui.Net3
 						// as tie-breakers.
 						if (c != d && d1 != null)
 						{
-							(d1 as GridViewColumnLT).Sort = GridViewColumnLT.SortOrder.None;
+							d1.Sort = GridViewColumnLT.SortOrder.None;
 						}
 					}
 					SortBy(c);

@@ -54,13 +54,13 @@ namespace Alvovio.Diag.Ui.Net3
 
 				// A module status that CompareStatus ranks below the current one replaces it, so
 				// the process shows its lowest-ranked module.
-				if (CombinedSmrItem.CompareStatus((module.File as SmrItem).Status, this.Status) < 0)
-					this.Status = (module.File as SmrItem).Status;
+				if (CombinedSmrItem.CompareStatus(module.File.Status, this.Status) < 0)
+					this.Status = module.File.Status;
 
-				if ((module.File as SmrItem).SmrRep == null)
+				if (module.File.SmrRep == null)
 					continue;
 
-				var rep = (module.File as SmrItem).SmrRep.Rep;
+				var rep = module.File.SmrRep.Rep;
 
 				// A lower reputation restarts the count at 1. For example, reputations Good, Bad,
 				// Bad end with Bad and a count of 2.
@@ -125,7 +125,7 @@ namespace Alvovio.Diag.Ui.Net3
 	public class ThreatProcessModule : ThreatListItem
 	{
 		Alvovio.Diag.Tables.ProcessModule _Module;
-		public override int ProcessId { get { return (int)_Module.ProcessID; } }
+		public override int ProcessId { get { return _Module.ProcessID; } }
 		public long FileId { get { return _Module.FileId; } }
 		public override string Name { get { return _Module.Name; } }
 
@@ -149,7 +149,7 @@ namespace Alvovio.Diag.Ui.Net3
 
 			if (file != null)
 			{
-				this.Status = (file as SmrItem).Status;
+				this.Status = file.Status;
 				// With no reputation record the default is GoodMany, which falls to the
 				// not-enough-info text unless GoodMany has its own case.
 				var repType = SmrRepTbl.RepType.GoodMany;

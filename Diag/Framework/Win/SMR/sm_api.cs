@@ -1210,27 +1210,27 @@ namespace Alvovio.Diag.Framework.Win.SMR
 
 				if (AllowPING.HasValue)
 				{
-					config.Set ((int) Key.AllowPING, (bool) AllowPING.Value);
+					config.Set ((int) Key.AllowPING, AllowPING.Value);
 				}
 
 				if (AllowFileSubmit.HasValue)
 				{
-					config.Set ((int) Key.AllowFileSubmit, (bool) AllowFileSubmit.Value);
+					config.Set ((int) Key.AllowFileSubmit, AllowFileSubmit.Value);
 				}
 
 				if (ExcludeClass3Signed.HasValue)
 				{
-					config.Set ((int) Key.ExcludeClass3Signed, (bool) ExcludeClass3Signed.Value);
+					config.Set ((int) Key.ExcludeClass3Signed, ExcludeClass3Signed.Value);
 				}
 
 				if (CheckForAdminPriv.HasValue)
 				{
-					config.Set ((int) Key.CheckForAdminPriv, (bool) CheckForAdminPriv.Value);
+					config.Set ((int) Key.CheckForAdminPriv, CheckForAdminPriv.Value);
 				}
 
 				if (EnableDefValidation.HasValue)
 				{
-					config.Set ((int) Key.EnableDefValidation, (bool) EnableDefValidation.Value);
+					config.Set ((int) Key.EnableDefValidation, EnableDefValidation.Value);
 				}
 
 				if (ReputationGoodThreshold.HasValue)
@@ -1267,7 +1267,7 @@ namespace Alvovio.Diag.Framework.Win.SMR
 					config.Set ((int) Key.RootkitDetectionMode, (int) RootkitDetectionMode.Value);
 
 				if (ProxyAutoDetect.HasValue)
-					config.Set ((int) Key.ProxyAutoDetect, (bool) ProxyAutoDetect.Value);
+					config.Set ((int) Key.ProxyAutoDetect, ProxyAutoDetect.Value);
 
 				if (ProxyAutoConfigureURL != null)
 					config.Set ((int) Key.ProxyAutoConfigureURL, ProxyAutoConfigureURL);

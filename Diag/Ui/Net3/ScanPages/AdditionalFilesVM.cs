@@ -148,7 +148,7 @@ namespace Alvovio.Diag
             }
 
             // Add pending files            
-            string pendingStr = (string)DbVar.Get<string>(db, "CustomFiles.Pending", "");
+            string pendingStr = DbVar.Get<string>(db, "CustomFiles.Pending", "");
 
             foreach (string line in pendingStr.Split('\n'))
             {
@@ -176,7 +176,7 @@ namespace Alvovio.Diag
 
             // Files that failed at the last collection show as non-pending error rows with UID 0,
             // so they cannot be removed.
-            foreach (string line in ((string)DbVar.Get<string>(db, "CustomFiles.Errors", "")).Split('\n'))
+            foreach (string line in DbVar.Get<string>(db, "CustomFiles.Errors", "").Split('\n'))
             {
               if (!string.IsNullOrEmpty(line))
                 _collected_files.Add(new CustomFileItem(line, 0) { IsPending = false, IsError = true });

@@ -36,7 +36,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
 
             if (UiProperties.Current != null)
             {
-                ((NotifyPropertyChanged)UiProperties.Current).PropertyChanged += new PropertyChangedEventHandler(Current_PropertyChanged);
+                UiProperties.Current.PropertyChanged += new PropertyChangedEventHandler(Current_PropertyChanged);
             }
         }
 
@@ -73,9 +73,9 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
         {
             View.SelectFirstItem();
             base.OnCreated();
-            ((NotifyPropertyChanged)_InstalledProducts).PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
-            ((NotifyPropertyChanged)_OtherProducts).PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
-            ((NotifyPropertyChanged)_CloudProducts).PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
+            _InstalledProducts.PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
+            _OtherProducts.PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
+            _CloudProducts.PropertyChanged += new PropertyChangedEventHandler(_Products_PropertyChanged);
 
             if (UiProperties.Current.UiProductDisplayMode == ProductBrand.WPC)
             {
@@ -340,7 +340,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 ProductFamily pf = iplE as ProductFamily;
                 if (pf != null)
                 {
-                    if (CheckMatchingProducts(pf as IEnumerable<IProductListEntry>, cmdlineproducts))
+                    if (CheckMatchingProducts(pf, cmdlineproducts))
                     {
                         pf.IsInitiallyExpanded = true; // there is something inside 
                         foundSomething = true;

@@ -102,7 +102,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
         {
             try
             {
-                ((NotifyPropertyChanged)ThreatAnalysisRepDbStatus.Current).PropertyChanged -= RepStatusChanged;
+                ThreatAnalysisRepDbStatus.Current.PropertyChanged -= RepStatusChanged;
                 if (ThreatAnalysisRepDbStatus.Current.RepDbStatus == ThreatAnalysisRepDbStatus.Status.NotAvailable)
                 {
                     TestStatus = Status.Failed;

@@ -124,7 +124,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                     "AddUser_LT",
                     this.AuthenticateUser,
                     ""
-                ) as SmrUserToken;
+                );
 
                 if (userToken != null)
                 {

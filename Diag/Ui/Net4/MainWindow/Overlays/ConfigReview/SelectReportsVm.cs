@@ -92,7 +92,7 @@ namespace Alvovio.Diag.Ui.Net4.MainWindow.Overlays.ConfigReview
 		
 		private void UpdateLocalFile()
 		{
-			var sdbf = Help.Globals.UserSdb.Current.Sdb as Help.DC.SdbFile;
+			var sdbf = Help.Globals.UserSdb.Current.Sdb;
 			if (sdbf == null)
 				return;
 
