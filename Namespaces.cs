@@ -67,7 +67,6 @@ namespace Alvovio.Diag.Framework.DiagApi { }
 namespace Alvovio.Diag.Framework.ActiveDirectory { }
 namespace Alvovio.Diag.Framework.Registry { }
 namespace Alvovio.Diag.Framework.WinApi.IpHelper { }
-namespace Alvovio.Diag.Framework.WinApi.NetworkListManager { }
 
 namespace Alvovio.Diag.Internal { }
 namespace Alvovio.Diag.Framework.Internal { }

@@ -33,7 +33,3 @@ namespace Alvovio.Diag.Framework
 		}
 	}
 }
-
-namespace Alvovio.Diag.Framework.SqlGenerators
-{
-}
