@@ -72,8 +72,8 @@ namespace Alvovio.Diag.Os
 						{
 							e.ReportToAlvovio("Value: " + pagefileKeyValue.Value + " pagefilespec: " + pagefile_spec + " FileInfo: " + pagefilefields[0]);
 						}
-						Write(Db, pagefile);
 					}
+					Write(Db, pagefile);
 				}
 				catch (ArgumentException e)
 				{
