@@ -179,8 +179,9 @@ namespace Alvovio.Diag.Os
         {
             // Output grid view
             Sql sqlz = new Sql(db, MiniFilterTbl.ToString());
-            // This view and the next both read the whole table without a filter on FilterType, so
-            // filter rows and instance rows appear together in each.
+            // This view shows the filter rows and the next the instance rows, told apart by
+            // FilterType.
+            sqlz.Where.And(MiniFilterTbl.FilterTypeI, SqlWhere.Operator.Equal, (int)MiniFilterTbl.FilterType.MiniFilter);
             sqlz.AddFields(
                 MiniFilterTbl.Name_LTH,
                 MiniFilterTbl.NumInstances_LTH,
@@ -191,6 +192,7 @@ namespace Alvovio.Diag.Os
             new ScGridView(sqlz, Source, @"Os_LT\Info_LT\MiniFilters_LT\Filters_LT").Write(db);
 
             sqlz = new Sql(db, MiniFilterTbl.ToString());
+            sqlz.Where.And(MiniFilterTbl.FilterTypeI, SqlWhere.Operator.Equal, (int)MiniFilterTbl.FilterType.Instance);
             sqlz.AddFields(
                 MiniFilterTbl.Name_LTH,
                 MiniFilterTbl.VolumeName_LTH,

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
+using System.IO;
 using System.Reflection;
+using System.Xml.Serialization;
 using Alvovio.Diag;
 using Alvovio.Diag.Framework;
 using Alvovio.Diag.Os;
@@ -11,6 +14,7 @@ using Alvovio.Help;
 using Alvovio.Help.DC;
 using Alvovio.Help.Globals;
 using Xunit;
+using FieldValue = Alvovio.Diag.Framework.FieldValue;
 using Process = System.Diagnostics.Process;
 
 namespace Alvovio.Tests
@@ -150,6 +154,33 @@ namespace Alvovio.Tests
                 Assert.Equal(Environment.UserName, SdVar.Get<string>(db, "UserName", SdVarTbl.VarType.WinForm));
             DataTable rows = Rows(SdVarTbl.ToString(), SdVarTbl.Name);
             Assert.DoesNotContain(rows.Rows.Cast<DataRow>(), r => Convert.ToString(r[0]) == "CaretBlinkTime");
+        }
+
+        [Fact]
+        public void MiniFilterViewsShowFilterAndInstanceRowsApart()
+        {
+            using (Db db = _Sdb.OpenDb())
+            {
+                new MiniFilter { FilterType = MiniFilterTbl.FilterType.MiniFilter, Name = "flt" }.Write(db);
+                new MiniFilter { FilterType = MiniFilterTbl.FilterType.Instance, Name = "flt", InstanceName = "flt Instance" }.Write(db);
+                typeof(ScMiniFilterInformation).GetMethod("WriteViews", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new ScMiniFilterInformation(), new object[] { db });
+
+                foreach (string view in new[] { "Filters_LT", "Instances_LT" })
+                {
+                    SdViewPath path = SdViewPath.Lookup(db, "SymDiag", @"Os_LT\Info_LT\MiniFilters_LT\" + view);
+                    string xml = SdView.Lookup(db, new SqlWhere().And(SdViewTbl.RowId, SqlWhere.Operator.Equal, path.ViewRowId)).XmlObject;
+                    var select = (SqlSelectSerialize)new XmlSerializer(typeof(SqlSelectSerialize)).Deserialize(new StringReader(xml));
+                    var parameters = new List<KeyValuePair<string, FieldValue>>();
+                    foreach (object value in select.Parameters)
+                    {
+                        var fv = FieldValue.From(value);
+                        fv.ParamName = "@p" + parameters.Count;
+                        parameters.Add(new KeyValuePair<string, FieldValue>(fv.ParamName, fv));
+                    }
+                    Assert.Equal(1, db.SqlDataTable(select.Select, parameters).Rows.Count);
+                }
+            }
         }
     }
 }
