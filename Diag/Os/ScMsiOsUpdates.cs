@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Management;
 using Microsoft.Win32;
 
@@ -268,7 +269,7 @@ namespace Alvovio.Diag.Os
         {
         	get
             {
-                return m_install_date.ToString("yyyyMMdd");
+                return m_install_date.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
             }
             private set
             {
@@ -277,7 +278,9 @@ namespace Alvovio.Diag.Os
                 m_install_date = DateTime.MinValue;
                 try
                 {
-                    m_install_date = DateTime.Parse(value);
+                    // WMI's InstalledOn is month/day/year and a stored value yyyyMMdd, whatever the
+                    // machine's regional culture.
+                    m_install_date = DateTime.ParseExact(value, new[] { "yyyyMMdd", "M/d/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
                 }
                 catch (Exception) {}
             }

@@ -182,5 +182,20 @@ namespace Alvovio.Tests
                 }
             }
         }
+
+        [Fact]
+        public void StoredOsUpdateIsLookedUpWithItsInstallDate()
+        {
+            using (Db db = _Sdb.OpenDb())
+            {
+                using (var sql = new Sql<MSIOsUpdatesTbl>(db))
+                {
+                    sql.AddField(MSIOsUpdatesTbl.PatchID_LTH, "KB123");
+                    sql.AddField(MSIOsUpdatesTbl.InstalledOn_LTH, "20120315");
+                    sql.Insert(DbException.Throw.Yes);
+                }
+                Assert.Equal(new DateTime(2012, 3, 15), OSUpdatesInfo.LookupUpdates(db).m_install_date);
+            }
+        }
     }
 }
