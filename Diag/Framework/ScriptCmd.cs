@@ -58,12 +58,12 @@ namespace Alvovio.Diag.Framework
         }
 
         /// <summary>
-        /// The finalizer closes whatever Db the command last held, which may be a connection
-        /// borrowed from a parent command.
+        /// The finalizer closes the Db of a command run from its script; a direct command's Db may
+        /// be borrowed from its parent command, so it is left to the parent.
         /// </summary>
         ~ScriptCmd()
         {
-            Db.Close(Db);
+            if (!_IsDirectCmd) Db.Close(Db);
         }
 
         public void DirectCmd(ObjectName directCmdSource, ScriptCmd parent_cmd=null)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Alvovio.Diag;
 using Alvovio.Diag.Database;
 using Alvovio.Diag.Framework;
@@ -113,6 +114,33 @@ namespace Alvovio.Tests
                     Assert.All(script.Collectors, c => Assert.Same(script, c.GetParent()));
                 }
                 Assert.NotNull(SdResource.GetXmlDocument(program, "Alvovio.Diag.Products.Scripts", name + ".xml"));
+            }
+        }
+
+        /// <summary>A command holding an open report database, as a parent of a direct command does.</summary>
+        class DbCmd : Collector
+        {
+            public DbCmd(Db db) { Db = db; }
+            public override SdCmdTbl.Status Run() { return SdCmdTbl.Status.Ok; }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void DirectCmdOf(ScriptCmd parent)
+        {
+            new DbCmd(null).SetDirectCmd(new ObjectName(), parent);
+        }
+
+        [Fact]
+        public void CollectedDirectCommandLeavesItsParentsDbOpen()
+        {
+            using (Db db = NewReport().OpenDb())
+            {
+                var parent = new DbCmd(db);
+                DirectCmdOf(parent);
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Assert.False(db.IsDisposed);
+                GC.KeepAlive(parent);
             }
         }
     }
