@@ -27,7 +27,7 @@ namespace Alvovio.Diag.Framework
             if (Xml == null) throw new InvalidOperationException("Must provide XML to transform");
             XmlDocument xmldoc = null;
             // A leading byte-order mark selects UTF-16 loading and UTF-16 output bytes; otherwise
-            // UTF-8 is used for both.
+            // the text is loaded by its declared encoding and UTF-8 is used for output.
             if (Xml[0] == (char)0xFEFF)
             {
                 xmldoc = XmlDoc.CreateXmlDocument(Xml, true);
@@ -35,7 +35,7 @@ namespace Alvovio.Diag.Framework
             }
             else
             {
-                xmldoc = XmlDoc.CreateXmlDocument(Xml, false);
+                xmldoc = XmlDoc.CreateXmlDocument(Xml);
                 Encoding = Encoding.UTF8;
             }
             if (_Transform == null)
