@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Alvovio.Diag.Tables;
 using Alvovio.Help;
 using Alvovio.Help.DC;
+using Alvovio.Help.Pings;
 using Alvovio.Diag.Reporting;
 using Globals = Alvovio.Help.Globals;
 
@@ -187,6 +188,7 @@ namespace Alvovio.Diag.Framework
 					Type = PsDoc.Display.SelfHelp.ToCanonicalString(),
 					AdditionalData = subTestResults
 				};
+			JsonPing.Send(psScore);
 
 			using (var db = App.Current.Sdb.OpenDb())
 			{
