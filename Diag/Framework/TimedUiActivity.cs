@@ -3,6 +3,7 @@ using System.Diagnostics;
 using static Alvovio.Diag.Database.ProdScan;
 using Alvovio.Diag.Reporting;
 using Alvovio.Help;
+using Alvovio.Help.Pings;
 using Globals = Alvovio.Help.Globals;
 
 namespace Alvovio.Diag.Framework
@@ -90,11 +91,13 @@ namespace Alvovio.Diag.Framework
                 }
             }
             SelsarexTelemetry.SendUiPing(_Activity.ToString());
+            JsonPing.Send(new UiActionProductsTimed { Activity = _Activity, Mode = _UiMode, Category = Category, Seconds = (int)_Stopwatch.Elapsed.TotalSeconds, ProductCnt = _Products.Count, Products = _Products });
         }
 
         private void SendUiAction()
         {
             SelsarexTelemetry.SendUiPing(_Activity.ToString());
+            JsonPing.Send(new UiActionTimed { Activity = _Activity, Mode = _UiMode, Category = Category, Seconds = (int)_Stopwatch.Elapsed.TotalSeconds });
         }
 
         public long GetElapsedTime()

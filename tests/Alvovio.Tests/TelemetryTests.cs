@@ -80,6 +80,28 @@ namespace Alvovio.Tests
             }
         }
 
+        static void StopTimedScan()
+        {
+            QuietReport.Start();
+            new TimedUiActivity(UiActivityType.HealthCheck, UiModeType.Silent, new[] { "NAV" }) { Category = ProdScan.CategoryType.HealthCheck }.Start().Stop();
+        }
+
+        [Fact]
+        public void TimedActivityPingCarriesModeCategoryAndProducts()
+        {
+            using (var server = new TelemetryServer())
+            using (var domain = TelemetryDomain(server.Port))
+            {
+                domain.Run(StopTimedScan);
+                TelemetryRecord got = server.WaitFor(r => r.Path == "/entt" && r.Form["module"] == "UiActionProductsTimed");
+                Assert.NotNull(got);
+                var sent = JsonConvert.DeserializeObject<UiActionProductsTimed>(got.Form["json"]);
+                Assert.Equal(UiModeType.Silent, sent.Mode);
+                Assert.Equal(ProdScan.CategoryType.HealthCheck, sent.Category);
+                Assert.Equal("NAV", sent.Products[0].ShortName);
+            }
+        }
+
         static void ThrowAndReport(string message)
         {
             try { throw new InvalidOperationException(message); }
