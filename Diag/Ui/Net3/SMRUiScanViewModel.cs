@@ -325,6 +325,8 @@ namespace Alvovio.Diag.Ui.Net3
 						((SpeSmrItem)selected).SmrProgram.Action = Alvovio.Diag.Framework.Win.SMR.SmrAction.Remediate;
 					}
 				}
+				else // an item unselected after an earlier declined removal keeps no action
+					((SpeSmrItem)selected).SmrProgram.Action = Alvovio.Diag.Framework.Win.SMR.SmrAction.NoChange;
 			}
 
 			// disallow
