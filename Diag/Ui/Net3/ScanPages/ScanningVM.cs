@@ -160,6 +160,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
             if (e.Error != null)
             {
                 e.Error.ReportToAlvovio("");
+                CloseScanDialog();
                 return;
             }
 
