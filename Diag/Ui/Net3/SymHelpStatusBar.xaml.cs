@@ -75,11 +75,38 @@ namespace Alvovio.Diag.Ui.Net3
 				Alvovio.Help.UI.UiProperties.Current.PropertyChanged += UiBrandChanged;
 			}
 			UpdateBrandLogo();
+			Loaded += StatusBarLoaded;
+			Unloaded += StatusBarUnloaded;
+		}
+
+		/// <summary>
+		/// Attaches again (once) when the control is shown again, and catches up on a brand change
+		/// made while it was unloaded.
+		/// </summary>
+		private void StatusBarLoaded(object sender, RoutedEventArgs e)
+		{
+			if (Alvovio.Help.UI.UiProperties.Current != null)
+			{
+				Alvovio.Help.UI.UiProperties.Current.PropertyChanged -= UiBrandChanged;
+				Alvovio.Help.UI.UiProperties.Current.PropertyChanged += UiBrandChanged;
+			}
+			UpdateBrandLogo();
+		}
+
+		/// <summary>
+		/// Detaches, so the UiProperties.Current reference no longer keeps an unloaded control alive.
+		/// </summary>
+		private void StatusBarUnloaded(object sender, RoutedEventArgs e)
+		{
+			if (Alvovio.Help.UI.UiProperties.Current != null)
+			{
+				Alvovio.Help.UI.UiProperties.Current.PropertyChanged -= UiBrandChanged;
+			}
 		}
 
 		/// <summary>
 		/// The finalizer unsubscribes, but while the handler is attached the UiProperties.Current
-		/// reference keeps this control alive, so it cannot run before that.
+		/// reference keeps this control alive, so it runs only after Unloaded has detached it.
 		/// </summary>
 		~SymHelpStatusBar()
 		{
