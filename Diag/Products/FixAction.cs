@@ -72,11 +72,21 @@ namespace Alvovio.Diag.Products
             }
             else
             {
-                // Without a database, a null return from the fix is taken as success and forces a
-                // reboot request.
+                // Without a database nothing is logged. A null return from the fix is taken as
+                // success and forces a reboot request; any other result is read as above.
                 if (obj == null)
                 {
                     result = IsRebootRequired = true;
+                }
+                else if (obj is AutofixResult)
+                {
+                    AutofixResult AFResult = obj as AutofixResult;
+                    result = AFResult.Result == AutofixResult.Type.Success;
+                    WorkPerformedEventPublisher.SendEvent(this, new WorkPerformedEventArgs(LTID, AFResult.MessageId, AFResult.Result));
+                }
+                else if (obj is bool?)
+                {
+                    result = (obj as bool?).Value;
                 }
             }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Alvovio.Diag.Framework;
@@ -66,6 +67,19 @@ namespace Alvovio.Tests
             PelnoFenucts.Current.Plugins["MsftOs"] = new MsftOs();
 
             Assert.IsType<RHC_SystemDateTime.Autofix>(new ReportData(row, new Dictionary<string, Dictionary<string, int>>()).LookupAutofix());
+        }
+
+        [Fact]
+        public void ToolThatSucceedsWithoutAReportAsksForItsReboot()
+        {
+            QuietReport.Start();
+            UserSdb.Current.Sdb = null;
+            bool asked = false;
+            EventHandler onReboot = (s, e) => asked = true;
+            FixActionBase.RebootNotification += onReboot;
+            new FixAction { IsRebootRequired = true, fix = () => true }.DoFix("Tool_LT");
+            FixActionBase.RebootNotification -= onReboot;
+            Assert.True(asked);
         }
     }
 }
