@@ -83,9 +83,9 @@ namespace Alvovio.Diag.Os
 					process.StartInfo.RedirectStandardOutput = true;
 					process.StartInfo.RedirectStandardError = true;
 					// Both streams append to one buffer, so the dump interleaves output and error
-					// lines in arrival order.
-					process.OutputDataReceived += (sender, args) => output.AppendLine(args.Data);
-					process.ErrorDataReceived += (sender, args) => output.AppendLine(args.Data);
+					// lines in arrival order; the lock keeps the two event threads from appending at once.
+					process.OutputDataReceived += (sender, args) => { lock (output) output.AppendLine(args.Data); };
+					process.ErrorDataReceived += (sender, args) => { lock (output) output.AppendLine(args.Data); };
 					process.StartInfo.UseShellExecute = false;
 					// Quotes are stripped as in the other branch; the launcher quotes the path itself.
 					process.StartInfo.FileName = fullExeFilePath.Replace("\"", "");

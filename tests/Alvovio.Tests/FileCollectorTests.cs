@@ -102,6 +102,26 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void OutputAndErrorLinesWrittenAtOnceAreAllKept()
+        {
+            var cmds = new ScExternalCmds();
+            cmds.Commands.Add(new ScExternalCmd
+            {
+                ExePath = "/bin",
+                ExeName = "sh",
+                ExeOptions = "-c 'seq 50000 & seq 50000 >&2; wait'",
+                OutputFilename = "part007_seq_" + Guid.NewGuid().ToString("N") + ".txt",
+                RunUnrestricted = true,
+                ExpandBy = ExpandBy.None,
+            });
+
+            cmds.DirectCmd(new ObjectName("Part007"));
+
+            string[] lines = Text(cmds.Commands[0].OutputFilename).Split('\n');
+            Assert.Equal(100000, lines.Count(l => l.Trim().Length > 0));
+        }
+
+        [Fact]
         public void MissingProgramIsNotRunWhenItMustExist()
         {
             var cmds = new ScExternalCmds();
