@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Permissions;
+using System.Text.RegularExpressions;
 
 using Alvovio.Help;
 using Alvovio.Help.DC;
@@ -236,8 +237,8 @@ namespace Alvovio.Diag.Os
             // end with end quote
             returnValue += "\"";
 
-            // strip double separator
-            returnValue = returnValue.Replace(separator + separator, separator);
+            // strip double separator, past the leading pair of a network share path (\\server\share)
+            returnValue = returnValue.Substring(0, 2) + returnValue.Substring(2).Replace(separator + separator, separator);
             return returnValue;
         }
 
@@ -259,12 +260,11 @@ namespace Alvovio.Diag.Os
             // The output always goes into the private temp directory, under the configured name.
             _Finaloutputfilepath = OutputFilename == " " ? string.Empty : SetFilePath(App.Current.PrivateTempDir, OutputFilename);
             OutFilePath = _Finaloutputfilepath; // Ideally, we should not have two variables for OutFilePath.
-            // The match is case-insensitive, but the whole ExeOptions string is upper-cased, so
-            // every argument reaches the program in capitals. A token present without the %
-            // delimiters is not replaced, yet OutFilePath is still cleared.
-            if (!string.IsNullOrEmpty(ExeOptions) && ExeOptions.ToUpper().Contains("OUTPUTFILENAME"))
+            // The %OUTPUTFILENAME% token is matched in any case and replaced by the output path; the
+            // other arguments reach the program as given.
+            if (!string.IsNullOrEmpty(ExeOptions) && ExeOptions.ToUpper().Contains("%OUTPUTFILENAME%"))
             {
-                ExeOptions = ExeOptions.ToUpper().Replace("%OUTPUTFILENAME%", OutFilePath);
+                ExeOptions = Regex.Replace(ExeOptions, "%OUTPUTFILENAME%", m => OutFilePath, RegexOptions.IgnoreCase);
                 OutFilePath = string.Empty;
             }
             // this happens prior to this call, but it's safe to do again..

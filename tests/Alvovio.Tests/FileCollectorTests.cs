@@ -122,6 +122,34 @@ namespace Alvovio.Tests
         }
 
         [Fact]
+        public void OutputFileTokenLeavesTheOtherArgumentsAsGiven()
+        {
+            string source = Path.Combine(_Dir, "Notes.txt");
+            File.WriteAllText(source, "copied");
+            var cmds = new ScExternalCmds();
+            cmds.Commands.Add(new ScExternalCmd
+            {
+                ExePath = "/bin",
+                ExeName = "cp",
+                ExeOptions = source + " %OutputFileName%",
+                OutputFilename = "part007_cp_" + Guid.NewGuid().ToString("N") + ".txt",
+                RunUnrestricted = true,
+                ExpandBy = ExpandBy.None,
+            });
+
+            cmds.DirectCmd(new ObjectName("Part007"));
+
+            Assert.True(Convert.ToBoolean(Files(cmds.Commands[0].OutputFilename).Rows[0][3]));
+            Assert.Equal("copied", Text(cmds.Commands[0].OutputFilename));
+        }
+
+        [Fact]
+        public void NetworkSharePathKeepsItsLeadingSeparators()
+        {
+            Assert.Equal("\"//server/share/out.txt\"", new ScExternalCmd().SetFilePath("//server/share", "out.txt"));
+        }
+
+        [Fact]
         public void MissingProgramIsNotRunWhenItMustExist()
         {
             var cmds = new ScExternalCmds();
