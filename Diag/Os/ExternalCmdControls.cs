@@ -82,7 +82,7 @@ namespace Alvovio.Diag.Os
         /// <summary>
         /// Returns the path quoted so that spaces survive on a command line. For example, path
         /// C:\Temp\ and name out.txt give "C:\Temp\out.txt". Any doubled backslash in the result is
-        /// collapsed to one.
+        /// collapsed to one, except the leading pair of a network share path (\\server\share).
         /// </summary>
         private string SetFilePath(string Path, string FileName)
         {
@@ -93,7 +93,7 @@ namespace Alvovio.Diag.Os
             else
                 OutFilePath += @"\" + FileName;
             OutFilePath += "\"";
-            return OutFilePath = OutFilePath.Replace(@"\\", @"\");
+            return OutFilePath = OutFilePath.Substring(0, 2) + OutFilePath.Substring(2).Replace(@"\\", @"\");
         }
 
         /// <summary>
