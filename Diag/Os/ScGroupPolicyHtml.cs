@@ -35,10 +35,10 @@ namespace Alvovio.Diag.Os
         /// The HTML report is judged by the file it writes, not by the returned text.
         /// </summary>
         protected override bool IsValidOutput(string result) {
-            if (!File.Exists(OutputFilename))
+            if (!File.Exists(OutputFile))
                 return false;
 
-            System.IO.FileInfo fi = new System.IO.FileInfo(OutputFilename);
+            System.IO.FileInfo fi = new System.IO.FileInfo(OutputFile);
 
             // A file of two bytes or less counts as empty, for example one holding only a byte
             // order mark.

@@ -197,5 +197,27 @@ namespace Alvovio.Tests
                 Assert.Equal(new DateTime(2012, 3, 15), OSUpdatesInfo.LookupUpdates(db).m_install_date);
             }
         }
+
+        [Fact]
+        public void GroupPolicyHtmlReportInThePrivateTempDirIsAccepted()
+        {
+            // A gpresult of the test's own writes the report to the file named after /h.
+            string dir = Path.Combine(Path.GetTempPath(), "gpresult_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string tool = Path.Combine(dir, "gpresult.exe");
+            File.WriteAllText(tool, "#!/bin/sh\necho '<html>policy</html>' > \"$2\"\n");
+            Process.Start("chmod", "+x " + tool).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
+            try
+            {
+                Assert.Equal(SdCmdTbl.Status.Successful, new ScGroupPolicyHtml().RunBackground());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Directory.Delete(dir, true);
+            }
+        }
     }
 }
