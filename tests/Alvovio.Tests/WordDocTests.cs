@@ -6,6 +6,8 @@ using System.Xml.Linq;
 using Alvovio.Diag;
 using Alvovio.Diag.Document;
 using Alvovio.Diag.Document.Word;
+using Alvovio.Help;
+using Alvovio.Help.Globals;
 using DocumentFormat.OpenXml.Packaging;
 using Xunit;
 
@@ -24,6 +26,7 @@ namespace Alvovio.Tests
         public WordDocTests()
         {
             Program.Start(new[] { "/quite" });
+            Alvovio.Diag.Framework.Db.DbFactory = DbFactory.Init(SymHelpProperties.Current.ExecutionDir, OsProperties.Current.CodePlatform);
             _Dir = Path.Combine(Path.GetTempPath(), "p021_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(_Dir);
         }
