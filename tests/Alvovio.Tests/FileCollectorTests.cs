@@ -78,46 +78,40 @@ namespace Alvovio.Tests
             }
         }
 
-        [Fact]
-        public void ExternalCommandRunsAndItsOutputIsStored()
+        /// <summary>Runs /bin/exeName with its options as a command of a script, its output stored in the report.</summary>
+        static ScExternalCmd RunFromBin(string exeName, string options)
         {
             var cmds = new ScExternalCmds();
             cmds.Commands.Add(new ScExternalCmd
             {
                 ExePath = "/bin",
-                ExeName = "echo",
-                ExeOptions = "part007 output",
-                OutputFilename = "part007_echo_" + Guid.NewGuid().ToString("N") + ".txt",
+                ExeName = exeName,
+                ExeOptions = options,
+                OutputFilename = "part007_" + exeName + "_" + Guid.NewGuid().ToString("N") + ".txt",
                 RunUnrestricted = true,
                 CommandSource = ScExternalCmd.CommandLibrary.dotnet,
                 FileDestination = ScExternalCmd.CollectionDestType.SDB,
                 ExpandBy = ExpandBy.None,
             });
-            string output = cmds.Commands[0].OutputFilename;
-
             cmds.DirectCmd(new ObjectName("Part007"));
+            return cmds.Commands[0];
+        }
 
-            Assert.Equal(SdCmdTbl.Status.Success, cmds.Commands[0].CmdStatus);
-            Assert.Contains("part007 output", Text(output));
+        [Fact]
+        public void ExternalCommandRunsAndItsOutputIsStored()
+        {
+            ScExternalCmd cmd = RunFromBin("echo", "part007 output");
+
+            Assert.Equal(SdCmdTbl.Status.Success, cmd.CmdStatus);
+            Assert.Contains("part007 output", Text(cmd.OutputFilename));
         }
 
         [Fact]
         public void OutputAndErrorLinesWrittenAtOnceAreAllKept()
         {
-            var cmds = new ScExternalCmds();
-            cmds.Commands.Add(new ScExternalCmd
-            {
-                ExePath = "/bin",
-                ExeName = "sh",
-                ExeOptions = "-c 'seq 50000 & seq 50000 >&2; wait'",
-                OutputFilename = "part007_seq_" + Guid.NewGuid().ToString("N") + ".txt",
-                RunUnrestricted = true,
-                ExpandBy = ExpandBy.None,
-            });
+            ScExternalCmd cmd = RunFromBin("sh", "-c 'seq 50000 & seq 50000 >&2; wait'");
 
-            cmds.DirectCmd(new ObjectName("Part007"));
-
-            string[] lines = Text(cmds.Commands[0].OutputFilename).Split('\n');
+            string[] lines = Text(cmd.OutputFilename).Split('\n');
             Assert.Equal(100000, lines.Count(l => l.Trim().Length > 0));
         }
 
@@ -126,21 +120,11 @@ namespace Alvovio.Tests
         {
             string source = Path.Combine(_Dir, "Notes.txt");
             File.WriteAllText(source, "copied");
-            var cmds = new ScExternalCmds();
-            cmds.Commands.Add(new ScExternalCmd
-            {
-                ExePath = "/bin",
-                ExeName = "cp",
-                ExeOptions = source + " %OutputFileName%",
-                OutputFilename = "part007_cp_" + Guid.NewGuid().ToString("N") + ".txt",
-                RunUnrestricted = true,
-                ExpandBy = ExpandBy.None,
-            });
 
-            cmds.DirectCmd(new ObjectName("Part007"));
+            ScExternalCmd cmd = RunFromBin("cp", source + " %OutputFileName%");
 
-            Assert.True(Convert.ToBoolean(Files(cmds.Commands[0].OutputFilename).Rows[0][3]));
-            Assert.Equal("copied", Text(cmds.Commands[0].OutputFilename));
+            Assert.True(Convert.ToBoolean(Files(cmd.OutputFilename).Rows[0][3]));
+            Assert.Equal("copied", Text(cmd.OutputFilename));
         }
 
         [Fact]
