@@ -142,14 +142,15 @@ namespace Alvovio.Diag.Os
         }
 
         /// <summary>
-        /// Loads every folder row in the table regardless of defType, appending to the caller's
-        /// list; database errors leave the list as it was.
+        /// Loads the folder rows of defType, appending to the caller's list; database errors leave
+        /// the list as it was.
         /// </summary>
         public static void Read(Db db, SyvenorDefTbl.Type defType, List<SyvenorDefDir> subDirList)
         {
             using (var sql = new Sql<SyvenorDefDirTbl>(db))
             {
                 sql.AddFields(SyvenorDefDirTbl.DefTypeIFK, SyvenorDefDirTbl.Guid, SyvenorDefDirTbl.DirUidFK, SyvenorDefDirTbl.HawkingTypeI);
+                sql.Where.And(SyvenorDefDirTbl.DefTypeIFK, SqlWhere.Operator.EqualTo, (int) defType);
                 try
                 {
                     DataTable table = sql.ExecuteRows(DbException.Throw.No);                    

@@ -59,6 +59,8 @@ namespace Alvovio.Tests
                 status.CorruptedFiles.Add("catalog.dat");
                 cur.StatusList.Add(status);
                 cur.Write(db);
+                // A folder of another definition type is not one of this type's folders.
+                new SyvenorDefDir { Type = SyvenorDefDirTbl.Type.Last, DefType = SyvenorDefTbl.Type.SelsarexIPSDefs, Dir = root }.Write(db);
 
                 var read = new SyvenorDef();
                 Assert.True(read.Read(db, SyvenorDefTbl.Type.EPClientVirusDefs));
