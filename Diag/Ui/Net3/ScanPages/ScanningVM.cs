@@ -384,7 +384,7 @@ namespace Alvovio.Diag.Ui.Net3.ScanPages
                 elapsedVar.Save(sdDb);
             }
 
-            var advDebug = ScanDialog.DebuggableProducts.TrueForAny(p => p.IsChecked.Value) ? "Enabled" : "Disabled";
+            var advDebug = ScanDialog.DebuggableProducts.TrueForAny(p => p.IsChecked == true) ? "Enabled" : "Disabled";
 
             SelsarexTelemetry.SendLogPing(LogCollectionType, advDebug, collectionDuration);
             
