@@ -234,7 +234,12 @@ namespace Alvovio.Diag.Ui.Net4
                     _IsCanceled = true;
                     this.MessageStr = "Canceling the Word Document creation...";
                     // Cancellation is only requested here; the window closes later in the
-                    // completion handler.
+                    // completion handler, or now when that has already run.
+                    if (!_Bw.IsBusy)
+                    {
+                        CloseWindow();
+                        return;
+                    }
                     _Bw.CancelAsync();
                 });
             }
