@@ -49,6 +49,7 @@ namespace Alvovio.Diag.Os
             // and NumIdlSecs columns.
             rNetworkSession.NumActiveSecs = session.sesi502_time;
             rNetworkSession.NumIdlSecs = session.sesi502_idle_time;
+            rNetworkSession.NumOpens = session.sesi502_num_opens;
             rNetworkSession.ClientType = session.sesi502_cltype_name;
             rNetworkSession.TransportType = session.sesi502_transport;
 

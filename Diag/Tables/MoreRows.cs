@@ -444,6 +444,9 @@ namespace Alvovio.Diag.Tables
         [FieldProperty(typeof(NetworkSessionTbl), NetworkSessionTbl.Fields.ClientType_LTH)]
         public string ClientType { get; set; }
 
+        [FieldProperty(typeof(NetworkSessionTbl), NetworkSessionTbl.Fields.Opens_LTH)]
+        public long NumOpens { get; set; }
+
         [FieldProperty(typeof(NetworkSessionTbl), NetworkSessionTbl.Fields.ActiveSecs_LTH)]
         public long NumActiveSecs { get; set; }
 
