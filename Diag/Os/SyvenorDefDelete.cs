@@ -23,7 +23,7 @@ namespace Alvovio.Diag.Os
                 return SdCmdTbl.Status.Complete;
             foreach (SyvenorDefDir dir in def.SubDirList)
             {
-                if (dir.DefType == defType && dir.Dir != null)
+                if (dir.Dir != null)
                     dir.DeleteFromDb(_Db);
             }
             using (var sql = new Sql<SyvenorDefTbl>(_Db))
